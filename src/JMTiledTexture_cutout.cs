@@ -1,0 +1,65 @@
+using BestHTTP;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Steps the sheet the same way, but on the texture property named by PropertyName, which the
+/// material must have.
+/// </summary>
+internal class JMTiledTexture_cutout : MonoBehaviour
+{
+	public string PropertyName = "_CutOut";
+
+	public int columns = 2;
+
+	public int rows = 2;
+
+	public float framesPerSecond = 10f;
+
+	public int index;
+
+	private float elapsedTime;
+
+	public bool stop;
+
+	private void OnEnable()
+	{
+		index = 0;
+		Vector2 value = new Vector2((float)index / (float)columns - (float)(index / columns), (float)(index / columns) / (float)rows);
+		GetComponent<Renderer>().material.SetTextureOffset(PropertyName, value);
+	}
+
+	private void Start()
+	{
+		index = 0;
+		elapsedTime = 0f;
+		Vector2 value = new Vector2(1f / (float)columns, 1f / (float)rows);
+		// The scale is set only here, so changing columns or rows after Start does not rescale.
+		GetComponent<Renderer>().material.SetTextureScale(PropertyName, value);
+	}
+
+	private void Update()
+	{
+		elapsedTime += Time.deltaTime;
+		if (elapsedTime >= 1f / framesPerSecond)
+		{
+			elapsedTime = 0f;
+			index++;
+			if (index >= rows * columns)
+			{
+				if (stop)
+				{
+					index = rows * columns - 1;
+				}
+				else
+				{
+					index = 0;
+				}
+			}
+			Vector2 value = new Vector2((float)index / (float)columns - (float)(index / columns), (float)(index / columns) / (float)rows);
+			GetComponent<Renderer>().material.SetTextureOffset(PropertyName, value);
+		}
+	}
+}

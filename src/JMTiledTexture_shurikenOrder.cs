@@ -1,0 +1,63 @@
+using BestHTTP;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Steps a sheet on the main texture with rows read top-down. When stop is set, it freezes on the
+/// final cell.
+/// </summary>
+internal class JMTiledTexture_shurikenOrder : MonoBehaviour
+{
+	public int columns = 2;
+
+	public int rows = 2;
+
+	public float framesPerSecond = 10f;
+
+	public int index;
+
+	private float elapsedTime;
+
+	public bool stop;
+
+	private void OnEnable()
+	{
+		index = 0;
+		// On the first enable this runs before Start, so the first offset is set before the scale.
+		Vector2 value = new Vector2((float)index / (float)columns - (float)(index / columns), 1f - (float)(1 + index / columns) / (float)rows);
+		GetComponent<Renderer>().material.SetTextureOffset("_MainTex", value);
+	}
+
+	private void Start()
+	{
+		index = 0;
+		elapsedTime = 0f;
+		Vector2 value = new Vector2(1f / (float)columns, 1f / (float)rows);
+		GetComponent<Renderer>().material.SetTextureScale("_MainTex", value);
+	}
+
+	private void Update()
+	{
+		elapsedTime += Time.deltaTime;
+		if (elapsedTime >= 1f / framesPerSecond)
+		{
+			elapsedTime = 0f;
+			index++;
+			if (index >= rows * columns)
+			{
+				if (stop)
+				{
+					index = rows * columns - 1;
+				}
+				else
+				{
+					index = 0;
+				}
+			}
+			Vector2 value = new Vector2((float)index / (float)columns - (float)(index / columns), 1f - (float)(1 + index / columns) / (float)rows);
+			GetComponent<Renderer>().material.SetTextureOffset("_MainTex", value);
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class UIHandGuide_Simple : MonoBehaviour
+{
+    [SerializeField]
+    private bool m_active = false;
+    private bool m_DoNotOverlapWithTutorial = false;
+
+    private float m_lastUpdateTime;
+
+    public void Show(bool _doNotOverlapWithTutorial)
+    {
+        m_active = true;
+        gameObject.SetActive(true);
+        m_DoNotOverlapWithTutorial = _doNotOverlapWithTutorial;
+    }
+
+    public void Hide()
+    {
+        m_active = false;
+        gameObject.SetActive(false);
+        m_DoNotOverlapWithTutorial = false;
+    }
+
+    private void Update()
+    {
+        // Runs the check at most every 0.1 s.
+        float diff = Time.time - m_lastUpdateTime;
+        if (0.1f > diff)
+        {
+            return;
+        }
+        m_lastUpdateTime = Time.time;
+
+        // Only a guide shown with the no-overlap flag is hidden while a tutorial plays, and it
+        // comes back when the tutorial ends.
+        if (m_DoNotOverlapWithTutorial && m_active)
+        {
+            if (TutorialManager.Instance != null && TutorialManager.Instance.IsPlaying())
+            {
+                gameObject.SetActive(false);
+            }
+            else
+            {
+                gameObject.SetActive(true);
+            }
+        }
+    }
+}
