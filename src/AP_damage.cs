@@ -1,8 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using TableUtil;
+using static TableUtil;
 using System.Collections.Generic;
 using TBL;
+using FXTable = TBL.FXTable;
 
 public class AP_damage : ActionPacketBase
 {

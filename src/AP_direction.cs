@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using TableUtil;
+using static TableUtil;
 using TBL;
+using ChallengeTable = TBL.ChallengeTable;
 
 /// <summary>
 /// Runs one scripted AI order row. ActionType selects the branch, and an unknown action_id ends

@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using TableUtil;
+using static TableUtil;
 using TBL;
+using FXTable = TBL.FXTable;
 
 public class AP_move : ActionPacketBase
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using GameDataTable;
 
 /// <summary>
 /// Returns a board card to the deck. The counts are set before the animation, and only the local

@@ -1,5 +1,4 @@
 using System.Collections;
-using GameDataTable;
 
 /// <summary>
 /// Returns a hand card to the deck. The counts update first, and the animation runs by card uid.

@@ -1,5 +1,5 @@
 using System.Collections;
-using TableUtil;
+using static TableUtil;
 using TBL;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GameDataTable;
 
 public class AP_useUnitCard : ActionPacketBase
 {

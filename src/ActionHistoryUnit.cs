@@ -1,7 +1,7 @@
 using UnityEngine;
 using TBL;
 using TBL.StringTable;
-using Net;
+using static Net;
 /// <summary>
 /// Turns one battle action packet into a log entry: which unit acted, its team, tid and job, and a
 /// localized text line for the log.

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using TBL;
-using TableUtil;
-using GameDataTable;
+using static TableUtil;
 
 /// <summary>
 /// Base for one server battle event; the action string names the event and coExcute plays it as a

@@ -1,11 +1,10 @@
 using UnityEngine;
 using System;
 using System.Security.Cryptography;
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 using Random = UnityEngine.Random;
 using Json = Newtonsoft.Json.JsonConvert;
-using Net;
-using Utill;
+using static Net;
 
 public class AppSaveData
 {

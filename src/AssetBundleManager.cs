@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using TBL;
 using UnityEngine;
+using LanguageTable = TBL.LanguageTable;
 
 [Serializable]
 public class AssetBundleManager
@@ -588,7 +589,7 @@ public class AssetBundleManager
         return load_object;
     }
 
-    public IEnumerator coLoadBuiltinResourceAsync<T>( AssetBundleType _assetBundleType, string _assetName, Action<float> _progress_handler, Action<UnityEngine.Object> _complete_handler ) where T : UnityEngine.Object
+    public IEnumerator coLoadBuiltinResourceAsync<T>( AssetBundleType _assetBundleType, string _assetName, Action<float> _progress_handler = null, Action<UnityEngine.Object> _complete_handler = null ) where T : UnityEngine.Object
     {
         string fullAssetPath = this.CombineFullAssetPath( _assetBundleType, _assetName );
         var cachedAsset      = this._GetCachedAsset<T>( fullAssetPath );

@@ -5,6 +5,7 @@ using System.Text;
 using BestHTTP.SocketIO;
 using Edelweiss.Coroutine;
 using TBL;
+using ChallengeTable = TBL.ChallengeTable;
 
 public class BattleNet : MonoBehaviour
 {

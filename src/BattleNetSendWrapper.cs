@@ -1,5 +1,4 @@
 using UnityEngine;
-using SoulzDefine.TurboPlay;
 
 /// <summary>
 /// Holds one pending player action and the arrow that previews it until the action is sent or

@@ -1,8 +1,6 @@
 using System.Linq;
 
-using Net;
-using EmbattEnums;
-using SolrotroUnityExtentions;
+using static Net;
 
 using System.Collections;
 using System.Collections.Generic;
@@ -24,9 +22,9 @@ public class BattlenetController: MonoBehaviour
     {
         get
         {
-            if (SolrotroMain.Instance == null)
+            if (SoulzMain.Instance == null)
                 return null;
-            return SolrotroMain.Instance.m_battlenet_controller;
+            return SoulzMain.Instance.m_battlenet_controller;
         }
     }
 
@@ -134,27 +132,27 @@ public class BattlenetController: MonoBehaviour
         // formation offsets
         ProfileLoading.Begin();
         {
-            Transform formation = SolrotroFactory.Instance.LoadPlayerFormation(eJobClass.Archer);
+            Transform formation = SoulzFactory.Instance.LoadPlayerFormation(eJobClass.Archer);
             m_Formation_Archer.Clear();
             // Formation children are named "1" up to MaxModel minus 1. A missing child is stored
             // as null and yields a zero offset.
             for (int i = 1; i < TableUtil.Define.MaxModel; ++i)
             {
-                m_Formation_Archer.Add(i, SolrotroUnityExtention.FindChild<Transform>(formation, i.ToString()));
+                m_Formation_Archer.Add(i, SoulzUnityExtention.FindChild<Transform>(formation, i.ToString()));
             }
 
-            formation = SolrotroFactory.Instance.LoadPlayerFormation(eJobClass.Rider);
+            formation = SoulzFactory.Instance.LoadPlayerFormation(eJobClass.Rider);
             m_Formation_Rider.Clear();
             for (int i = 1; i < TableUtil.Define.MaxModel; ++i)
             {
-                m_Formation_Rider.Add(i, SolrotroUnityExtention.FindChild<Transform>(formation, i.ToString()));
+                m_Formation_Rider.Add(i, SoulzUnityExtention.FindChild<Transform>(formation, i.ToString()));
             }
 
-            formation = SolrotroFactory.Instance.LoadPlayerFormation(eJobClass.Spear);
+            formation = SoulzFactory.Instance.LoadPlayerFormation(eJobClass.Spear);
             m_Formation_Spear.Clear();
             for (int i = 1; i < TableUtil.Define.MaxModel; ++i)
             {
-                m_Formation_Spear.Add(i, SolrotroUnityExtention.FindChild<Transform>(formation, i.ToString()));
+                m_Formation_Spear.Add(i, SoulzUnityExtention.FindChild<Transform>(formation, i.ToString()));
             }
         }
         ProfileLoading.End("LoadPlayerFormation");
@@ -279,7 +277,7 @@ public class BattlenetController: MonoBehaviour
         WorldRotate(m_worldManager.transform);
 
         {
-            Camera world_cam = SolrotroMain.Instance.GetWorldCamera();
+            Camera world_cam = SoulzMain.Instance.GetWorldCamera();
             CamFovController fov_controller = world_cam.gameObject.GetComponent<CamFovController>();
             if (fov_controller == null)
                 fov_controller = world_cam.gameObject.AddComponent<CamFovController>();
@@ -340,7 +338,7 @@ public class BattlenetController: MonoBehaviour
         }
 
         if(m_fieldGuide == null)
-            m_fieldGuide = SolrotroFactory.Instance.CreateUIPart_FieldGuide(transform);
+            m_fieldGuide = SoulzFactory.Instance.CreateUIPart_FieldGuide(transform);
         m_fieldGuide.Hide();
         ProfileLoading.End("create battle map");
         UIManager.Instance.SetProgressOffset(91.0f / 100.0f, 1.0f);
@@ -442,12 +440,12 @@ public class BattlenetController: MonoBehaviour
         ProfileLoading.Begin();
         {
             // pooling troop objects loding
-            PawnTroop troop_archer = SolrotroFactory.Instance.CreatePawnTroopReal(m_myUser.UnionTid, eJobClass.Archer);
-            string path_archer = SolrotroFactory.GetUnitPath(m_myUser.UnionTid, eJobClass.Archer);
+            PawnTroop troop_archer = SoulzFactory.Instance.CreatePawnTroopReal(m_myUser.UnionTid, eJobClass.Archer);
+            string path_archer = SoulzFactory.GetUnitPath(m_myUser.UnionTid, eJobClass.Archer);
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path_archer, troop_archer.gameObject
                     , TableUtil.Define.UnitCashing
@@ -455,12 +453,12 @@ public class BattlenetController: MonoBehaviour
                 )
             );
 
-            PawnTroop troop_rider = SolrotroFactory.Instance.CreatePawnTroopReal(m_myUser.UnionTid, eJobClass.Rider);
-            string path_rider= SolrotroFactory.GetUnitPath(m_myUser.UnionTid, eJobClass.Rider);
+            PawnTroop troop_rider = SoulzFactory.Instance.CreatePawnTroopReal(m_myUser.UnionTid, eJobClass.Rider);
+            string path_rider= SoulzFactory.GetUnitPath(m_myUser.UnionTid, eJobClass.Rider);
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path_rider, troop_rider.gameObject
                     , TableUtil.Define.UnitCashing
@@ -468,12 +466,12 @@ public class BattlenetController: MonoBehaviour
                 )
             );
 
-            PawnTroop troop_spear = SolrotroFactory.Instance.CreatePawnTroopReal(m_myUser.UnionTid, eJobClass.Spear);
-            string path_spear = SolrotroFactory.GetUnitPath(m_myUser.UnionTid, eJobClass.Spear);
+            PawnTroop troop_spear = SoulzFactory.Instance.CreatePawnTroopReal(m_myUser.UnionTid, eJobClass.Spear);
+            string path_spear = SoulzFactory.GetUnitPath(m_myUser.UnionTid, eJobClass.Spear);
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path_spear, troop_spear.gameObject
                     , TableUtil.Define.UnitCashing
@@ -487,12 +485,12 @@ public class BattlenetController: MonoBehaviour
         ProfileLoading.Begin();
         {
             // pooling troop objects loding
-            PawnTroop troop_archer = SolrotroFactory.Instance.CreatePawnTroopReal(m_opponentUser.UnionTid, eJobClass.Archer);
-            string path_archer = SolrotroFactory.GetUnitPath(m_opponentUser.UnionTid, eJobClass.Archer);
+            PawnTroop troop_archer = SoulzFactory.Instance.CreatePawnTroopReal(m_opponentUser.UnionTid, eJobClass.Archer);
+            string path_archer = SoulzFactory.GetUnitPath(m_opponentUser.UnionTid, eJobClass.Archer);
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path_archer, troop_archer.gameObject
                     , TableUtil.Define.UnitCashing
@@ -500,12 +498,12 @@ public class BattlenetController: MonoBehaviour
                 )
             );
 
-            PawnTroop troop_rider = SolrotroFactory.Instance.CreatePawnTroopReal(m_opponentUser.UnionTid, eJobClass.Rider);
-            string path_rider = SolrotroFactory.GetUnitPath(m_opponentUser.UnionTid, eJobClass.Rider);
+            PawnTroop troop_rider = SoulzFactory.Instance.CreatePawnTroopReal(m_opponentUser.UnionTid, eJobClass.Rider);
+            string path_rider = SoulzFactory.GetUnitPath(m_opponentUser.UnionTid, eJobClass.Rider);
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path_rider, troop_rider.gameObject
                     , TableUtil.Define.UnitCashing
@@ -513,12 +511,12 @@ public class BattlenetController: MonoBehaviour
                 )
             );
 
-            PawnTroop troop_spear = SolrotroFactory.Instance.CreatePawnTroopReal(m_opponentUser.UnionTid, eJobClass.Spear);
-            string path_spear = SolrotroFactory.GetUnitPath(m_opponentUser.UnionTid, eJobClass.Spear);
+            PawnTroop troop_spear = SoulzFactory.Instance.CreatePawnTroopReal(m_opponentUser.UnionTid, eJobClass.Spear);
+            string path_spear = SoulzFactory.GetUnitPath(m_opponentUser.UnionTid, eJobClass.Spear);
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path_spear, troop_spear.gameObject
                     , TableUtil.Define.UnitCashing
@@ -533,7 +531,7 @@ public class BattlenetController: MonoBehaviour
         {
             ProfileLoading.Begin();
 
-            string path = SolrotroFactory.Instance.GetUnitPath(tid);
+            string path = SoulzFactory.Instance.GetUnitPath(tid);
             AssetBundleType abType = AssetBundleType.CharacterHero;
 
             if(AssetBundleManager.Instance.IsCachedAsset<GameObject>(abType, path) == false)
@@ -545,12 +543,12 @@ public class BattlenetController: MonoBehaviour
                 );
             }
 
-            PawnHero troopHero = SolrotroFactory.Instance.CreatePawnHeroReal(tid, false, path);
+            PawnHero troopHero = SoulzFactory.Instance.CreatePawnHeroReal(tid, false, path);
 
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path, troopHero.gameObject
                     , 1, false
@@ -563,7 +561,7 @@ public class BattlenetController: MonoBehaviour
         foreach (int tid in start_battle_packet.opponent_tid.Iter())
         {
             ProfileLoading.Begin();
-            string path = SolrotroFactory.Instance.GetUnitPath(tid);
+            string path = SoulzFactory.Instance.GetUnitPath(tid);
             AssetBundleType abType = AssetBundleType.CharacterHero;
 
             if (AssetBundleManager.Instance.IsCachedAsset<GameObject>(abType, path) == false)
@@ -575,11 +573,11 @@ public class BattlenetController: MonoBehaviour
                 );
             }
 
-            PawnHero troopHero = SolrotroFactory.Instance.CreatePawnHeroReal(tid, false, path);
+            PawnHero troopHero = SoulzFactory.Instance.CreatePawnHeroReal(tid, false, path);
             yield return Util.StartSafeCoroutine
             (
                 this,
-                SolrotroPoolManager.Instance.coSetObject
+                SoulzPoolManager.Instance.coSetObject
                 (
                     path, troopHero.gameObject
                     , 1, false
@@ -596,7 +594,7 @@ public class BattlenetController: MonoBehaviour
         // ready.
         if (m_endBattleTemp != null && !string.IsNullOrEmpty(m_endBattleTemp.json))
         {
-            BattleNet.PacketEndBattle endBattle = Net.SolrotroJson.FromJson<BattleNet.PacketEndBattle>(m_endBattleTemp.json);
+            BattleNet.PacketEndBattle endBattle = SoulzJson.FromJson<BattleNet.PacketEndBattle>(m_endBattleTemp.json);
             Util.StartSafeCoroutine(this, BattleNetPacketManager.Instance.coEndBattle(endBattle));
             m_endBattleTemp = null;
         }
@@ -637,14 +635,14 @@ public class BattlenetController: MonoBehaviour
 
         // loading complete (send Battle_Ready_Req to server).
         
-        SolrotroMain.Instance.ChangeScene_Complete(SceneName.battleNet);
+        SoulzMain.Instance.ChangeScene_Complete(SceneName.battleNet);
         UISceneLoadingPanel.HideUIHelper();
         SoundManager.Instance.PlayBGM(mapFactor.MapBGM_Folder, mapFactor.MapBGM);
 
         SetVisibleOpposite(false, false);
         UIManager.Instance.SetBlurTextureBattle();
 
-        yield return Util.StartSafeCoroutine(this, SolrotroMain.Instance.coUnloadUnusedAssets("BattlenetController end"));
+        yield return Util.StartSafeCoroutine(this, SoulzMain.Instance.coUnloadUnusedAssets("BattlenetController end"));
     }
 
     public void InitAIOrders(int _challengeTid)
@@ -927,11 +925,11 @@ public class BattlenetController: MonoBehaviour
                     }
                     else
                     {
-                        // The load runs on SolrotroMain, and CreateUI is called from its completion
+                        // The load runs on SoulzMain, and CreateUI is called from its completion
                         // callback.
                         yield return Util.StartSafeCoroutine
                         (
-                            SolrotroMain.Instance, AssetBundleManager.Instance.coLoadAsync<GameObject>(
+                            SoulzMain.Instance, AssetBundleManager.Instance.coLoadAsync<GameObject>(
                                 AssetBundleType.ui, uiType.ToString()
                                 , (float __progress) => { UIManager.Instance.UpdateProgress(i, create_ui_list.Count, __progress); }
                                 , (UnityEngine.Object __loded_asset) => {
@@ -1131,9 +1129,9 @@ public class BattlenetController: MonoBehaviour
         {
             m_opponentUser.StopAllCoroutines();
         }
-        if (SolrotroFactory.Instance != null)
+        if (SoulzFactory.Instance != null)
         {
-            SolrotroFactory.Instance.StopAllCoroutines();
+            SoulzFactory.Instance.StopAllCoroutines();
         }
 
         // board destroy & deactive, scene base object
@@ -1203,7 +1201,7 @@ public class BattlenetController: MonoBehaviour
 
         ShutDownBattlenet(false);
         BattleNet.Instance.Disconnect();
-        SolrotroMain.Instance.ChangeScene(SceneName.lobby);
+        SoulzMain.Instance.ChangeScene(SceneName.lobby);
     }
 #endregion
 
@@ -1224,7 +1222,7 @@ public class BattlenetController: MonoBehaviour
     public void PlayCameraAniWith(int tid, string _aniName, Vector3 offset, int team, bool opponentPlay)
     {
         // Low graphics skip camera directions entirely, so input is never blocked for them.
-        if (SolrotroMain.s_graphic == SolrotroMain.eGraphicOption.Low)
+        if (SoulzMain.s_graphic == eGraphicOption.Low)
             return;
 
         if (!TBL.Container<TBL.FXTable.CameraDirectionManager, TBL.FXTable.CameraDirection, int>.map.ContainsKey(tid))
@@ -1263,7 +1261,7 @@ public class BattlenetController: MonoBehaviour
             m_isPlayingCameraAni = true;
             BattleNet.Instance.ActiveSendQueueArrow(false);
 
-            SolrotroUnityExtention.WaitCoroutine
+            SoulzUnityExtention.WaitCoroutine
             (
                 this
                 , duration
@@ -1286,7 +1284,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
         return false;
     }
 
-    Ray ray = SolrotroMain.Instance.GetWorldCamera().ScreenPointToRay(screen_point);
+    Ray ray = SoulzMain.Instance.GetWorldCamera().ScreenPointToRay(screen_point);
     var result = m_bottomCollider.Raycast(ray, out hit_info, float.MaxValue);
     return result;
 }
@@ -1337,7 +1335,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
         EscapeProcess(true);
     }
 
-    public void EscapeProcess(bool esckey)
+    public void EscapeProcess(bool esckey = false)
     {
         if (UIManager.Instance.IsActiveUI(typeof(UIBattleCardSelectNew)) == true)
             return;
@@ -1366,7 +1364,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
         // On a first-time challenge intro, escape skips the intro instead of asking to quit.
         if (TutorialManager.Instance.IsPlayFirstChallengeTid(challengeId) && 
             tblChall != null && tblChall.ModeTypeToEnum() == eSingleModeType.Challenge &&
-            SolrotroData.mainData.t_user.single_tutorial_tid < challengeId)
+            SoulzData.mainData.t_user.single_tutorial_tid < challengeId)
             isFirstChallenge = true;
 
         if (isFirstChallenge == true)
@@ -1627,7 +1625,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
         {
             if (Input.GetKeyDown(KeyCode.F9))
             {
-                if (SolrotroMain.GetActiveScene() == SceneName.battleNet)
+                if (SoulzMain.GetActiveScene() == SceneName.battleNet)
                     BattleNet.Instance.SendReconnectReq();
             }
 
@@ -1643,10 +1641,10 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
                 UIManager.Instance.GetUI_N<UIBattleHudNew>().AddGainGold(0,2,1);
         }
 
-        if (SolrotroMain.IsChangingScene())
+        if (SoulzMain.IsChangingScene())
             return;
 
-        if (SolrotroMain.GetActiveScene() != SceneName.battleNet)
+        if (SoulzMain.GetActiveScene() != SceneName.battleNet)
             return;
 
         if (m_myUser == null)
@@ -1912,7 +1910,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
             if (moveEnableList.Contains(base_tile))
                 moveEnableList.Remove(base_tile);
 
-            moveEnableList = moveEnableList.FindAll(x => x.HasBuff(EmbattEnums.eBuffTid.Trap) == false);
+            moveEnableList = moveEnableList.FindAll(x => x.HasBuff(eBuffTid.Trap) == false);
             if (moveEnableList.Count > 0)
             {
                 // Move rules are tried in table order. The first rule that leaves any tile wins,
@@ -2041,7 +2039,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
         if (moveEnableList.Contains(base_tile))
             moveEnableList.Remove(base_tile);
 
-        moveEnableList = moveEnableList.FindAll(x => x.HasBuff(EmbattEnums.eBuffTid.Trap) == false);
+        moveEnableList = moveEnableList.FindAll(x => x.HasBuff(eBuffTid.Trap) == false);
         if (moveEnableList.Count > 0)
         {
             for (int i = 0; i < table.Type1.Count; ++i)
@@ -3176,7 +3174,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
                 // without one.
                 bool skipMove = (isBase2Unit == true && pawn.GetTile() == base_tile && isActiveUnit == false);
 
-                if (skipMove == false && pawn.CollectMoveEnableTiles().FindAll(x => x != base_tile && x.HasBuff(EmbattEnums.eBuffTid.Trap) == false).Count > 0)
+                if (skipMove == false && pawn.CollectMoveEnableTiles().FindAll(x => x != base_tile && x.HasBuff(eBuffTid.Trap) == false).Count > 0)
                 {
                     if (enemyBase.GetPawn() == null && pawn.IsMoveTile(enemyBase) == true)
                     {
@@ -3461,7 +3459,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
                     var pawn = x.GetPawn();
                     return pawn != null && pawn.Data.buffs.Exists(y =>
                     {
-                        return GameUtil.IsBuff((EmbattEnums.eBuffType)TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(y.buff_tid).BuffType);
+                        return GameUtil.IsBuff((eBuffType)TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(y.buff_tid).BuffType);
                     });
                 });
             }
@@ -3472,7 +3470,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
                     var pawn = x.GetPawn();
                     return pawn != null && pawn.Data.buffs.Exists(y =>
                     {
-                        return GameUtil.IsDebuff((EmbattEnums.eBuffType)TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(y.buff_tid).BuffType);
+                        return GameUtil.IsDebuff((eBuffType)TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(y.buff_tid).BuffType);
                     });
                 });
             }
@@ -3780,7 +3778,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
         }
         else if (command == eTutorialTouchCommand.tile)
         {
-            TILE_POS tile_command = Net.SolrotroJson.FromJson<TILE_POS>(_tbl.TouchCommand_Value_0);
+            TILE_POS tile_command = SoulzJson.FromJson<TILE_POS>(_tbl.TouchCommand_Value_0);
 
             RaycastHit hit = default(RaycastHit);
             var pickTile = m_boardManager.PickTile(Util.GetPointPosition(), out hit);
@@ -3843,7 +3841,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
 
                         if (is_select_pawn == false)
                         {
-                            var beginTile = Net.SolrotroJson.FromJson<TILE_POS>(_tbl.Arrow_UI_Begin_Value);
+                            var beginTile = SoulzJson.FromJson<TILE_POS>(_tbl.Arrow_UI_Begin_Value);
                             var pawn = m_boardManager.FindPawn(beginTile.x, beginTile.z);
                             var selectPawn = this.m_selectedPawn;
                             if (pawn != null)
@@ -4116,7 +4114,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
 
         if (m_selectedCard != null)
         {
-            Camera uiCam = SolrotroMain.Instance.GetUICamera();
+            Camera uiCam = SoulzMain.Instance.GetUICamera();
             Vector3 targetPos = Vector3.zero;
             if (m_Hud_N.m_handCardInfo != null)
             {
@@ -4221,7 +4219,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
             }
             else
             {
-                Ray ray = SolrotroMain.Instance.GetWorldCamera().ScreenPointToRay(_point);
+                Ray ray = SoulzMain.Instance.GetWorldCamera().ScreenPointToRay(_point);
                 // Off the tiles, the arrow follows the bottom collider and is shown as forbidden.
                 m_bottomCollider.Raycast(ray, out hit, float.MaxValue);
 
@@ -4263,7 +4261,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
     {
         SelectPickCard(_card);
 
-        Camera uiCam = SolrotroMain.Instance.GetUICamera();
+        Camera uiCam = SoulzMain.Instance.GetUICamera();
 
         ArrowManager.Instance.HidePawnArrow();
 
@@ -4762,7 +4760,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
 
         // Zoom-in and zoom-out are scheduled independently, each from this call. ZoomOUTDelay is
         // therefore measured from the card use, not from the zoom-in.
-        SolrotroUnityExtention.WaitCoroutine
+        SoulzUnityExtention.WaitCoroutine
         (
             this
             , table.ZoomINDelay
@@ -4778,7 +4776,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
             }
         );
 
-        SolrotroUnityExtention.WaitCoroutine
+        SoulzUnityExtention.WaitCoroutine
         (
             this
             , table.ZoomOUTDelay
@@ -4985,7 +4983,7 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
         Util.DestoryGameObject(m_Card3D_Animator);
         m_Card3D_Animator = null;
 
-        SolrotroPoolManager.ClearAll();
+        SoulzPoolManager.ClearAll();
     }
 
 	public static void OnTutorialAction(TBL.TutorialTable.Tutorial _tbl, int _curr_clip_index, bool _is_tut_end)

@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TBL.DataTable;
-using Net;
+using static Net;
 using TBL;
-using BattleNet;
+using static BattleNet;
 
 public class BoardManager : MonoBehaviour
 {
@@ -492,7 +492,7 @@ public class BoardManager : MonoBehaviour
         _Rider = null;
         _Spear = null;
         List<Pawn> myPawns = Collect_MySoloPawn(_isHero);
-        System.Comparison<Pawn> sortMethod = _isHero ? GameUtil.BestPawnSort_Hero : GameUtil.BestPawnSort_Unit;
+        System.Comparison<Pawn> sortMethod = _isHero ? (System.Comparison<Pawn>)GameUtil.BestPawnSort_Hero : GameUtil.BestPawnSort_Unit;
         if ( myPawns.Count > 0)
         {
             List<Pawn> archer = myPawns.FindAll(x=>x.m_jobClass == eJobClass.Archer);
@@ -1123,7 +1123,7 @@ public class BoardManager : MonoBehaviour
     /// The pawn leaves the list before its death animation plays, so board queries and aura updates
     /// stop seeing it at once. Selection mode is refreshed even when the pawn is null.
     /// </summary>
-    public void DeadPawn(Pawn _pawn, bool _playAni)
+    public void DeadPawn(Pawn _pawn, bool _playAni = false)
     {
         if (_pawn != null)
         {

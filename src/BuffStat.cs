@@ -2,10 +2,6 @@ using UnityEngine;
 using TBL;
 using TBL.DataTable;
 using System;
-using AI;
-using Client;
-using PACKET;
-using VacuumShaders.MeshMaterializer;
 using System.Security.Cryptography;
 
 [Serializable]
@@ -41,14 +37,14 @@ public class BuffStat
 
     public static BuffStat Create(int _tid, int _grade)
     {
-        return Create(BuffManager.GetData(_tid), _grade);
+        return Create(TBL.DataTable.BuffManager.GetData(_tid), _grade);
     }
 
     /// <summary>
     /// Copies flags as they are; with a grade above zero only the stat named by AbilityType takes
     /// the grade-scaled value, the rest keep their flat table values.
     /// </summary>
-    public static BuffStat Create(Buff _tbl, int _grade)
+    public static BuffStat Create(TBL.DataTable.Buff _tbl, int _grade)
     {
         BuffStat buff = new BuffStat();
 

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using TBL;
 using TBL.DataTable;
+using eItemSectionType = eSectionType;
 
 /// <summary>
 /// Extension helpers over table rows; they turn raw int columns into enums, tile positions, prices
@@ -420,7 +421,7 @@ public static class DataTableExtention
 	/// <summary>
 	/// Grades outside 1 to 10 return 0, whereas LevelToGradeValue clamps them.
 	/// </summary>
-	public static int GetGradeValue(this Buff thisObj, int _grade)
+	public static int GetGradeValue(this TBL.DataTable.Buff thisObj, int _grade)
 	{
 		switch( _grade )
 		{

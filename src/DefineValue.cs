@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Net;
+using static Net;
 using System.Linq;
 using System;
 
@@ -448,6 +448,38 @@ public class DefineValue : MonoBehaviour
 		public const int ARENA_CARD_GID = 1;
 		public const int ARENA_CANDIDATE_CARD_GID = 2;
 		public const int CLAN_CARD_GID = 10;
+
+		public const int FOREVER_ALONE_QUEST_TID = -1;	// id not known; -1 matches no quest
+
+		// currency item tids
+		public static class eSpecialItem
+		{
+				public const int SoulGold = 4001;
+				public const int SoulStone = 4002;
+				public const int SoulTime = 4003;
+				public const int SoulMedal = 4004;
+				public const int SoulEXP = 4006;
+		}
+
+		// SkillAndItem.SectionType values
+		public static class ItemType
+		{
+				public const int EmotionTicket = 0;	// value not known
+				public const int Character = (int)eSectionType.HERO;
+		}
+
+		// CashShop ListingType values, in the order of SoulzFactory.Create_UICell_CashItemGrid
+		public static class CashItemType
+		{
+				public const int Stone = 1;
+				public const int Gold = 2;
+				public const int Special = 3;
+				public const int Gacha = 4;
+				public const int Gacha10 = 5;
+				public const int Package = 6;
+				public const int SpecialPackage = 7;
+				public const int PeriodlPackage = 8;	// ListingType 8 is the 14-day pack
+		}
 
 		public enum HotTime
 		{

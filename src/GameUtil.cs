@@ -1,4 +1,5 @@
 using UnityEngine;
+using Log = NLib.Log;
 using System;
 using System.Text;
 using System.IO;
@@ -10,6 +11,7 @@ using TBL;
 using TBL.DataTable;
 using TBL.LanguageTable;
 using TBL.ClientTable;
+using Action = System.Action;
 
 /// <summary>
 /// Stat, price, eligibility, popup, censoring and sort helpers; nearly every lookup reads the
@@ -1226,7 +1228,7 @@ public static class GameUtil
         outBuffDesc = string.Empty;
         outBuffIcon = string.Empty;
 
-        TBL.DataTable.Buff tblBuff = BuffManager.GetData(buffTid);
+        TBL.DataTable.Buff tblBuff = TBL.DataTable.BuffManager.GetData(buffTid);
         if (tblBuff == null)
             return;
 

@@ -19,6 +19,7 @@ using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using TBL;
+using ChallengeTable = TBL.ChallengeTable;
 
 
 

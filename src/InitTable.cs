@@ -1,7 +1,9 @@
 using System;
+using Debuger = NLib.Log;
 using System.IO;
 using UnityEngine;
 using TBL;
+using LanguageTable = TBL.LanguageTable;
 
 /// <summary>
 /// Static loader for the script tables; loading happens once per process unless TableReload forces
@@ -63,9 +65,9 @@ public class InitTable
 
 		// The three text checker lists are built from the TextChecker table first, then the source
 		// managers are cleared; keep this order or the lists come out empty.
-		TBL.TableUtil.GetTextCheckerNames();
-		TBL.TableUtil.GetTextCheckerChat_send();
-		TBL.TableUtil.GetTextCheckerChat_Get();
+		TableUtil.GetTextCheckerNames();
+		TableUtil.GetTextCheckerChat_send();
+		TableUtil.GetTextCheckerChat_Get();
 		TBL.TextChecker.NamesManager.Instance.Clear();
 		TBL.TextChecker.Chat_sendManager.Instance.Clear();
 		TBL.TextChecker.Chat_GetManager.Instance.Clear();

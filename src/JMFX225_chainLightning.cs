@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 
 /// <summary>
 /// Requires children named lightning_1..N and shock_1..N, with N at least MAX_NUM.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using ws;
 
 /// <summary>
 /// Build parameters from the build server; Parse must run before any getter that reads the JSON

@@ -11,7 +11,7 @@ public class LobbyArrowInfo
     Text m_arrowCount;
     GameObject m_lockedIcon;
 
-    public static LobbyArrowInfo Create(eLobbyArrowID _arrow_id, GameObject _arrow_root, Text _arrow_count, GameObject _locked_icon)
+    public static LobbyArrowInfo Create(eLobbyArrowID _arrow_id, GameObject _arrow_root, Text _arrow_count = null, GameObject _locked_icon = null)
     {
         LobbyArrowInfo newItem = new LobbyArrowInfo();
 

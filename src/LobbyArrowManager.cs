@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using hive;
 
-using Net;
+using static Net;
 
 using UnityEngine;
 
@@ -140,7 +140,7 @@ public class LobbyArrowManager : MonoBehaviour {
     HideArrowAll();
 
     // 메인 퀘스트
-    QuestData curr_quest = SoulzData.GetMainQuest(_type: 1);               // 메인으로 구분하지만 단련
+    QuestData curr_quest = SoulzData.GetMainQuest(index: 1);               // 메인으로 구분하지만 단련
     bool curr_quest_can_recv = (UIQuestGrid.isComplete(curr_quest) == COMPLETE);
     if (curr_quest != null) {
       // The tid check makes a completable quest notify only once; the same quest staying complete
@@ -158,7 +158,7 @@ public class LobbyArrowManager : MonoBehaviour {
     {
       // 현재 가능한 가이드 미션 보상
       HashSet<int> currentGuideClaimTidList = new HashSet<int>();
-      var guideQuestList = TBL.Container<TBL.DataTable.QuestManager, TBL.DataTable.Quest, int>.list.FindAll((it) => { return it.QuestType == (int) QUEST_TYPE.GUID; });
+      var guideQuestList = TBL.Container<TBL.DataTable.QuestManager, TBL.DataTable.Quest, int>.list.FindAll((it) => { return it.QuestType == (int) eQuestType.Guide; });
       guideQuestList.ForEach((it) => {
         int unused = 0;
         UICell_GuideMission.eState state = UICell_GuideMission.GuideQuestState(it, out unused);

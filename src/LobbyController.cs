@@ -1,4 +1,6 @@
 using UnityEngine;
+using LOG = NLib.Log;
+using CLog = NLib.Log;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using TBL;
 using UnityEngine;
+using StringTable = TBL.StringTable;
 
 /// <summary>
 /// Lobby dragon whose landing and touch animations depend on the camera zone it was last given.

@@ -22,6 +22,7 @@ public class Mission
         OpenAndCleared = 0,
         Open,
         Close,
+        Clear = OpenAndCleared,
     }
     public eState state;
     public bool activeTutorialMark; //튜토리얼 대상 여부

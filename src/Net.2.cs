@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using TBL;
 using System.Collections.Generic;
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 using Newtonsoft.Json;
 using System.Text;
 using hive;
@@ -128,7 +128,7 @@ public partial class Net : MonoBehaviour
 	/// Quests absent from local data end at once with the callback, so callers always get a
 	/// callback on that path.
 	/// </summary>
-	public void Update_QuestUpdateType_0(int _quest_id, Action _callback)
+	public void Update_QuestUpdateType_0(int _quest_id, Action _callback = null)
 	{
 		var userQuest = default(QuestData);
 		SoulzData.mainData.t_quest.TryGetValue(_quest_id, out userQuest);

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-using GeneratedPacket;
-using Lanvovex;
 
 // 네트워크+Nas.
 public partial class Net

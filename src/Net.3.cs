@@ -12,7 +12,7 @@ using BestHTTP;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 
 
 public partial class Net : MonoBehaviour

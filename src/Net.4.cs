@@ -593,7 +593,7 @@ public partial class Net : MonoBehaviour
     /// The slot enum is zero-based and the server slot is one-based, e.g. the first slot enum value
     /// 0 is sent as skill_index 1.
     /// </summary>
-    public void ReqChangeSkill(ulong _card_uid, eHeroSlotIndex _hero_slot_index, int _change_skill_tid, bool _use_medal, Action _callback) {
+    public void ReqChangeSkill(ulong _card_uid, eHeroSlotIndex _hero_slot_index, int _change_skill_tid, bool _use_medal, Action _callback = null) {
         var skill_slot_number = (int)_hero_slot_index + 1;
         ReqChangeSkill(_card_uid, skill_slot_number, _change_skill_tid, _use_medal, _callback);
     }

@@ -191,6 +191,11 @@ public partial class Net : MonoBehaviour
             user_uid = Net.user_uid;
             login_hash = Net.login_hash;
         }
+
+        public string ToJson()
+        {
+            return SoulzJson.ToJson(this);
+        }
     }
 
     /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using BestHTTP;
 using Newtonsoft.Json;
 using hive;
-using VacuumShaders.MeshMaterializer;
 
 public partial class Net : MonoBehaviour {
 	public Net
@@ -575,7 +574,7 @@ public partial class Net : MonoBehaviour {
 		));
 	}
 
-	public void UpdateDeck(ulong _deck_uid, string _name, string _deck_cards, Action<bool> callback) {
+	public void UpdateDeck(ulong _deck_uid, string _name, string _deck_cards, Action<bool> callback = null) {
 		AddDeckReq req = new AddDeckReq();
 		req.deck_uid	= _deck_uid;
 		req.name		= _name;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using SoulzDefine;
 
 public partial class Net : MonoBehaviour
 {
@@ -368,7 +367,7 @@ public partial class Net : MonoBehaviour
             _callback?.Invoke();
         }));
     }
-    public void ClanCancelPreMember(System.Action _callback)
+    public void ClanCancelPreMember(System.Action _callback = null)
     {
         ReqBase _req = new ReqBase();
 
@@ -512,7 +511,7 @@ public partial class Net : MonoBehaviour
             _callback?.Invoke();
         }));
     }
-    public void ClanKick(uint _target_uid, string _nick, System.Action _callback)
+    public void ClanKick(uint _target_uid, string _nick, System.Action _callback = null)
     {
         ClanKickReq _req = new ClanKickReq();
         _req.target_uid = _target_uid;
@@ -534,7 +533,7 @@ public partial class Net : MonoBehaviour
             _callback?.Invoke();
         }));
     }
-    public void ClanChangeRole(uint _target_uid, bool _is_role_up, System.Action<List<ChangeRoleData>> _callback)
+    public void ClanChangeRole(uint _target_uid, bool _is_role_up, System.Action<List<ChangeRoleData>> _callback = null)
     {
         ChangeRoleReq _req = new ChangeRoleReq();
         _req.target_uid = _target_uid;
@@ -794,7 +793,7 @@ public partial class Net : MonoBehaviour
         }));
     }
 
-    public void CancelFreeBattle(ulong friend_uid, System.Action<bool> callback)
+    public void CancelFreeBattle(ulong friend_uid, System.Action<bool> callback = null)
     {
         // Outside lobby or battleNet the callback is never invoked, so callers should not wait on
         // it.
@@ -883,6 +882,7 @@ public partial class Net : MonoBehaviour
             }
         }));
     }
+    System.Action<bool> atk;
     public void BattleRewardsReq(Action callback)
     {
         ReqBase _req = new ReqBase();

@@ -27,6 +27,12 @@ public partial class Net : MonoBehaviour
 		public const string Apple = "apple";
 	}
 
+	public static class ErrorCode
+	{
+		public const int NONE = 0;
+		public const int SHOP_RESET_DATE_ERROR = 1;	// value not known
+	}
+
 	public enum FriendRelationship
 	{
 		NONE = -2,

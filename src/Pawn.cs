@@ -1,15 +1,16 @@
-using AnimationOrTween;
-using BattleNet;
+using static BattleNet;
 using Edelweiss.Coroutine;
-using Net;
+using static Net;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TableUtil;
+using static TableUtil;
 using TBL;
 using TBL.DataTable;
 using UnityEngine;
+using SkillManager = TBL.FXTable.SkillManager;
+using Action = System.Action;
 
 public class Pawn : MonoBehaviour
 {
@@ -261,7 +262,7 @@ public class Pawn : MonoBehaviour
         {
             return null;
         }
-        var buffTbl = TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(skillTbl.Buff_ID);
+        var buffTbl = TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(skillTbl.Buff_ID);
         if (buffTbl == null)
         {
             return null;
@@ -370,7 +371,7 @@ public class Pawn : MonoBehaviour
     public int GetBuffTid_DoNotMove()
     {
         //입결
-        var findBuff = m_CardData.buffs.Find(x => TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).DoNotMove > 0);
+        var findBuff = m_CardData.buffs.Find(x => TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).DoNotMove > 0);
         if (findBuff != null)
         {
             return findBuff.buff_tid;
@@ -397,7 +398,7 @@ public class Pawn : MonoBehaviour
     public int GetBuffTid_DoNotAttack()
     {
         //입결
-        var findBuff = m_CardData.buffs.Find(x => TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).DoNotAttack > 0);
+        var findBuff = m_CardData.buffs.Find(x => TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).DoNotAttack > 0);
         if (findBuff != null)
         {
             return findBuff.buff_tid;
@@ -1917,7 +1918,7 @@ public class Pawn : MonoBehaviour
         // the change from inactive to active.
         bool bPreActiveSameClass = IsClassActive();
 
-        var buffTbl = Container<BuffManager, TBL.DataTable.Buff, int>.GetData(_buff.buff_tid);
+        var buffTbl = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(_buff.buff_tid);
         float duration = 0f;
         // The target animation plays only the first time this buff tid lands. Stacking the same
         // tid does not play it again.
@@ -2010,7 +2011,7 @@ public class Pawn : MonoBehaviour
                     m_buffEffects.Remove(buff.buff_uid);
                 }
             }
-            var buffTbl = TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
+            var buffTbl = TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
             if (IsDoNotUnitBuff() && buffTbl.BuffType == (int)eBuffType.eBUFT_UNITBUFF)
             {
                 continue;
@@ -2034,7 +2035,7 @@ public class Pawn : MonoBehaviour
                 var buffData = m_CardData.buffs.Find(x => x.buff_uid == buffEffect);
                 if (buffData != null)
                 {
-                    var buffTbl = TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(buffData.buff_tid);
+                    var buffTbl = TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buffData.buff_tid);
                     if (buffTbl.BuffType == (int)eBuffType.eBUFT_UNITBUFF)
                     {
                         removeKeys.Add(buffEffect);
@@ -2118,7 +2119,7 @@ public class Pawn : MonoBehaviour
     {
         if (IsDoNotUnitBuff())
         {
-            var buffTbl = TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData((int)_buffTid);
+            var buffTbl = TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData((int)_buffTid);
             if (buffTbl == null || buffTbl.BuffType == (int)eBuffType.eBUFT_UNITBUFF)
             {
                 return false;
@@ -2134,7 +2135,7 @@ public class Pawn : MonoBehaviour
 
     public bool HasBuff(int _buffTid)
     {
-        var buffTbl = TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(_buffTid);
+        var buffTbl = TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(_buffTid);
         if (buffTbl == null)
         {
             return false;
@@ -2164,12 +2165,12 @@ public class Pawn : MonoBehaviour
         {
             return false;
         }
-        return m_CardData.buffs.Exists(x => GameUtil.IsBuff((eBuffType)TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).BuffType));
+        return m_CardData.buffs.Exists(x => GameUtil.IsBuff((eBuffType)TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).BuffType));
     }
 
     public bool HasAnyDeBuff()
     {
-        return m_CardData.buffs.Exists(x => GameUtil.IsDebuff((eBuffType)TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).BuffType));
+        return m_CardData.buffs.Exists(x => GameUtil.IsDebuff((eBuffType)TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(x.buff_tid).BuffType));
     }
 
     /// <summary>
@@ -2192,11 +2193,11 @@ public class Pawn : MonoBehaviour
             var removeEffectTid = 0;
             if (_isSkill)
             {
-                removeEffectTid = Container<BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid).EffectRemoveID;
+                removeEffectTid = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid).EffectRemoveID;
             }
             else
             {
-                removeEffectTid = Container<BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid).EffectDeactivateID;
+                removeEffectTid = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid).EffectDeactivateID;
             }
             if (removeEffectTid > 0)
             {
@@ -2224,7 +2225,7 @@ public class Pawn : MonoBehaviour
         var findBuff = this.FindBuff(_buffUid);
         if (findBuff != null)
         {
-            var buffTbl = Container<BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid);
+            var buffTbl = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid);
             this.FireEffect(buffTbl.EffectActivateID);
             return buffTbl.DelayAfterEffectActivate;
         }
@@ -2248,7 +2249,7 @@ public class Pawn : MonoBehaviour
             if (buffStat.DoNotUnitBuff > 0)
             {
                 m_buffStat.AddValue(buffStat);
-                TBL.DataTable.Buff t_card = TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
+                TBL.DataTable.Buff t_card = TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
                 if (t_card.ScaleByBuff > 0f)
                 {
                     fScaleByBuff = Mathf.Max(fScaleByBuff, t_card.ScaleByBuff);
@@ -2263,12 +2264,12 @@ public class Pawn : MonoBehaviour
             {
                 continue;
             }
-            if (IsDoNotUnitBuff() && TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid).BuffType == (int)eBuffType.eBUFT_UNITBUFF)
+            if (IsDoNotUnitBuff() && TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid).BuffType == (int)eBuffType.eBUFT_UNITBUFF)
             {
                 continue;
             }
             m_buffStat.AddValue(buffStat);
-            TBL.DataTable.Buff t_card = TBL.Container<BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
+            TBL.DataTable.Buff t_card = TBL.Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
             if (t_card.ScaleByBuff > 0f)
             {
                 fScaleByBuff = Mathf.Max(fScaleByBuff, t_card.ScaleByBuff);
@@ -2378,7 +2379,7 @@ public class Pawn : MonoBehaviour
         int retTID = -1;
         foreach (BattleNet.Buff buff in Data.buffs)
         {
-            TBL.DataTable.Buff tbl = Container<BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
+            TBL.DataTable.Buff tbl = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
             if (tbl == null)
             {
                 continue;

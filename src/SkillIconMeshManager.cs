@@ -4,7 +4,7 @@ using UnityEngine;
 
 using Object = UnityEngine.Object;
 using TBL;
-using Net;
+using static Net;
 
 /// <summary>
 /// Looks up skill icon meshes by child name and remembers them, so each name is searched in the

@@ -1,4 +1,5 @@
 using System;
+using ZalranexDebug = NLib.Log;
 using System.Collections.Generic;
 using UnityEngine;
 using TBL;

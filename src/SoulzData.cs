@@ -1,5 +1,4 @@
-using Net;
-using SimpleJSON;
+using static Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -457,7 +456,12 @@ public static class SoulzData
         }
     }
 
-    public static string GetMailIconPath(int item_id, int fix_item_id)
+    public static class MailReceiveType
+    {
+        public const int MailIconType = 0;    // value not known; 0 keeps the item's own icon
+    }
+
+    public static string GetMailIconPath(int item_id, int fix_item_id = 0)
     {
         // A positive fix_item_id takes priority over the skill or item category icons.
         if (fix_item_id > 0)
@@ -2475,7 +2479,7 @@ public static class SoulzData
         changed.base_id = _clanCard.base_id;
         changed.uid = myClanCardData.uid;
 
-        ClanCardGradeTable cardGrade = TableUtil.ClanCardExp2Table(_clanCard.exp);
+        TBL.ClanTable.ClanCardExp cardGrade = TableUtil.ClanCardExp2Table(_clanCard.exp);
 
         // Tier is the exp-derived grade ID, capped at CurrentMaxTier.
         int grade = Mathf.Min(cardGrade.ID, TableUtil.InitData.CurrentMaxTier);

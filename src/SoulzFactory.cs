@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using TBL;
-using Net;
+using static Net;
 using WhiteCat;
 
 public class SoulzFactory : MonoBehaviour

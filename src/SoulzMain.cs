@@ -11,6 +11,8 @@ using TBL;
 using TBL.DataTable;
 using TBL.ClientTable;
 using hive;
+using eHiveServerType = eHiveServerName;
+using Action = System.Action;
 
 #if UNITY_EDITOR
 using UnityEditor;
@@ -51,7 +53,7 @@ public class SoulzMain : MonoBehaviour
 	public BattlenetController		m_battlenet_controller	= null;
 	public bool						m_LobbyInited = false;
 	public eLobbyStartOption		m_LobbyStartOption = eLobbyStartOption.none;
-	public CameraZone				m_LobbyLastCameraZone = null;
+	public CameraZone?				m_LobbyLastCameraZone = null;
 	public Net.GetAliveAck			lobbyStartDeckPanelInfo	= null;
 	[SerializeField]
 	private static SceneName		s_SceneCurrent	= SceneName.none;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using EnhancedUI.EnhancedScroller;
-using SoulzTable;
 
 //Refer to https://assetstore.unity.com/packages/tools/gui/enhanced-scroller-12096
 
@@ -116,7 +115,7 @@ public class SoulzScrollerBase : MonoBehaviour, IEnhancedScrollerDelegate
         RefreshActiveCellViews();
     }
 
-    public void JumpToCenterIndex(int _dataIndex, float _time)
+    public void JumpToCenterIndex(int _dataIndex, float _time = 0f)
     {
         // Shifts back by half a page so the target lands mid-view, e.g. index 10 with 5 per page
         // starts the jump at 8.

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using EnhancedUI.EnhancedScroller;
-using SoulzTable;
 
 [RequireComponent(typeof(EnhancedScroller))]
 public class SoulzScrollerController : SoulzScrollerBase

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using EnhancedUI.EnhancedScroller;
-using SoulzTable;
 
 [RequireComponent(typeof(EnhancedScroller))]
 public class SoulzScrollerController_Multi : SoulzScrollerBase

@@ -101,6 +101,10 @@ public static class SoulzUnityExtention
 
         return child_comp;
     }
+    public static T FindChild<T>(this GameObject thisGameObject, string child_path) where T : Component
+    {
+        return thisGameObject.transform.FindChild<T>(child_path);
+    }
     #endregion
 
     #region // Flag

@@ -13,7 +13,17 @@ using TBL.ClanTable;
 using TBL.ServerStringTable;
 using TBL.DataTable;
 using TBL.TextChecker;
-using Net;
+using static Net;
+using CLAN_ROLE = eClanRole;
+using Card = TBL.DataTable.Card;
+using CardManager = TBL.DataTable.CardManager;
+using Unions = TBL.DataTable.Unions;
+using UnionsManager = TBL.DataTable.UnionsManager;
+using UserGrade = TBL.DataTable.UserGrade;
+using UserGradeManager = TBL.DataTable.UserGradeManager;
+using Quest = TBL.StringTable.Quest;
+using QuestManager = TBL.StringTable.QuestManager;
+using Define = TBL.ClientTable.Define;
 
 public static class TableUtil
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BattleNet;
+using static BattleNet;
 using TBL;
 using TBL.DataTable;
 
@@ -267,7 +267,7 @@ public class Tile_N : MonoBehaviour
     public void AddBuffReal(TileBuff _tileBuff, bool _cast)
     {
         // A buff with no table row is dropped entirely and never enters m_tileBuffs.
-        Buff tblBuff = Container<BuffManager, Buff, int>.GetData(_tileBuff.buff_tid);
+        TBL.DataTable.Buff tblBuff = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(_tileBuff.buff_tid);
         if (tblBuff == null)
         {
             return;
@@ -373,9 +373,9 @@ public class Tile_N : MonoBehaviour
             // A skill-driven removal plays EffectRemoveID; any other removal, including
             // replacement and ClearTile, plays EffectDeactivateID.
             if (_isSkill)
-                effectID = Container<BuffManager, Buff, int>.GetData(findBuff.buff_tid).EffectRemoveID;
+                effectID = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid).EffectRemoveID;
             else
-                effectID = Container<BuffManager, Buff, int>.GetData(findBuff.buff_tid).EffectDeactivateID;
+                effectID = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid).EffectDeactivateID;
 
             if (effectID > 0)
             {
@@ -436,7 +436,7 @@ public class Tile_N : MonoBehaviour
             if (eBuffTid.Trap.CompareBuffTid(findBuff.buff_tid) ||
                 eBuffTid.Ignition.CompareBuffTid(findBuff.buff_tid))
             {
-                Buff buff = Container<BuffManager, Buff, int>.GetData(findBuff.buff_tid);
+                TBL.DataTable.Buff buff = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(findBuff.buff_tid);
                 EffectInstance.Instance.FireWorld(buff.EffectActivateID, transform.position, default(Quaternion));
                 return buff.DelayAfterEffectActivate;
             }
@@ -658,7 +658,7 @@ public class Tile_N : MonoBehaviour
         }
         else if (_tblCard.Magic_TargetTileType > 0)
         {
-            var buffData = Container<BuffManager, Buff, int>.GetData(_tblCard.Buff_ID);
+            var buffData = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(_tblCard.Buff_ID);
             // A Once buff cannot be cast onto a tile that already holds that exact buff ID. The
             // match is exact, not by CompareBuffTid.
             if (buffData != null && buffData.RenewType == (int)eBuffRenewType.Once)
@@ -913,7 +913,7 @@ public class Tile_N : MonoBehaviour
         float result = 0.0f;
         foreach (TileBuff buff in m_tileBuffs)
         {
-            Buff tblBuff = Container<BuffManager, Buff, int>.GetData(buff.buff_tid);
+            TBL.DataTable.Buff tblBuff = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
             if (tblBuff == null)
             {
                 continue;
@@ -976,7 +976,7 @@ public class Tile_N : MonoBehaviour
     {
         foreach (TileBuff buff in m_tileBuffs)
         {
-            Buff tblBuff = Container<BuffManager, Buff, int>.GetData(buff.buff_tid);
+            TBL.DataTable.Buff tblBuff = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(buff.buff_tid);
             if (tblBuff == null)
             {
                 continue;

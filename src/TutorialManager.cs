@@ -12,6 +12,7 @@ using TBL.DataTable;
 using TBL.ChallengeTable;
 using TBL.TutorialTable;
 using Edelweiss.Coroutine;
+using Action = System.Action;
 
 /// <summary>
 //<자동 관리되는 튜토리얼 테이블 정보 클래스>

@@ -1,13 +1,9 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using SoulzTable;
-using TBL.StoreTable;
 using TBL.ClientTable;
 using TBL.RewardTable;
-using Soulz_Lib;
 using JetBrains.Annotations;
-using SimpleJSON;
 
 public class UIArenaPanelNew : UIPanelBase
 {

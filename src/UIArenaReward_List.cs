@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SoulzTable;
-using Soulz_Lib;
 using TBL.RewardTable;
 
 public class UIArenaReward_List : MonoBehaviour

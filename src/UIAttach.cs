@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
-using Soulz_Lib;
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 
 public class UIAttach : MonoBehaviour
 {

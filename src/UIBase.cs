@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using System;
-using VacuumShaders.MeshMaterializer;
 
 
 /*
@@ -319,7 +318,7 @@ public class UIBase : MonoBehaviour
 
 
 
-    public virtual void PopUp_SoulCashPanel(eMarketMenu _marketMenu)
+    public virtual void PopUp_SoulCashPanel(eMarketMenu _marketMenu = eMarketMenu.Cash_Default)
     {
         if (LobbyController.IsLockedSoulShop(_marketMenu))
         {
@@ -334,7 +333,7 @@ public class UIBase : MonoBehaviour
         return;
     }
 
-    public void PopUp_HelpPanel(int _help_id)
+    public void PopUp_HelpPanel(int _help_id = 0)
     {
         this.gameObject.SetActive(false);
 

@@ -67,7 +67,7 @@ public class UIBattleBuffFlag : MonoBehaviour
 
 		foreach(BuffData newBuff in _buffTidList.Iter())
         {
-            Buff buff = Container<BuffManager, Buff, int>.GetData(newBuff.buffTid);
+            TBL.DataTable.Buff buff = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(newBuff.buffTid);
 
             if (buff == null)
                 continue;
@@ -109,7 +109,7 @@ public class UIBattleBuffFlag : MonoBehaviour
 
                 int curTableIndex = m_collectBuffList[i].buffTid;
 
-                Buff buff = Container<BuffManager, Buff, int>.GetData(curTableIndex);
+                TBL.DataTable.Buff buff = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(curTableIndex);
 
                 spRenderer.sprite = AssetBundleManager.Instance.GetSprite(AtlasType.Battle_Icon, buff.Icon);
             }

@@ -1,5 +1,5 @@
 using Edelweiss.Coroutine;
-using Net;
+using static Net;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TBL;
+using DataTable = TBL.DataTable;
+using StringTable = TBL.StringTable;
 
 /// <summary>
 /// 전투 손패에서 카드 클릭 시 보이는 카드 미리보기

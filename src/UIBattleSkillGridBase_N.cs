@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using Edelweiss.Coroutine;
-using SoulzTableUtil;
 using TBL;
 using UnityEngine;
 using UnityEngine.UI;
+using ChallengeTable = TBL.ChallengeTable;
+using DataTable = TBL.DataTable;
 
 /// <summary>
 /// Popup that stacks short battle notices (skill, soul item, tactic, foothold, resource, class

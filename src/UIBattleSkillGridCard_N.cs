@@ -1,7 +1,9 @@
-using SoulzTableUtil;
 using TBL;
 using UnityEngine;
 using UnityEngine.UI;
+using DataTable = TBL.DataTable;
+using SkillGuideTable = TBL.SkillGuideTable;
+using StringTable = TBL.StringTable;
 
 /// <summary>
 /// One notice card showing either a hero portrait or a troop class icon, plus the skill or soul

@@ -30,7 +30,7 @@ public class UIBattleSkillGrid_A_New : UIBattleSkillGridBase_N
 		this.is_inited = true;
 	}
 
-	public static void ShowUIHelper(eBattleGridType _type, int _value_1, int _value_2)
+	public static void ShowUIHelper(eBattleGridType _type, int _value_1, int _value_2 = 0)
 	{
 		UIManager.Instance.ShowUI_N<UIBattleSkillGrid_A_New>(new object[]
 		{

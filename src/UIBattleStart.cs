@@ -1,6 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TBL;
+using MatchingTable = TBL.MatchingTable;
+using StringTable = TBL.StringTable;
+using UnionTable = TBL.UnionTable;
 
 public class UIBattleStart : UIPanelBase
 {

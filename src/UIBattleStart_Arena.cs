@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Uses the base intro screen as it is; only the panel type that is opened differs.

@@ -7,7 +7,8 @@ using TBL;
 using TBL.ChallengeTable;
 using TBL.DataTable;
 using TBL.StringTable;
-using L7C04.AutoBattle;
+using Stage = TBL.DataTable.Stage;
+using StageManager = TBL.DataTable.StageManager;
 
 
 /// <summary>

@@ -5,9 +5,6 @@ using TBL;
 using TBL.ChallengeTable;
 using TBL.DataTable;
 using TBL.StringTable;
-using LocalBattleNet;
-using L7C04.AutoBattle;
-using Soulz.EffectHelper;
 
 /// <summary>
 /// Tutorial stage intro panel that shows the stage number and name, then plays its tween.

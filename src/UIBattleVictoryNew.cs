@@ -7,8 +7,7 @@ using UnityEngine.UI;
 using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
-using LocalBattleNet;
-using Soulz.EffectHelper;
+using Action = System.Action;
 
 /// <summary>
 /// UIBattleVictoryNew

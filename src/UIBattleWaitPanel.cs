@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Edelweiss.Coroutine;
-using SoulzTableUtil;
 using TBL;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using DataTable = TBL.DataTable;
 
 /// <summary>
 /// Matchmaking wait screen that cycles random hero illustrations and routes cancel, Escape and app

@@ -5,9 +5,7 @@ using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
 using TBL.MatchingTable;
-using Net;
-using Net.Protocols;
-using SnipeInTheNick;
+using static Net;
 
 /// <summary>
 /// 배틀 화면

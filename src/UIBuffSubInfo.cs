@@ -5,8 +5,6 @@ using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
 using System.Resources;
-using Daydream.Soulz.Ability;
-using L7C04.AutoBattle;
 
 /// <summary> 
 /// UIBuffSubInfo. 

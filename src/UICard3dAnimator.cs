@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TBL;
-using L7C04.AutoBattle;
 
 public class UICard3dAnimator : MonoBehaviour {
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Net;
+using static Net;
 
 [System.Serializable]
 public class UICardChangeSlot_N : MonoBehaviour

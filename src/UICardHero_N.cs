@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
+using eGRAPHIC = eGraphicOption;
 
 /// <summary>
 /// Hero card. It draws tier, skills, unit count, cost and class colours from instance data when

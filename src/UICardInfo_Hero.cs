@@ -2,9 +2,9 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 
 /// <summary>
 /// Hero card detail panel; it shows the same hero whether the player owns it (m_cardData set) or
@@ -169,7 +169,7 @@ public class UICardInfo_Hero : MonoBehaviour
 		//활성화한 히어로. 이는 가변값이므로 Card Data에서 가지고 있음
 		if (m_cardData != null)
 		{
-			_jobClass = m_cardData.GetJobClass();
+			_jobClass = SoulzData.GetJobClass(m_cardData);
 		}
 		//비활성화
 		else

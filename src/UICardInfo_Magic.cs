@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 /// <summary>
 /// Spell card panel showing the card art and its tactic info.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 /// <summary>
 /// Unit card panel showing the card art and the three class abilities for its job class.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using TBL;
 
 /// <summary>
@@ -63,7 +63,7 @@ public class UICardUnit_N : UICardBase_N
 		// owned card is attached.
 		if(  m_baseData != null )
 		{
-			jobClass = m_baseData.GetJobClass();
+			jobClass = SoulzData.GetJobClass(m_baseData);
 		}
 		else
 		{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using System;
 using TBL;
 

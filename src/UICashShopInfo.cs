@@ -4,8 +4,10 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using TBL.DataTable;
 using TBL.StringTable;
-using Net;
+using static Net;
 using System;
+using ItemSubTypeEnum = eSectionType;
+using Action = System.Action;
 
 public class UICashItemInfo : UnityEngine.MonoBehaviour
 {

@@ -1,12 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Net;
+using static Net;
 using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
 using BestHTTP;
-using SimpleJSON;
 
 /// <summary>
 /// Hero cell in the emotion collection list. It shows how many of the hero's six emotion slots are

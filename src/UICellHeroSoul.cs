@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using TBL;
+using DataTable = TBL.DataTable;
+using StringTable = TBL.StringTable;
 
 /// <summary>
 /// Hero fragment cell: name, illustration and how many pieces are held.

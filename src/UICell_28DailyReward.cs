@@ -2,10 +2,11 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using BestHTTP;
-using Net;
+using static Net;
 using TBL;
 using TBL.DataTable;
 using TBL.EventTable;
+using ContianerSkillAndItem = TBL.Container<TBL.DataTable.SkillAndItemManager, TBL.DataTable.SkillAndItem, int>;
 
 /// <summary>
 /// Cell for one day of the 28-day attendance track.

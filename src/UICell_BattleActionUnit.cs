@@ -1,6 +1,4 @@
-using BestHTTP.JSON;
 using TBL;
-using UI.CardAlbum;
 using UnityEngine;
 using UnityEngine.UI;
 

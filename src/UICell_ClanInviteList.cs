@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using e_ClanRole = eClanRole;
 
 /// <summary>
 /// One row of the guild join list, showing either a pending invite or a join request, with the

@@ -1,10 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BestHTTP;
-using Net;
+using static Net;
 using TBL;
 using TBL.DataTable;
 using TBL.EventTable;
+using ContianerUseItem = TBL.Container<TBL.DataTable.UseItemManager, TBL.DataTable.UseItem, int>;
+using ContianerSkillAndItem = TBL.Container<TBL.DataTable.SkillAndItemManager, TBL.DataTable.SkillAndItem, int>;
 
 /// <summary>
 /// Cell for one day of the daily attendance track; i is the zero-based day index.

@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using TBL;
+using DataTable = TBL.DataTable;
+using StringTable = TBL.StringTable;
 
 /// <summary>
 /// Deck-editor slot face for a hero card: class colours, tier icon, trained troop count and cost.
@@ -68,7 +70,7 @@ public class UICell_EditorCardHero : MonoBehaviour
 		// card itself.
 		if(  _cardData != null )
 		{
-			jobClass = _cardData.GetJobClass();
+			jobClass = SoulzData.GetJobClass(_cardData);
 		}
 		else
 		{

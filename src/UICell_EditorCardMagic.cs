@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using TBL;
+using DataTable = TBL.DataTable;
+using StringTable = TBL.StringTable;
 
 /// <summary>
 /// Deck-editor slot face for a tactic card: name, cost and stack count, all taken from the table

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Net;
+using static Net;
 using TBL;
 
 /// <summary>

@@ -1,7 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using TBL;
+using DataTable = TBL.DataTable;
 
 /// <summary>
 /// Deck-editor slot face for a troop card; the name shown is the class name, not the card name.
@@ -42,7 +43,7 @@ public class UICell_EditorCardUnit : MonoBehaviour
 		// own class.
 		if(  _cardData != null )
 		{
-			jobClass = _cardData.GetJobClass();
+			jobClass = SoulzData.GetJobClass(_cardData);
 		}
 		else
 		{

@@ -3,8 +3,7 @@ using UnityEngine.UI;
 
 
 using System;
-using SimpleJSON;
-using Net;
+using static Net;
 using TBL;
 using TBL.StringTable;
 using TBL.DataTable;

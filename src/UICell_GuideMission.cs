@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using TBL;
+using TBL.DataTable;
+using ContianerSkillAndItem = TBL.Container<TBL.DataTable.SkillAndItemManager, TBL.DataTable.SkillAndItem, int>;
 
 /// <summary>
 /// Cell for one guide quest; layout, progress text and click result all follow the state worked out

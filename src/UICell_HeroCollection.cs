@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using TBL.DataTable;
+using TBL;
 
 /// <summary>
 /// Collection list cell; also works without owned card data, falling back to the table entry for

@@ -1,5 +1,5 @@
 using TBL.DataTable;
-using Net;
+using static Net;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 /// <summary>
 /// List cell for one hero in the pick list; it shows the card's art, troop strength, class colour,

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TBL.DataTable;
 using TBL.StringTable;
-using Net;
+using static Net;
 
 /// <summary>
 /// 영웅목록 - 훈련 탭에서 쓰이는 셀 UI.
@@ -219,7 +219,7 @@ public class UICell_HeroTrain : MonoBehaviour
             m_redDot.SetActive(false);
         }
 
-        m_illust.sprite = cardData.GetHeroImageQuick();
+        m_illust.sprite = GameUtil.GetHeroImageQuick(cardData);
         if (bIsActivatedCard == false)
         {
             // A hero that is not activated is drawn as a black silhouette.

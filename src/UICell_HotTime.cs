@@ -2,10 +2,11 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using BestHTTP;
-using Net;
+using static Net;
 using TBL;
 using TBL.DataTable;
 using TBL.EventTable;
+using ContianerLobbyBuffer = TBL.Container<TBL.DataTable.LobbyBuffManager, TBL.DataTable.LobbyBuff, int>;
 
 public class UICell_HotTime : MonoBehaviour {
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 
 /// <summary>
 /// A row of BUNDLE_COUNT item cells made at run time.

@@ -1,10 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BestHTTP;
-using Net;
+using static Net;
 using TBL;
 using TBL.EventTable;
 using TBL.DataTable;
+using ContianerSkillAndItem = TBL.Container<TBL.DataTable.SkillAndItemManager, TBL.DataTable.SkillAndItem, int>;
+using ContainerLevelUp = TBL.Container<TBL.EventTable.LevelUpManager, TBL.EventTable.LevelUp, int>;
 
 /// <summary>
 /// Cell for one level-up reward. Its state is decided by user_grade, by event_reward_level, the

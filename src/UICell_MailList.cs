@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 
 
 /// <summary>

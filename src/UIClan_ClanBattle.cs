@@ -59,7 +59,7 @@ public class UIClan_ClanBattle : UIClanPageBase
         
         // The guild panel is hidden before the deck panel opens for a guild battle.
         UIManager.Instance.GetUI_N<UIClanPanel>().HideUISelf();
-        UIDeckPanel_New.ShowUIHelper(UIDeckPanel_New.eDeckOpenType.Battle_Clan, 0, string.Empty, string.Empty, type_inout: 1, bSkipDeckCheck: false, bBgShow: true, OnHide: delegate 
+        UIDeckPanel_New.ShowUIHelper(UIDeckPanel_New.eDeckOpenType.Battle_Clan, 0, string.Empty, string.Empty, 1, false, true, delegate 
         {
         });
     }

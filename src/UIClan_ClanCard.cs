@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using System;
 using System.Collections.Generic;
 
@@ -114,13 +114,13 @@ public class UIClan_ClanCard : UIClanPageBase
         m_ResetDonationTimeListener.Init(
             OnResetDonation_Changed,
             OnResetDonation_Complete,
-            (double)SoulzData.mainData.t_user.clan_card_reset_time + 1
+            (int)SoulzData.mainData.t_user.clan_card_reset_time + 1
             );
 
         m_ResetCardTimeListener.Init(
             OnResetCard_Changed,
             OnRemainTimer_Complete,
-            (double)SoulzData.clanCards[0].next_reset_time + 1
+            (int)SoulzData.clanCards[0].next_reset_time + 1
             );
 
         UpdateCards();

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 using System;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;

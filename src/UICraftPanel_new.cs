@@ -5,7 +5,6 @@ using System.Linq;
 using Edelweiss.Coroutine;
 using UnityEngine;
 using UnityEngine.UI;
-using TemplateData;
 
 /// <summary>
 /// Lobby crafting panel that owns one slot per eCraftSlotType from FreeTreasure to Crafting and

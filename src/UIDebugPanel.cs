@@ -1,10 +1,8 @@
 using BestHTTP;
-using MiniJSON;
 using System;
 using System.Text;
 using System.Collections.Generic;
 using System.IO;
-using QUASANIXNetwork.Core;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using TBL;
 using TBL.ClientTable;
 using TBL.DataTable;
 using TBL.StringTable;
-using UBlur;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,8 +4,9 @@ using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
 using UnityEngine.UI;
-using SafeCoroutine;
-using UBlur;
+using Edelweiss.Coroutine;
+using Card = TBL.DataTable.Card;
+using CardManager = TBL.DataTable.CardManager;
 
 public class UIDeckPanel_New : UIPanelBase
 {

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Net;
+using static Net;
 using TBL;
 using TBL.DataTable;
 using TBL.EventTable;
@@ -15,6 +15,7 @@ public class UIDeck_ExchangeSelected : MonoBehaviour {
         Insert,
         Exclude,
         Arena,
+        Remove = Exclude,
     }
     [SerializeField] CardData m_data = null;
     public GameObject m_followObject = null;

@@ -36,8 +36,8 @@ public class UIEventPanel : UIPopupBase {
         CreateTitleTop().InitOnce(
                 () => OnClick_TopTitle_Exit(),
                 () => OnClick_TopTitle_Exit(),
-                () => PopUp_SoulCashPanel(),
-                () => PopUp_HelpPanel() );
+                delegate { PopUp_SoulCashPanel(); },
+                delegate { PopUp_HelpPanel(); } );
 
         m_tabBtnList.Clear();
         m_tabBtnList.Add(eTabPageMain.DailyReward28, transform.FindChild<UISoulzButton>("ListTab/28DailyReward/btn_Area"));

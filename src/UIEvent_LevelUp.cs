@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using TBL;
 using TBL.EventTable;
 
-using Cosmos.Safe;
 
 public class UIEvent_LevelUp : UIEventPageBase {
 	private SoulzScrollerController m_scroler;
@@ -48,7 +47,7 @@ public class UIEvent_LevelUp : UIEventPageBase {
 			m_claimID = _lvup_data.ID + 1;
 		}
 
-		m_scroler.SetCount(TBL.LevelUpManager.list.Count);
+		m_scroler.SetCount(LevelUpManager.list.Count);
 	}
 
 	public override void HideUI() {

@@ -253,7 +253,7 @@ public class UIFriendPanelNew2 : UIPanelBase {
 		}
 	}
 
-	public void RefreshFriendList(bool send_packet) {
+	public void RefreshFriendList(bool send_packet = false) {
 		if (userListUIList[eTab.FriendList] == null) {
 			return;
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using VacuumShaders.MeshMaterializer;
 
 /// <summary>
 /// One half of a two-per-row add-friend group. It shows a recommended player, a search result or a

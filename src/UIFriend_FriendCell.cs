@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using VacuumShaders.MeshMaterializer;
 
 /// <summary>
 /// Friend list row. The friend state chooses which button group is visible, and each button

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 using TBL.DataTable;
 using hive;
 

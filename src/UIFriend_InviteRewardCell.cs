@@ -1,9 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 using TBL.DataTable;
 using hive;
+using eSkillAndItemType = eSectionType;
 
 public class UIFriend_InviteRewardCell : MonoBehaviour
 {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Newtonsoft.Json;
 
 using TBL.DataTable;
-using Net;
+using static Net;
 using hive;
 
 /// <summary>

@@ -9,6 +9,9 @@ using EnhancedUI.EnhancedScroller;
 using TBL.GuideTable;
 using TBL.StringTable;
 using TBL.TutorialTable;
+using Action = System.Action;
+using Guide = TBL.GuideTable.Guide;
+using GuideManager = TBL.GuideTable.GuideManager;
 
 /// <summary>
 /// Help panel. The tab list holds every category tab, with the chapters of the selected category

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TBL.DataTable;
+using TBL;
 
 // 도움말 Design 파일
 public class UIHelp_SkillList : UIBase

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TBL.DataTable;
+using TBL;
 
 
 // 도움말 작전 리스트

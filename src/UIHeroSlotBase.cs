@@ -7,6 +7,7 @@ using TBL.StringTable;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SkillAndItem = TBL.DataTable.SkillAndItem;
 
 /// <summary>
 /// Shared view for a hero's skill or item slot. Subclasses call InitOnce once to cache child

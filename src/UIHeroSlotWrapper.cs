@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 using TBL;
 using TBL.DataTable;
-using Net;
+using static Net;
+using Action = System.Action;
 
 [Serializable]
 public class UIHeroSlotWrapper : MonoBehaviour

@@ -46,7 +46,7 @@ public class UIHudTextManager : MonoBehaviour {
             ExplicitDestroy();
         }
     }
-    public void CreateDamageLabel( eDamageFlag _damage_type, int _x, int _z, bool _isMyTeam, string _str, float _life_time ) {
+    public void CreateDamageLabel( eDamageFlag _damage_type, int _x, int _z, bool _isMyTeam, string _str, float _life_time = 0f ) {
         if ( !m_active ) {
             return;
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 
 /// <summary>
 /// Two item cells, made by adding components to the children ItemCell0 and ItemCell1.

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Net;
+using static Net;
 using System.Linq;
 
 /// <summary>

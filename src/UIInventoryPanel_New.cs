@@ -5,6 +5,7 @@ using TBL;
 using TBL.DataTable;
 using UnityEngine;
 using UnityEngine.UI;
+using Action = System.Action;
 
 /// <summary>
 /// Inventory popup with three tabs (items, skills, everything else). Rows hold five entries each,
@@ -286,7 +287,7 @@ public class UIInventoryPanel_New : UIPopupBase
 
         useItemTid = tid;
         Net.Instance.UseItem(tid, card_uid, base_id
-        , onSuccess: () =>
+        , _updateCall: () =>
         {
             // The current tab is kept and the detail panel stays open so that a partly used stack
             // stays in view.

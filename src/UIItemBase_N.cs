@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TBL;
 using TBL.DataTable;
-using Net;
+using static Net;
 
 //-------------------------------------------------------
 // 보상품 : 스킬 ~ 확장캐릭터 헬퍼 UI
@@ -15,7 +15,7 @@ public class UIAwardItem_N : UIItemBase_N
 	{
         string bitmap_override_name = string.Empty;
 		// RedCard - 생략 - 스킬확률업
-		bool isHero = m_tid.IsHero();
+		bool isHero = DefineValue.IsHero(m_tid);
 		// Items in sections 9 and 7 are drawn as hero cards using the hero TID; every other
 		// non-hero item falls back to the base item layout.
 		if (!isHero)
@@ -179,7 +179,7 @@ public class UIItemBase_N : MonoBehaviour
 			m_StackCount.text = UIUtil.ToPriceString(m_itemData.cnt);
 			
 			if (m_StackIcon != null)
-				m_StackIcon.sprite = _tbl.GetPriceIcon();
+				m_StackIcon.sprite = GameUtil.GetPriceIcon(_tbl);
 		}
 
 		//---------------

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 /// <summary>
 /// Base detail panel for an item or skill; subclasses extend InitOnce and SetUI, and InitOnce must
@@ -151,10 +151,10 @@ public class UIItemInfoBase_N : MonoBehaviour
 	public virtual void SetUI()
 	{
 
-		TBL.DataTable.SkillAndItem skillAndItemTbl = TBL.SkillAndItem.GetData(m_tid);
+		TBL.DataTable.SkillAndItem skillAndItemTbl = TBL.DataTable.SkillAndItemManager.GetData(m_tid);
 		if (skillAndItemTbl == null)
 		{ return; }
-		TBL.StringTable.SkillAndItem skillAndItemTblStr = TBL.SkillAndItem_Str.GetData(m_tid);
+		TBL.StringTable.SkillAndItem skillAndItemTblStr = TBL.StringTable.SkillAndItemManager.GetData(m_tid);
 
 		// Runs after the table lookup, so a panel that has never shown a valid tid stays
 		// uninitialised.
@@ -260,10 +260,10 @@ public class UIItemInfoBase_N : MonoBehaviour
 		// An ultimate skill lists only heroes whose tier allows a skill change and who do not
 		// already hold this skill in any of three slots.
 		if (DefineValue.IsSkillTid(m_tid)
-			&& TBL.SkillAndItem.GetData(m_tid).SkillClass1 == (int)eSkillClass.UltSkill)
+			&& TBL.DataTable.SkillAndItemManager.GetData(m_tid).SkillClass1 == (int)eSkillClass.UltSkill)
 		{
 			m_heros_Noup = SoulzData.GetCards(CardCategory.Hero).FindAll(x => x.tier > 0
-																			&& TBL.HeroGrade.GetData(x.tier).ChangeSkill > 0
+																			&& TBL.DataTable.HeroGradeManager.GetData(x.tier).ChangeSkill > 0
 																			&& x.skill1_tid != m_tid
 																			&& x.skill2_tid != m_tid
 																			&& x.skill3_tid != m_tid);
@@ -304,11 +304,11 @@ public class UIItemInfoBase_N : MonoBehaviour
 			// taken from the front of the list one at a time.
 			if (m_heros_Lvup.Count > i)
 			{
-				hTbl = TBL.Card.GetData(m_heros_Lvup[i].tid);
+				hTbl = TBL.DataTable.CardManager.GetData(m_heros_Lvup[i].tid);
 			}
 			else if (m_heros_Noup.Count > 0)
 			{
-				hTbl = TBL.Card.GetData(m_heros_Noup[0].tid);
+				hTbl = TBL.DataTable.CardManager.GetData(m_heros_Noup[0].tid);
 				m_heros_Noup.RemoveAt(0);
 			}
 

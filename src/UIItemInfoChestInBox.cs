@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 /// <summary>
 /// Popup listing what a chest holds, built fresh on each ShowUI call.
@@ -37,7 +37,7 @@ public class UIItemInfoChestInBox : MonoBehaviour
 		// Old entries are destroyed first so reopening never stacks duplicate rows.
 		m_uiItems.ClearAndDestroy();
 
-		TBL.DataTable.UseItem use = TBL.UseItem.GetData(_tid);
+		TBL.DataTable.UseItem use = TBL.DataTable.UseItemManager.GetData(_tid);
 		if(use != null)
 		{
 			// Box slots 1 to 7 are read; a slot with no tid or a zero count is skipped.

@@ -1,4 +1,4 @@
-using Net;
+using static Net;
 using System.Text;
 using TBL;
 using TBL.DataTable;
@@ -6,6 +6,10 @@ using TBL.StringTable;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Card = TBL.DataTable.Card;
+using CardManager = TBL.DataTable.CardManager;
+using SkillAndItem = TBL.DataTable.SkillAndItem;
+using SkillAndItemManager = TBL.DataTable.SkillAndItemManager;
 
 /// <summary>
 /// Item slot view. The upgrade marker also covers the soul item tied to the card.

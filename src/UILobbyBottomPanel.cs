@@ -7,6 +7,7 @@ using TBL.DataTable;
 using TBL.RewardTable;
 using UnityEngine;
 using UnityEngine.UI;
+using Define = TBL.ClientTable.Define;
 
 public class UILobbyBottomPanel : UIPanelBase
 {

@@ -6,7 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
-using Net;
+using static Net;
+using Action = System.Action;
 
 public class UILobbyZoneMenu_Tutorial_Start : MonoBehaviour
 {

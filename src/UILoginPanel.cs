@@ -1,7 +1,7 @@
 using System.Text;
 using BestHTTP;
 using LitJson;
-using Net;
+using static Net;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,6 +11,7 @@ public class UILoginPanel : UIPanelBase
 	{
 		LoginHive,
 		TouchToStart,
+		Login = LoginHive,
 	}
 	
 	public delegate void OnClick_Delegate(eLoginBtn _menu);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 
 public class UIMailPanel : UIPanelBase
@@ -175,7 +175,7 @@ public class UIMailPanel : UIPanelBase
     void ApplyRewardOne(MailData _data, RewardData _reward)
     {
         // Item boxes get no award popup here; their mail is still removed.
-        if (!_data.item_tid.IsItemBoxTid())
+        if (!DefineValue.IsItemBoxTid(_data.item_tid))
         {
             var str_title = TableUtil.GetString(1000013145);
             var str_content = TableUtil.GetString(1000014202);

@@ -10,6 +10,7 @@ using TBL.DataTable;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Action = System.Action;
 
 public partial class UIManager : MonoBehaviour
 {
@@ -1280,7 +1281,7 @@ public partial class UIManager : MonoBehaviour
     /// Any rolling already running is stopped first. Decreases and a zero duration set the value at
     /// once, with no effect.
     /// </summary>
-    public void SetGold(int _start, int _target, float _maxDuration)
+    public void SetGold(int _start, int _target, float _maxDuration = 1.0f)
     {
         Util.StopSafeCoroutine(this, coGoldFx);
         if (_start != _target)
@@ -1313,7 +1314,7 @@ public partial class UIManager : MonoBehaviour
     }
 
     Edelweiss.Coroutine.SafeCoroutine coStoneFx;
-    public void SetStone(int _start, int _target, float _maxDuration)
+    public void SetStone(int _start, int _target, float _maxDuration = 1.0f)
     {
         Util.StopSafeCoroutine(this, coStoneFx);
         if (_start != _target)

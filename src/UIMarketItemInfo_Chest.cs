@@ -24,7 +24,7 @@ public class UIMarketItemInfo_Chest : UIMarketItemInfo_N
 
 		string itemListStr = string.Empty;
 
-		TBL.DataTable.UseItem use = TBL.UseItem.GetData(m_tid);
+		TBL.DataTable.UseItem use = TBL.DataTable.UseItemManager.GetData(m_tid);
 		if (use != null)
 		{
 			// Only box slots 1 to 6 are listed here, one line per slot such as "NameX3".
@@ -34,7 +34,7 @@ public class UIMarketItemInfo_Chest : UIMarketItemInfo_N
 				use.GetInBox(i, out inBoxitemTid, out inBoxCount, out probValue);
 				if (inBoxitemTid > 0 && inBoxCount > 0)
 				{
-					itemListStr += TBL.SkillAndItem_Str.GetData(inBoxitemTid).Name;
+					itemListStr += TBL.StringTable.SkillAndItemManager.GetData(inBoxitemTid).Name;
 					itemListStr += "X" + inBoxCount;
 					itemListStr += "\n";
 				}

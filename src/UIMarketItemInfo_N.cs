@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 /// <summary>
 /// Shop detail panel adding stock left, price and buy buttons to the base item panel.
@@ -172,7 +172,7 @@ public class UIMarketItemInfo_N : UIItemInfoBase_N
 
 		m_availCount.text = availCount.ToString();
 
-		TBL.DataTable.SkillAndItem t = TBL.SkillAndItem.GetData(m_tid);
+		TBL.DataTable.SkillAndItem t = TBL.DataTable.SkillAndItemManager.GetData(m_tid);
 
 		if (availCount > 0)
 		{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 /// <summary>
 /// Shop grid cell showing stock left, price or free label, and sold-out state.
@@ -74,7 +74,7 @@ public class UIMarketItem_N : UIItemBase_N
 
 		m_StackCount.text = stockCount.ToString();
 
-		TBL.DataTable.SkillAndItem t = TBL.SkillAndItem.GetData(m_tid);
+		TBL.DataTable.SkillAndItem t = TBL.DataTable.SkillAndItemManager.GetData(m_tid);
 		PriceType p = t.GetPriceType();
 		m_GoldBG.SetActive(p == PriceType.Gold);
 		m_StoneBG.SetActive(p == PriceType.Stone);

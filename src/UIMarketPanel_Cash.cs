@@ -3,13 +3,14 @@ using System.Collections.Generic;
 
 using hive;
 
-using Net;
+using static Net;
 
 using TBL;
 using TBL.DataTable;
 
 using UnityEngine;
 using UnityEngine.UI;
+using Action = System.Action;
 
 public class UIMarketPanel_Cash : UIBase
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using Net;
+using static Net;
 using TBL;
 using TBL.DataTable;
 using UnityEngine.UI;
@@ -133,7 +133,7 @@ public class UICell_GameList : MonoBehaviour
 
         m_userA_ID.text = m_data.nick1;
         m_userA_Clan.text = m_data.clan_name1;
-        m_userA_GradeIcon.sprite = m_data.user_grade1.GetPlayerGradeImage();
+        m_userA_GradeIcon.sprite = TableUtil.GetPlayerGradeImage(m_data.user_grade1);
         // In practice mode a side can be replayed only when it has a real user uid, so a side with
         // uid 0 cannot be played.
         m_userA_Play.SetActive((!string.IsNullOrEmpty(m_data.url1)
@@ -141,7 +141,7 @@ public class UICell_GameList : MonoBehaviour
 
         m_userB_ID.text = m_data.nick2;
         m_userB_Clan.text = m_data.clan_name2;
-        m_userB_GradeIcon.sprite = m_data.user_grade2.GetPlayerGradeImage();
+        m_userB_GradeIcon.sprite = TableUtil.GetPlayerGradeImage(m_data.user_grade2);
         m_userB_Play.SetActive((!string.IsNullOrEmpty(m_data.url2)
             && (!is_practice || (is_practice && m_data.user_uid2 != 0))));
 

@@ -4,11 +4,10 @@ using TBL;
 using TBL.StringTable;
 using System;
 using System.Linq;
-using Net;
+using static Net;
 using BestHTTP;
-using SimpleJSON;
 
-using BattleNet;
+using static BattleNet;
 
 /// <summary>
 /// Options popup with four tabs. Each tab's panel is loaded as a separate part and created only

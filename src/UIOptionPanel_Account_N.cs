@@ -2,10 +2,10 @@ using System;
 using TBL;
 using TBL.DataTable;
 using TBL.LanguageTable;
-using UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Action = System.Action;
 
 /// <summary>
 /// Account option page: shows tag, nickname, platform ID and emblem hero, and routes login, logout,

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TBL;
 using TBL.LanguageTable;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

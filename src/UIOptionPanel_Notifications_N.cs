@@ -5,7 +5,6 @@ using TBL.StringTable;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Actual.Item;
 
 /// <summary>
 /// Options panel for game alerts, notice pushes and night pushes; each choice is saved locally and

@@ -1,4 +1,3 @@
-using BestHTTP.SignalR.Json;
 using UnityEngine;
 using UnityEngine.UI;
 

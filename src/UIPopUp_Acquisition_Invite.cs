@@ -1,9 +1,8 @@
-using Net;
+using static Net;
 using System.IO;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Soulgate;
 
 using NLib;
 

@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Soulgate;
 
-using Net;
+using static Net;
 using NLib;
 
 //---------------------------------------------------
@@ -27,7 +26,7 @@ public class UIPopUp_ArenaModeSelect : UIPopupBase
         transform.FindChild<UISoulzButton>("ModeSelect_grid/Viewport/ModeSelect_grid/MyRandom/btn_Area").onClick.AddListener(OnClick_MyRandom);
 
         // POP-UP에 해당하는 타이틀 처리
-        CreateTitleTop().InitOnce(EscapePopup, HideUISelf, PopUp_SoulCashPanel, PopUp_HelpPanel);
+        CreateTitleTop().InitOnce(OnEscapeKeyPress, HideUISelf, PopUp_SoulCashPanel, PopUp_HelpPanel);
 	}
 
 	public override void ShowUI(params object[] _params)

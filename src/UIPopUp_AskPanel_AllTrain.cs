@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Soulgate;
 
 /// <summary>
 /// Asks whether to pay stones to finish every training left before the card's next tier. The answer
@@ -108,7 +107,7 @@ public class UIPopUp_AskPanel_AllTrain : UISystemPopupBase
         TBL.DataTable.HeroGrade sHeroGrade = TBL.Container<TBL.DataTable.HeroGradeManager, TBL.DataTable.HeroGrade, int>.GetData(m_cardData.tier);
         if (sHeroGrade == null)
         {
-            NLib.Log.Trace("진화단계 테이블이 존재하지않습니다.  HeroClass=" + (sChar != null ? sChar.HeroClass.ToString() : "null") + ",HeroGradeID=" + m_cardData.tier);
+            NLib.Log.Trace("진화단계 테이블이 존재하지않습니다.  HeroClass=" + (sChar != null ? sChar.HeroCategory.ToString() : "null") + ",HeroGradeID=" + m_cardData.tier);
         }
 
         //

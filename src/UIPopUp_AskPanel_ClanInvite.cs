@@ -1,4 +1,4 @@
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,6 +15,7 @@ public class UIPopUp_AskPanel_ClanInvite : UISystemPopupBase
         DoNotAnything,
         Yes,
         No,
+        Reject_All = DoNotAnything,	// the close button: neither accept nor refuse
     }
 
     Text m_msg;
@@ -31,11 +32,11 @@ public class UIPopUp_AskPanel_ClanInvite : UISystemPopupBase
 
         m_inited = true;
 
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/YesNo/YesButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.Yes));
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/YesNo/NoButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.No));
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.DoNotAnything));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/YesNo/YesButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.Yes));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/YesNo/NoButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.No));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.DoNotAnything));
 
-        m_msg = SolrotroUnityExtention.FindChild<Text>(transform, "General/Question_text");
+        m_msg = SoulzUnityExtention.FindChild<Text>(transform, "General/Question_text");
         m_msg.text = string.Empty;
     }
 

@@ -11,6 +11,7 @@ public class UIPopUp_AskPanel_ClanPromote : UISystemPopupBase
     {
         Yes,
         No,
+        OK = Yes,
     }
 
     UnityEngine.UI.Text m_questionText;
@@ -24,11 +25,11 @@ public class UIPopUp_AskPanel_ClanPromote : UISystemPopupBase
         if (m_inited)
             return;
 
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(OnClick_Close);
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/YesNo/YesButton/btn_Area").onClick.AddListener(() => OnClick_AskBtn(eResult.Yes));
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/YesNo/NoButton/btn_Area").onClick.AddListener(() => OnClick_AskBtn(eResult.No));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(OnClick_Close);
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/YesNo/YesButton/btn_Area").onClick.AddListener(() => OnClick_AskBtn(eResult.Yes));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/YesNo/NoButton/btn_Area").onClick.AddListener(() => OnClick_AskBtn(eResult.No));
 
-        m_questionText = SolrotroUnityExtention.FindChild<UnityEngine.UI.Text>(transform, "General/Question_text");
+        m_questionText = SoulzUnityExtention.FindChild<UnityEngine.UI.Text>(transform, "General/Question_text");
         m_questionText.text = string.Empty;
 
         // The flag is set last, so if a child lookup throws, the next ShowUI retries and re-adds

@@ -1,9 +1,8 @@
-using Net;
+using static Net;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Soulgate;
 
 //---------------------------------------------------
 public class UIPopUp_AskPanel_FreeBattle : UISystemPopupBase
@@ -90,7 +89,7 @@ public class UIPopUp_AskPanel_FreeBattle : UISystemPopupBase
             if (obj != null)
                  obj.ClearHideEvent();
 
-            UIManager.Instance.EscapePopupAll_Lobby(_pushGuide: true);
+            UIManager.Instance.EscapePopupAll_Lobby(_stopTutorial: true);
             // The deck panel opens for a friend battle using the friend's uid, nick and room name
             // from the ack.
             UIDeckPanel_New.ShowUIHelper(UIDeckPanel_New.eDeckOpenType.Battle_Friend, ack.friend_uid, ack.friend_nick, ack.friend_room_name, 0, true, false, delegate () { });

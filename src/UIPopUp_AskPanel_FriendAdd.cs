@@ -1,4 +1,4 @@
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,6 +14,7 @@ public class UIPopUp_AskPanel_FriendAdd : UISystemPopupBase
     {
         Yes,
         No,
+        ACCEPT = Yes,
     }
 
     Text m_msg;
@@ -30,11 +31,11 @@ public class UIPopUp_AskPanel_FriendAdd : UISystemPopupBase
         // Set before the lookups, so a failed lookup is never retried on a later show.
         m_inited = true;
 
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/YesNo/YesButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.Yes));
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/YesNo/NoButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.No));
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.No));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/YesNo/YesButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.Yes));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/YesNo/NoButton/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.No));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(() => OnClick_Button(eResult.No));
 
-        m_msg = SolrotroUnityExtention.FindChild<Text>(transform, "General/Question_text");
+        m_msg = SoulzUnityExtention.FindChild<Text>(transform, "General/Question_text");
         m_msg.text = string.Empty;
     }
 
@@ -73,7 +74,7 @@ public class UIPopUp_AskPanel_FriendAdd : UISystemPopupBase
         {
             // Unlike the other prompts, hiding waits 0.1 seconds, so the callback below runs while
             // this popup is still visible.
-            SolrotroUnityExtention.WaitCoroutine(this, 0.1f, HideUISelf);
+            SoulzUnityExtention.WaitCoroutine(this, 0.1f, HideUISelf);
         }
 
         // A second click within that delay calls the callback again, because nothing clears it.

@@ -150,7 +150,7 @@ public class UIPopUp_AskPanel_General : UISystemPopupBase
     /******* DELEGATE *******/
     public static void ShowUIHelper(   eOpenType _open_type
                                      , string _question
-                                     , OnResult_Delegate _OnResult_Handler
+                                     , OnResult_Delegate _OnResult_Handler = null
                                      , params eOption[] _options)
     {
         // Prices of zero hide the buy-time button in cost-timer mode, since it shows only when the

@@ -24,12 +24,12 @@ public class UIPopUp_AskPanel_Inapp : UISystemPopupBase
 
         m_inited = true;
 
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(() => HideProcess(eResult.OK));
-        SolrotroUnityExtention.FindChild<UISolrotroButton>(transform, "General/Ok/Ok/btn_Area").onClick.AddListener(() => HideProcess(eResult.OK));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/Close_button/btn_Area").onClick.AddListener(() => HideProcess(eResult.OK));
+        SoulzUnityExtention.FindChild<UISoulzButton>(transform, "General/Ok/Ok/btn_Area").onClick.AddListener(() => HideProcess(eResult.OK));
 
         // The text is not cleared here, so whatever the prefab holds stays until ShowUI sets the
         // message.
-        m_questionText = SolrotroUnityExtention.FindChild<UnityEngine.UI.Text>(transform, "General/Question_text");
+        m_questionText = SoulzUnityExtention.FindChild<UnityEngine.UI.Text>(transform, "General/Question_text");
     }
 
     public static void ShowUIHelper(string _msg, OnResult_Delegate _OnResult_Event)

@@ -11,6 +11,7 @@ public class UIPopUp_AskPanel_Nick : UIPopupBase
     {
         Yes,
         No,
+        Success = Yes,	// Yes is sent once the server confirms the change
     }
     //------------------------------------------------------------------------------ Constants : Public
     public delegate void OnResult_Delegate(eAskResult _result);

@@ -1,4 +1,4 @@
-using Net;
+using static Net;
 using TBL;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,6 +13,7 @@ public class UIPopUp_AskPanel_SkillChange : UISystemPopupBase
 	public enum eAskResult
 	{
 		Yes,
+		OK = Yes,
 		Cancel
 	}
 	public delegate void OnResult_Delegate( eAskResult _result );

@@ -279,7 +279,7 @@ public class UIPopUp_BattleCardsInfo :   UIPopupBase
         
 		foreach( var newBuff in buffDatas)
 		{
-			var buffTable = Container<BuffManager, Buff, int>.GetData(newBuff.buffTid);
+			var buffTable = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(newBuff.buffTid);
 			if( buffTable == null ) continue;
 
 			// 다른 Source에 의한 중첩 가능한 Buff인지 확인

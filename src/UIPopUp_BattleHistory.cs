@@ -1,12 +1,10 @@
-using LobbyNet.Server.X;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SafeCoroutine;
+using Edelweiss.Coroutine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TBL;
-using UI.CardAlbum;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -263,7 +261,7 @@ public class UIPopUp_BattleHistory : UIPopupBase
 
                     var history2 = ActionHistoryBase.Create(item, true) as ActionHistoryUnit;
                     history2.m_unitTid = unit.board_unit.tid;
-                    history2.m_unitJob = unit.board_unit.GetJobClass();
+                    history2.m_unitJob = SoulzData.GetJobClass(unit.board_unit);
 
                     // Any team value other than the local user's counts as the enemy.
                     if (unit.board_unit.team == BattlenetController.Instance.m_myUser.Team)

@@ -1,5 +1,3 @@
-using BestHTTP.JSON;
-using LobbyNet.Server.X;
 using UnityEngine;
 
 /// <summary>

@@ -24,7 +24,7 @@ public class UIPopUp_Battle_Info : UISystemPopupBase
 
         // The menu is built once and reused, so the callbacks it holds point at this popup's
         // handlers, not at the actions passed in.
-        m_infoMenu = SolrotroFactory.Instance.Create_UIBattle_Info(transform);
+        m_infoMenu = SoulzFactory.Instance.Create_UIBattle_Info(transform);
         m_infoMenu.InitOnce(OnClick_CloseMenu, OnClick_ViewHistory, OnClick_ExitBattle);
         // The history button starts hidden; nothing here turns it back on.
         m_infoMenu.SetActiveHistoryButton(false);

@@ -235,7 +235,7 @@ public class UIPopUp_CardInfo : UIPopupBase
 		ShowUIHelperProcess(_type, _tid, _card_data, 0, null, _selectItem, result);
 	}
 
-	public static void ShowUIHelper(eOpenType _type, int _tid, Net.CardData _card_data, NaviCallback _naviCallback, OnResult_Delegate _resultCallback)
+	public static void ShowUIHelper(eOpenType _type, int _tid, Net.CardData _card_data, NaviCallback _naviCallback, OnResult_Delegate _resultCallback = null)
 	{
 		Net.ItemData selectItem = null;
 		ShowUIHelperProcess(_type, _tid, _card_data, 0, _naviCallback, selectItem, _resultCallback);
@@ -322,9 +322,9 @@ public class UIPopUp_CardInfo : UIPopupBase
 	private void UpdateUI()
 	{
 		if (SoulzMain.IsActiveScene(SceneName.battleNet) == true)
-			m_TitleTopPanel.SetData(TBL.eTitleMenuID.Popup_CardInfo_Battle);
+			m_TitleTopPanel.SetData(eTitleMenuID.Popup_CardInfo_Battle);
 		else if (SoulzMain.IsActiveScene(SceneName.lobby) == true)
-			m_TitleTopPanel.SetData(TBL.eTitleMenuID.Popup_CardInfo_Lobby);
+			m_TitleTopPanel.SetData(eTitleMenuID.Popup_CardInfo_Lobby);
 
 		// The preview card from the previous card is destroyed before reloading so browsing never
 		// stacks two cards under the root.

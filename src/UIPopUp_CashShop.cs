@@ -23,7 +23,7 @@ public class UIPopUp_CashShop : UIPopupBase
         if ( is_inited )
             return;
 
-        m_MarketCash = SolrotroFactory.Instance.CreateUI<UIMarketPanel_Cash>(transform);
+        m_MarketCash = SoulzFactory.Instance.CreateUI<UIMarketPanel_Cash>(transform);
 
         // Exit and back both just hide this popup; the close action then fires from HideUI.
         CreateTitleTop()

@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UGUI;
 using System.Linq;
 using TBL;
-using UGUIAtlas2;
-using SERVICE.DOJO;
 using TBL.DataTable;
-using SERVICE.BATTLE;
 using System.Text;
 
 
@@ -230,7 +226,7 @@ public class UIPopUp_ChallengeAward : UIPopupBase {
         }
         // The wait panel closes when the request fails or when the connect callback reports a
         // server error code.
-        Net.Instance.ReqBattle(deck_uid, SERVICE.BATTLE.BattleNetMode.battle, 0, delegate (bool _result, ulong _deck_uid, Net.AckBase _ack)
+        Net.Instance.ReqBattle(deck_uid, BattleNetMode.battle, 0, delegate (bool _result, ulong _deck_uid, Net.AckBase _ack)
         {
             if (_result == true)
             {
@@ -276,7 +272,7 @@ public class UIPopUp_ChallengeAward : UIPopupBase {
     public static void PlayNextStage()
     {
         int challenge_tid = BattleNet.Instance.GetChallengeTid();
-        TBL.ChallengeTable.Challenge __next_challenge = TBL.GameUtil.GetNextChallengeTable(challenge_tid);
+        TBL.ChallengeTable.Challenge __next_challenge = GameUtil.GetNextChallengeTable(challenge_tid);
 		// __next_challenge is dereferenced here before the null check below.
 		ContentsInfo_Challenge __nextCI = ContentsManager.Instance.GetSingleChallengeInfo(__next_challenge.DisplayNum);
 
@@ -305,7 +301,7 @@ public class UIPopUp_ChallengeAward : UIPopupBase {
         }
         // Deck uid 0 is sent for single mode; the deck uid comes back in the reply and is passed
         // to ConnectSingle.
-        Net.Instance.ReqBattle(0, SERVICE.BATTLE.BattleNetMode.single, 0, delegate (bool __result, ulong __deck_uid, Net.AckBase __ack)
+        Net.Instance.ReqBattle(0, BattleNetMode.single, 0, delegate (bool __result, ulong __deck_uid, Net.AckBase __ack)
         {
             if (__result == true)
             {
@@ -416,7 +412,7 @@ public class UIPopUp_ChallengeAward : UIPopupBase {
         }
         cards.Add(cardData2);
 
-        var next_challenge = TBL.GameUtil.GetNextChallengeTable(challenge_tid);
+        var next_challenge = GameUtil.GetNextChallengeTable(challenge_tid);
         bool is_locked_next_challenge = false;
         bool clear_all_stage = false;
         bool can_go_challenge = false;

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using ExitGames.Client.Photon.Chat;
 using Edelweiss.Coroutine;
 using TBL;
+using ChallengeTable = TBL.ChallengeTable;
+using LanguageTable = TBL.LanguageTable;
 
 public class UIPopUp_Chat : UIPopupBase, IChatClientListener
 {
@@ -605,7 +607,7 @@ public class UIPopUp_Chat : UIPopupBase, IChatClientListener
 		Login ();
 	}
 
-	public void ShowMainChat(bool _open, bool _keepTab = false)
+	public void ShowMainChat(bool _open = true, bool _keepTab = false)
 	{
 		if (chatClient == null || chatClient.State == ChatState.Disconnected) {
 			ShowUIHelper ();

@@ -3,6 +3,8 @@ using TBL;
 using TBL.DataTable;
 using UnityEngine;
 using UnityEngine.UI;
+using e_ClanRole = eClanRole;
+using CLAN_ROLE = eClanRole;
 
 /// <summary>
 /// 클랜 리스트 칸.

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TBL;
+using ClientTable = TBL.ClientTable;
 
 /// <summary>
 /// Popup announcing a newly opened content entry. It runs the caller's close callback every time it
@@ -80,7 +81,7 @@ public class UIPopUp_ContentOpen : UISystemPopupBase
 
 		m_OnClose_Event = (Action)_params[1];
 
-		m_detailText.text = m_tblFlowDefine.OpenMessage.GetString();
+		m_detailText.text = TableUtil.GetString(m_tblFlowDefine.OpenMessage);
 		m_contentsIcon.sprite = AssetBundleManager.Instance.GetSprite(AtlasType.General_Icon, m_tblFlowDefine.OpenContents_Icon);
 	}
 

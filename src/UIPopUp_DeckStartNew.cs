@@ -1,11 +1,9 @@
-using Net;
+using static Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Soulz.Net;
-using Soulz;
 using TBL;
 using TBL.ClientTable;
 
@@ -325,7 +323,7 @@ public class UIPopUp_DeckStartNew : UIPopupBase
         {
             transform.Find("ArenaReward_List").gameObject.SetActive(true);
             // 시간이 있으면 자동으로 숨김
-            Invoke("HideReward", TBL.Table.Define.WinQuestRewardDuration);
+            Invoke("HideReward", TableUtil.Define.WinQuestRewardDuration);
         }
     }
 

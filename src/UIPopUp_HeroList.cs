@@ -6,7 +6,7 @@ using TBL;
 using TBL.DataTable;
 using UnityEngine;
 using UnityEngine.UI;
-using Net;
+using static Net;
 
 // 캐릭터 수집 UI
 public class UIPopUp_HeroList : UIPopupBase

@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 using TBL.StringTable;
 
 /// <summary>

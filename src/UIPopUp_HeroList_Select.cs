@@ -5,6 +5,7 @@ using TBL;
 using TBL.DataTable;
 using UnityEngine;
 using UnityEngine.UI;
+using eItemSectionType = eSectionType;
 /// <summary>
 /// Lists the heroes an item or skill applies to and shows why each hero can or cannot use it.
 /// </summary>

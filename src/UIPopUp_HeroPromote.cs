@@ -1,4 +1,4 @@
-using Net;
+using static Net;
 using System;
 using TBL;
 using TBL.DataTable;

@@ -1,12 +1,14 @@
 using System;
+using D = NLib.Log;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SafeCoroutine;
-using Net;
+using Edelweiss.Coroutine;
+using static Net;
 using TBL;
 using TBL.DataTable;
+using Action = System.Action;
 
 
 
@@ -149,7 +151,7 @@ public class UIPopUp_ItemInfo : UIPopupBase
 
 		CreateTitleTop().InitOnce(OnClick_Close, OnClick_Close, PopUp_SoulCashPanel, PopUp_HelpPanel);
 
-		bool assignError = m_Layout.CheckAssignAll();
+		bool assignError = GameUtil.CheckAssignAll(m_Layout);
 		
 		m_inited = true;
 	}

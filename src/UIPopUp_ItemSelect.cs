@@ -1,4 +1,4 @@
-using Net;
+using static Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;

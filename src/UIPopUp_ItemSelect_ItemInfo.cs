@@ -1,5 +1,5 @@
 using UnityEngine;
-using Net;
+using static Net;
 
 /// <summary>
 /// Detail pop-up for one item; the close callback given at show time runs every time the panel

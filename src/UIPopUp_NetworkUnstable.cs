@@ -55,7 +55,7 @@ public class UIPopUp_NetworkUnstable : UISystemPopupBase
         ShowUIHelper(eOpenType.Ok, _content, null);
     }
 
-    public static void ShowUIHelper(eOpenType _open_type, string _content, OnResult_Delegate _result_handler)
+    public static void ShowUIHelper(eOpenType _open_type, string _content, OnResult_Delegate _result_handler = null)
     {
         UIManager.Instance.ShowUI_N<UIPopUp_NetworkUnstable>(_open_type, _content, _result_handler);
     }

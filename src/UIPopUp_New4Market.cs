@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 using TBL;
 
 /// <summary>

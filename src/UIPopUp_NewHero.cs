@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Net;
+using static Net;
 using TBL.StringTable;
 
 /// <summary>
@@ -158,7 +158,7 @@ public class UIPopUp_NewHero : UIPopupBase
 
 		m_HeroImage.sprite = AssetBundleManager.Instance.Load<Sprite>(AssetBundleType.ui_heroillust, table.Illust_Full);
 		m_HeroName_text.text = stringTable.Name;
-		m_HeroUnion_text.text = table.GetUnionType().GetUnionText();
+		m_HeroUnion_text.text = TableUtil.GetUnionText(table.GetUnionType());
 		m_HeroUnion_icon.sprite = GameUtil.GetUnionSprite(table.GetUnionType());
 	}
 

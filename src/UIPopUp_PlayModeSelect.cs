@@ -124,5 +124,6 @@ public class UIPopUp_PlayModeSelect : UIPanelBase
 		SingleChallenge,
 		QuickBattle,
 		GoToLobby,
+		ReplayBattle = NextStage,	// opens the Basic stages
 	}
 }

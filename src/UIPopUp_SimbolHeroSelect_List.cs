@@ -4,6 +4,8 @@ using TBL.DataTable;
 using TBL.StringTable;
 using UnityEngine;
 using UnityEngine.UI;
+using ContainerEmotion = TBL.Container<TBL.DataTable.EmotionManager, TBL.DataTable.Emotion, int>;
+using ContainerCard = TBL.Container<TBL.StringTable.CardManager, TBL.StringTable.Card, int>;
 
 /// <summary>
 /// Popup listing one emblem's slots, marking newly gained ones and the reward for the slot given by

@@ -8,10 +8,9 @@ using UnityEngine.UI;
 
 using TBL;
 using TBL.DataTable;
-using Net;
+using static Net;
 
 using EnhancedUI.EnhancedScroller;
-using UBlur;
 
 /// <summary>
 /// Ingame에서 보이는 스킬 변경창.
@@ -67,8 +66,8 @@ public class UIPopUp_SkillChanger : UIPopupBase
         CreateTitleTop().InitOnce(
             () => { OnClick_Close(); },      // Close
             () => { OnClick_Close(); },    // Go to Lobby
-            () => { PopUp_SoulCashPanel(); },     // Go to Cash Shop
-            () => { PopUp_HelpPanel(); },               // Help
+            delegate { PopUp_SoulCashPanel(); },     // Go to Cash Shop
+            delegate { PopUp_HelpPanel(); },               // Help
             null
         );
 

@@ -1,4 +1,3 @@
-using SoulzUI;
 using System.Collections.Generic;
 using System.Linq;
 using System;
@@ -7,6 +6,7 @@ using TBL.DataTable;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Action = System.Action;
 
 /// <summary>
 /// 스킬 정보
@@ -363,9 +363,9 @@ public class UIPopUp_SkillInfo : UIPopupBase
 			if (m_slotDataSkill.Level > 0)
 			{
 				changeSkillCount = GameUtil.GetSkillChangeList(
-					p_nUserHeroCard_UID: m_cardData.uid
-					, p_slot_index: m_slotDataSkill.SlotIndex
-					, p_level: m_slotDataSkill.Level).Count;
+					m_cardData.uid
+					, m_slotDataSkill.SlotIndex
+					, m_slotDataSkill.Level).Count;
 			}
 		}
 
@@ -542,9 +542,9 @@ public class UIPopUp_SkillInfo : UIPopupBase
 
 		// 착용할 수 있는 스킬이 없을 경우 선택창은 보여주지 않도록 합니다. 
 		var replaceSkills = GameUtil.GetSkillChangeList(
-			p_nUserHeroCard_UID: m_cardData.uid
-			, p_slot_index: m_slotDataSkill.SlotIndex
-			, p_level: m_slotDataSkill.Level);
+			m_cardData.uid
+			, m_slotDataSkill.SlotIndex
+			, m_slotDataSkill.Level);
 
 		// The swap picker is not opened when nothing can replace the skill. A message is shown
 		// instead.

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using TBL;
 using TBL.DataTable;
 using TBL.ChallengeTable;
+using Action = System.Action;
 
 /// <summary>
 /// Lists skill challenges by class and supplies the order used for next and previous stepping.

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TBL.StringTable;
 using TBL.DataTable;
-using Net;
+using static Net;
 
 /// <summary>
 /// 영웅 강화 완료 팝업창.
@@ -158,7 +158,7 @@ public class UIPopUp_TierUpResult : UIPopupBase
         var cardData = TBL.Container<TBL.DataTable.CardManager, TBL.DataTable.Card, int>.map[m_cardData.tid];
 
         m_heroName.text = TBL.Container<TBL.StringTable.CardManager, TBL.StringTable.Card, int>.map[m_cardData.tid].Name;
-        m_heroImageFull.sprite = cardData.GetHeroImageFull();
+        m_heroImageFull.sprite = GameUtil.GetHeroImageFull(cardData);
         m_heroTier.SetTier(m_cardData.tier);
         // The previous tier is shown as tier - 1. For example, after going from 3 to 4, the slots
         // show 3 and 4.

@@ -1,4 +1,5 @@
 using System;
+using UnityLog = NLib.Log;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -222,13 +223,13 @@ public class UIPopUp_TrainInfo : UIPopupBase
 	private void UpdateUI()
 	{
 		int tier = GameUtil.GetCardTierOrDefaultTier(m_cardData);
-		var dat_grade = TBL.Container<TBL.DataTable.HeroGradeManager>.GetData(tier);
+		var dat_grade = TBL.DataTable.HeroGradeManager.GetData(tier);
 		if (dat_grade == null)
 		{
 			UnityLog.Error($"dont exist card_grade dat. please invoke CreateTestData onlyOnce on LobbyScene. tier : {tier}");
 		}
 
-		var dat_card = TBL.Container<TBL.DataTable.CardManager>.GetData(m_cardTid);
+		var dat_card = TBL.DataTable.CardManager.GetData(m_cardTid);
 		if (dat_card == null)
 		{
 			UnityLog.Error($"dont exist card dat tid : {m_cardTid}");

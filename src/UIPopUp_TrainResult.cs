@@ -11,7 +11,8 @@ using TBL.StringTable;
 using DataTable = TBL.DataTable;
 using StringTable = TBL.StringTable;
 
-using Net;
+using static Net;
+using SkillAndItemManager = TBL.StringTable.SkillAndItemManager;
 
 /// <summary>
 /// Popup shown after a training attempt; it reports the hero's new state and hands the player's
@@ -37,6 +38,7 @@ public class UIPopUp_TrainResult : UIPopupBase
         /// 일반 조련 성공 시 NEXT Train (남은 조련 횟수가 있는 경우)
         /// </summary>
         ClickNextGeneralTrain,
+        ClickSkip,
     }
 
     public enum eTrainRepeatType

@@ -1,11 +1,10 @@
 using UnityEngine;
 
 
-using Net;
+using static Net;
 
 using UnityEngine.UI;
 using UnityEngine.Events;
-using SkillEditor;
 
 /// <summary>
 /// Popup offering two alternatives to a hero card's base id, either a class change or a troop

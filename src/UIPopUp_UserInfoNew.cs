@@ -253,7 +253,7 @@ public class UIPopUp_UserInfoNew : UIPopupBase
     /// Static entry point: fetches the profile by uid first and opens the popup only on success, so
     /// a failed request shows nothing and the close callback is never invoked.
     /// </summary>
-    public static void ShowUIHelper(uint user_uid, OnClose_Delegate _OnClose)
+    public static void ShowUIHelper(uint user_uid, OnClose_Delegate _OnClose = null)
     {
         Net.Instance.GetUserInfo(user_uid, (success, ack) =>
         {

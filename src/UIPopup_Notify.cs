@@ -4,8 +4,6 @@ using UnityEngine.UI; // Required when using UI elements.
 using UnityEngine.Events; // Required for UnityEvent
 
 
-using VacuumShaders.MeshMaterializer;
-using ConstData;
 
 /// <summary>
 /// Transient notice that fades in, then hides and destroys itself when its tween duration ends.

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI; // Required when using UI elements.
 using UnityEngine.Events; // Required for UnityEvent
 
-using Net;
+using static Net;
 
 /// <summary>
 /// Reconnect notice; it blocks the tutorial and ignores the escape key, so only HideUIHelper

@@ -6,7 +6,10 @@ using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
 
-using Net;
+using static Net;
+using StringTable = TBL.StringTable;
+using Quest = TBL.DataTable.Quest;
+using QuestManager = TBL.DataTable.QuestManager;
 
 /// <summary>
 /// Shows one main-quest slot in a small, big or waiting layout and wires its abandon, claim and
@@ -328,7 +331,7 @@ public class UIQuestGrid : MonoBehaviour
             Transform root = t.Find("SelectedQuest/QuestAwards/Cell_root");
             // Reward cells are cleared first so repeated SetQuestData calls do not stack duplicate
             // award items.
-            root.RemoveChildren();
+            UIBase.RemoveChildren(root);
             if (q.AwardItemID > 0)
             {
                 ItemData itemData = new ItemData();

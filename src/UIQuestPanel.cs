@@ -4,15 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Text;
 using System.Linq;
-using UIBasic;
-using Sound;
-using Localization;
-using TBL.ColumnName;
 using TBL;
 using TBL.DataTable;
 
 using TBL.StringTable;
-using Column.Client;
 
 
 /// <summary>

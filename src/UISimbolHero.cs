@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using TBL.DataTable;
 
 using System.Collections.Generic;
+using ContainerEmotion = TBL.Container<TBL.DataTable.EmotionManager, TBL.DataTable.Emotion, int>;
 
 // 심볼 관리
 public class UISimbolHero : MonoBehaviour

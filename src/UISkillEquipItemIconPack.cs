@@ -1,8 +1,9 @@
-using Net;
+using static Net;
 using TBL;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using DataTable = TBL.DataTable;
 
 /// <summary>
 /// Shows a single icon for a table id as a skill book, an equipment frame, or a plain item image.

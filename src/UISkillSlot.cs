@@ -1,4 +1,4 @@
-using Net;
+using static Net;
 using System.Text;
 using TBL;
 using TBL.DataTable;
@@ -6,6 +6,8 @@ using TBL.StringTable;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using SkillAndItem = TBL.DataTable.SkillAndItem;
+using SkillAndItemManager = TBL.DataTable.SkillAndItemManager;
 
 /// <summary>
 /// Skill slot view; the icon is drawn by a UISkillIcon that InitOnce adds to the "Icon" child.

@@ -6,6 +6,8 @@ using TBL;
 using TBL.DataTable;
 using TBL.StringTable;
 using GeneralCard = TBL.GeneralCard;
+using Grade = TBL.StringTable.Grade;
+using GradeManager = TBL.StringTable.GradeManager;
 
 /// <summary>
 /// 스킬 슬롯 리스트 와 선택 된 슬롯의 스킬 정보 표시 합니다

@@ -62,7 +62,7 @@ public class UITactic_Info : MonoBehaviour
         if (data.DurationStringID == 2002)
         {
             string str = Container<StringTable.TacticGuideManager, StringTable.TacticGuide, int>.GetData(data.DurationStringID).Text;
-            Buff buffTable = Container<BuffManager, DataTable.Buff, int>.GetData(Container<DataTable.CardManager, DataTable.Card, int>.GetData(m_tid).Buff_ID);
+            TBL.DataTable.Buff buffTable = Container<TBL.DataTable.BuffManager, TBL.DataTable.Buff, int>.GetData(Container<DataTable.CardManager, DataTable.Card, int>.GetData(m_tid).Buff_ID);
             m_Duration.text = string.Format(str, buffTable.LifeTurn);
         }
         else

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Net;
+using static Net;
 using TBL;
-using Mecanim;
 
 /// <summary>
 /// Temple shop panel with three hero offers and a reset timer that can be skipped with stones or

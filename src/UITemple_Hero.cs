@@ -1,4 +1,3 @@
-using RandomUtil;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -350,7 +349,7 @@ public class UITemple_Hero : MonoBehaviour
 			// The price table is indexed by how many were already bought. For example, with
 			// buy_cnt 3 the single price is step 2, and the bulk price covers the remaining
 			// max_cnt - buy_cnt steps from there.
-			m_priceValueOne = data.GetPrice(m_data.buy_cnt - 1);
+			m_priceValueOne = data.GetPrice(m_data.buy_cnt - 1, 1);
 			m_buyPrice.text = m_priceValueOne.ToString();
 			m_onePrice.text = m_priceValueOne.ToString();
 			int num = m_data.max_cnt - m_data.buy_cnt;

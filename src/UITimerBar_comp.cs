@@ -37,12 +37,13 @@ public class UITimerBar_comp : MonoBehaviour
 		Inven,
 		Temple,
 		Train,
+		Collection = HeroCollection,
 	}
 
 	private Action<eQuickMenu> m_OnClick_QuickMenu;
 
 	private bool m_Inited = false;
-	public void InitOnce(RemainTimeListener.OnChanged_Delegate _OnChanged_ResetTimer, RemainTimeListener.OnComplete_Delegate _OnComplete_ResetTimer, Action<double> _OnClick_ResetTimer, Action<eQuickMenu> _OnClick_QuickMenu)
+	public void InitOnce(RemainTimeListener.OnChanged_Delegate _OnChanged_ResetTimer, RemainTimeListener.OnComplete_Delegate _OnComplete_ResetTimer, Action<double> _OnClick_ResetTimer, Action<eQuickMenu> _OnClick_QuickMenu = null)
 	{
 		// The guard prevents adding button listeners, arrow entries and a second
 		// RemainTimeListener component on repeated calls.

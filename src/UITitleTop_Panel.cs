@@ -50,9 +50,9 @@ public class UITitleTop_Panel : MonoBehaviour
     public void InitOnce(
         System.Action _OnClick_Exit,               // 타이틀 - 닫기 버튼 델리게이트       
         System.Action _OnClick_Back,               // 타이틀 - 뒤로가기 버튼 델리게이트
-        GameUtil.OnGotoCashShop_Delegate _OnClick_CashShop, // 캐시샵 버튼 델리게이트
-        OnClick_Help_Delegate _OnClick_Help,       // Help버튼 델리게이트
-        OnClick_NoQuickn _OnClick_NoQuick // Tutorial 락 버튼 델리게이트
+        GameUtil.OnGotoCashShop_Delegate _OnClick_CashShop = null, // 캐시샵 버튼 델리게이트
+        OnClick_Help_Delegate _OnClick_Help = null,       // Help버튼 델리게이트
+        OnClick_NoQuickn _OnClick_NoQuick = null // Tutorial 락 버튼 델리게이트
         )
     {
 
@@ -177,7 +177,7 @@ public class UITitleTop_Panel : MonoBehaviour
         SetData_Process(tblMenu, isActiveExitBtn, isActiveBackBtn);
     }
 
-    public void SetData(eTitleMenuID _title_id, bool _isActiveExitBtn, bool _isActiveBackBtn)
+    public void SetData(eTitleMenuID _title_id, bool _isActiveExitBtn, bool _isActiveBackBtn = false)
     {
         MenuTitle tblMenu = TBL.Container<MenuTitleManager, MenuTitle, int>.GetData((int)_title_id);
         if (tblMenu == null)

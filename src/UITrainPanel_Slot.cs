@@ -8,7 +8,9 @@ using TBL.StringTable;
 using DataTable = TBL.DataTable;
 using StringTable = TBL.StringTable;
 
-using Net;
+using static Net;
+using Grade = TBL.DataTable.Grade;
+using GradeManager = TBL.DataTable.GradeManager;
 
 /// <summary>
 /// One training slot; shows exactly one of the locked, open, ready, in-training or completed

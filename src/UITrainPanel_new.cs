@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Net;
+using static Net;
 using UnityEngine.UI;
 using System;
-using SafeCoroutine;
-using Player;
+using Edelweiss.Coroutine;
 using TBL;
 using TBL.DataTable;
 using System.Linq;
@@ -320,7 +319,7 @@ public class UITrainPanel_new : UIPanelBase
                                                     }
                                                     else if (__ask_result == ePopUpAskResult.BuyUseSoulTime)
                                                     {
-                                                        Net.Instance.UseSoulTime(_train_bar.GetTrainNumber().ToSoulTimeUseType(), () =>
+                                                        Net.Instance.UseSoulTime(GameUtil.ToSoulTimeUseType(_train_bar.GetTrainNumber()), () =>
                                                         {
                                                             UIManager.Instance.ManagedRefresh();
                                                         });

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TBL;
+using TutorialTable = TBL.TutorialTable;
 
 /// <summary>
 /// Tutorial parts call InitOnce before Show; Show takes one table row and decides for itself

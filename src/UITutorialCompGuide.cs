@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using TBL;
+using TutorialTable = TBL.TutorialTable;
 
 
 public class UITutorialCompGuide : UITutorialCompBase

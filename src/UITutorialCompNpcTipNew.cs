@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using TBL;
+using TutorialTable = TBL.TutorialTable;
 
 /// <summary>
 /// NPC tooltip for Tooltip_Type 2: one of three positioned balloons with text and name, an optional

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using TBL;
+using TutorialTable = TBL.TutorialTable;
 
 /// <summary>
 /// Small hint for Tooltip_Type 3, placed under the child whose name matches SmallTip_Path.

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using TBL;
+using TutorialTable = TBL.TutorialTable;
 
 /// <summary>
 /// System tooltip for Tooltip_Type 1, shown in one of three positions chosen by Tooltip_ResPos.

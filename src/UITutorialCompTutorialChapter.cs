@@ -2,6 +2,7 @@ using System;
 using TBL;
 using UnityEngine;
 using UnityEngine.UI;
+using TutorialTable = TBL.TutorialTable;
 
 
     /// <summary>

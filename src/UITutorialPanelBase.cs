@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using TBL;
-using TutorialCommon;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -81,12 +81,12 @@ public static class UIUtil
     /// <summary>
     /// "N0" uses the current culture's group separator, e.g. 1234567 → "1,234,567" in en-US.
     /// </summary>
-    public static string ToPriceString(int price_value)
+    public static string ToPriceString(this int price_value)
     {
         return price_value.ToString("N0");
     }
 
-    public static string ToPriceString(float price_value)
+    public static string ToPriceString(this float price_value)
     {
         // Always two decimals: 3.5 → "3.50".
         return price_value.ToString("F2");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Client;
 
 /// <summary>
 /// Aura settings as held for an area effect, with the table row kept alongside.

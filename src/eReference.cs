@@ -7,6 +7,8 @@ public enum eTeam : int
 	MyTeam = 1,
 	EnemyTeam = 2,
 	AllTeam = 3,
+	NoneTeam = None,
+	NoneUser = None,
 }
 
 public enum eSortingLayerType : int

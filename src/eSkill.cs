@@ -7,6 +7,9 @@ public enum eSkillClass : int
 	Agility = 4,
 	Intelligence = 5,
 	Legend = 6,
+	ASP = Legend,	// SkillClass1 6 shows the category name instead of a level (UIHeroSlotBase)
+	UltSkill = Legend,	// SetSkillImage's flag is SkillClass1 == 6 in UISkillEquipItemIconPack
+	WORLD = Legend,	// shows no level text, as class 6 does
 }
 
 /// <summary>
@@ -76,4 +79,10 @@ public enum eSkillSlotNumberRange : int
 {
 	Start				= 1,
 	End					= 3,
+}
+
+public enum eSkill : int
+{
+	Summon = 1,	// a guess: 1 is eSkillTid.Start, not a skill, so no card matches
+	T08,
 }

@@ -21,6 +21,7 @@ public enum eTacticTargetType : int
 	NoBuff4Use = 6,
 	AnyBuff4Use = 7,
 	AreaType = 8,
+	None = Hero,	// its branch tests HasHero
 }
 
 /// <summary>
@@ -33,6 +34,7 @@ public enum eTacticRecommendAllyType : int
 	MyTeam = 2,
 	AllTeam = 3,
 	BaseTile = 4,
+	Union = AllTeam,	// selects both teams' pawns
 }
 
 public enum eTacticRecommendType : int
@@ -49,4 +51,5 @@ public enum eTacticRecommendType : int
 	AnyBuff4Use = 9,
 	UsableCard = 10,
 	UsableUnit = 11,
+	None = Unit2Base,	// its branch tests Unit2Base
 }

@@ -39,6 +39,7 @@ public enum eTrainState
 	Lock = 0,	//열리지 않은 슬롯.
 	Empty = 1,	//열린 슬롯, 비어있어 훈련 진행 할 수 있음.
 	Training = 2,	//열린 슬롯, 훈련 진행 중.
+	Open = Lock,	// an unopened slot shows the open button or the lock
 }
 
 /// <summary>

@@ -165,6 +165,7 @@ public enum eTutorialSkipType : int
 	Check_SkipTimer = 0,
 	Check_ClickTooltip = 1,
 	Check_Command = 2,
+	OnTouch = Check_ClickTooltip,	// a tooltip click plays the next clip
 }
 
 /// <summary>

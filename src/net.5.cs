@@ -8,11 +8,8 @@ using BestHTTP;
 using System.Diagnostics;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Security.Cryptography;
-using UBlur;
-using VacuumShaders.MeshMaterializer;
 using TBL;
 using TBL.DataTable;
-using SoulzdataReceive;
 
 /// <summary>
 /// 네트워크 클라이언트
@@ -245,7 +242,7 @@ public partial class Net : MonoBehaviour
 	/// The small award popup is closed before sending. PopBoxReward reopens it with this ack's
 	/// rewards.
 	/// </summary>
-	public void UseItem (int tid, ulong card_uid, int base_id, System.Action _updateCall, System.Action<bool> _callback) {
+	public void UseItem (int tid, ulong card_uid, int base_id, System.Action _updateCall, System.Action<bool> _callback = null) {
 		UIManager.Instance.HideUI_N<UIPopUpAward_Small_New>();
 		useItemReq req = new useItemReq ();
 		req.tid = tid;
@@ -764,7 +761,7 @@ public partial class Net : MonoBehaviour
 
 		var message = TableUtil.GetString( 1100000906 );
 
-		var option = (int)UIPopUp_AskPanel_General.eOption.Yes | (int)UIPopUp_AskPanel_General.eOption.No;
+		var option = (int)UIPopUp_AskPanel_General.eOpenType.YesNo;
 		var content = message;
 		UIPopUp_AskPanel_General.ShowUIHelper((UIPopUp_AskPanel_General.eOpenType)option, content, (ePopUpAskResult __ask_result) => {
 			if (__ask_result == ePopUpAskResult.Yes) {

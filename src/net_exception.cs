@@ -1,4 +1,3 @@
-using SimpleJSON;
 
 public partial class Net 
 {

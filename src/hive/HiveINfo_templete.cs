@@ -25,7 +25,8 @@ namespace hive
 	{
 		ENABLED,
 		DISABLED,
-		UNKNOWN
+		UNKNOWN,
+		REWARD_ENABLED
 	}
 
 	public enum PromotionType

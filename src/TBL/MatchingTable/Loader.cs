@@ -1,7 +1,6 @@
 namespace TBL.MatchingTable
 {
 using System.IO;
-using ClientCommon;
 using UnityEngine;
 public class Loader
 {

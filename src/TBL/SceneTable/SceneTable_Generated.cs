@@ -3,7 +3,6 @@ namespace TBL.SceneTable
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ClientCommon;
 using UnityEngine;
 
 [Serializable]

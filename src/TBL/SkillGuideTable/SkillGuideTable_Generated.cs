@@ -2,7 +2,6 @@ namespace TBL.SkillGuideTable
 {
 using System;
 using System.IO;
-using ClientCommon;
 using UnityEngine;
 
 [Serializable]

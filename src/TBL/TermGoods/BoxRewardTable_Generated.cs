@@ -2,7 +2,6 @@ namespace TBL.TermGoods
 {
 using System;
 using System.IO;
-using ClientCommon;
 using UnityEngine;
 
 /// <summary>

@@ -1,0 +1,6 @@
+public enum AddResourceType : int
+{
+	Default,
+	Unit,
+	Casle,
+}

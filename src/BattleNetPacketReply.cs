@@ -1,0 +1,28 @@
+// The names are the server event names.
+public enum BattleNetPacketReply : int
+{
+	None,
+	authentic,
+	StartBattle,
+	EndBattle,
+	EndSingleBattle,
+	YourTurn,
+	OpponentTurn,
+	EndTurn,
+	UseCard,
+	UseMagicCard,
+	Move,
+	Attack,
+	direction,
+	AllHand,
+	AllBoardUnit,
+	UpdateUnit,
+	UpdateHand,
+	ChangeHand,
+	PayCost,
+	UserLeave,
+	UseEmoticon,
+	WatcherList,
+	ReplayUrl,
+	FreeBattleRoom,
+}

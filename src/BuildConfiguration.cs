@@ -1,0 +1,6 @@
+public enum BuildConfiguration : int
+{
+	None,
+	Release,
+	Debug,
+}

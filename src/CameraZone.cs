@@ -1,0 +1,6 @@
+public enum CameraZone : int
+{
+	Zone1,
+	Zone2,
+	Zone3,
+}

@@ -1,0 +1,7 @@
+public enum CameraZoneOption : int
+{
+	None,
+	Immediately,
+	InitZone2,
+	InitZone3,
+}

@@ -1,0 +1,5 @@
+public enum CameraZoomState : int
+{
+	Zoom_In,
+	Zoom_Out,
+}

@@ -1,0 +1,5 @@
+public class CardNPawn
+{
+	public UICardBase_N card;
+	public Pawn pawn;
+}

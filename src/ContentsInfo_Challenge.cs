@@ -1,0 +1,5 @@
+public class ContentsInfo_Challenge
+{
+	public bool isLocked = false;
+	public string lockedMessage = string.Empty;
+}

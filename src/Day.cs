@@ -1,0 +1,5 @@
+public enum Day : int
+{
+	Everyday,
+	Weekly,
+}

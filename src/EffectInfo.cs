@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EffectInfo : MonoBehaviour
+{
+	public float GetEffectLifeTime()
+	{
+		return EffectController.CalcLifeTime(gameObject);
+	}
+}

@@ -1,0 +1,4 @@
+public static class FriendStatus
+{
+	public const int REQUEST_RESPONSE_ACCEPT = 1;	// Net.FriendRelationship.FRIEND
+}

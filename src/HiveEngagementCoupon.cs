@@ -1,0 +1,5 @@
+public class HiveEngagementCoupon
+{
+	public int code;
+	public string message = string.Empty;
+}

@@ -1,0 +1,9 @@
+public enum ItemEffectType : int
+{
+	CHARGE_ITEM,
+	CHARGE_SKILL,
+	CHARGE_BOX,
+	CHARGE_BOX_1,
+	CHARGE_BOX_2,
+	CHARGE_BOX_3,
+}

@@ -1,0 +1,8 @@
+public enum ItemFunctionType : int
+{
+	IncAttackPower,
+	IncDefence,
+	IncCriticalRate,
+	IncPierce,
+	IncMagicDefence,
+}

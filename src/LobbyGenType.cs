@@ -1,0 +1,6 @@
+public enum LobbyGenType : int
+{
+	None,
+	FreeBox,
+	FreeStone,
+}

@@ -1,0 +1,4 @@
+[System.Flags]
+public enum PlayerSpawnOption : int
+{
+}

@@ -1,0 +1,4 @@
+public static class QuestID
+{
+	public const int QUICK_BATTLE = 0;
+}

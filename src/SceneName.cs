@@ -1,0 +1,9 @@
+// ToString() gives the scene name.
+public enum SceneName : int
+{
+	none,
+	login,
+	lobby,
+	loading,
+	battleNet,
+}

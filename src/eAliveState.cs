@@ -1,0 +1,7 @@
+public enum eAliveState : int
+{
+	None,
+	AliveNormal,
+	AliveFail,
+	ExpiredSession,
+}

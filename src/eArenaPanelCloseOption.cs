@@ -1,0 +1,6 @@
+public enum eArenaPanelCloseOption : int
+{
+	None,
+	Popup_PickCardsNew,
+	Popup_ArenaPanelNew,
+}

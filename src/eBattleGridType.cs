@@ -1,0 +1,9 @@
+public enum eBattleGridType : int
+{
+	Skill,
+	InFoot,
+	Tactic,
+	SoulItem,
+	ActivateClass,
+	OnResource,
+}

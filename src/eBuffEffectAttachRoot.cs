@@ -1,0 +1,6 @@
+public enum eBuffEffectAttachRoot : int
+{
+	Self,
+	Squad,
+	Hero,
+}

@@ -1,0 +1,7 @@
+public enum eBuffTid : int
+{
+	Trap,
+	DeathMark,
+	Ignition,
+	ResRequest,
+}

@@ -1,0 +1,12 @@
+public enum eCanUpgradeResult_DefaultItem : int
+{
+	CanUpgrade,
+	Unknown,
+	NotActivatedCard,
+	IsLockedSlot,
+	AlreadyMaxLevel,
+	NotEnoughGold,
+	NotEnoughEssen,
+	NotEnoughItemPieces,
+	NotEnoughCardTier,
+}

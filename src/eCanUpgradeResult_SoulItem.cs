@@ -1,0 +1,8 @@
+public enum eCanUpgradeResult_SoulItem : int
+{
+	None,
+	IsNullData,
+	NotActivatedCard,
+	NotSoulItemTier,
+	LowHeroTrainCount,
+}

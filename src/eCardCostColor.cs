@@ -1,0 +1,6 @@
+public enum eCardCostColor : int
+{
+	Origin,
+	Low,
+	High,
+}

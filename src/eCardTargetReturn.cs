@@ -1,0 +1,19 @@
+public enum eCardTargetReturn : int
+{
+	Default,
+	True,
+	False,
+	NoUnit,
+	NoEmptyTile,
+	NoResTile,
+	NoBaseTile,
+	NoUseBaseTile,
+	NoFowardBaseTile,
+	TrapDisable,
+	StrongholdDisable,
+	Immune,
+	AllyType_MyTeam,
+	AllyType_EnemyTeam,
+	TargetType_Soldier,
+	TargetType_Hero,
+}

@@ -1,0 +1,6 @@
+public enum eChallengeType : int
+{
+	ReplayFromFile,
+	CHALLENGE_CARD,
+	CHALLENGE_CLASS,
+}

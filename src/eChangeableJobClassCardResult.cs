@@ -1,0 +1,5 @@
+public enum eChangeableJobClassCardResult : int
+{
+	None,
+	LowHeroGrade,
+}

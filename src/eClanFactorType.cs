@@ -1,0 +1,10 @@
+public enum eClanFactorType : int
+{
+	MemberLimit,
+	ClanFoundCost,
+	ClanInviteMax,
+	NameLetterMax,
+	NoteLetterMax,
+	UserMessageMax,
+	MessageLoadFrequency,
+}

@@ -1,0 +1,6 @@
+public enum eCounterAttribute : int
+{
+	Normal,
+	Strong,
+	Weak,
+}

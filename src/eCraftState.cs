@@ -1,0 +1,7 @@
+public enum eCraftState : int
+{
+	Empty,
+	Crafting,
+	Lock,
+	Locked = Lock,
+}

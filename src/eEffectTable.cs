@@ -1,0 +1,4 @@
+public enum eEffectTable : int
+{
+	EFT_CrossBowCounterLanding,
+}

@@ -1,0 +1,8 @@
+public enum eEtcCurrency : int
+{
+	None,
+	Medal,
+	Essen,
+	HeroSoul,
+	max,
+}

@@ -1,0 +1,13 @@
+public enum eFieldGuideUnitSelect : int
+{
+	BaseMove,
+	SpearMove,
+	RiderMove,
+	ArcherMove,
+	SpearAttack,
+	RiderAttack,
+	ArcherAttack,
+	CounterAttack,
+	NearestEnemyBase,
+	BiggerBattalion,
+}

@@ -1,0 +1,5 @@
+public enum eFightSkillTargetType : int
+{
+	Attacker,
+	Target,
+}

@@ -1,0 +1,7 @@
+public enum eHelpGuideContent : int
+{
+	NONE,
+	Image,
+	Prefab,
+	Image_Prefab,
+}

@@ -1,0 +1,6 @@
+public enum eHeroSortButton : int
+{
+	HeroTier,
+	HeroPieces,
+	JobClass,
+}

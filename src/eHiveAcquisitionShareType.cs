@@ -1,0 +1,7 @@
+public enum eHiveAcquisitionShareType : int
+{
+	LINE,
+	linkShare,
+	qrcodeShare,
+	qrcodeSave,
+}

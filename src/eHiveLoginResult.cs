@@ -1,0 +1,6 @@
+public enum eHiveLoginResult : int
+{
+	Success,
+	Fail,
+	SelectAccount,
+}

@@ -1,0 +1,5 @@
+public enum eIconClass : int
+{
+	Hand,
+	Item,
+}

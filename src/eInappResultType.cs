@@ -1,0 +1,6 @@
+public enum eInappResultType : int
+{
+	None,
+	NotFoundProduct,
+	FailRestore,
+}

@@ -1,0 +1,7 @@
+public enum eInappRetryEvent : int
+{
+	Unknown,
+	Fail,
+	NetworkFail,
+	NotFoundProduct,
+}

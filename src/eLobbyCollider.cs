@@ -1,0 +1,4 @@
+public enum eLobbyCollider : int
+{
+	HonorRank_3zone,
+}

@@ -1,0 +1,8 @@
+public enum eLobbyStartOption : int
+{
+	none,
+	ShowDeckPanel,
+	ShowFirstDeck,
+	ShowChallengePanel,
+	ShowChallengePanel_Basic,
+}

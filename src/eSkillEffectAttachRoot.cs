@@ -1,0 +1,6 @@
+public enum eSkillEffectAttachRoot : int
+{
+	Self,
+	Squad,
+	Hero,
+}

@@ -1,0 +1,59 @@
+// Stands in for the engine (Unity): the attributes the scripts put on their classes and fields (markers only).
+using System;
+
+namespace UnityEngine
+{
+	public sealed class SerializeField : Attribute { }
+	public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+	}
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName) { componentMenu = menuName; }
+		public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
+		public string componentMenu { get; }
+		public int componentOrder { get; }
+	}
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	[AttributeUsage(AttributeTargets.Field)]
+	public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class RangeAttribute : PropertyAttribute
+	{
+		public readonly float min, max;
+		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+	}
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+	[AttributeUsage(AttributeTargets.Field)]
+	public class TextAreaAttribute : PropertyAttribute
+	{
+		public readonly int minLines, maxLines;
+		public TextAreaAttribute() { minLines = 3; maxLines = 3; }
+		public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
+	}
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class MultilineAttribute : PropertyAttribute { public readonly int lines; public MultilineAttribute() { lines = 3; } public MultilineAttribute(int lines) { this.lines = lines; } }
+}
+
+namespace UnityEngine.Serialization
+{
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class FormerlySerializedAsAttribute : Attribute
+	{
+		public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+		public string oldName { get; }
+	}
+}

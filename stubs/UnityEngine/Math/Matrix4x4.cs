@@ -1,0 +1,179 @@
+// Stands in for the engine (Unity): Matrix4x4, a column-major 4x4 matrix (TRS, multiply, inverse).
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Matrix4x4 : IEquatable<Matrix4x4>
+	{
+		public float m00, m10, m20, m30;
+		public float m01, m11, m21, m31;
+		public float m02, m12, m22, m32;
+		public float m03, m13, m23, m33;
+
+		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
+		{
+			m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
+			m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
+			m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
+			m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
+		}
+
+		public float this[int row, int column]
+		{
+			get { return this[row + column * 4]; }
+			set { this[row + column * 4] = value; }
+		}
+		public float this[int index]
+		{
+			get
+			{
+				switch (index)
+				{
+					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
+					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
+					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
+					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+			set
+			{
+				switch (index)
+				{
+					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
+					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
+					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
+					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+		}
+
+		public static Matrix4x4 zero => new Matrix4x4();
+		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
+
+		public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
+		public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
+		public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
+		public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
+		public bool isIdentity => this == identity;
+
+		public Matrix4x4 transpose
+		{
+			get
+			{
+				var r = new Matrix4x4();
+				for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i];
+				return r;
+			}
+		}
+
+		public Matrix4x4 inverse
+		{
+			get
+			{
+				var a = new float[16];
+				for (int i = 0; i < 16; i++) a[i] = this[i / 4, i % 4];
+				var inv = new float[16];
+				inv[0] = a[5] * a[10] * a[15] - a[5] * a[11] * a[14] - a[9] * a[6] * a[15] + a[9] * a[7] * a[14] + a[13] * a[6] * a[11] - a[13] * a[7] * a[10];
+				inv[4] = -a[4] * a[10] * a[15] + a[4] * a[11] * a[14] + a[8] * a[6] * a[15] - a[8] * a[7] * a[14] - a[12] * a[6] * a[11] + a[12] * a[7] * a[10];
+				inv[8] = a[4] * a[9] * a[15] - a[4] * a[11] * a[13] - a[8] * a[5] * a[15] + a[8] * a[7] * a[13] + a[12] * a[5] * a[11] - a[12] * a[7] * a[9];
+				inv[12] = -a[4] * a[9] * a[14] + a[4] * a[10] * a[13] + a[8] * a[5] * a[14] - a[8] * a[6] * a[13] - a[12] * a[5] * a[10] + a[12] * a[6] * a[9];
+				inv[1] = -a[1] * a[10] * a[15] + a[1] * a[11] * a[14] + a[9] * a[2] * a[15] - a[9] * a[3] * a[14] - a[13] * a[2] * a[11] + a[13] * a[3] * a[10];
+				inv[5] = a[0] * a[10] * a[15] - a[0] * a[11] * a[14] - a[8] * a[2] * a[15] + a[8] * a[3] * a[14] + a[12] * a[2] * a[11] - a[12] * a[3] * a[10];
+				inv[9] = -a[0] * a[9] * a[15] + a[0] * a[11] * a[13] + a[8] * a[1] * a[15] - a[8] * a[3] * a[13] - a[12] * a[1] * a[11] + a[12] * a[3] * a[9];
+				inv[13] = a[0] * a[9] * a[14] - a[0] * a[10] * a[13] - a[8] * a[1] * a[14] + a[8] * a[2] * a[13] + a[12] * a[1] * a[10] - a[12] * a[2] * a[9];
+				inv[2] = a[1] * a[6] * a[15] - a[1] * a[7] * a[14] - a[5] * a[2] * a[15] + a[5] * a[3] * a[14] + a[13] * a[2] * a[7] - a[13] * a[3] * a[6];
+				inv[6] = -a[0] * a[6] * a[15] + a[0] * a[7] * a[14] + a[4] * a[2] * a[15] - a[4] * a[3] * a[14] - a[12] * a[2] * a[7] + a[12] * a[3] * a[6];
+				inv[10] = a[0] * a[5] * a[15] - a[0] * a[7] * a[13] - a[4] * a[1] * a[15] + a[4] * a[3] * a[13] + a[12] * a[1] * a[7] - a[12] * a[3] * a[5];
+				inv[14] = -a[0] * a[5] * a[14] + a[0] * a[6] * a[13] + a[4] * a[1] * a[14] - a[4] * a[2] * a[13] - a[12] * a[1] * a[6] + a[12] * a[2] * a[5];
+				inv[3] = -a[1] * a[6] * a[11] + a[1] * a[7] * a[10] + a[5] * a[2] * a[11] - a[5] * a[3] * a[10] - a[9] * a[2] * a[7] + a[9] * a[3] * a[6];
+				inv[7] = a[0] * a[6] * a[11] - a[0] * a[7] * a[10] - a[4] * a[2] * a[11] + a[4] * a[3] * a[10] + a[8] * a[2] * a[7] - a[8] * a[3] * a[6];
+				inv[11] = -a[0] * a[5] * a[11] + a[0] * a[7] * a[9] + a[4] * a[1] * a[11] - a[4] * a[3] * a[9] - a[8] * a[1] * a[7] + a[8] * a[3] * a[5];
+				inv[15] = a[0] * a[5] * a[10] - a[0] * a[6] * a[9] - a[4] * a[1] * a[10] + a[4] * a[2] * a[9] + a[8] * a[1] * a[6] - a[8] * a[2] * a[5];
+				float det = a[0] * inv[0] + a[1] * inv[4] + a[2] * inv[8] + a[3] * inv[12];
+				if (Math.Abs(det) < 1e-30f) return zero;
+				var r = new Matrix4x4();
+				for (int i = 0; i < 16; i++) r[i / 4, i % 4] = inv[i] / det;
+				return r;
+			}
+		}
+
+		public static Matrix4x4 Translate(Vector3 v) { var m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
+		public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
+		public static Matrix4x4 Rotate(Quaternion q)
+		{
+			Vector3 c0 = q * Vector3.right, c1 = q * Vector3.up, c2 = q * Vector3.forward;
+			return new Matrix4x4(new Vector4(c0.x, c0.y, c0.z, 0f), new Vector4(c1.x, c1.y, c1.z, 0f), new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(0f, 0f, 0f, 1f));
+		}
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		{
+			Matrix4x4 m = Rotate(q);
+			m.m00 *= s.x; m.m10 *= s.x; m.m20 *= s.x;
+			m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
+			m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
+			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+			return m;
+		}
+		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
+		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
+		{
+			var m = identity;
+			m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (zFar - zNear);
+			m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(zFar + zNear) / (zFar - zNear);
+			return m;
+		}
+		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
+		{
+			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad / 2f);
+			var m = new Matrix4x4();
+			m.m00 = f / aspect; m.m11 = f; m.m22 = (zFar + zNear) / (zNear - zFar); m.m23 = 2f * zFar * zNear / (zNear - zFar); m.m32 = -1f;
+			return m;
+		}
+
+		public Vector3 MultiplyPoint(Vector3 p)
+		{
+			float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
+			float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
+			float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
+			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
+			w = 1f / w;
+			return new Vector3(x * w, y * w, z * w);
+		}
+		public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
+			m00 * p.x + m01 * p.y + m02 * p.z + m03,
+			m10 * p.x + m11 * p.y + m12 * p.z + m13,
+			m20 * p.x + m21 * p.y + m22 * p.z + m23);
+		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
+			m00 * v.x + m01 * v.y + m02 * v.z,
+			m10 * v.x + m11 * v.y + m12 * v.z,
+			m20 * v.x + m21 * v.y + m22 * v.z);
+
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		{
+			var r = new Matrix4x4();
+			for (int i = 0; i < 4; i++)
+				for (int j = 0; j < 4; j++)
+					r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
+			return r;
+		}
+		public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
+			m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
+			m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
+			m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
+			m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
+		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
+		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
+
+		public bool Equals(Matrix4x4 o)
+		{
+			for (int i = 0; i < 16; i++) if (this[i] != o[i]) return false;
+			return true;
+		}
+		public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
+		public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
+		public override string ToString() => string.Format("{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
+			m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
+	}
+}
