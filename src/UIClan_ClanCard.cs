@@ -107,7 +107,7 @@ public class UIClan_ClanCard : UIClanPageBase
 
         for (int i = 0; i < m_clanCards.Count; i++)
         {
-            UISoulzButton Button = m_clanCards[0].GetRootButtonArea();
+            UISoulzButton Button = m_clanCards[i].GetRootButtonArea();
             TutorialManager.Instance.ResetTutorialButton(eTutBtnID_Arg0.UIClanPanel_ClanCard_Cell, i, Button);
         }
 

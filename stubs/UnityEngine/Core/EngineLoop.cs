@@ -165,7 +165,22 @@ namespace UnityEngine
 			s_PendingStart.Add(mb);
 			if (!mb.m_GameObject.activeInHierarchy) return;
 			Awake(mb);
-			if (mb.isActiveAndEnabled) Messages.Lifecycle(mb, "OnEnable");
+			if (mb.isActiveAndEnabled) SendOnEnable(mb);
+		}
+
+		// OnEnable and OnDisable alternate: a script added while its object is being activated gets one OnEnable.
+		static void SendOnEnable(MonoBehaviour mb)
+		{
+			if (mb.m_OnEnableSent) return;
+			mb.m_OnEnableSent = true;
+			Messages.Lifecycle(mb, "OnEnable");
+		}
+
+		static void SendOnDisable(MonoBehaviour mb)
+		{
+			if (!mb.m_OnEnableSent) return;
+			mb.m_OnEnableSent = false;
+			Messages.Lifecycle(mb, "OnDisable");
 		}
 
 		static void Awake(MonoBehaviour mb)
@@ -182,9 +197,9 @@ namespace UnityEngine
 			if (now)
 			{
 				if (!mb.m_Awoken) Awake(mb);
-				Messages.Lifecycle(mb, "OnEnable");
+				SendOnEnable(mb);
 			}
-			else if (mb.m_Awoken) Messages.Lifecycle(mb, "OnDisable");
+			else if (mb.m_Awoken) SendOnDisable(mb);
 		}
 
 		internal static List<KeyValuePair<GameObject, bool>> SnapshotActive(GameObject root)
@@ -214,11 +229,11 @@ namespace UnityEngine
 					if (now)
 					{
 						if (!mb.m_Awoken) Awake(mb);
-						if (mb.isActiveAndEnabled) Messages.Lifecycle(mb, "OnEnable");
+						if (mb.isActiveAndEnabled) SendOnEnable(mb);
 					}
 					else
 					{
-						if (mb.m_Awoken && mb.m_Enabled) Messages.Lifecycle(mb, "OnDisable");
+						if (mb.m_Awoken && mb.m_Enabled) SendOnDisable(mb);
 						Coroutines.StopAll(mb);
 					}
 				}
@@ -257,7 +272,7 @@ namespace UnityEngine
 			foreach (var kv in SnapshotActive(go)) all.Add(kv.Key);
 			foreach (GameObject g in all)
 				foreach (Component c in g.m_Components.ToArray())
-					if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken && mb.isActiveAndEnabled) Messages.Lifecycle(mb, "OnDisable");
+					if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken && mb.isActiveAndEnabled) SendOnDisable(mb);
 			foreach (GameObject g in all)
 				foreach (Component c in g.m_Components.ToArray())
 					if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken) Messages.Lifecycle(mb, "OnDestroy");
@@ -278,7 +293,7 @@ namespace UnityEngine
 		// A script leaves: OnDisable, OnDestroy, no more frames, coroutines or timers.
 		static void Retire(MonoBehaviour mb)
 		{
-			if (mb.m_Awoken && mb.isActiveAndEnabled) Messages.Lifecycle(mb, "OnDisable");
+			if (mb.m_Awoken && mb.isActiveAndEnabled) SendOnDisable(mb);
 			if (mb.m_Awoken) Messages.Lifecycle(mb, "OnDestroy");
 			Forget(mb);
 		}

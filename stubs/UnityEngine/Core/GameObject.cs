@@ -60,6 +60,12 @@ namespace UnityEngine
 			Component.s_Attaching = this;
 			Component c;
 			try { c = (Component)Activator.CreateInstance(type, true); }
+			catch (System.Reflection.TargetInvocationException e) when (e.InnerException != null)
+			{
+				// A field initializer or constructor threw: the engine reports that exception, not the reflection wrapper.
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				throw;
+			}
 			finally { Component.s_Attaching = prev; }
 			c.m_GameObject = this;
 			m_Components.Add(c);

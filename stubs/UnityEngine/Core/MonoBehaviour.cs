@@ -8,6 +8,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_Awoken;
+		internal bool m_OnEnableSent;
 		internal bool m_Started;
 		internal bool m_StartScheduled;
 
