@@ -1,0 +1,146 @@
+// The engine's part of the start: the boot scene's objects (the root carrying SoulzMain and its named children with
+// the components SoulzMain.Awake finds on them), the server address settings pointed at the local server stand-ins,
+// and the data tables under the run folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Host
+{
+	public sealed class BootScene : IDisposable
+	{
+		// The children of the boot scene's root, in the scene's order.
+		public static readonly string[] ChildNames =
+		{
+			"LobbyController", "BattlenetController", "Net", "UIManager", "UICamera", "EventSystem",
+			"EffectInstance", "SoundManager", "DefineValue", "DefinePlayerParam",
+		};
+
+		// The UI roots that UIManager finds under itself.
+		public static readonly string[] UIRootNames = { "UIRootMain", "UIRootPopup", "UIRootSystemPopup", "UICheat_Button" };
+
+		// The client version the scene's Net carries (major.minor.patch, as Net.full_version reads it).
+		public const string Version = "1.0.0";
+
+		public GameObject Root { get; private set; }
+		public GameServer.LocalServers Servers { get; private set; }
+
+		// Writes the data tables under the run folder, starts the local server stand-ins on 127.0.0.1 and builds and
+		// activates the boot scene pointed at them (runFolder null: the engine stand-in's default run folder).
+		public static BootScene Start(string runFolder = null, IDictionary<Type, object[]> tableRows = null)
+		{
+			if (runFolder != null)
+				EngineLoop.RootFolder = runFolder;
+			TableData.WriteAll(Path.Combine(EngineLoop.RootFolder, "Resources", "ScriptTable"), tableRows);
+			var servers = GameServer.LocalServers.Start(0);
+			try
+			{
+				return new BootScene { Servers = servers, Root = Build(servers.Url) };
+			}
+			catch
+			{
+				servers.Stop();
+				throw;
+			}
+		}
+
+		// Builds the scene's objects inactive, adds the components the scene carries, sets the server address,
+		// then activates the root: Awake runs once every object exists, as when the engine loads the scene.
+		public static GameObject Build(string askServerUrl)
+		{
+			var root = new GameObject("SoulzMain");
+			root.SetActive(false);
+			foreach (string name in ChildNames)
+				new GameObject(name).transform.SetParent(root.transform, false);
+
+			root.AddComponent<SoulzMain>();
+			Child(root, "LobbyController").AddComponent<LobbyController>();
+			Net net = Child(root, "Net").AddComponent<Net>();
+			net.askServerUrl = askServerUrl;
+			net.version = Version;
+			// The UI's roots are objects of the scene under UIManager (the panels themselves are prefabs, not written).
+			GameObject ui = Child(root, "UIManager");
+			ui.AddComponent<Canvas>();
+			ui.AddComponent<UnityEngine.UI.CanvasScaler>();
+			foreach (string name in UIRootNames)
+				new GameObject(name, typeof(RectTransform)).transform.SetParent(ui.transform, false);
+			Child(root, "UICamera").AddComponent<Camera>();
+			Child(root, "EventSystem").AddComponent<EventSystem>();
+			Child(root, "DefineValue").AddComponent<DefineValue>();
+			Child(root, "DefinePlayerParam").AddComponent<DefinePlayerParam>();
+			// BattlenetController, UIManager, EffectInstance and SoundManager are added by SoulzMain.Awake itself.
+
+			// The scene's components come as the engine loads them from the scene file.
+			foreach (Component c in root.GetComponentsInChildren<Component>(true))
+				if (c is MonoBehaviour)
+					LoadSerializedFields(c, 0);
+
+			root.SetActive(true);
+			return root;
+		}
+
+		// The engine's scene loading leaves no saved field null: a string is "", a list or array is empty and a
+		// [Serializable] class is an instance (to a depth of 10); references to engine objects stay as they are.
+		static void LoadSerializedFields(object target, int depth)
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			if (depth >= 10)
+				return;
+			for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo field in t.GetFields(flags))
+				{
+					if (field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
+						continue;
+					Type type = field.FieldType;
+					object value = field.GetValue(target);
+					if (value == null)
+					{
+						if (type == typeof(string))
+							value = "";
+						else if (type.IsArray && type.GetArrayRank() == 1 && IsSaved(type.GetElementType()))
+							value = Array.CreateInstance(type.GetElementType(), 0);
+						else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && IsSaved(type.GetGenericArguments()[0]))
+							value = Activator.CreateInstance(type);
+						else if (IsSavedClass(type))
+							value = Activator.CreateInstance(type, true);
+						else
+							continue;
+						field.SetValue(target, value);
+					}
+					if (IsSavedClass(type))
+						LoadSerializedFields(value, depth + 1);
+				}
+			}
+		}
+
+		static bool IsSavedClass(Type type)
+		{
+			return type.IsClass && !type.IsAbstract && !type.IsGenericTypeDefinition && type.IsDefined(typeof(SerializableAttribute), false)
+				&& !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+				&& !(type.Namespace ?? "").StartsWith("System") && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+		}
+
+		static bool IsSaved(Type type)
+		{
+			return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(type)
+				|| (type.IsValueType && type.Namespace == "UnityEngine") || IsSavedClass(type)
+				|| (type.IsValueType && type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System"));
+		}
+
+		static GameObject Child(GameObject root, string name)
+		{
+			return root.transform.Find(name).gameObject;
+		}
+
+		public void Dispose()
+		{
+			if (Servers != null)
+				Servers.Stop();
+			Servers = null;
+		}
+	}
+}

@@ -1,0 +1,63 @@
+// Stands in for the game's servers: starts the lobby stand-in (HTTP routes, Lobby/) and the battle stand-in (Socket.IO, Battle/) on one port of 127.0.0.1.
+// Battle hook: the battle stand-in implements the partial method MapBattle in Battle/ (`partial class LocalServers { static partial void
+// MapBattle(IApplicationBuilder app, LocalServers servers) { ... } }`) to map its "/socket.io/" path; it runs before the lobby routes
+// (which answer everything else). servers.Lobby gives it the lobby's users (by session ident or user id).
+using System;
+using System.Linq;
+using System.Net;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace GameServer
+{
+	public sealed partial class LocalServers : IDisposable
+	{
+		// Implemented by the battle stand-in (Battle/): maps "/socket.io/" on the app.
+		static partial void MapBattle(IApplicationBuilder app, LocalServers servers);
+
+		WebApplication m_app;
+
+		public string Url { get; private set; }
+		public int Port { get; private set; }
+		public Lobby.LobbyServer Lobby { get; private set; }
+
+		public static LocalServers Start(int port = 0)
+		{
+			var servers = new LocalServers();
+			// No watching of configuration files: tests start many of these.
+			var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = new[] { "--hostBuilder:reloadConfigOnChange=false" } });
+			builder.Logging.ClearProviders();
+			builder.WebHost.UseKestrel(o => o.Listen(IPAddress.Loopback, port));
+			servers.m_app = builder.Build();
+			servers.Lobby = new Lobby.LobbyServer(servers);
+			MapBattle(servers.m_app, servers);
+			servers.m_app.Run(servers.Lobby.Handle);
+			servers.m_app.StartAsync().GetAwaiter().GetResult();
+			var address = servers.m_app.Services.GetRequiredService<Microsoft.AspNetCore.Hosting.Server.IServer>()
+				.Features.Get<IServerAddressesFeature>().Addresses.First();
+			servers.Port = new Uri(address).Port;
+			servers.Url = "http://127.0.0.1:" + servers.Port + "/";
+			return servers;
+		}
+
+		public void Stop()
+		{
+			if (m_app == null)
+				return;
+			var app = m_app;
+			m_app = null;
+			Lobby.Shutdown();
+			app.StopAsync().GetAwaiter().GetResult();
+			((IDisposable)app).Dispose();
+		}
+
+		public void Dispose()
+		{
+			Stop();
+		}
+	}
+}
