@@ -1617,9 +1617,7 @@ public class BattleNet : MonoBehaviour
         if (tut.SkipType != 2)                              { return false; }
 
         bool can_next = false;
-        // The event name is lowercased before parsing here, unlike in
-        // TutorialCondition_CanSendEvent.
-        BattleNetPacketReply net_event = (BattleNetPacketReply)Util.StringToEnum<BattleNetPacketReply>(tut.NetEventName.ToLower());
+        BattleNetPacketReply net_event = (BattleNetPacketReply)Util.StringToEnum<BattleNetPacketReply>(tut.NetEventName);
         switch (net_event)
         {
             case BattleNetPacketReply.UseCard:

@@ -299,12 +299,8 @@ public class DefineValue : MonoBehaviour
 						var maxTrainInit = cdList.FindAll (item => (item.cardCnt == maxCount));
 						if (maxTrainInit.Count > 1) {
 								var maxTrain = maxTrainInit.Max (item => item.totalTrainningCnt);
-								// This search runs over all of cdList, not only the tied
-								// categories. A category with fewer cards but the same training
-								// total can therefore win. Example: A has 5 cards and 10 training,
-								// B has 5 cards and 8, C has 2 cards and 10. A and C both match,
-								// and the smaller category id is picked.
-								var maxTrainAll = cdList.FindAll (item => (item.totalTrainningCnt == maxTrain));
+								// Only the categories tied on card count take part in the training tie-break.
+								var maxTrainAll = maxTrainInit.FindAll (item => (item.totalTrainningCnt == maxTrain));
 
 								if (maxTrainAll.Count > 1) {
 										// Any remaining tie goes to the smallest heroCategory

@@ -1702,7 +1702,7 @@ public static class GameUtil
         {
             _result.priceTrain_Piece = tbl_hero_grade.HeroPiecePerTrain;
             _result.priceTrainAll_Piece = tbl_hero_grade.HeroPiecePerTrain * _result.remainTrainCount;
-            _result.priceTrain_Stone = SoulTimeSecond_To_SoulStone(tbl_hero_grade.RequestedTime);
+            _result.priceTrain_Stone = SoulTimeSecond_To_SoulStone(tbl_hero_grade.RequestedTime * 60);
             _result.priceTrainAll_Stone = SoulTimeSecond_To_SoulStone(tbl_hero_grade.RequestedTime * _result.remainTrainCount * 60);
         }
 

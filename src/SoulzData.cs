@@ -679,9 +679,7 @@ public static class SoulzData
             return FriendState.Offline;
         }
 
-        // Clan members who are not accepted friends land here as FriendRequestCancel before battle
-        // mode is considered.
-        if (GetFriendStatus(ud.user_uid) != FriendStatus.REQUEST_RESPONSE_ACCEPT)
+        if (GetFriendStatus(ud.user_uid) != FriendStatus.REQUEST_RESPONSE_ACCEPT && isMyClanMember(ud.clan_uid) == false)
         {
             return FriendState.FriendRequestCancel;
         }
@@ -1471,7 +1469,6 @@ public static class SoulzData
 
     public static Hottime GetHotTime(DefineValue.HotTime eventType)
     {
-        // NONE returns early, so the NONE test inside the loop never matches.
         if(eventType == DefineValue.HotTime.NONE)
             return null;
         
@@ -1481,7 +1478,7 @@ public static class SoulzData
 
         for (int i = 0; i < lst_HotTime.Count; ++i)//eventType
         {
-            if (eventType == DefineValue.HotTime.NONE || lst_HotTime[i].hottime_effect == (int)eventType)
+            if (eventType == DefineValue.HotTime.ANY || lst_HotTime[i].hottime_effect == (int)eventType)
             {
                 HottimeDate hottimeLocalData = GetLocalHottimeDate(lst_HotTime[i]);
 

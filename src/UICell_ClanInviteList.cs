@@ -76,13 +76,13 @@ public class UICell_ClanInviteList : MonoBehaviour
         {
             // A join status other than these two leaves the buttons as they were, which can be
             // left over from the row's previous data.
-            if(m_memberData.join_status == (int)e_ClanJoinStatus.INVITED)
+            if(m_memberData.join_status == (int)e_ClanJoinStatus.REQUESTED)
             {
                 m_btnAccept.SetActive(true);
                 m_btnDecline.SetActive(true);
                 m_btnInviteCancel.SetActive(false);
             }
-            else if(m_memberData.join_status == (int)e_ClanJoinStatus.REQUESTED)
+            else if(m_memberData.join_status == (int)e_ClanJoinStatus.INVITED)
             {
                 m_btnAccept.SetActive(false);
                 m_btnDecline.SetActive(false);

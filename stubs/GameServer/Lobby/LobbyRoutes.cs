@@ -77,7 +77,7 @@ namespace GameServer.Lobby
 			a["auth/RemoveQuestReq"] = (u, req) => { u.Quests.Remove(I(req, "quest_tid")); return QuestAck(u, req); };
 			a["auth/ResetQuestReq"] = (u, req) => QuestAck(u, req);
 			a["auth/achieveRewards"] = AchieveRewards;
-			a["auth/eventHottimeList"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["hottime_list"] = new JArray() };
+			a["auth/eventHottimeList"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["hottime_list"] = HotTimes.DeepClone() };
 
 			a["auth/mailbox/getList"] = MailList;
 			a["auth/mailbox/reward"] = MailReward;
@@ -316,7 +316,8 @@ namespace GameServer.Lobby
 		JObject ReqBattle(LobbyUser u, JObject req)
 		{
 			ulong deckUid = UL(req, "deck_uid");
-			if (!u.Decks.ContainsKey(deckUid))
+			// A single (challenge) battle may name no deck (0): the client asks so for the challenges.
+			if (!u.Decks.ContainsKey(deckUid) && !(deckUid == 0 && S(req, "battle_mode") == "single"))
 				return Error(ERR_NOT_FOUND, "no such deck");
 			u.BattleDeckUid = deckUid;
 			u.BattleRequestMode = S(req, "battle_mode");

@@ -45,6 +45,8 @@ namespace GameServer.Lobby
 		};
 		// The starter decks offered by auth/selectInitDeck: select_deck -> card tids.
 		public readonly Dictionary<int, List<int>> StarterDecks = new Dictionary<int, List<int>>();
+		// The hot-time events auth/eventHottimeList answers (Net.Hottime's JSON); a test may fill it.
+		public readonly JArray HotTimes = new JArray();
 
 		public LobbyServer(LocalServers servers)
 		{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -20,11 +21,24 @@ namespace Game.Tests
 		public static World Start(IDictionary<Type, object[]> tableRows = null)
 		{
 			EngineLoop.Reset();
-			InitTable.initTbl = false;
+			FreshProcess();
 			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			var world = new World { RunFolder = folder, Boot = Host.BootScene.Start(folder, tableRows) };
-			world.Frames(2);
+			// The start goes on to the login scene, whose first step builds the UI roots.
+			if (!world.RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetUIRootSystem() != null))
+				throw new InvalidOperationException("the start did not reach the login scene");
 			return world;
+		}
+
+		// Each test is a new run of the program: the static state that a run leaves behind starts as a new process
+		// has it (the scene being changed, the tables loaded once per process).
+		static void FreshProcess()
+		{
+			InitTable.initTbl = false;
+			const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+			typeof(SoulzMain).GetField("s_IsChangingScene", flags).SetValue(null, false);
+			typeof(SoulzMain).GetField("s_SceneCurrent", flags).SetValue(null, SceneName.none);
+			SoulzMain.s_ChangingScene = SceneName.none;
 		}
 
 		public void Frames(int count)
@@ -47,18 +61,35 @@ namespace Game.Tests
 			return true;
 		}
 
-		// A blank placeholder for a UI prefab that is not written (the game adds the panel's component itself).
-		public static void BlankPrefab<T>() where T : UIBase
+		// A UI prefab with the children its InitOnce finds by path (and the component it reads on each, if any).
+		public static GameObject Prefab<T>(params (string path, Type component)[] children) where T : UIBase
 		{
 			var go = new GameObject(typeof(T).ToString(), typeof(RectTransform));
+			foreach (var (path, component) in children)
+			{
+				Transform t = go.transform;
+				foreach (string name in path.Split('/'))
+				{
+					Transform c = t.Find(name);
+					if (c == null)
+					{
+						c = new GameObject(name, typeof(RectTransform)).transform;
+						c.SetParent(t, false);
+					}
+					t = c;
+				}
+				if (component != null && t.GetComponent(component) == null)
+					t.gameObject.AddComponent(component);
+			}
 			Resources.Register("placeholder/" + typeof(T), go);
 			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, typeof(T).ToString(), go);
+			return go;
 		}
 
 		// Asks the lobby for its address (Net.Sysmsg) and logs in as a new guest (Net.Login), as the login flow does.
 		public bool Login(string userId = "tester")
 		{
-			BlankPrefab<UILoadingPanel>();
+			Prefab<UILoadingPanel>();
 			Net.Instance.SetUserId(userId);
 			Net.Instance.SetUserPassword("pw-" + userId);
 			bool? sysmsg = null, login = null;
@@ -69,10 +100,13 @@ namespace Game.Tests
 			return RunUntil(() => login.HasValue) && login == true;
 		}
 
+		// The servers stop first (a held request is answered at once) and the answers still on their way are let
+		// in, so that none of them arrives in the next test's run.
 		public void Dispose()
 		{
-			EngineLoop.Reset();
 			Boot.Dispose();
+			Thread.Sleep(100);
+			EngineLoop.Reset();
 			try { Directory.Delete(RunFolder, true); } catch (IOException) { }
 		}
 	}

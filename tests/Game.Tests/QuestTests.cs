@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using QuestRow = TBL.DataTable.Quest;
+using QuestName = TBL.StringTable.Quest;
+
+namespace Game.Tests
+{
+	// Quests: the user's quests from the login, their updates and rewards through Net with the lobby stand-in,
+	// and SoulzData's quest rules (the main quest, achievement lists, what a reward leaves behind).
+	public class QuestTests
+	{
+		const int DailyRandom = 501, Guide = 502, Hidden = 503, Achieve1 = 601, Achieve2 = 602, Achieve3 = 603;
+
+		static World StartWithQuests(params JObject[] quests)
+		{
+			var rows = new Dictionary<Type, object[]>
+			{
+				{ typeof(QuestRow), new object[] {
+					new QuestRow { ID = DailyRandom, QuestType = (int)eQuestType.Daily_Random, Requirement = 2, ShownRequirement = 2 },
+					new QuestRow { ID = Guide, QuestType = (int)eQuestType.Guide, Requirement = 1, ShownRequirement = 1 },
+					new QuestRow { ID = Hidden, QuestType = (int)eQuestType.Daily_Random, HideQuest = 1, Requirement = 1 },
+					new QuestRow { ID = Achieve1, QuestType = (int)eQuestType.Archieve, Requirement = 1, QuestGroup = 1, QuestSequence = 1 },
+					new QuestRow { ID = Achieve2, QuestType = (int)eQuestType.Archieve, Requirement = 5, QuestGroup = 1, QuestSequence = 2 },
+					new QuestRow { ID = Achieve3, QuestType = (int)eQuestType.Archieve, Requirement = 9, QuestGroup = 1, QuestSequence = 3 },
+				} },
+				{ typeof(QuestName), new[] { DailyRandom, Guide, Hidden, Achieve1, Achieve2, Achieve3 }.Select(id => (object)new QuestName { ID = id, Name = "q" + id }).ToArray() },
+			};
+			var world = World.Start(rows);
+			world.LoginAs("ann");
+			var u = world.Servers.Lobby.User(Net.user_uid);
+			lock (world.Servers.Lobby.Sync)
+			{
+				foreach (var q in quests)
+					u.Quests[(int)q["tid"]] = q;
+				u.Set("daily_quest_count", 3);
+			}
+			world.LoginAs("ann");	// the quests come with the login
+			return world;
+		}
+
+		static JObject Q(int tid, eQuestType type, int cnt)
+		{
+			return new JObject { ["tid"] = tid, ["type"] = (int)type, ["cnt"] = cnt };
+		}
+
+		[Fact]
+		public void TheMainQuestIsUpdatedOnTheServerAndGoesOnceRewarded()
+		{
+			using (var world = StartWithQuests(Q(DailyRandom, eQuestType.Daily_Random, 0), Q(Achieve1, eQuestType.Archieve, 0)))
+			{
+				Assert.Equal(DailyRandom, SoulzData.GetMainQuest(1).tid);
+				Assert.Single(SoulzData.GetMainQuest());
+
+				bool done = false;
+				Net.Instance.Update_QuestUpdateType_0(DailyRandom, () => done = true);
+				Assert.True(world.RunUntil(() => done));
+				Assert.Equal(1, SoulzData.mainData.t_quest[DailyRandom].cnt);
+				Assert.False(UIQuestGrid.isComplete(SoulzData.GetMainQuest(1)));
+
+				done = false;
+				Net.Instance.Update_QuestUpdateType_0(DailyRandom, () => done = true);
+				Assert.True(world.RunUntil(() => done));
+				Assert.True(UIQuestGrid.isComplete(SoulzData.GetMainQuest(1)));
+
+				// A completed quest sends no more updates.
+				done = false;
+				Net.Instance.Update_QuestUpdateType_0(DailyRandom, () => done = true);
+				Assert.True(done);
+
+				Net.Instance.RewardQuestReq(DailyRandom, null);
+				Assert.True(world.RunUntil(() => !SoulzData.hasQuest(DailyRandom)));
+				Assert.Equal(3, SoulzData.mainData.t_user.daily_quest_count);
+				Assert.True(SoulzData.IsCompleteQuestReward(DailyRandom));
+				Assert.Empty(SoulzData.GetMainQuest());
+				Assert.False(world.Servers.Lobby.User(Net.user_uid).Quests.ContainsKey(DailyRandom));
+			}
+		}
+
+		[Fact]
+		public void RewardedAchievementsStayMarkedAndEachGroupShowsOnePendingQuest()
+		{
+			using (var world = StartWithQuests(Q(Achieve1, eQuestType.Archieve, 1), Q(Achieve2, eQuestType.Archieve, 2),
+				Q(Achieve3, eQuestType.Archieve, 0), Q(Guide, eQuestType.Guide, 0), Q(Hidden, eQuestType.Daily_Random, 0), Q(999, eQuestType.Guide, 0)))
+			{
+				// Quests hidden or missing from the table are dropped.
+				Assert.Empty(SoulzData.GetMainQuest());
+				Assert.False(SoulzData.hasQuest(Hidden));
+				Assert.False(SoulzData.hasQuest(999));
+
+				Assert.Equal(new[] { Achieve1, Achieve2 }, SoulzData.GetAchieveQuestList().Select(q => q.tid));
+				Assert.Equal(new[] { Achieve1 }, SoulzData.GetCompleteAchieveQuestList());
+
+				Net.Instance.RewardQuestReq(Achieve1, null);
+				Assert.True(world.RunUntil(() => SoulzData.mainData.t_quest[Achieve1].cnt == -1));
+				Assert.True(SoulzData.IsCompleteQuestReward(Achieve1));
+				Assert.False(SoulzData.IsCompleteQuestReward(Achieve2));
+				// The pending quest comes first, the rewarded one last.
+				Assert.Equal(new[] { Achieve2, Achieve1 }, SoulzData.GetAchieveQuestList().Select(q => q.tid));
+
+				// An abandoned guide quest is gone.
+				Assert.True(SoulzData.RemainGuideQuest());
+				bool removed = false;
+				Net.Instance.RemoveQuestReq(Guide, () => removed = true);
+				Assert.True(world.RunUntil(() => removed));
+				Assert.False(SoulzData.hasQuest(Guide));
+				Assert.False(SoulzData.RemainGuideQuest());
+			}
+		}
+
+		[Fact]
+		public void ADailyResetTakesTheServersCounters()
+		{
+			using (var world = StartWithQuests())
+			{
+				var u = world.Servers.Lobby.User(Net.user_uid);
+				lock (world.Servers.Lobby.Sync)
+				{
+					u.Set("daily_quest_count", 5);
+					u.Set("daily_battle_win_count", 0);
+					u.Set("daily_battle_win_reward", 2);
+					u.Set("attendance_reward", 1);
+				}
+				SoulzData.mainData.t_user.daily_battle_win_count = 7;
+				Net.Instance.ResetQuestReq();
+				Assert.True(world.RunUntil(() => SoulzData.mainData.t_user.daily_quest_count == 5));
+				Assert.Equal(0, SoulzData.mainData.t_user.daily_battle_win_count);
+				Assert.Equal(2, SoulzData.mainData.t_user.daily_battle_win_reward);
+				Assert.Equal(1, SoulzData.mainData.t_user.attendance_reward);
+			}
+		}
+	}
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	// Helpers of the lobby, friend and chat tests.
+	public static class TlobbySupport
+	{
+		// Logs in (World.Login) and moves to the lobby scene as the login flow does (SoulzMain.ChangeScene(lobby)).
+		// The scene change loads its loading panel and the pawn arrows; the lobby's own scene and panels are not
+		// written, so LobbyController stops right after the scene has become the lobby.
+		public static bool LoginToLobby(this World world, string userId = "tester")
+		{
+			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(UnityEngine.UI.Text)), ("loading_progress/fg", null),
+				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(UnityEngine.UI.Image)),
+				("UIBattleTip/Illust_root/Illust", typeof(UnityEngine.UI.Image)), ("UITipPannel/Hint_text", typeof(UnityEngine.UI.Text)),
+				("Warning_text", null));
+			AskPanel();
+			foreach (string n in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden" })
+				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, n, Asset(n));
+			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", Asset("DragPlayerBottom_Indicator"));
+			// The login runs in the login scene, once LoginController has set up the UI manager.
+			if (!world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login) || !world.Login(userId))
+				return false;
+			SoulzMain.Instance.ChangeScene(SceneName.lobby);
+			return world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby);
+		}
+
+		// The general question popup (UIPopUp_AskPanel_General), which answers and errors open on many paths.
+		public static GameObject AskPanel()
+		{
+			Type b = typeof(UISoulzButton), t = typeof(UnityEngine.UI.Text);
+			return World.Prefab<UIPopUp_AskPanel_General>(("block", b), ("General/Close_button/btn_Area", b), ("General/Question_text", t),
+				("General/TimeResetButtons/NoButton/btn_Area", b),
+				("General/TimeResetButtons/StoneBuyButton/Cost_num", t), ("General/TimeResetButtons/StoneBuyButton/btn_Area", b),
+				("General/TimeResetButtons/StoneBuyButton_Hot/Cost_num", t), ("General/TimeResetButtons/StoneBuyButton_Hot/btn_Area", b),
+				("General/TimeResetButtons/TimeBuyButton/Cost_num", t), ("General/TimeResetButtons/TimeBuyButton/btn_Area", b),
+				("General/TimeResetButtons/TimeReduceButton/Cost_num", t), ("General/TimeResetButtons/TimeReduceButton/btn_Area", b),
+				("General/YesNo/YesButton/btn_Area", b), ("General/YesNo/NoButton/btn_Area", b), ("General/OK/OKButton/btn_Area", b));
+		}
+
+		// Presses a button of a shown panel (its onClick, as a tap does).
+		public static void Press(Component panel, string path)
+		{
+			panel.transform.Find(path).GetComponent<UISoulzButton>().onClick.Invoke();
+		}
+
+		static GameObject Asset(string name)
+		{
+			var go = new GameObject(name);
+			Resources.Register("placeholder/asset/" + name, go);
+			return go;
+		}
+
+		// The server's error messages (TableUtil.GetServerErrorMessage falls back to row 9999).
+		public static object[] ServerMessages()
+		{
+			return new object[] { new TBL.ServerStringTable.ServerMessage { ID = 9999, Message = "server error: " } };
+		}
+
+		// Rows of the string table (TableUtil.GetString).
+		public static object[] Strings(params (int id, string text)[] rows)
+		{
+			var list = new List<object>();
+			foreach (var (id, text) in rows)
+				list.Add(new TBL.StringTable.StringTable { ID = id, Text = text });
+			return list.ToArray();
+		}
+	}
+
+	// Another player's client: its requests go to the lobby stand-in as the game's client sends them (the JSON in
+	// the form field "JSON", auth/ routes with user_uid and login_hash).
+	public sealed class OtherPlayer
+	{
+		static readonly HttpClient s_http = new HttpClient();
+		readonly string m_url;
+		public uint Uid { get; private set; }
+		public string Hash { get; private set; }
+
+		public OtherPlayer(World world, string userId, string nick)
+		{
+			m_url = world.Servers.Url;
+			var ack = Call("game/Login", new JObject { ["userid"] = userId, ["passwd"] = "pw-" + userId });
+			Uid = (uint)ack["t_user"]["user_uid"];
+			Hash = (string)ack["login_hash"];
+			if (nick != null)
+				Call("auth/changeNick", new JObject { ["new_nick"] = nick });
+		}
+
+		public JObject Call(string route, JObject req)
+		{
+			if (Hash != null)
+			{
+				req["user_uid"] = Uid;
+				req["login_hash"] = Hash;
+			}
+			var form = new FormUrlEncodedContent(new[] { new KeyValuePair<string, string>("JSON", req.ToString()) });
+			string text = s_http.PostAsync(m_url + route, form).GetAwaiter().GetResult().Content.ReadAsStringAsync().GetAwaiter().GetResult();
+			return JObject.Parse(text);
+		}
+	}
+}
