@@ -401,9 +401,8 @@ public class UIQuestGrid : MonoBehaviour
         if (resetQuestReq == false)
         {
             resetQuestReq = true;
-            // The reset request runs by method name after one second, so the method
-            // "ResetQuestReq" must exist on this component under that exact name.
-            Invoke("ResetQuestReq", 1f);
+            // The reset request (Net.ResetQuestReq) runs by method name after one second.
+            Net.Instance.Invoke("ResetQuestReq", 1f);
         }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 using QuestRow = TBL.DataTable.Quest;
 using QuestName = TBL.StringTable.Quest;
@@ -124,7 +125,13 @@ namespace Game.Tests
 					u.Set("attendance_reward", 1);
 				}
 				SoulzData.mainData.t_user.daily_battle_win_count = 7;
-				Net.Instance.ResetQuestReq();
+				// The quest grid's reset timer has run out: a second later the reset goes to the server. (The grid's
+				// cells are prefabs, not written, so its set-up stops after the timer.)
+				SoulzData.mainData.t_user.daily_quest_reset_time = 1;
+				var grid = new GameObject("QuestGrid").AddComponent<UIQuestGrid>();
+				Assert.ThrowsAny<Exception>(() => grid.InitOnce(UIQuestGrid.INSTANE_TYPE.UIBottomPanel));
+				world.Frames(20);
+				Assert.NotEqual(5, SoulzData.mainData.t_user.daily_quest_count);
 				Assert.True(world.RunUntil(() => SoulzData.mainData.t_user.daily_quest_count == 5));
 				Assert.Equal(0, SoulzData.mainData.t_user.daily_battle_win_count);
 				Assert.Equal(2, SoulzData.mainData.t_user.daily_battle_win_reward);
