@@ -29,8 +29,7 @@ public class AutoDisable : MonoBehaviour {
 		fElapsedTime += Time.deltaTime;
 		if(fElapsedTime >= lifeTime)
 		{
-			// Deactivates this object itself, not target.
-			this.gameObject.SetActive(false);
+			target.SetActive(false);
 		}
 	}
 

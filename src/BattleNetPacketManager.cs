@@ -729,7 +729,7 @@ public class BattleNetPacketManager : MonoBehaviour {
         opponent_user.ResCount = _allBoard.opponent_res_count;
         opponent_user.HandCount = _allBoard.opponent_hand_count;
         opponent_user.DeckCount = _allBoard.opponent_deck_count;
-        opponent_user.GainItemCount = _allBoard.my_gain_item_count;
+        opponent_user.GainItemCount = _allBoard.opponent_gain_item_count;
 
         // 첫 턴 이후에는 카드 선택 UI 를 없앤다.
         if (_allBoard.turn_count > 0) {

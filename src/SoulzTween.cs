@@ -76,9 +76,8 @@ public class SoulzTween
 
         m_tweenTarget.localScale = m_tweenScaleList[2];
 
-        // This tracks m_tweenPercentage, which is set to zero and not advanced here, so the end
-        // scale is applied by the final lerp at percentage 1 or above.
-        if (m_tweenPercentage >= 1f)
+        // At the end the exact end scale is set, free of the lerp's rounding.
+        if (_percentage >= 1f)
         {
             m_tweenTarget.localScale = m_tweenScaleList[1];
         }

@@ -1,0 +1,83 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Helpers of the login flow tests: the login scene with its panel and the UI manager's pieces that the scene
+	// change and the login flow load (placeholders), and the login panel's touch-to-start.
+	public static class FloginSupport
+	{
+		// The login panel with the children its InitOnce finds.
+		static void LoginPanel()
+		{
+			Type b = typeof(UISoulzButton), t = typeof(Text), i = typeof(InputField);
+			World.Prefab<UILoginPanel>(("Ver", t), ("NotifyText", t), ("btn/Login", b), ("btn/Logout", b), ("btn/Register", b),
+				("btn/Withdraw", b), ("ID_PW/ID/InputField_Text", i), ("ID_PW/PW/InputField_Text", i), ("TouchButton/click_size", b),
+				("HiveButton/click_size", b));
+		}
+
+		// Restarts to the title (SoulzMain.ChangeScene(login)) so that the login scene builds its panel, and waits for the
+		// login flow to have asked the lobby server for its address (Net.Sysmsg).
+		public static UILoginPanel Title(this World world)
+		{
+			LoginPanel();
+			World.Prefab<UILoadingPanel>();
+			World.Prefab<UICheat_Button>();
+			World.Prefab<UIPopUp_NotifyPatch>();
+			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(Text)), ("loading_progress/fg", null),
+				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(Image)),
+				("UIBattleTip/Illust_root/Illust", typeof(Image)), ("UITipPannel/Hint_text", typeof(Text)), ("Warning_text", null));
+			var loading = new GameObject("UILoadingPanel_prefab", typeof(RectTransform));
+			Resources.Register("placeholder/UILoadingPanel_prefab", loading);
+			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, "UILoadingPanel_prefab", loading);
+			// The lobby scene's arrows (SoulzMain.coChangeScene), as TlobbySupport.LoginToLobby has them.
+			foreach (string n in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden" })
+				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, n, Asset(n));
+			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", Asset("DragPlayerBottom_Indicator"));
+			// The build's parameters (the scene carries them): the bundles' folder.
+			SoulzMain.Instance.m_JenkinsParam.SetData("[{\"key\":\"publish_remote_dir\",\"value\":\"build\"}]");
+			SoulzMain.Instance.m_JenkinsParam.Parse();
+			Transform ui = UIManager.Instance.transform;
+			foreach (string path in new[] { "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemText", "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemTextPrefab" })
+			{
+				Transform t = ui;
+				foreach (string name in path.Split('/'))
+				{
+					Transform c = t.Find(name);
+					if (c == null)
+					{
+						c = new GameObject(name, typeof(RectTransform)).transform;
+						c.SetParent(t, false);
+					}
+					t = c;
+				}
+				if (t.GetComponent<Text>() == null)
+					t.gameObject.AddComponent<Text>();
+			}
+			Assert.True(world.RunUntil(() => !SoulzMain.IsChangingScene()));
+			SoulzMain.Instance.ChangeScene(SceneName.login);
+			UILoginPanel panel = null;
+			Assert.True(world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login
+				&& (panel = UIManager.Instance.GetUI_N<UILoginPanel>()) != null && panel.gameObject.activeSelf
+				&& Net.Instance.lobbyServerUrl == world.Servers.Url && AssetBundleManager.Instance.IsDownloadComplete),
+				"title: scene " + SoulzMain.GetActiveScene() + ", panel " + (panel != null) + ", url " + Net.Instance.lobbyServerUrl);
+			return panel;
+		}
+
+		static GameObject Asset(string name)
+		{
+			var go = new GameObject(name);
+			Resources.Register("placeholder/asset/" + name, go);
+			return go;
+		}
+
+		// Presses touch-to-start on the login panel and waits for the login flow to ask for the lobby.
+		public static void TouchToStart(this World world, UILoginPanel panel)
+		{
+			TlobbySupport.Press(panel, "TouchButton/click_size");
+			Assert.True(world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby), "lobby: scene " + SoulzMain.GetActiveScene());
+		}
+	}
+}
