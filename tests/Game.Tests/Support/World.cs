@@ -31,7 +31,7 @@ namespace Game.Tests
 		}
 
 		// Each test is a new run of the program: the static state that a run leaves behind starts as a new process
-		// has it (the scene being changed, the tables loaded once per process).
+		// has it (the scene being changed, the tables loaded once per process, the singletons).
 		static void FreshProcess()
 		{
 			InitTable.initTbl = false;
@@ -39,6 +39,10 @@ namespace Game.Tests
 			typeof(SoulzMain).GetField("s_IsChangingScene", flags).SetValue(null, false);
 			typeof(SoulzMain).GetField("s_SceneCurrent", flags).SetValue(null, SceneName.none);
 			SoulzMain.s_ChangingScene = SceneName.none;
+			// The plain singletons (their caches hold the engine objects of the run that made them).
+			foreach (var (type, field) in new[] { (typeof(AssetBundleManager), "s_Instance"), (typeof(AliveManager), "s_instance"),
+				(typeof(NotifyManager), "s_Instance"), (typeof(UITextFontManager), "s_Instance"), (typeof(UILocalizeManager), "s_Instance") })
+				type.GetField(field, flags).SetValue(null, null);
 		}
 
 		public void Frames(int count)
