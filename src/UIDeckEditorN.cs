@@ -106,7 +106,7 @@ public partial class UIDeckEditorN : UIPanelBase
 
         m_scroler_Card = transform.Find("CollectionCards/Cards/SelectCard_grid").gameObject.AddComponent<SoulzScrollerController_Multi>();
         // The collection scroller starts with zero rows. Prefabs are listed in Hero, Magic, Unit
-        // order, and GetCardPrefabType returns the category as an int to index this list.
+        // order, and GetCardPrefabType returns the category's index in this list.
         m_scroler_Card.Set(0, cellHeights, prefabs, GetCardPrefabType, SetCellView_Card);
 
         foreach (var item in prefabs)
@@ -488,9 +488,9 @@ public partial class UIDeckEditorN : UIPanelBase
     /// <returns></returns>
     int GetCardPrefabType(int _dataIndex)
     {
-        // Every row uses the prefab of the current category. Faction filters set the category to
-        // Hero, so they always use hero rows.
-        return (int)m_cardFilter;
+        // Every row uses the prefab of the current category (Hero, Magic, Unit at 0..2). Faction
+        // filters set the category to Hero, so they always use hero rows.
+        return (int)m_cardFilter - 1;
     }
 
     /// <summary>

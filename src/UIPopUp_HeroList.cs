@@ -385,10 +385,8 @@ public class UIPopUp_HeroList : UIPopupBase
                 if (activatedListToMap.ContainsKey(card.ID))
                     continue;
 
-                // This is an exact faction match with no eUnion.All case, unlike the activatable
-                // filter above. On the All tab, unowned heroes are added only if some card's
-                // HeroCategory equals the All value itself.
-                if (card.HeroCategory != (int)_currentUnionTab)
+                // Same faction filter as the activatable list above: the All tab takes every faction.
+                if (_currentUnionTab != eUnion.All && card.HeroCategory != (int)_currentUnionTab)
                     continue;
 
                 // 콜렉션에서 보유 가능한 캐릭터가 한번 더 나오지 않도록 제외.
