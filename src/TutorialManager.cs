@@ -1139,7 +1139,7 @@ public class TutorialManager : MonoBehaviour
 
             if (tbl.CraftSlotOpenCount > 0 && SoulzData.GetCraftSlotOpenCount() < tbl.CraftSlotOpenCount)
                 continue;
-            if (tbl.TrainSlotOpenCount > 0 && SoulzData.GetTrainSlotOpenCount() != tbl.TrainSlotOpenCount)
+            if (tbl.TrainSlotOpenCount > 0 && SoulzData.GetTrainSlotOpenCount() < tbl.TrainSlotOpenCount)
                 continue;
             if (tbl.NeedSoulTime > 0 && SoulzMain.Instance.m_SoulTimeBaseListener.GetChargedTotalSeconds() < tbl.NeedSoulTime)
                 continue;

@@ -312,7 +312,7 @@ public class UITemplePanel_new : UIPanelBase
 
 	public void OnErrorExpiredItem()
 	{
-		Net.Instance.ReqUpdateShop(eMarketID.Temple, true, false, 0, UpdateUI);
+		Net.Instance.ReqUpdateShop(eMarketID.Temple, false, false, 0, UpdateUI);
 	}
 
 	void OnClick_QuickMenu( UITimerBar_comp.eQuickMenu _menu)
