@@ -39,16 +39,8 @@ namespace Game.Tests
 			go.GetComponent<LayoutElement>().minHeight = 40;
 			foreach (var (path, comp) in children)
 			{
-				var c = new GameObject(path.Split('/').Last(), typeof(RectTransform));
-				Transform parent = go.transform;
-				foreach (var n in path.Split('/').Reverse().Skip(1).Reverse())
-				{
-					var p = parent.Find(n);
-					if (p == null) { p = new GameObject(n, typeof(RectTransform)).transform; p.SetParent(parent, false); }
-					parent = p;
-				}
-				c.transform.SetParent(parent, false);
-				if (comp != null) c.AddComponent(comp);
+				Transform c = World.Child(go.transform, path);
+				if (comp != null) c.gameObject.AddComponent(comp);
 			}
 			Resources.Register("placeholder/cell/" + name, go);
 			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, name, go);

@@ -153,19 +153,9 @@ namespace Game.Tests
 			var root = new GameObject("UICell_ClanInviteList", typeof(RectTransform));
 			Action<string, Type> add = (path, type) =>
 			{
-				Transform parent = root.transform;
-				string[] parts = path.Split('/');
-				for (int i = 0; i < parts.Length; i++)
-				{
-					Transform child = parent.Find(parts[i]);
-					if (child == null)
-					{
-						var go = i == parts.Length - 1 && type != null ? new GameObject(parts[i], typeof(RectTransform), type) : new GameObject(parts[i], typeof(RectTransform));
-						go.transform.SetParent(parent, false);
-						child = go.transform;
-					}
-					parent = child;
-				}
+				Transform child = World.Child(root.transform, path);
+				if (type != null)
+					child.gameObject.AddComponent(type);
 			};
 			add("UserGrade/Grade_num", typeof(Text));
 			add("UserGrade/GradeIcon", typeof(Image));

@@ -26,33 +26,17 @@ namespace Game.Tests
 			World.Prefab<UILoadingPanel>();
 			World.Prefab<UICheat_Button>();
 			World.Prefab<UIPopUp_NotifyPatch>();
-			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(Text)), ("loading_progress/fg", null),
-				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(Image)),
-				("UIBattleTip/Illust_root/Illust", typeof(Image)), ("UITipPannel/Hint_text", typeof(Text)), ("Warning_text", null));
 			var loading = new GameObject("UILoadingPanel_prefab", typeof(RectTransform));
 			Resources.Register("placeholder/UILoadingPanel_prefab", loading);
 			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, "UILoadingPanel_prefab", loading);
-			// The lobby scene's arrows (SoulzMain.coChangeScene), as TlobbySupport.LoginToLobby has them.
-			foreach (string n in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden" })
-				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, n, Asset(n));
-			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", Asset("DragPlayerBottom_Indicator"));
+			TlobbySupport.SceneChangeAssets();
 			// The build's parameters (the scene carries them): the bundles' folder.
 			SoulzMain.Instance.m_JenkinsParam.SetData("[{\"key\":\"publish_remote_dir\",\"value\":\"build\"}]");
 			SoulzMain.Instance.m_JenkinsParam.Parse();
 			Transform ui = UIManager.Instance.transform;
 			foreach (string path in new[] { "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemText", "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemTextPrefab" })
 			{
-				Transform t = ui;
-				foreach (string name in path.Split('/'))
-				{
-					Transform c = t.Find(name);
-					if (c == null)
-					{
-						c = new GameObject(name, typeof(RectTransform)).transform;
-						c.SetParent(t, false);
-					}
-					t = c;
-				}
+				Transform t = World.Child(ui, path);
 				if (t.GetComponent<Text>() == null)
 					t.gameObject.AddComponent<Text>();
 			}
@@ -64,13 +48,6 @@ namespace Game.Tests
 				&& Net.Instance.lobbyServerUrl == world.Servers.Url && AssetBundleManager.Instance.IsDownloadComplete),
 				"title: scene " + SoulzMain.GetActiveScene() + ", panel " + (panel != null) + ", url " + Net.Instance.lobbyServerUrl);
 			return panel;
-		}
-
-		static GameObject Asset(string name)
-		{
-			var go = new GameObject(name);
-			Resources.Register("placeholder/asset/" + name, go);
-			return go;
 		}
 
 		// Presses touch-to-start on the login panel and waits for the login flow to ask for the lobby.

@@ -14,19 +14,25 @@ namespace Game.Tests
 		// written, so LobbyController stops right after the scene has become the lobby.
 		public static bool LoginToLobby(this World world, string userId = "tester")
 		{
-			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(UnityEngine.UI.Text)), ("loading_progress/fg", null),
-				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(UnityEngine.UI.Image)),
-				("UIBattleTip/Illust_root/Illust", typeof(UnityEngine.UI.Image)), ("UITipPannel/Hint_text", typeof(UnityEngine.UI.Text)),
-				("Warning_text", null));
+			SceneChangeAssets();
 			AskPanel();
-			foreach (string n in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden" })
-				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, n, Asset(n));
-			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", Asset("DragPlayerBottom_Indicator"));
 			// The login runs in the login scene, once LoginController has set up the UI manager.
 			if (!world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login) || !world.Login(userId))
 				return false;
 			SoulzMain.Instance.ChangeScene(SceneName.lobby);
 			return world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby);
+		}
+
+		// What a scene change loads (SoulzMain.coChangeScene): its loading panel and the pawn arrows.
+		public static void SceneChangeAssets()
+		{
+			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(UnityEngine.UI.Text)), ("loading_progress/fg", null),
+				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(UnityEngine.UI.Image)),
+				("UIBattleTip/Illust_root/Illust", typeof(UnityEngine.UI.Image)), ("UITipPannel/Hint_text", typeof(UnityEngine.UI.Text)),
+				("Warning_text", null));
+			foreach (string n in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden" })
+				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, n, Asset(n));
+			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", Asset("DragPlayerBottom_Indicator"));
 		}
 
 		// The general question popup (UIPopUp_AskPanel_General), which answers and errors open on many paths.

@@ -71,23 +71,30 @@ namespace Game.Tests
 			var go = new GameObject(typeof(T).ToString(), typeof(RectTransform));
 			foreach (var (path, component) in children)
 			{
-				Transform t = go.transform;
-				foreach (string name in path.Split('/'))
-				{
-					Transform c = t.Find(name);
-					if (c == null)
-					{
-						c = new GameObject(name, typeof(RectTransform)).transform;
-						c.SetParent(t, false);
-					}
-					t = c;
-				}
+				Transform t = Child(go.transform, path);
 				if (component != null && t.GetComponent(component) == null)
 					t.gameObject.AddComponent(component);
 			}
 			Resources.Register("placeholder/" + typeof(T), go);
 			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, typeof(T).ToString(), go);
 			return go;
+		}
+
+		// The child at the path under the root, made (as UI objects) where it is missing.
+		public static Transform Child(Transform root, string path)
+		{
+			Transform t = root;
+			foreach (string name in path.Split('/'))
+			{
+				Transform c = t.Find(name);
+				if (c == null)
+				{
+					c = new GameObject(name, typeof(RectTransform)).transform;
+					c.SetParent(t, false);
+				}
+				t = c;
+			}
+			return t;
 		}
 
 		// Asks the lobby for its address (Net.Sysmsg) and logs in as a new guest (Net.Login), as the login flow does.
