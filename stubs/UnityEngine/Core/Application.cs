@@ -1,4 +1,4 @@
-// Stands in for the engine (Unity): Application. A desktop player (not the editor, not mobile) whose folders live under
+// Stands in for the engine (Unity): Application. An Android player (the phone the game is made for; not the editor) whose folders live under
 // the run folder (EngineLoop.RootFolder). OpenURL records the address; Quit records the request.
 using System;
 using System.Collections.Generic;
@@ -41,9 +41,9 @@ namespace UnityEngine
 		public static string temporaryCachePath => Folder("cache");
 		public static string streamingAssetsPath => Folder("StreamingAssets");
 
-		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
-		public static bool isMobilePlatform => false;
+		public static bool isMobilePlatform => true;
 		public static bool isConsolePlatform => false;
 		public static bool isPlaying => true;
 		public static bool isFocused => true;
