@@ -28,8 +28,8 @@ public class AssetBundleManager
     public const string RESOURCE_DIR_NAME = "Resources";
     public const string RESOURCE_PATCH_DIR_NAME = "ResourcesPatch";
 
-    private const  string m_ASSET_BUNDLE_NAS_URL    = "http://assets-nas.example";
-    private const  string m_ASSET_BUNDLE_CDN_URL    = "https://assets-cdn.example/soulz";
+    public static  string m_ASSET_BUNDLE_NAS_URL    = "http://assets-nas.example";
+    public static  string m_ASSET_BUNDLE_CDN_URL    = "https://assets-cdn.example/soulz";
 
     Dictionary<AssetBundleType, List<AssetBundleRef>> m_assetBundleDic = new Dictionary<AssetBundleType, List<AssetBundleRef>>();
 

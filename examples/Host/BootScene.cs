@@ -1,6 +1,6 @@
 // The engine's part of the start: the boot scene's objects (the root carrying SoulzMain and its named children with
-// the components SoulzMain.Awake finds on them), the server address settings pointed at the local server stand-ins,
-// and the data tables under the run folder.
+// the components SoulzMain.Awake finds on them, the build parameters it carries), the server and bundle store address
+// settings pointed at the local server stand-ins, and the data tables and the bundle store's folder under the run folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,8 +19,22 @@ namespace Host
 			"EffectInstance", "SoundManager", "DefineValue", "DefinePlayerParam",
 		};
 
-		// The UI roots that UIManager finds under itself.
+		// The UI roots that UIManager finds under itself, and the scene's objects under them (a Text where UIManager reads one).
 		public static readonly string[] UIRootNames = { "UIRootMain", "UIRootPopup", "UIRootSystemPopup", "UICheat_Button" };
+		public static readonly string[] UISceneObjects =
+		{
+			"UIRootSystemPopup/UIHandGuide", "UIRootPopup/UIPart_HandGuide_Auto",
+			"UIRootSystemPopup/UIDeepLinkMessage_comp/SystemText:Text", "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemTextPrefab:Text",
+			"UIRootSystemPopup/UISystemMessage_comp_GMS/SystemText:Text", "UIRootSystemPopup/UISystemMessage_comp_GMS/SystemTextPrefab:Text",
+		};
+
+		// The build parameters the scene's SoulzMain carries: an Android build for the platform's sandbox, with in-app
+		// purchases (the platform's billing), whose bundles are published to the store's "build" folder.
+		public const string BuildParameters = "[{\"key\":\"bundle_id\",\"value\":\"local.game\"},{\"key\":\"hive_server_name\",\"value\":\"real_sandbox\"},"
+			+ "{\"key\":\"enable_inapp\",\"value\":\"true\"},{\"key\":\"publish_remote_dir\",\"value\":\"build\"}]";
+		public const string GitCommitCount = "1";
+		// The folder of the run folder that the content stand-in serves.
+		public const string ContentFolderName = "content";
 
 		// The client version the scene's Net carries (major.minor.patch, as Net.full_version reads it).
 		public const string Version = "1.0.0";
@@ -28,16 +42,24 @@ namespace Host
 		public GameObject Root { get; private set; }
 		public GameServer.LocalServers Servers { get; private set; }
 
-		// Writes the data tables under the run folder, starts the local server stand-ins on 127.0.0.1 and builds and
-		// activates the boot scene pointed at them (runFolder null: the engine stand-in's default run folder).
+		// Writes the data tables under the run folder, starts the local server stand-ins on 127.0.0.1 (the content
+		// stand-in serving <run folder>/content, with an empty patch list where it has none) and builds and activates the
+		// boot scene pointed at them (runFolder null: the engine stand-in's default run folder).
 		public static BootScene Start(string runFolder = null, IDictionary<Type, object[]> tableRows = null)
 		{
 			if (runFolder != null)
 				EngineLoop.RootFolder = runFolder;
 			TableData.WriteAll(Path.Combine(EngineLoop.RootFolder, "Resources", "ScriptTable"), tableRows);
-			var servers = GameServer.LocalServers.Start(0);
+			var servers = GameServer.LocalServers.Start(0, Path.Combine(EngineLoop.RootFolder, ContentFolderName));
 			try
 			{
+				string patchList = PatchListFile(EngineLoop.RootFolder);
+				if (!File.Exists(patchList))
+				{
+					Directory.CreateDirectory(Path.GetDirectoryName(patchList));
+					File.WriteAllText(patchList, "{\"git_commit_count\":\"" + GitCommitCount + "\",\"patch_list\":[]}");
+				}
+				AssetBundleManager.m_ASSET_BUNDLE_CDN_URL = AssetBundleManager.m_ASSET_BUNDLE_NAS_URL = servers.ContentUrl;
 				return new BootScene { Servers = servers, Root = Build(servers.Url) };
 			}
 			catch
@@ -56,7 +78,8 @@ namespace Host
 			foreach (string name in ChildNames)
 				new GameObject(name).transform.SetParent(root.transform, false);
 
-			root.AddComponent<SoulzMain>();
+			root.AddComponent<SoulzMain>().m_JenkinsParam.SetData(BuildParameters);
+			root.GetComponent<SoulzMain>().m_JenkinsParam.GitCommitCount = GitCommitCount;
 			Child(root, "LobbyController").AddComponent<LobbyController>();
 			Net net = Child(root, "Net").AddComponent<Net>();
 			net.askServerUrl = askServerUrl;
@@ -67,6 +90,20 @@ namespace Host
 			ui.AddComponent<UnityEngine.UI.CanvasScaler>();
 			foreach (string name in UIRootNames)
 				new GameObject(name, typeof(RectTransform)).transform.SetParent(ui.transform, false);
+			foreach (string path in UISceneObjects)
+			{
+				string[] parts = path.Split(':');
+				Transform t = ui.transform;
+				foreach (string name in parts[0].Split('/'))
+				{
+					Transform c = t.Find(name);
+					if (c == null)
+						(c = new GameObject(name, typeof(RectTransform)).transform).SetParent(t, false);
+					t = c;
+				}
+				if (parts.Length > 1)
+					t.gameObject.AddComponent<UnityEngine.UI.Text>();
+			}
 			Child(root, "UICamera").AddComponent<Camera>();
 			Child(root, "EventSystem").AddComponent<EventSystem>();
 			Child(root, "DefineValue").AddComponent<DefineValue>();
@@ -129,6 +166,14 @@ namespace Host
 			return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(type)
 				|| (type.IsValueType && type.Namespace == "UnityEngine") || IsSavedClass(type)
 				|| (type.IsValueType && type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System"));
+		}
+
+		// The patch list the client asks the bundle store for, in the run folder's content folder (its bundles lie beside it):
+		// <store>/<publish_remote_dir>/asset_bundle/<server_ver>.<asset_bundle_ver>/android/patch_list.json.
+		public static string PatchListFile(string runFolder)
+		{
+			return Path.Combine(runFolder, ContentFolderName, "build", "asset_bundle",
+				GameServer.Lobby.LobbyServer.ServerVersion + "." + GameServer.Lobby.LobbyServer.AssetBundleVersion, "android", "patch_list.json");
 		}
 
 		static GameObject Child(GameObject root, string name)

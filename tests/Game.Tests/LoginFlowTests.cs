@@ -13,8 +13,6 @@ namespace Game.Tests
 			using (var world = World.Start())
 			{
 				UILoginPanel panel = world.Title();
-				// The platform's SDK is set up by the login flow on a phone only.
-				SoulzData.hiveData.isHiveInitialized = true;
 				world.TouchToStart(panel);
 				Assert.False(string.IsNullOrEmpty(SoulzData.hiveData.vid));
 				uint uid = Net.user_uid;
@@ -40,7 +38,6 @@ namespace Game.Tests
 			using (var world = World.Start(TdeckSupport.ErrorRows()))
 			{
 				UILoginPanel panel = world.Title();
-				SoulzData.hiveData.isHiveInitialized = true;
 				world.TouchToStart(panel);
 				uint uid = Net.user_uid;
 				string first = Net.login_hash;

@@ -99,8 +99,8 @@ namespace GameServer.Lobby
 			{
 				["ERRORCODE"] = 0, ["serverName"] = S(req, "server_name"),
 				["lobbyServerUrl"] = m_servers.Url, ["battleServerUrl"] = m_servers.Url,
-				["review_url"] = string.Empty, ["update_url"] = string.Empty, ["server_ver"] = string.Empty,
-				["min_app_ver"] = string.Empty, ["asset_bundle_ver"] = string.Empty, ["server_id"] = string.Empty,
+				["review_url"] = string.Empty, ["update_url"] = string.Empty, ["server_ver"] = ServerVersion,
+				["min_app_ver"] = string.Empty, ["asset_bundle_ver"] = AssetBundleVersion, ["server_id"] = string.Empty,
 			};
 		}
 

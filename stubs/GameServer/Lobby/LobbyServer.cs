@@ -37,6 +37,9 @@ namespace GameServer.Lobby
 
 		// How long a held auth/Alive waits for a push before answering (the client's alive_period, in ms).
 		public int AlivePeriodMs = 20000;
+		// The versions game/sysmsg answers; the client builds its bundle store folder from them (asset_bundle/<server>.<bundle>/).
+		public const string ServerVersion = "1";
+		public const string AssetBundleVersion = "0";
 		// The shops every user sees: market id (1 item, 2 skill, 3 special, 4 temple) -> slot index -> item.
 		public readonly Dictionary<int, Dictionary<int, ShopItem>> ShopCatalogue = new Dictionary<int, Dictionary<int, ShopItem>>
 		{

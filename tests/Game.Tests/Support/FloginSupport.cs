@@ -30,16 +30,6 @@ namespace Game.Tests
 			Resources.Register("placeholder/UILoadingPanel_prefab", loading);
 			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, "UILoadingPanel_prefab", loading);
 			TlobbySupport.SceneChangeAssets();
-			// The build's parameters (the scene carries them): the bundles' folder.
-			SoulzMain.Instance.m_JenkinsParam.SetData("[{\"key\":\"publish_remote_dir\",\"value\":\"build\"}]");
-			SoulzMain.Instance.m_JenkinsParam.Parse();
-			Transform ui = UIManager.Instance.transform;
-			foreach (string path in new[] { "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemText", "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemTextPrefab" })
-			{
-				Transform t = World.Child(ui, path);
-				if (t.GetComponent<Text>() == null)
-					t.gameObject.AddComponent<Text>();
-			}
 			Assert.True(world.RunUntil(() => !SoulzMain.IsChangingScene()));
 			SoulzMain.Instance.ChangeScene(SceneName.login);
 			UILoginPanel panel = null;

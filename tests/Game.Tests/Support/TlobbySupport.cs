@@ -23,16 +23,13 @@ namespace Game.Tests
 			return world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby);
 		}
 
-		// What a scene change loads (SoulzMain.coChangeScene): its loading panel and the pawn arrows.
+		// What a scene change loads (SoulzMain.coChangeScene): its loading panel (the pawn arrows come from the store's bundles).
 		public static void SceneChangeAssets()
 		{
 			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(UnityEngine.UI.Text)), ("loading_progress/fg", null),
 				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(UnityEngine.UI.Image)),
 				("UIBattleTip/Illust_root/Illust", typeof(UnityEngine.UI.Image)), ("UITipPannel/Hint_text", typeof(UnityEngine.UI.Text)),
 				("Warning_text", null));
-			foreach (string n in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden" })
-				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, n, Asset(n));
-			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", Asset("DragPlayerBottom_Indicator"));
 		}
 
 		// The general question popup (UIPopUp_AskPanel_General), which answers and errors open on many paths.
@@ -52,13 +49,6 @@ namespace Game.Tests
 		public static void Press(Component panel, string path)
 		{
 			panel.transform.Find(path).GetComponent<UISoulzButton>().onClick.Invoke();
-		}
-
-		static GameObject Asset(string name)
-		{
-			var go = new GameObject(name);
-			Resources.Register("placeholder/asset/" + name, go);
-			return go;
 		}
 
 		// The server's error messages (TableUtil.GetServerErrorMessage falls back to row 9999).
