@@ -1,6 +1,7 @@
-// Stands in for the engine (Unity): Resources. Loads from <run folder>/Resources: a TextAsset from a .txt/.bytes/.json/.csv/...
-// file; prefabs are not written, so a GameObject loads only if a test registered one; other asset types (sprites,
-// textures, sounds) come from loaders the rest of the engine stand-in registers (blank placeholders).
+// Stands in for the engine (Unity): Resources. Loads from <run folder>/Resources, then from the Resources folder beside
+// the program (the app's own), paths matched case-insensitively: a TextAsset from a .txt/.bytes/.json/.csv/... file; a
+// GameObject from a text .prefab file (PrefabText) or one a test registered; other asset types (sprites, textures,
+// sounds) come from loaders the rest of the engine stand-in registers (blank placeholders).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,11 +17,14 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly string[] s_TextExtensions = { ".txt", ".bytes", ".json", ".csv", ".xml", ".html", ".htm", ".yaml", ".fnt" };
+		static readonly string[] s_PrefabExtensions = { ".prefab" };
 		static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly List<Func<string, Type, Object>> s_Loaders = new List<Func<string, Type, Object>>();
 
 		public static string Folder => Path.Combine(EngineLoop.RootFolder, "Resources");
+		// The app's own resources, shipped beside the program.
+		public static string AppFolder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		// Makes an asset loadable at a path (a prefab built by a test: it leaves the scene and becomes an asset).
 		public static void Register(string path, Object asset)
@@ -44,8 +48,15 @@ namespace UnityEngine
 			Object found = null;
 			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) || systemTypeInstance == typeof(TextAsset))
 			{
-				string file = FindFile(path);
+				string file = FindFile(path, s_TextExtensions);
 				if (file != null) found = new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(path));
+			}
+			if (found == null && systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
+			{
+				string prefabKey = typeof(GameObject).FullName + ":" + path;
+				if (s_Loaded.TryGetValue(prefabKey, out cached) && cached) return cached;
+				string file = FindFile(path, s_PrefabExtensions);
+				if (file != null) s_Loaded[prefabKey] = found = PrefabText.Parse(File.ReadAllText(file), file);
 			}
 			if (found == null && systemTypeInstance != typeof(GameObject) && systemTypeInstance != typeof(TextAsset))
 			{
@@ -60,13 +71,37 @@ namespace UnityEngine
 			return found;
 		}
 
-		static string FindFile(string path)
+		static string FindFile(string path, string[] extensions)
 		{
-			string basePath = Path.Combine(Folder, path);
-			if (!Directory.Exists(Path.GetDirectoryName(basePath))) return null;
-			foreach (string ext in s_TextExtensions)
-				if (File.Exists(basePath + ext)) return basePath + ext;
+			foreach (string folder in new[] { Folder, AppFolder })
+			{
+				if (!Directory.Exists(folder)) continue;
+				string dir = folder;
+				string[] parts = path.Split('/');
+				for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+					dir = FindEntry(Directory.GetDirectories(dir), parts[i]);
+				if (dir == null) continue;
+				string[] files = Directory.GetFiles(dir);
+				foreach (string ext in extensions)
+				{
+					string file = FindEntry(files, parts[parts.Length - 1] + ext);
+					if (file != null) return file;
+				}
+			}
 			return null;
+		}
+
+		// The entry of the list whose name is the name asked for, in any case (the exact case first).
+		static string FindEntry(string[] entries, string name)
+		{
+			string other = null;
+			foreach (string e in entries)
+			{
+				string n = Path.GetFileName(e);
+				if (n == name) return e;
+				if (other == null && string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) other = e;
+			}
+			return other;
 		}
 
 		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));

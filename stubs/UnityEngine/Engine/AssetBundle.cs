@@ -1,6 +1,6 @@
 // Stands in for the engine (Unity): AssetBundle and AssetBundleRequest. The engine's bundle format is not read here: a bundle is a zip archive
-// whose entries are its assets (lower-case paths, e.g. "assets/tables/card.bytes"). Text and binary entries load as TextAsset, PNG entries as Texture2D;
-// any other asset, and any missing one, loads as null.
+// whose entries are its assets (lower-case paths, e.g. "assets/tables/card.bytes"). Text and binary entries load as TextAsset, PNG entries as Texture2D,
+// text .prefab entries as GameObject (PrefabText, as Resources); any other asset, and any missing one, loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,6 +76,10 @@ namespace UnityEngine
 				tex.LoadImage(data);
 				tex.name = assetName;
 				return tex;
+			}
+			if (key.EndsWith(".prefab") && type.IsAssignableFrom(typeof(GameObject)))
+			{
+				return PrefabText.Parse(System.Text.Encoding.UTF8.GetString(data), key);
 			}
 			if (type.IsAssignableFrom(typeof(TextAsset)))
 			{
