@@ -104,6 +104,9 @@ namespace Host
 				if (parts.Length > 1)
 					t.gameObject.AddComponent<UnityEngine.UI.Text>();
 			}
+			// The system messages are shown on demand.
+			foreach (string path in new[] { "UIRootSystemPopup/UIDeepLinkMessage_comp", "UIRootSystemPopup/UISystemMessage_comp_GMS" })
+				ui.transform.Find(path).gameObject.SetActive(false);
 			Child(root, "UICamera").AddComponent<Camera>();
 			Child(root, "EventSystem").AddComponent<EventSystem>();
 			Child(root, "DefineValue").AddComponent<DefineValue>();

@@ -2,6 +2,7 @@
 // printing the log, and exits.
 //   dotnet run --project examples/Host [-- <seconds> | --seconds S | --frames N] [--run <folder>]
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
@@ -47,10 +48,33 @@ namespace Host
 					if (wait > 0)
 						Thread.Sleep(TimeSpan.FromSeconds(wait));
 				}
+				PrintShown();
 				Console.WriteLine("[host] " + frame + " frames, " + clock.Elapsed.TotalSeconds.ToString("0.0", CultureInfo.InvariantCulture)
 					+ " s, scene " + CurrentScene() + (SoulzMain.IsChangingScene() ? " (change not completed)" : ""));
 			}
 			return 0;
+		}
+
+		// What the screen shows at the end: each shown panel under the UI roots, with the buttons shown on it.
+		static void PrintShown()
+		{
+			if (UIManager.Instance == null || UIManager.Instance.GetUIRootMain() == null)
+				return;
+			foreach (Transform root in new Transform[] { UIManager.Instance.GetUIRootMain(), UIManager.Instance.GetUIRootPopup(), UIManager.Instance.GetUIRootSystem() })
+				foreach (Transform panel in root)
+				{
+					if (!panel.gameObject.activeInHierarchy || panel.GetComponent<UIBase>() == null)
+						continue;
+					var buttons = new List<string>();
+					foreach (UISoulzButton b in panel.GetComponentsInChildren<UISoulzButton>())
+						buttons.Add(Path(panel, b.transform));
+					Console.WriteLine("[host] shown: " + panel.name + (buttons.Count > 0 ? " (buttons " + string.Join(", ", buttons) + ")" : ""));
+				}
+		}
+
+		static string Path(Transform root, Transform t)
+		{
+			return t == root ? "" : t.parent == root ? t.name : Path(root, t.parent) + "/" + t.name;
 		}
 
 		static SceneName CurrentScene()

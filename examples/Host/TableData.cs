@@ -94,6 +94,7 @@ namespace Host
 				// the Define row up); their values are left at zero/empty.
 				{ typeof(TBL.ClientTable.DefineSound), new object[] { new TBL.ClientTable.DefineSound { ID = 1 } } },				// SoundManager's field initializer
 				{ typeof(TBL.ClientTable.DefineEventSystem), new object[] { new TBL.ClientTable.DefineEventSystem { ID = "1" } } },	// SoulzMain.Awake
+				{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1" } } },		// the splash (SoulzMain.coCheckSplashGooglePlayService)
 				{ typeof(TBL.ClientTable.Define), new object[] { new TBL.ClientTable.Define { ID = "1" } } },						// UICheat_Button
 				// The scene loading panel's first tip is a lobby one (UISceneLoadingPanel.coShowTips).
 				{ typeof(TBL.ClientTable.LoadingPath), new object[] { new TBL.ClientTable.LoadingPath { ID = 1, Type = (int)UISceneLoadingPanel.eTipType.Lobby } } },
