@@ -15,7 +15,6 @@ namespace Game.Tests
 		{
 			using (var world = World.Start(TdeckSupport.ErrorRows()))
 			{
-				TdeckSupport.ErrorPopup();
 				var lobby = world.Servers.Lobby;
 				lobby.ShopCatalogue[1][1] = new ShopItem { Tid = 3001, MaxCount = 3, Gold = 100 };
 				lobby.ShopCatalogue[4][2] = new ShopItem { Tid = 3002, MaxCount = 1, Stone = 5 };
@@ -81,7 +80,6 @@ namespace Game.Tests
 			var rows = TdeckSupport.ErrorRows(new Dictionary<Type, object[]> { { typeof(TBL.DataTable.CashShop), new object[] { product } } });
 			using (var world = World.Start(rows))
 			{
-				TdeckSupport.ErrorPopup();
 				world.LoginWith("cash", u => { u.Set("soul_gold", 10); u.Set("soul_stone", 3); });
 				product = TBL.DataTable.CashShopManager.GetData(700);
 

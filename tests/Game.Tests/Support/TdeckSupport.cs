@@ -16,15 +16,6 @@ namespace Game.Tests
 			return rows;
 		}
 
-		// The server error popup Net.OnErrorHandler shows (the children its InitOnce finds).
-		public static void ErrorPopup()
-		{
-			World.Prefab<UIPopUp_ServerError>(("OK/BT_Ok_button/btn_Area", typeof(UISoulzButton)), ("OK/BT_Ok_button/Title_text", typeof(UnityEngine.UI.Text)),
-				("YesNo/No_Button/btn_Area", typeof(UISoulzButton)), ("YesNo/No_Button/Title_text", typeof(UnityEngine.UI.Text)),
-				("YesNo/Yes_Button/btn_Area", typeof(UISoulzButton)), ("YesNo/Yes_Button/Title_text", typeof(UnityEngine.UI.Text)),
-				("Info_Hero_DeckManager_comp/Question_text", typeof(UnityEngine.UI.Text)));
-		}
-
 		// Logs in once to make the account, lets the test set its server state (user, lobby) and logs in again so the
 		// client loads it, as a returning player's login does.
 		public static void LoginWith(this World world, string userId, Action<GameServer.Lobby.LobbyUser> setUp)

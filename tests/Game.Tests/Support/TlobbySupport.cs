@@ -15,7 +15,6 @@ namespace Game.Tests
 		public static bool LoginToLobby(this World world, string userId = "tester")
 		{
 			SceneChangeAssets();
-			AskPanel();
 			// The login runs in the login scene, once LoginController has set up the UI manager.
 			if (!world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login) || !world.Login(userId))
 				return false;
@@ -23,29 +22,12 @@ namespace Game.Tests
 			return world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby);
 		}
 
-		// What a scene change loads (SoulzMain.coChangeScene): its loading panel and the pawn arrows.
+		// What a scene change loads (SoulzMain.coChangeScene) beside the shipped loading panel: the pawn arrows.
 		public static void SceneChangeAssets()
 		{
-			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(UnityEngine.UI.Text)), ("loading_progress/fg", null),
-				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(UnityEngine.UI.Image)),
-				("UIBattleTip/Illust_root/Illust", typeof(UnityEngine.UI.Image)), ("UITipPannel/Hint_text", typeof(UnityEngine.UI.Text)),
-				("Warning_text", null));
 			foreach (string n in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden" })
 				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, n, Asset(n));
 			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", Asset("DragPlayerBottom_Indicator"));
-		}
-
-		// The general question popup (UIPopUp_AskPanel_General), which answers and errors open on many paths.
-		public static GameObject AskPanel()
-		{
-			Type b = typeof(UISoulzButton), t = typeof(UnityEngine.UI.Text);
-			return World.Prefab<UIPopUp_AskPanel_General>(("block", b), ("General/Close_button/btn_Area", b), ("General/Question_text", t),
-				("General/TimeResetButtons/NoButton/btn_Area", b),
-				("General/TimeResetButtons/StoneBuyButton/Cost_num", t), ("General/TimeResetButtons/StoneBuyButton/btn_Area", b),
-				("General/TimeResetButtons/StoneBuyButton_Hot/Cost_num", t), ("General/TimeResetButtons/StoneBuyButton_Hot/btn_Area", b),
-				("General/TimeResetButtons/TimeBuyButton/Cost_num", t), ("General/TimeResetButtons/TimeBuyButton/btn_Area", b),
-				("General/TimeResetButtons/TimeReduceButton/Cost_num", t), ("General/TimeResetButtons/TimeReduceButton/btn_Area", b),
-				("General/YesNo/YesButton/btn_Area", b), ("General/YesNo/NoButton/btn_Area", b), ("General/OK/OKButton/btn_Area", b));
 		}
 
 		// Presses a button of a shown panel (its onClick, as a tap does).

@@ -100,7 +100,6 @@ namespace Game.Tests
 		// Asks the lobby for its address (Net.Sysmsg) and logs in as a new guest (Net.Login), as the login flow does.
 		public bool Login(string userId = "tester")
 		{
-			Prefab<UILoadingPanel>();
 			Net.Instance.SetUserId(userId);
 			Net.Instance.SetUserPassword("pw-" + userId);
 			bool? sysmsg = null, login = null;
