@@ -94,6 +94,8 @@ namespace Host
 				// the Define row up); their values are left at zero/empty.
 				{ typeof(TBL.ClientTable.DefineSound), new object[] { new TBL.ClientTable.DefineSound { ID = 1 } } },				// SoundManager's field initializer
 				{ typeof(TBL.ClientTable.DefineEventSystem), new object[] { new TBL.ClientTable.DefineEventSystem { ID = "1" } } },	// SoulzMain.Awake
+				{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1" } } },		// the splash (SoulzMain.coCheckSplashGooglePlayService)
+				{ typeof(TBL.ClientTable.Define), new object[] { new TBL.ClientTable.Define { ID = "1" } } },						// UICheat_Button.InitOnce
 				// The player's grade after login (TableUtil.GetPlayerGrade reads list[0] for grade 0).
 				{ typeof(TBL.DataTable.UserGrade), new object[] { new TBL.DataTable.UserGrade { ID = 1, UserGradeNum = 1 } } },
 			};
