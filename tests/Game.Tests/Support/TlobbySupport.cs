@@ -10,39 +10,15 @@ namespace Game.Tests
 	public static class TlobbySupport
 	{
 		// Logs in (World.Login) and moves to the lobby scene as the login flow does (SoulzMain.ChangeScene(lobby)).
-		// The scene change loads its loading panel and the pawn arrows; the lobby's own scene and panels are not
-		// written, so LobbyController stops right after the scene has become the lobby.
+		// The scene change shows its loading panel and makes the pawn arrows from the store's bundles; the lobby's own
+		// scene and panels are not written, so LobbyController stops right after the scene has become the lobby.
 		public static bool LoginToLobby(this World world, string userId = "tester")
 		{
-			SceneChangeAssets();
-			AskPanel();
 			// The login runs in the login scene, once LoginController has set up the UI manager.
 			if (!world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login) || !world.Login(userId))
 				return false;
 			SoulzMain.Instance.ChangeScene(SceneName.lobby);
 			return world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby);
-		}
-
-		// What a scene change loads (SoulzMain.coChangeScene): its loading panel (the pawn arrows come from the store's bundles).
-		public static void SceneChangeAssets()
-		{
-			World.Prefab<UISceneLoadingPanel>(("loading_progress/Text", typeof(UnityEngine.UI.Text)), ("loading_progress/fg", null),
-				("loading_progress/fg_2", null), ("UITipPannel/Illust_root/Illust", typeof(UnityEngine.UI.Image)),
-				("UIBattleTip/Illust_root/Illust", typeof(UnityEngine.UI.Image)), ("UITipPannel/Hint_text", typeof(UnityEngine.UI.Text)),
-				("Warning_text", null));
-		}
-
-		// The general question popup (UIPopUp_AskPanel_General), which answers and errors open on many paths.
-		public static GameObject AskPanel()
-		{
-			Type b = typeof(UISoulzButton), t = typeof(UnityEngine.UI.Text);
-			return World.Prefab<UIPopUp_AskPanel_General>(("block", b), ("General/Close_button/btn_Area", b), ("General/Question_text", t),
-				("General/TimeResetButtons/NoButton/btn_Area", b),
-				("General/TimeResetButtons/StoneBuyButton/Cost_num", t), ("General/TimeResetButtons/StoneBuyButton/btn_Area", b),
-				("General/TimeResetButtons/StoneBuyButton_Hot/Cost_num", t), ("General/TimeResetButtons/StoneBuyButton_Hot/btn_Area", b),
-				("General/TimeResetButtons/TimeBuyButton/Cost_num", t), ("General/TimeResetButtons/TimeBuyButton/btn_Area", b),
-				("General/TimeResetButtons/TimeReduceButton/Cost_num", t), ("General/TimeResetButtons/TimeReduceButton/btn_Area", b),
-				("General/YesNo/YesButton/btn_Area", b), ("General/YesNo/NoButton/btn_Area", b), ("General/OK/OKButton/btn_Area", b));
 		}
 
 		// Presses a button of a shown panel (its onClick, as a tap does).

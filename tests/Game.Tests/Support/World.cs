@@ -31,8 +31,9 @@ namespace Game.Tests
 				downloaded = PutBundle(folder, type, (name + ".prefab", name));
 			PlayerPrefsManager.SetDownloadPatchInfo(downloaded);
 			var world = new World { RunFolder = folder, Boot = Host.BootScene.Start(folder, tableRows) };
-			// The start goes on to the login scene, whose first step builds the UI roots.
-			if (!world.RunUntil(() => UIManager.Instance != null && UIManager.Instance.GetUIRootSystem() != null))
+			// The start goes on to the login scene, whose flow ends with the store's bundles loaded (a player can go on
+			// from there only).
+			if (!world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login && AssetBundleManager.Instance.IsDownloadComplete))
 				throw new InvalidOperationException("the start did not reach the login scene");
 			return world;
 		}
@@ -136,7 +137,6 @@ namespace Game.Tests
 		// Asks the lobby for its address (Net.Sysmsg) and logs in as a new guest (Net.Login), as the login flow does.
 		public bool Login(string userId = "tester")
 		{
-			Prefab<UILoadingPanel>();
 			Net.Instance.SetUserId(userId);
 			Net.Instance.SetUserPassword("pw-" + userId);
 			bool? sysmsg = null, login = null;
