@@ -9,16 +9,18 @@ namespace Game.Tests
 	// and the login panel's touch-to-start.
 	public static class FloginSupport
 	{
-		// Restarts to the title (SoulzMain.ChangeScene(login)) so that the login scene builds its panel, and waits for the
-		// login flow to have asked the lobby server for its address (Net.Sysmsg).
+		// Goes back to the title (SoulzMain.ChangeScene(login)) from another scene, and waits for the login flow to wait
+		// for touch-to-start (its last step, once the platform's SDK is set up, the lobby server has answered and the
+		// store's bundles are loaded).
 		public static UILoginPanel Title(this World world)
 		{
 			Assert.True(world.RunUntil(() => !SoulzMain.IsChangingScene()));
-			SoulzMain.Instance.ChangeScene(SceneName.login);
+			if (SoulzMain.GetActiveScene() != SceneName.login)
+				SoulzMain.Instance.ChangeScene(SceneName.login);
 			UILoginPanel panel = null;
 			Assert.True(world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login
 				&& (panel = UIManager.Instance.GetUI_N<UILoginPanel>()) != null && panel.gameObject.activeSelf
-				&& Net.Instance.lobbyServerUrl == world.Servers.Url && AssetBundleManager.Instance.IsDownloadComplete),
+				&& panel.transform.Find("TouchButton").gameObject.activeSelf && AssetBundleManager.Instance.IsDownloadComplete),
 				"title: scene " + SoulzMain.GetActiveScene() + ", panel " + (panel != null) + ", url " + Net.Instance.lobbyServerUrl);
 			return panel;
 		}
