@@ -1,10 +1,13 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
 	// The login scene's flow (LoginController): the login panel's touch-to-start signs in the platform's guest
 	// (NewHiveManager, the hive stand-in), logs in to the lobby server with it (Net.LoginWithHive) and moves on to
-	// the lobby (SoulzMain.OnSoulzServerLoginSuccess); the restart to the title; Net's error handling.
+	// the lobby (SoulzMain.OnSoulzServerLoginSuccess); the restart to the title; Net's error handling; the patch check
+	// (AssetBundleManager against the content stand-in's patch list and bundles).
 	public class LoginFlowTests
 	{
 		[Fact]
@@ -51,6 +54,63 @@ namespace Game.Tests
 				lock (world.Servers.Lobby.Sync)
 					Assert.Equal(me.LoginHash, Net.login_hash);
 			}
+		}
+
+		[Fact]
+		public void ANewBundleInThePatchListIsAnnouncedDownloadedIntoTheCacheAndLoaded()
+		{
+			using (var world = World.Start())
+			{
+				string file = Bundle(world, "patched");
+				world.RestartTitle();
+				UIPopUp_NotifyPatch notice = CloseNotice(world);
+				world.Title();
+				Assert.Equal("patched", AssetBundleManager.Instance.Load<TextAsset>(AssetBundleType.ui, "note").text);
+
+				// The next start finds it in the cache: no notice, and the store need not have it any more.
+				File.Delete(file);
+				AssetBundleManager.Instance.RemoveCachedAsset(AssetBundleType.ui, "note");
+				world.RestartTitle();
+				world.Title();
+				Assert.False(notice.IsActiveUI());
+				Assert.Equal("patched", AssetBundleManager.Instance.Load<TextAsset>(AssetBundleType.ui, "note").text);
+			}
+		}
+
+		[Fact]
+		public void ABundleTheStoreLacksAsksToRetryAndTheRetryLoadsIt()
+		{
+			using (var world = World.Start())
+			{
+				string file = Bundle(world, "patched");
+				File.Move(file, file + ".aside");
+				world.RestartTitle();
+				CloseNotice(world);
+				UIPopUp_ServerError error = null;
+				Assert.True(world.RunUntil(() => (error = UIManager.Instance.GetUI_N<UIPopUp_ServerError>()) != null && error.IsActiveUI()));
+				Assert.False(AssetBundleManager.Instance.IsDownloadComplete);
+
+				File.Move(file + ".aside", file);
+				TlobbySupport.Press(error, "YesNo/Yes_Button/btn_Area");
+				world.Title();
+				Assert.Equal("patched", AssetBundleManager.Instance.Load<TextAsset>(AssetBundleType.ui, "note").text);
+			}
+		}
+
+		// Waits for the patch check's notice of what it will download and closes it, as the player does.
+		static UIPopUp_NotifyPatch CloseNotice(World world)
+		{
+			UIPopUp_NotifyPatch notice = UIManager.Instance.GetUI_N<UIPopUp_NotifyPatch>();
+			Assert.True(world.RunUntil(() => notice.IsActiveUI()));
+			TlobbySupport.Press(notice, "BT_Ok_button");
+			return notice;
+		}
+
+		// A new UI bundle in the store with one text asset; returns its file.
+		static string Bundle(World world, string text)
+		{
+			World.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", text));
+			return Path.Combine(Path.GetDirectoryName(Host.BootScene.PatchListFile(world.RunFolder)), "ui");
 		}
 	}
 }

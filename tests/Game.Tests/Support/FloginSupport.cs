@@ -25,6 +25,13 @@ namespace Game.Tests
 			return panel;
 		}
 
+		// Restarts the title (SoulzMain.ChangeScene(login)) and waits for its login flow to reach the patch check.
+		public static void RestartTitle(this World world)
+		{
+			SoulzMain.Instance.ChangeScene(SceneName.login);
+			Assert.True(world.RunUntil(() => !AssetBundleManager.Instance.IsDownloadComplete), "no patch check");
+		}
+
 		// Presses touch-to-start on the login panel and waits for the login flow to ask for the lobby.
 		public static void TouchToStart(this World world, UILoginPanel panel)
 		{
