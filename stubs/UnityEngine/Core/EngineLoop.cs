@@ -77,11 +77,17 @@ namespace UnityEngine
 			}
 		}
 
-		// Sends a message (OnApplicationQuit) to the scripts of all live active objects.
-		internal static void SendToAll(string method)
+		// The app goes to the background (true) or comes back (false), as the phone makes it: OnApplicationPause.
+		public static void Pause(bool paused)
+		{
+			SendToAll("OnApplicationPause", paused);
+		}
+
+		// Sends a message (OnApplicationQuit, OnApplicationPause) to the scripts of all live active objects.
+		internal static void SendToAll(string method, object arg = null)
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (!mb.m_Destroyed && mb.m_Awoken && mb.m_GameObject.activeInHierarchy && Messages.Has(mb, method)) Messages.TryCall(mb, method, null);
+				if (!mb.m_Destroyed && mb.m_Awoken && mb.m_GameObject.activeInHierarchy && Messages.Has(mb, method)) Messages.TryCall(mb, method, arg);
 		}
 
 		// OnTransformParentChanged to the scripts of a moved tree.
