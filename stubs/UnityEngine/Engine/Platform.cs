@@ -1,5 +1,5 @@
 // Stands in for the engine (Unity): the device — Screen, SleepTimeout, SystemInfo (read from this machine; no GPU: a null graphics device), TouchScreenKeyboard,
-// Network.player, Social (no platform service here: never signed in), AndroidJavaClass (no Java here: calls do nothing) and Profiling.Profiler (counters from the GC).
+// Network.player, Social (no platform service here: never signed in), AndroidJavaClass (no Java here: calls do nothing but on the local-notification plug-in's class) and Profiling.Profiler (counters from the GC).
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -123,11 +123,16 @@ namespace UnityEngine
 		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
 	}
 
-	// No Java runtime here: a class is only its name and static calls do nothing.
+	// No Java runtime here: a class is only its name and static calls do nothing, but on the local-notification
+	// plug-in's class, whose stand-in (stubs/Plugins) keeps what is scheduled.
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void CallStatic(string methodName, params object[] args) { }
+		readonly string m_ClassName;
+		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
+		public void CallStatic(string methodName, params object[] args)
+		{
+			if (m_ClassName == Assets.SimpleAndroidNotifications.Controller.ClassName) Assets.SimpleAndroidNotifications.Controller.CallStatic(methodName, args);
+		}
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 		public void Dispose() { }
 	}
