@@ -12,7 +12,7 @@ namespace Game.Tests
 	public class BattleTests
 	{
 		// Logs in, gives the user cards (tids) in one deck and returns the deck's uid.
-		static ulong LoginWithDeck(World world, params int[] tids)
+		internal static ulong LoginWithDeck(World world, params int[] tids)
 		{
 			Assert.True(world.Login());
 			var lobby = world.Servers.Lobby;
@@ -24,7 +24,7 @@ namespace Game.Tests
 			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck").uid;
 		}
 
-		static void RequestBattle(World world, ulong deckUid, BattleNetMode mode)
+		internal static void RequestBattle(World world, ulong deckUid, BattleNetMode mode)
 		{
 			bool? ok = null;
 			Net.Instance.ReqBattle(deckUid, mode, 0, (result, deck, ack) => ok = result);
@@ -32,7 +32,7 @@ namespace Game.Tests
 			Assert.True(ok);
 		}
 
-		static BattleRoom Room(World world)
+		internal static BattleRoom Room(World world)
 		{
 			return world.Servers.Battle.Rooms.SingleOrDefault();
 		}

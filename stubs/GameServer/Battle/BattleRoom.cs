@@ -3,6 +3,8 @@
 // StartBattle), BattleReady (AllHand, AllBoardUnit), the mulligan (ChangeHandReq or its time-out, then
 // the first YourTurn), the turns (each request answered with the actions as applied and a `secure`
 // that releases the client's waiting request), the end (EndBattle, or EndSingleBattle in single mode).
+// Each team is sent the battle as its side sees it; observers of a team get the same packets, from
+// StartBattle on, and what a team was sent is the team's replay once the battle ends.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -33,6 +35,10 @@ namespace GameServer.Battle
 		double m_mulliganEndTime;
 		double m_nextTurnTime;
 		ulong m_nextUid = 9000000000UL;
+		// What each team (index team - 1) has been sent from StartBattle on, in order: the event name and its argument.
+		readonly List<KeyValuePair<string, JToken>>[] m_sent = { new List<KeyValuePair<string, JToken>>(), new List<KeyValuePair<string, JToken>>() };
+		// The connections watching the battle, with the team each watches.
+		readonly Dictionary<SocketIOConnection, int> m_observers = new Dictionary<SocketIOConnection, int>();
 
 		internal BattleRoom(BattleServer server, string roomId, string mode, int challengeId, BattlePlayer player)
 		{
@@ -61,6 +67,10 @@ namespace GameServer.Battle
 					side.Draw();
 				}
 				side.Resource = server.StartResource;
+			}
+			foreach (BattlePlayer side in new[] { Player, Opponent })
+			{
+				m_sent[side.Team - 1].Add(new KeyValuePair<string, JToken>("StartBattle", StartBattle(side)));
 			}
 			m_timer = new Timer(OnTimer);
 		}
@@ -119,14 +129,29 @@ namespace GameServer.Battle
 				connection.Emit("authentic");
 				if (!started || Phase == Phases.WaitReady)
 				{
-					connection.Emit("StartBattle", StartBattle());
+					connection.Emit("StartBattle", StartBattle(Player));
 				}
 				else
 				{
-					connection.Emit("AllHand", AllHand());
-					connection.Emit("AllBoardUnit", AllBoardUnit());
+					connection.Emit("AllHand", AllHand(Player));
+					connection.Emit("AllBoardUnit", AllBoardUnit(Player));
 				}
 				Schedule();
+			}
+		}
+
+		/// <summary>An observer of the team: authentic, then what the team has been sent so far, then each packet as the team gets it.</summary>
+		internal void Watch(SocketIOConnection connection, int team)
+		{
+			lock (this)
+			{
+				connection.Tag = this;
+				m_observers[connection] = team;
+				connection.Emit("authentic");
+				foreach (KeyValuePair<string, JToken> packet in m_sent[team - 1])
+				{
+					connection.Emit(packet.Key, packet.Value);
+				}
 			}
 		}
 
@@ -136,11 +161,30 @@ namespace GameServer.Battle
 		{
 			lock (this)
 			{
+				m_observers.Remove(connection);
 				if (Player.Connection == connection)
 				{
 					Player.Connection = null;
 					Schedule();
 				}
+			}
+		}
+
+		// An observer sends the snapshot requests and its logout only.
+		void HandleObserver(SocketIOConnection connection, string eventName)
+		{
+			BattlePlayer side = m_observers[connection] == Player.Team ? Player : Opponent;
+			switch (eventName)
+			{
+				case "AllHandReq":
+					connection.Emit("AllHand", AllHand(side));
+					break;
+				case "AllBoardUnitReq":
+					connection.Emit("AllBoardUnit", AllBoardUnit(side));
+					break;
+				case "BattleLogout":
+					m_observers.Remove(connection);
+					break;
 			}
 		}
 		#endregion
@@ -149,6 +193,11 @@ namespace GameServer.Battle
 		{
 			lock (this)
 			{
+				if (m_observers.ContainsKey(connection))
+				{
+					HandleObserver(connection, eventName);
+					return;
+				}
 				if (connection != Player.Connection)
 				{
 					return;
@@ -167,10 +216,10 @@ namespace GameServer.Battle
 						Ready();
 						break;
 					case "AllHandReq":
-						Send("AllHand", AllHand());
+						connection.Emit("AllHand", AllHand(Player));
 						break;
 					case "AllBoardUnitReq":
-						Send("AllBoardUnit", AllBoardUnit());
+						connection.Emit("AllBoardUnit", AllBoardUnit(Player));
 						break;
 					case "ChangeHandReq":
 						ChangeHand(req);
@@ -188,10 +237,10 @@ namespace GameServer.Battle
 						Attack(req);
 						break;
 					case "DirectionReq":
-						Send("direction", new JArray(Action("direction", new JObject { ["action_id"] = (int?)req["action_id"] ?? 0 })));
+						Send(Player, "direction", new JArray(Action("direction", new JObject { ["action_id"] = (int?)req["action_id"] ?? 0 })));
 						break;
 					case "UseEmoticonReq":
-						Send("UseEmoticon", Action("useEmoticon", new JObject {
+						SendBoth("UseEmoticon", Action("useEmoticon", new JObject {
 							["emoticon_team"] = Player.Team,
 							["emoticon_index"] = (int?)req["emoticon_index"] ?? 0,
 							["delay"] = 0,
@@ -214,12 +263,36 @@ namespace GameServer.Battle
 			}
 		}
 
-		void Send(string eventName, object arg)
+		// Sends the packet to the side's player and to the side's observers, and keeps it for the side's replay.
+		void Send(BattlePlayer side, string eventName, JToken arg)
 		{
-			if (Player.Connection != null)
+			m_sent[side.Team - 1].Add(new KeyValuePair<string, JToken>(eventName, arg.DeepClone()));
+			if (side.Connection != null)
 			{
-				Player.Connection.Emit(eventName, arg);
+				side.Connection.Emit(eventName, arg);
 			}
+			foreach (KeyValuePair<SocketIOConnection, int> observer in m_observers)
+			{
+				if (observer.Value == side.Team)
+				{
+					observer.Key.Emit(eventName, arg);
+				}
+			}
+		}
+
+		void SendBoth(string eventName, JToken arg)
+		{
+			Send(Player, eventName, arg);
+			Send(Opponent, eventName, arg);
+		}
+
+		// The actions of the player's request: the player gets them with the request's secure, the other side without.
+		void SendActions(string eventName, JObject req, params JObject[] actions)
+		{
+			var mine = new JArray(actions);
+			mine.Add(Secure(req));
+			Send(Player, eventName, mine);
+			Send(Opponent, eventName, new JArray(actions));
 		}
 
 		static JObject Action(string name, JObject fields)
@@ -243,45 +316,47 @@ namespace GameServer.Battle
 		}
 
 		#region snapshots
-		JObject StartBattle()
+		// The snapshots as the side sees them.
+		JObject StartBattle(BattlePlayer side)
 		{
+			BattlePlayer other = Other(side);
 			return new JObject {
-				["my_user_uid"] = Player.UserUid,
-				["my_user_name"] = Player.Name,
-				["my_mmr"] = Player.Mmr,
-				["my_user_grade"] = Player.Grade,
-				["my_ladder_grade"] = Player.LadderGrade,
-				["my_clan_flag"] = Player.ClanFlag,
-				["my_clan_name"] = Player.ClanName,
+				["my_user_uid"] = side.UserUid,
+				["my_user_name"] = side.Name,
+				["my_mmr"] = side.Mmr,
+				["my_user_grade"] = side.Grade,
+				["my_ladder_grade"] = side.LadderGrade,
+				["my_clan_flag"] = side.ClanFlag,
+				["my_clan_name"] = side.ClanName,
 				["my_selected_union_buff"] = 0,
 				["my_union_lv"] = 0,
-				["my_team"] = Player.Team,
-				["my_tid"] = new JArray(Player.HeroTids()),
-				["my_select_emoticon"] = Player.SelectEmoticon,
-				["opponent_clan_flag"] = Opponent.ClanFlag,
+				["my_team"] = side.Team,
+				["my_tid"] = new JArray(side.HeroTids()),
+				["my_select_emoticon"] = side.SelectEmoticon,
+				["opponent_clan_flag"] = other.ClanFlag,
 				["opponent_selected_union_buff"] = 0,
 				["opponent_union_lv"] = 0,
 				["challenge_id"] = ChallengeId,
-				["opponent_user_uid"] = Opponent.UserUid,
-				["opponent_user_name"] = Opponent.Name,
-				["opponent_mmr"] = Opponent.Mmr,
-				["opponent_user_grade"] = Opponent.Grade,
-				["opponent_ladder_grade"] = Opponent.LadderGrade,
-				["opponent_clan_name"] = Opponent.ClanName,
+				["opponent_user_uid"] = other.UserUid,
+				["opponent_user_name"] = other.Name,
+				["opponent_mmr"] = other.Mmr,
+				["opponent_user_grade"] = other.Grade,
+				["opponent_ladder_grade"] = other.LadderGrade,
+				["opponent_clan_name"] = other.ClanName,
 				["stage_tid"] = StageTid,
 				["room_id"] = RoomId,
 				["battle_mode"] = Mode,
-				["opponent_tid"] = new JArray(Opponent.HeroTids()),
-				["opponent_select_emoticon"] = Opponent.SelectEmoticon,
+				["opponent_tid"] = new JArray(other.HeroTids()),
+				["opponent_select_emoticon"] = other.SelectEmoticon,
 			};
 		}
 
-		JObject AllHand()
+		JObject AllHand(BattlePlayer side)
 		{
 			return new JObject {
-				["my_deck_count"] = Player.Deck.Count,
-				["next_card"] = Player.NextCard(),
-				["hands"] = new JArray(Player.Hand.ToArray()),
+				["my_deck_count"] = side.Deck.Count,
+				["next_card"] = side.NextCard(),
+				["hands"] = new JArray(side.Hand.ToArray()),
 				["my_union_tid"] = 0,
 				["opponent_union_tid"] = 0,
 				["turn_count"] = Turn,
@@ -293,21 +368,22 @@ namespace GameServer.Battle
 			};
 		}
 
-		JObject AllBoardUnit()
+		JObject AllBoardUnit(BattlePlayer side)
 		{
+			BattlePlayer other = Other(side);
 			return new JObject {
 				["turn_count"] = Turn,
 				["all_board"] = new JArray(m_board.ToArray()),
 				["tile_buffs"] = new JArray(),
 				["drop_item_list"] = new JArray(),
 				["regen_tiles"] = new JArray(),
-				["my_res_count"] = Player.Resource,
-				["my_deck_count"] = Player.Deck.Count,
-				["my_hand_count"] = Player.Hand.Count,
+				["my_res_count"] = side.Resource,
+				["my_deck_count"] = side.Deck.Count,
+				["my_hand_count"] = side.Hand.Count,
 				["my_gain_item_count"] = 0,
-				["opponent_res_count"] = Opponent.Resource,
-				["opponent_deck_count"] = Opponent.Deck.Count,
-				["opponent_hand_count"] = Opponent.Hand.Count,
+				["opponent_res_count"] = other.Resource,
+				["opponent_deck_count"] = other.Deck.Count,
+				["opponent_hand_count"] = other.Hand.Count,
 				["opponent_gain_item_count"] = 0,
 				["next_turn_time"] = m_nextTurnTime,
 				["server_time"] = Now(),
@@ -322,9 +398,18 @@ namespace GameServer.Battle
 			{
 				Phase = Phases.Mulligan;
 				m_mulliganEndTime = Now() + m_server.MulliganSeconds * 1000.0;
+				// The server's side is ready at once.
+				foreach (BattlePlayer side in new[] { Player, Opponent })
+				{
+					Send(side, "AllHand", AllHand(side));
+					Send(side, "AllBoardUnit", AllBoardUnit(side));
+				}
 			}
-			Send("AllHand", AllHand());
-			Send("AllBoardUnit", AllBoardUnit());
+			else
+			{
+				Player.Connection.Emit("AllHand", AllHand(Player));
+				Player.Connection.Emit("AllBoardUnit", AllBoardUnit(Player));
+			}
 			Schedule();
 		}
 
@@ -353,7 +438,7 @@ namespace GameServer.Battle
 				}
 				Player.Deck.Add(card);
 			}
-			Send("ChangeHand", new JObject {
+			Send(Player, "ChangeHand", new JObject {
 				["remove_card_uid_list"] = removed,
 				["change_card_list"] = changed,
 				["next_card"] = Player.NextCard(),
@@ -365,6 +450,13 @@ namespace GameServer.Battle
 		void StartTurns()
 		{
 			Phase = Phases.Playing;
+			// The server's side keeps its hand.
+			Send(Opponent, "ChangeHand", new JObject {
+				["remove_card_uid_list"] = new JArray(),
+				["change_card_list"] = new JArray(),
+				["next_card"] = Opponent.NextCard(),
+				["my_deck_count"] = Opponent.Deck.Count,
+			});
 			StartTurn(null);
 		}
 
@@ -393,25 +485,30 @@ namespace GameServer.Battle
 				}));
 			}
 			JObject drawn = side.Draw();
-			if (drawn != null && side == Player)
+			// Each team sees its own draw, and that the other side drew; secure is the player's.
+			foreach (BattlePlayer to in new[] { Player, Opponent })
 			{
-				actions.Add(Action("popupCard", new JObject {
-					["user_uid"] = side.UserUid,
-					["caster_card_uid"] = 0,
-					["card"] = drawn,
-					["next_card"] = side.NextCard(),
-				}));
+				var seen = new JArray(actions);
+				if (drawn != null && side == to)
+				{
+					seen.Add(Action("popupCard", new JObject {
+						["user_uid"] = side.UserUid,
+						["caster_card_uid"] = 0,
+						["card"] = drawn,
+						["next_card"] = side.NextCard(),
+					}));
+				}
+				else if (drawn != null)
+				{
+					seen.Add(Action("opponentPopupCard", new JObject { ["user_uid"] = side.UserUid, ["caster_card_uid"] = 0 }));
+				}
+				seen.Add(Action("nextTurnTime", new JObject { ["next_turn_time"] = m_nextTurnTime }));
+				if (secure != null && to == Player)
+				{
+					seen.Add(secure);
+				}
+				Send(to, side == to ? "YourTurn" : "OpponentTurn", seen);
 			}
-			else if (drawn != null)
-			{
-				actions.Add(Action("opponentPopupCard", new JObject { ["user_uid"] = side.UserUid, ["caster_card_uid"] = 0 }));
-			}
-			actions.Add(Action("nextTurnTime", new JObject { ["next_turn_time"] = m_nextTurnTime }));
-			if (secure != null)
-			{
-				actions.Add(secure);
-			}
-			Send(side == Player ? "YourTurn" : "OpponentTurn", actions);
 
 			if (side == Opponent)
 			{
@@ -531,7 +628,7 @@ namespace GameServer.Battle
 			{
 				// A tactic card is shown and spent; its effect is not played here.
 				Player.Hand.Remove(card);
-				Send("UseMagicCard", new JArray(
+				SendActions("UseMagicCard", req,
 					Action("useMagicCard", new JObject {
 						["user_uid"] = Player.UserUid,
 						["card_uid"] = uid,
@@ -541,8 +638,7 @@ namespace GameServer.Battle
 						["z"] = z,
 						["affected_by_skill"] = new JArray(),
 						["target_list"] = new JArray(),
-					}),
-					Secure(req)));
+					}));
 				return;
 			}
 			if (!IsUnit(tid) && !IsHero(tid))
@@ -565,7 +661,7 @@ namespace GameServer.Battle
 			unit["attackTurn"] = Turn;
 			unit["buffs"] = new JArray();
 			m_board.Add(unit);
-			Send("UseCard", new JArray(
+			SendActions("UseCard", req,
 				Action("useUnitCard", new JObject {
 					["user_uid"] = Player.UserUid,
 					["card_uid"] = uid,
@@ -576,8 +672,7 @@ namespace GameServer.Battle
 					["board_unit"] = unit.DeepClone(),
 					["card_data"] = card,
 					["skill_tid"] = 0,
-				}),
-				Secure(req)));
+				}));
 		}
 
 		// A player's unit that has not moved this turn goes to any free tile; on the opponent's base it wins.
@@ -603,7 +698,7 @@ namespace GameServer.Battle
 			unit["x"] = x;
 			unit["z"] = z;
 			unit["moveTurn"] = Turn;
-			Send("Move", new JArray(
+			SendActions("Move", req,
 				Action("move", new JObject {
 					["move_info"] = new JObject {
 						["user_uid"] = Player.UserUid,
@@ -614,8 +709,7 @@ namespace GameServer.Battle
 						["gain_item_grade"] = 0,
 						["moveTurn"] = Turn,
 					},
-				}),
-				Secure(req)));
+				}));
 			if (IsBase(Opponent.Team, x, z))
 			{
 				End(Player.Team);
@@ -644,9 +738,8 @@ namespace GameServer.Battle
 				return;
 			}
 			attacker["attackTurn"] = Turn;
-			Send("Attack", new JArray(
-				Action("setAttackTurn", new JObject { ["card_uid"] = uid, ["attackTurn"] = Turn }),
-				Secure(req)));
+			SendActions("Attack", req,
+				Action("setAttackTurn", new JObject { ["card_uid"] = uid, ["attackTurn"] = Turn }));
 			End(Player.Team);
 		}
 
@@ -672,11 +765,11 @@ namespace GameServer.Battle
 			}
 			if (unit)
 			{
-				Send("UpdateUnit", new JObject { ["action"] = "updateUnit", ["update_unit"] = card.DeepClone() });
+				SendBoth("UpdateUnit", new JObject { ["action"] = "updateUnit", ["update_unit"] = card.DeepClone() });
 			}
 			else
 			{
-				Send("UpdateHand", new JObject { ["action"] = "updateHand", ["update_card"] = card.DeepClone() });
+				Send(Player, "UpdateHand", new JObject { ["action"] = "updateHand", ["update_card"] = card.DeepClone() });
 			}
 		}
 		#endregion
@@ -707,7 +800,7 @@ namespace GameServer.Battle
 		{
 			if (Mode == "single")
 			{
-				Send("EndSingleBattle", new JObject {
+				Send(Player, "EndSingleBattle", new JObject {
 					["clear_flag"] = WinTeam == Player.Team ? 1 : 0,
 					["next_single_tid"] = 0,
 					["win_type"] = 0,
@@ -715,11 +808,30 @@ namespace GameServer.Battle
 			}
 			else
 			{
-				Send("EndBattle", new JObject {
-					["win_team"] = WinTeam,
-					["total_time"] = (int)(DateTime.UtcNow - m_start).TotalSeconds,
-					["win_type"] = 0,
-				});
+				foreach (BattlePlayer side in new[] { Player, Opponent })
+				{
+					Send(side, "EndBattle", new JObject {
+						["win_team"] = WinTeam,
+						["total_time"] = (int)(DateTime.UtcNow - m_start).TotalSeconds,
+						["win_type"] = 0,
+						["my_replay_url"] = m_server.ReplayUrl(RoomId, side.Team),
+						["opponent_replay_url"] = m_server.ReplayUrl(RoomId, Other(side).Team),
+					});
+				}
+			}
+		}
+
+		/// <summary>The team's replay file: what the team was sent, each packet's name and its JSON text (the client's ReplayJson list).</summary>
+		internal JArray Replay(int team)
+		{
+			lock (this)
+			{
+				var list = new JArray();
+				foreach (KeyValuePair<string, JToken> packet in m_sent[team - 1])
+				{
+					list.Add(new JObject { ["packet"] = packet.Key, ["json"] = packet.Value.ToString(Newtonsoft.Json.Formatting.None) });
+				}
+				return list;
 			}
 		}
 		#endregion

@@ -1,6 +1,8 @@
 // Stands in for the game's battle server: maps "/socket.io/" on the local servers' app and routes the
 // client's battle events (BattleLogin, BattleReLogin, ReconnectReq and the in-battle requests) to the
-// rooms. Every battle is one player against an opponent that ends each of its turns at once.
+// rooms. Every battle is one player against an opponent that ends each of its turns at once. A login
+// with a watch_room_name watches that running room; each ended battle (but single ones) leaves one
+// replay file per team, served at "/replay/<room>_<team>.json" and listed by the lobby.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -25,6 +27,10 @@ namespace GameServer
 				{
 					return global::GameServer.Battle.SocketIOConnection.Accept(context, battle.Open);
 				}
+				if (context.Request.Path.StartsWithSegments("/replay"))
+				{
+					return battle.ServeReplay(context);
+				}
 				return next();
 			}));
 		}
@@ -37,6 +43,8 @@ namespace GameServer.Battle
 	{
 		readonly LocalServers m_servers;
 		readonly Dictionary<string, BattleRoom> m_rooms = new Dictionary<string, BattleRoom>();
+		// The replay files of ended battles by file name (<room>_<team>.json).
+		readonly Dictionary<string, string> m_replays = new Dictionary<string, string>();
 		int m_nextRoom;
 
 		internal BattleServer(LocalServers servers)
@@ -157,10 +165,15 @@ namespace GameServer.Battle
 			string mode = (string)req["battle_mode"] ?? string.Empty;
 			ulong userUid = (ulong?)req["user_uid"] ?? 0;
 			string watchRoom = (string)req["watch_room_name"] ?? string.Empty;
-			if (watchRoom.Length > 0 || (mode != "single" && mode != "battle" && mode != "arena" && mode != "free_battle"))
+			if (watchRoom.Length > 0)
 			{
-				// Watching and unknown modes have no battle here.
-				SendError(connection, 187, "no such battle: " + (watchRoom.Length > 0 ? watchRoom : mode));
+				Watch(connection, req, mode, watchRoom);
+				return;
+			}
+			if (mode != "single" && mode != "battle" && mode != "arena" && mode != "free_battle")
+			{
+				// Unknown modes have no battle here.
+				SendError(connection, 187, "no such battle: " + mode);
 				return;
 			}
 			BattlePlayer player = LoadPlayer(userUid, (string)req["login_hash"], (ulong?)req["deckuid"] ?? 0);
@@ -183,8 +196,31 @@ namespace GameServer.Battle
 				room = new BattleRoom(this, "room_" + (++m_nextRoom), mode, (int?)req["single_stage"] ?? 0, player);
 				m_rooms.Add(room.RoomId, room);
 			}
-			SetLastCid(userUid, room.RoomId);
+			SetBattle(userUid, room);
 			room.Join(connection, false);
+		}
+
+		// A signed-in user watches a running room of the mode, from the side of the team asked (1 or 2).
+		void Watch(SocketIOConnection connection, JObject req, string mode, string roomId)
+		{
+			ulong userUid = (ulong?)req["user_uid"] ?? 0;
+			int team = (int?)req["watch_team"] ?? 0;
+			BattleRoom room;
+			lock (m_rooms)
+			{
+				m_rooms.TryGetValue(roomId, out room);
+			}
+			if (room == null || room.Mode != mode || (team != 1 && team != 2))
+			{
+				SendError(connection, 187, "no such battle: " + roomId);
+				return;
+			}
+			if (userUid > uint.MaxValue || m_servers.Lobby.UserBySession((uint)userUid, (string)req["login_hash"]) == null)
+			{
+				SendError(connection, 99, "unknown user or login hash");
+				return;
+			}
+			room.Watch(connection, team);
 		}
 
 		void Rejoin(SocketIOConnection connection, JObject req, bool started)
@@ -211,7 +247,70 @@ namespace GameServer.Battle
 			{
 				m_rooms.Remove(room.RoomId);
 			}
-			SetLastCid(room.Player.UserUid, string.Empty);
+			SetBattle(room.Player.UserUid, null);
+			if (room.Mode == "single")
+			{
+				return;
+			}
+			lock (m_replays)
+			{
+				foreach (int team in new[] { 1, 2 })
+				{
+					m_replays[room.RoomId + "_" + team + ".json"] = room.Replay(team).ToString(Newtonsoft.Json.Formatting.None);
+				}
+			}
+			KeepReplay(room);
+		}
+
+		internal string ReplayUrl(string roomId, int team)
+		{
+			return m_servers.Url + "replay/" + roomId + "_" + team + ".json";
+		}
+
+		internal Task ServeReplay(HttpContext context)
+		{
+			string name = context.Request.Path.Value.Substring("/replay/".Length);
+			string file;
+			lock (m_replays)
+			{
+				m_replays.TryGetValue(name, out file);
+			}
+			if (file == null)
+			{
+				context.Response.StatusCode = 404;
+				return Task.CompletedTask;
+			}
+			context.Response.ContentType = "application/json";
+			return context.Response.WriteAsync(file);
+		}
+
+		// The lobby lists the battle (Net.Replay): its sides as team 1 and 2, the winner, the mode and the two files.
+		void KeepReplay(BattleRoom room)
+		{
+			var replay = new JObject {
+				["battle_mode"] = ReplayMode(room.Mode),
+				["win_team"] = room.WinTeam,
+				["version"] = string.Empty,
+				["created_at"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"),
+				["url1"] = ReplayUrl(room.RoomId, 1),
+				["url2"] = ReplayUrl(room.RoomId, 2),
+				["room_id"] = room.RoomId,
+			};
+			foreach (BattlePlayer side in new[] { room.Player, room.Opponent })
+			{
+				replay["user_uid" + side.Team] = side.UserUid;
+				replay["nick" + side.Team] = side.Name;
+				replay["user_grade" + side.Team] = side.Grade;
+				replay["ladder_grade" + side.Team] = side.LadderGrade;
+				replay["clan_name" + side.Team] = side.ClanName;
+			}
+			m_servers.Lobby.AddReplay(replay, room.Player.UserUid);
+		}
+
+		// The replay list's mode numbers (2 free battle, 3 battle, 4 arena).
+		static int ReplayMode(string mode)
+		{
+			return mode == "free_battle" ? 2 : (mode == "battle" ? 3 : 4);
 		}
 
 		internal static void SendError(SocketIOConnection connection, int errorId, string msg, int seqNum = 0, int team = -1)
@@ -262,8 +361,9 @@ namespace GameServer.Battle
 			}
 		}
 
-		// The lobby's GetLastCID answers the room of the battle the user is in, for a login again.
-		void SetLastCid(ulong userUid, string roomId)
+		// The lobby's GetLastCID answers the room of the battle the user is in, for a login again, and
+		// its friend data shows the battle (null once it has ended).
+		void SetBattle(ulong userUid, BattleRoom room)
 		{
 			Lobby.LobbyServer lobby = m_servers.Lobby;
 			Lobby.LobbyUser user = userUid > uint.MaxValue ? null : lobby.User((uint)userUid);
@@ -271,7 +371,10 @@ namespace GameServer.Battle
 			{
 				lock (lobby.Sync)
 				{
-					user.Set("last_cid", roomId);
+					user.Set("last_cid", room != null ? room.RoomId : string.Empty);
+					user.PlayingMode = room != null ? room.Mode : string.Empty;
+					user.PlayingRoomName = room != null ? room.RoomId : string.Empty;
+					user.PlayingTeam = room != null ? room.Player.Team : 0;
 				}
 			}
 		}

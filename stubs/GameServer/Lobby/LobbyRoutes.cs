@@ -87,10 +87,45 @@ namespace GameServer.Lobby
 			a["auth/GetRankTotal"] = (u, req) => RankList(0);
 			a["auth/GetRank"] = GetRank;
 			a["auth/GetRankTotalBackup"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["rank_name"] = S(req, "rank_name"), ["backup_list"] = new JArray() };
-			foreach (var r in new[] { "auth/replayRandomList", "auth/replayList", "auth/friendReplayList", "auth/clanReplayList", "auth/replayFreeBattleList" })
-				a[r] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["replay_list"] = new JArray() };
+			a["auth/replayList"] = (u, req) => Replays(r => Played(r, u.Uid));
+			a["auth/friendReplayList"] = (u, req) => Replays(r => u.Friends.Any(f => Played(r, f)));
+			a["auth/clanReplayList"] = (u, req) =>
+			{
+				LobbyClan c;
+				m_clans.TryGetValue(I(req, "clan_uid"), out c);
+				return Replays(r => c != null && c.Members.Keys.Any(m => Played(r, m)));
+			};
+			a["auth/replayRandomList"] = (u, req) => Replays(r => (int)r["battle_mode"] != REPLAY_FREE_BATTLE
+				&& Math.Max((int)r["ladder_grade1"], (int)r["ladder_grade2"]) >= I(req, "ladder_grade_min")
+				&& Math.Max((int)r["ladder_grade1"], (int)r["ladder_grade2"]) <= I(req, "ladder_grade_max"));
+			a["auth/replayFreeBattleList"] = (u, req) => Replays(r => (int)r["battle_mode"] == REPLAY_FREE_BATTLE && Played(r, u.Uid));
 
 			MapSocialRoutes();
+		}
+
+		// The battle stand-in keeps each ended battle here (Net.Replay's JSON, user_uid1 the player's), with the
+		// version of the player's client.
+		public void AddReplay(JObject replay, ulong playerUid)
+		{
+			lock (m_lock)
+			{
+				LobbyUser u;
+				if (playerUid <= uint.MaxValue && m_users.TryGetValue((uint)playerUid, out u))
+					replay["version"] = u.Version;
+				m_replays.Add(replay);
+			}
+		}
+
+		static bool Played(JObject replay, uint userUid)
+		{
+			return (ulong)replay["user_uid1"] == userUid || (ulong)replay["user_uid2"] == userUid;
+		}
+
+		// The replays that match, the latest first.
+		JObject Replays(Func<JObject, bool> match)
+		{
+			var list = new JArray(Enumerable.Reverse(m_replays).Where(match).Take(50).Select(r => r.DeepClone()));
+			return new JObject { ["ERRORCODE"] = 0, ["replay_list"] = list };
 		}
 
 		JObject SysMsg(JObject req)
@@ -172,6 +207,7 @@ namespace GameServer.Lobby
 			u.LoginHash = Guid.NewGuid().ToString("N");
 			u.LastLoginAt = NowSeconds;
 			u.Set("local_time_offset_min", I(req, "local_time_offset_min"));
+			u.Version = S(req, "version");
 			var ack = Ok();
 			ack["server_time"] = NowMs;
 			ack["login_hash"] = u.LoginHash;

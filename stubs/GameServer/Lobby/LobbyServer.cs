@@ -21,12 +21,15 @@ namespace GameServer.Lobby
 		public const int ERR_NOT_ALLOWED = 905;
 		public const int ERR_SOLD_OUT = 906;
 		public const int ERR_NOT_SOLD_HERE = 907;
+		// Net.Replay's battle_mode of a free battle (3 a battle, 4 an arena battle).
+		const int REPLAY_FREE_BATTLE = 2;
 
 		readonly LocalServers m_servers;
 		readonly object m_lock = new object();
 		readonly CancellationTokenSource m_stopping = new CancellationTokenSource();
 		readonly Dictionary<uint, LobbyUser> m_users = new Dictionary<uint, LobbyUser>();
 		readonly Dictionary<int, LobbyClan> m_clans = new Dictionary<int, LobbyClan>();
+		readonly List<JObject> m_replays = new List<JObject>();
 		readonly Dictionary<string, Func<JObject, JObject>> m_gameRoutes = new Dictionary<string, Func<JObject, JObject>>();
 		readonly Dictionary<string, Func<LobbyUser, JObject, JObject>> m_authRoutes = new Dictionary<string, Func<LobbyUser, JObject, JObject>>();
 		uint m_nextUserUid = 1000;

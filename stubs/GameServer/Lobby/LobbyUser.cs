@@ -50,6 +50,12 @@ namespace GameServer.Lobby
 		public int LastLoginAt;
 		public ulong BattleDeckUid;
 		public string BattleRequestMode = string.Empty;
+		// The battle the user is playing on the battle stand-in (set by it until the battle ends), and the
+		// client's version at login (which the user's replays carry).
+		public string PlayingMode = string.Empty;
+		public string PlayingRoomName = string.Empty;
+		public int PlayingTeam;
+		public string Version = string.Empty;
 		public int ClanChangeInfoType;
 
 		// Pushes for the held Alive request (ERRORCODE 301, 302 ... with friend_uid/friend_nick).
@@ -113,8 +119,9 @@ namespace GameServer.Lobby
 			{
 				["nick"] = Info["nick"], ["tag"] = Info["tag"], ["user_uid"] = Uid, ["user_grade"] = Info["user_grade"], ["exp"] = Info["exp"],
 				["alive_time"] = AliveTime, ["last_login_at"] = LastLoginAt,
-				["battle_mode"] = nowSeconds - AliveTime < 60 ? BattleMode : string.Empty,
-				["battle_room_name"] = BattleRoomName, ["battle_team"] = BattleTeam,
+				["battle_mode"] = PlayingRoomName.Length > 0 ? PlayingMode : (nowSeconds - AliveTime < 60 ? BattleMode : string.Empty),
+				["battle_room_name"] = PlayingRoomName.Length > 0 ? PlayingRoomName : BattleRoomName,
+				["battle_team"] = PlayingRoomName.Length > 0 ? PlayingTeam : BattleTeam,
 				["clan_name"] = Info["clan_name"], ["clan_uid"] = Info["clan_uid"], ["clan_role"] = Info["clan_role"], ["clan_flag"] = 0,
 				["mmr"] = Info["mmr"], ["mmr_max"] = Info["mmr"], ["select_emoticon"] = Info["select_emoticon"], ["status"] = status,
 			};
