@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Watching a friend's running battle (the friend list's data handed to LobbyController.ConnectObserve) and the
-	// replays of ended battles (Net's replay lists, Net.ReqReplay).
+	// Watching a friend's running battle (the friend list's data handed to LobbyController.ConnectObserve), the
+	// replays of ended battles (Net's replay lists, Net.ReqReplay), and the arena picks (Net.SelectArenaCardReq).
 	public class WatchReplayTests
 	{
 		// Another player's battle client on the battle server's socket (the Socket.IO stand-in the game uses, its
@@ -130,6 +130,43 @@ namespace Game.Tests
 				Assert.Equal(roomId, battle.m_packet_start_battle.room_id);
 				Assert.Equal(new[] { "StartBattle", "AllHand", "AllBoardUnit", "EndBattle" }, packets.Select(p => p.packet));
 				Assert.Equal(replay.url1, JObject.Parse(packets.Last().json)["my_replay_url"].ToString());
+			}
+		}
+
+		[Fact]
+		public void ArenaPicksJoinTheArenaDeck()
+		{
+			using (var world = World.Start())
+			{
+				var choices = new List<ulong>();
+				TdeckSupport.LoginWith(world, "arena", u =>
+				{
+					for (int seq = 1; seq <= 3; seq++)
+					{
+						var card = world.Servers.Lobby.GiveCard(u, seq);
+						card["gid"] = (int)eHeroGID.Arena;
+						card["seq_num"] = seq;
+						choices.Add((ulong)card["uid"]);
+					}
+				});
+				foreach (ulong uid in new[] { choices[0], choices[2] })
+				{
+					bool picked = false;
+					Net.Instance.SelectArenaCardReq(SoulzData.FindCard(uid), () => picked = true);
+					Assert.True(world.RunUntil(() => picked));
+				}
+
+				Assert.Equal(new[] { choices[0], choices[2] }, SoulzData.GetArenaDeckCardList().Select(c => c.uid));
+				Assert.Equal(2, SoulzData.mainData.t_user.arena_select_group);
+
+				// The arena battle plays the picks.
+				ulong arenaUid = SoulzData.FindArenaDeck().uid;
+				BattleTests.RequestBattle(world, arenaUid, BattleNetMode.arena);
+				BattleNet.Instance.ConnectArena(e => { });
+				Assert.True(world.RunUntil(() => BattleNet.Instance.m_IsStartBattle));
+				BattlePlayer player = BattleTests.Room(world).Player;
+				Assert.Equal(new[] { choices[0], choices[2] }, player.Hand.Concat(player.Deck).Select(c => (ulong)c["uid"]).OrderBy(u => u));
+				BattleNet.Instance.Disconnect();
 			}
 		}
 	}

@@ -532,12 +532,29 @@ namespace GameServer.Lobby
 			return ack;
 		}
 
+		// A pick of the current group (arena_card_index): the user's arena card (gid 1) whose seq_num is select_index,
+		// not yet picked, joins the arena deck and the next group comes. The choices are the user's arena cards; the
+		// tables that deal them are not here, so no new ones are dealt.
 		JObject SelectArenaCard(LobbyUser u, JObject req)
 		{
 			var arena = u.Decks.Values.FirstOrDefault(d => (int)d["type"] > 0);
+			if (arena == null)
+				return Error(ERR_NOT_FOUND, "no arena deck");
+			if (I(req, "arena_card_index") != u.Int("arena_select_group"))
+				return Error(ERR_NOT_ALLOWED, "not the current pick");
+			var picked = ((string)arena["cards"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+			var card = u.Cards.Values.FirstOrDefault(c => (int?)c["gid"] == ARENA_CARD_GID && (int?)c["seq_num"] == I(req, "select_index")
+				&& !picked.Contains(c["uid"].ToString()));
+			if (card == null)
+				return Error(ERR_NOT_FOUND, "no such arena card");
+			picked.Add(card["uid"].ToString());
+			arena["cards"] = string.Join(",", picked);
+			u.Set("arena_select_group", u.Int("arena_select_group") + 1);
 			var ack = Ok();
 			ack["arena_select_index"] = u.Info["arena_select_group"];
-			ack["deck"] = arena != null ? arena["cards"] : string.Empty;
+			ack["deck"] = arena["cards"];
+			ack["card"] = card.DeepClone();
+			ack["new_arena_cards"] = new JArray();
 			return ack;
 		}
 

@@ -23,6 +23,8 @@ namespace GameServer.Lobby
 		public const int ERR_NOT_SOLD_HERE = 907;
 		// Net.Replay's battle_mode of a free battle (3 a battle, 4 an arena battle).
 		const int REPLAY_FREE_BATTLE = 2;
+		// The gid of an arena card (the client's eHeroGID.Arena).
+		const int ARENA_CARD_GID = 1;
 
 		readonly LocalServers m_servers;
 		readonly object m_lock = new object();
