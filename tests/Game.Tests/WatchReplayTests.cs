@@ -125,7 +125,7 @@ namespace Game.Tests
 				// The replay plays the battle as team 1 got it, from its start to its end.
 				List<ReplayJson> packets = null;
 				Net.Instance.ReqReplay(replay.url1, 1);
-				Assert.True(world.RunUntil(() => battle.GetBattleNetMode() == BattleNetMode.replay && battle.m_packet_start_battle != null && (packets = battle.m_packetManager.m_ReplayJson).Count > 0));
+				Assert.True(world.RunUntil(() => battle.GetBattleNetMode() == BattleNetMode.replay && battle.m_packet_start_battle != null && (packets = battle.m_packetManager.m_ReplayJson.ToList()).Count > 0));
 				Assert.Equal(BattleNetMode.replay, battle.GetBattleNetMode());
 				Assert.Equal(roomId, battle.m_packet_start_battle.room_id);
 				Assert.Equal(new[] { "StartBattle", "AllHand", "AllBoardUnit", "EndBattle" }, packets.Select(p => p.packet));
