@@ -87,10 +87,45 @@ namespace GameServer.Lobby
 			a["auth/GetRankTotal"] = (u, req) => RankList(0);
 			a["auth/GetRank"] = GetRank;
 			a["auth/GetRankTotalBackup"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["rank_name"] = S(req, "rank_name"), ["backup_list"] = new JArray() };
-			foreach (var r in new[] { "auth/replayRandomList", "auth/replayList", "auth/friendReplayList", "auth/clanReplayList", "auth/replayFreeBattleList" })
-				a[r] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["replay_list"] = new JArray() };
+			a["auth/replayList"] = (u, req) => Replays(r => Played(r, u.Uid));
+			a["auth/friendReplayList"] = (u, req) => Replays(r => u.Friends.Any(f => Played(r, f)));
+			a["auth/clanReplayList"] = (u, req) =>
+			{
+				LobbyClan c;
+				m_clans.TryGetValue(I(req, "clan_uid"), out c);
+				return Replays(r => c != null && c.Members.Keys.Any(m => Played(r, m)));
+			};
+			a["auth/replayRandomList"] = (u, req) => Replays(r => (int)r["battle_mode"] != REPLAY_FREE_BATTLE
+				&& Math.Max((int)r["ladder_grade1"], (int)r["ladder_grade2"]) >= I(req, "ladder_grade_min")
+				&& Math.Max((int)r["ladder_grade1"], (int)r["ladder_grade2"]) <= I(req, "ladder_grade_max"));
+			a["auth/replayFreeBattleList"] = (u, req) => Replays(r => (int)r["battle_mode"] == REPLAY_FREE_BATTLE && Played(r, u.Uid));
 
 			MapSocialRoutes();
+		}
+
+		// The battle stand-in keeps each ended battle here (Net.Replay's JSON, user_uid1 the player's), with the
+		// version of the player's client.
+		public void AddReplay(JObject replay, ulong playerUid)
+		{
+			lock (m_lock)
+			{
+				LobbyUser u;
+				if (playerUid <= uint.MaxValue && m_users.TryGetValue((uint)playerUid, out u))
+					replay["version"] = u.Version;
+				m_replays.Add(replay);
+			}
+		}
+
+		static bool Played(JObject replay, uint userUid)
+		{
+			return (ulong)replay["user_uid1"] == userUid || (ulong)replay["user_uid2"] == userUid;
+		}
+
+		// The replays that match, the latest first.
+		JObject Replays(Func<JObject, bool> match)
+		{
+			var list = new JArray(Enumerable.Reverse(m_replays).Where(match).Take(50).Select(r => r.DeepClone()));
+			return new JObject { ["ERRORCODE"] = 0, ["replay_list"] = list };
 		}
 
 		JObject SysMsg(JObject req)
@@ -172,6 +207,7 @@ namespace GameServer.Lobby
 			u.LoginHash = Guid.NewGuid().ToString("N");
 			u.LastLoginAt = NowSeconds;
 			u.Set("local_time_offset_min", I(req, "local_time_offset_min"));
+			u.Version = S(req, "version");
 			var ack = Ok();
 			ack["server_time"] = NowMs;
 			ack["login_hash"] = u.LoginHash;
@@ -496,12 +532,29 @@ namespace GameServer.Lobby
 			return ack;
 		}
 
+		// A pick of the current group (arena_card_index): the user's arena card (gid 1) whose seq_num is select_index,
+		// not yet picked, joins the arena deck and the next group comes. The choices are the user's arena cards; the
+		// tables that deal them are not here, so no new ones are dealt.
 		JObject SelectArenaCard(LobbyUser u, JObject req)
 		{
 			var arena = u.Decks.Values.FirstOrDefault(d => (int)d["type"] > 0);
+			if (arena == null)
+				return Error(ERR_NOT_FOUND, "no arena deck");
+			if (I(req, "arena_card_index") != u.Int("arena_select_group"))
+				return Error(ERR_NOT_ALLOWED, "not the current pick");
+			var picked = ((string)arena["cards"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+			var card = u.Cards.Values.FirstOrDefault(c => (int?)c["gid"] == ARENA_CARD_GID && (int?)c["seq_num"] == I(req, "select_index")
+				&& !picked.Contains(c["uid"].ToString()));
+			if (card == null)
+				return Error(ERR_NOT_FOUND, "no such arena card");
+			picked.Add(card["uid"].ToString());
+			arena["cards"] = string.Join(",", picked);
+			u.Set("arena_select_group", u.Int("arena_select_group") + 1);
 			var ack = Ok();
 			ack["arena_select_index"] = u.Info["arena_select_group"];
-			ack["deck"] = arena != null ? arena["cards"] : string.Empty;
+			ack["deck"] = arena["cards"];
+			ack["card"] = card.DeepClone();
+			ack["new_arena_cards"] = new JArray();
 			return ack;
 		}
 
