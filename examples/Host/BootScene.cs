@@ -78,8 +78,9 @@ namespace Host
 			foreach (string name in ChildNames)
 				new GameObject(name).transform.SetParent(root.transform, false);
 
-			root.AddComponent<SoulzMain>().m_JenkinsParam.SetData(BuildParameters);
-			root.GetComponent<SoulzMain>().m_JenkinsParam.GitCommitCount = GitCommitCount;
+			JenkinsParam build = root.AddComponent<SoulzMain>().m_JenkinsParam;
+			build.SetData(BuildParameters);
+			build.GitCommitCount = GitCommitCount;
 			Child(root, "LobbyController").AddComponent<LobbyController>();
 			Net net = Child(root, "Net").AddComponent<Net>();
 			net.askServerUrl = askServerUrl;

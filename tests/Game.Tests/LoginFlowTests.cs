@@ -61,7 +61,7 @@ namespace Game.Tests
 		{
 			using (var world = World.Start())
 			{
-				string file = Bundle(world, "patched");
+				string file = World.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", "patched"));
 				world.RestartTitle();
 				UIPopUp_NotifyPatch notice = CloseNotice(world);
 				world.Title();
@@ -82,7 +82,7 @@ namespace Game.Tests
 		{
 			using (var world = World.Start())
 			{
-				string file = Bundle(world, "patched");
+				string file = World.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", "patched"));
 				File.Move(file, file + ".aside");
 				world.RestartTitle();
 				CloseNotice(world);
@@ -104,13 +104,6 @@ namespace Game.Tests
 			Assert.True(world.RunUntil(() => notice.IsActiveUI()));
 			TlobbySupport.Press(notice, "BT_Ok_button");
 			return notice;
-		}
-
-		// A new UI bundle in the store with one text asset; returns its file.
-		static string Bundle(World world, string text)
-		{
-			World.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", text));
-			return Path.Combine(Path.GetDirectoryName(Host.BootScene.PatchListFile(world.RunFolder)), "ui");
 		}
 	}
 }

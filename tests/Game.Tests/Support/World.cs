@@ -26,10 +26,9 @@ namespace Game.Tests
 			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			// A player who has played before: the store's bundles are the ones the phone has downloaded.
 			EngineLoop.RootFolder = folder;
-			ClientPatchInfo downloaded = null;
 			foreach (var (type, name) in s_StoreBundles)
-				downloaded = PutBundle(folder, type, (name + ".prefab", name));
-			PlayerPrefsManager.SetDownloadPatchInfo(downloaded);
+				PutBundle(folder, type, (name + ".prefab", name));
+			PlayerPrefsManager.SetDownloadPatchInfo(SoulzJson.FromJson<ClientPatchInfo>(File.ReadAllText(Host.BootScene.PatchListFile(folder))));
 			var world = new World { RunFolder = folder, Boot = Host.BootScene.Start(folder, tableRows) };
 			// The start goes on to the login scene, whose flow ends with the store's bundles loaded (a player can go on
 			// from there only).
@@ -47,8 +46,8 @@ namespace Game.Tests
 		};
 
 		// Adds the entries to the bundle of the type in the bundle store (the content stand-in's folder of the run, in the
-		// engine stand-in's bundle format: a zip archive) and lists it in the store's patch list; returns the patch list.
-		public static ClientPatchInfo PutBundle(string runFolder, AssetBundleType type, params (string name, string text)[] entries)
+		// engine stand-in's bundle format: a zip archive) and lists it in the store's patch list; returns the bundle's file.
+		public static string PutBundle(string runFolder, AssetBundleType type, params (string name, string text)[] entries)
 		{
 			string listFile = Host.BootScene.PatchListFile(runFolder);
 			string tag = type.ToString().ToLowerInvariant();
@@ -64,7 +63,7 @@ namespace Game.Tests
 			byte[] md5 = System.Security.Cryptography.MD5.HashData(data);
 			list.patch_list.Add(AssetBundlePatchInfo.Create(type.ToString(), tag, Hash128.Parse(Convert.ToHexString(md5)), BitConverter.ToUInt32(md5, 0), data.Length));
 			File.WriteAllText(listFile, SoulzJson.ToJson(list));
-			return list;
+			return file;
 		}
 
 		// Each test is a new run of the program: the static state that a run leaves behind starts as a new process
