@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -59,6 +60,7 @@ namespace Host
 					Directory.CreateDirectory(Path.GetDirectoryName(patchList));
 					File.WriteAllText(patchList, "{\"git_commit_count\":\"" + GitCommitCount + "\",\"patch_list\":[]}");
 				}
+				Publish(EngineLoop.RootFolder);
 				AssetBundleManager.m_ASSET_BUNDLE_CDN_URL = AssetBundleManager.m_ASSET_BUNDLE_NAS_URL = servers.ContentUrl;
 				return new BootScene { Servers = servers, Root = Build(servers.Url) };
 			}
@@ -178,6 +180,56 @@ namespace Host
 		{
 			return Path.Combine(runFolder, ContentFolderName, "build", "asset_bundle",
 				GameServer.Lobby.LobbyServer.ServerVersion + "." + GameServer.Lobby.LobbyServer.AssetBundleVersion, "android", "patch_list.json");
+		}
+
+		// The bundles that ship with the game's scripts (src/Bundles/<bundle>/, copied beside the program), a folder each.
+		public static string ShippedBundles { get { return Path.Combine(AppContext.BaseDirectory, "Bundles"); } }
+
+		// Publishes each shipped bundle to the bundle store (the run's content folder) where the store lacks it, as the
+		// game's build does: its files packed into the bundle and the bundle listed in the store's patch list.
+		public static void Publish(string runFolder)
+		{
+			foreach (string folder in Directory.GetDirectories(ShippedBundles))
+			{
+				var type = (AssetBundleType)Enum.Parse(typeof(AssetBundleType), Path.GetFileName(folder));
+				if (File.Exists(BundleFile(runFolder, type)))
+					continue;
+				var entries = new List<(string, string)>();
+				foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+					entries.Add((Path.GetRelativePath(folder, file).Replace('\\', '/'), File.ReadAllText(file)));
+				entries.Sort();
+				PutBundle(runFolder, type, entries.ToArray());
+			}
+		}
+
+		public static string BundleFile(string runFolder, AssetBundleType type)
+		{
+			return Path.Combine(Path.GetDirectoryName(PatchListFile(runFolder)), type.ToString().ToLowerInvariant());
+		}
+
+		// Adds the entries to the bundle of the type in the bundle store (in the engine stand-in's bundle format: a zip
+		// archive) and lists it in the store's patch list; returns the bundle's file. The same entries make the same file.
+		public static string PutBundle(string runFolder, AssetBundleType type, params (string name, string text)[] entries)
+		{
+			string listFile = PatchListFile(runFolder);
+			string tag = type.ToString().ToLowerInvariant();
+			string file = BundleFile(runFolder, type);
+			Directory.CreateDirectory(Path.GetDirectoryName(listFile));
+			using (var zip = ZipFile.Open(file, ZipArchiveMode.Update))
+				foreach (var (name, text) in entries)
+				{
+					ZipArchiveEntry entry = zip.CreateEntry(name);
+					entry.LastWriteTime = new DateTimeOffset(2000, 1, 1, 0, 0, 0, TimeSpan.Zero);
+					using (var w = new StreamWriter(entry.Open()))
+						w.Write(text);
+				}
+			byte[] data = File.ReadAllBytes(file);
+			var list = File.Exists(listFile) ? SoulzJson.FromJson<ClientPatchInfo>(File.ReadAllText(listFile)) : new ClientPatchInfo { git_commit_count = GitCommitCount };
+			list.patch_list.RemoveAll(it => it.GetAssetBundleTag() == tag);
+			byte[] md5 = System.Security.Cryptography.MD5.HashData(data);
+			list.patch_list.Add(AssetBundlePatchInfo.Create(type.ToString(), tag, Hash128.Parse(Convert.ToHexString(md5)), BitConverter.ToUInt32(md5, 0), data.Length));
+			File.WriteAllText(listFile, SoulzJson.ToJson(list));
+			return file;
 		}
 
 		static GameObject Child(GameObject root, string name)

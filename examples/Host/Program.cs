@@ -1,6 +1,7 @@
 // The start: builds the boot scene (BootScene), runs the engine stand-in's frames for a number of seconds or frames,
-// printing the log, and exits.
-//   dotnet run --project examples/Host [-- <seconds> | --seconds S | --frames N] [--run <folder>]
+// printing the log, and exits. Each --tap is a button of a shown panel, its path as "[host] shown:" prints it, that the
+// host presses (a tap: its onClick) once it is shown and active, then it waits for the next one.
+//   dotnet run --project examples/Host [-- <seconds> | --seconds S | --frames N] [--run <folder>] [--tap <button>]...
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,6 +20,7 @@ namespace Host
 			double seconds = 5;
 			int frames = -1;
 			string runFolder = null;
+			var taps = new Queue<string>();
 			for (int i = 0; i < args.Length; i++)
 			{
 				string a = args[i];
@@ -26,10 +28,11 @@ namespace Host
 				if (a == "--frames" && next != null) { frames = int.Parse(next, CultureInfo.InvariantCulture); i++; }
 				else if (a == "--seconds" && next != null) { seconds = double.Parse(next, CultureInfo.InvariantCulture); i++; }
 				else if (a == "--run" && next != null) { runFolder = next; i++; }
+				else if (a == "--tap" && next != null) { taps.Enqueue(next); i++; }
 				else if (double.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out double s)) seconds = s;
 				else
 				{
-					Console.Error.WriteLine("usage: Host [seconds] [--seconds S] [--frames N] [--run <folder>]");
+					Console.Error.WriteLine("usage: Host [seconds] [--seconds S] [--frames N] [--run <folder>] [--tap <button>]...");
 					return 2;
 				}
 			}
@@ -44,6 +47,8 @@ namespace Host
 				{
 					EngineLoop.Step(FrameTime);
 					frame++;
+					if (taps.Count > 0 && Tap(taps.Peek()))
+						taps.Dequeue();
 					double wait = frame * FrameTime - clock.Elapsed.TotalSeconds;
 					if (wait > 0)
 						Thread.Sleep(TimeSpan.FromSeconds(wait));
@@ -58,18 +63,41 @@ namespace Host
 		// What the screen shows at the end: each shown panel under the UI roots, with the buttons shown on it.
 		static void PrintShown()
 		{
+			foreach (Transform panel in ShownPanels())
+			{
+				var buttons = new List<string>();
+				foreach (UISoulzButton b in panel.GetComponentsInChildren<UISoulzButton>())
+					buttons.Add(Path(panel, b.transform));
+				Console.WriteLine("[host] shown: " + panel.name + (buttons.Count > 0 ? " (buttons " + string.Join(", ", buttons) + ")" : ""));
+			}
+		}
+
+		static List<Transform> ShownPanels()
+		{
+			var shown = new List<Transform>();
 			if (UIManager.Instance == null || UIManager.Instance.GetUIRootMain() == null)
-				return;
+				return shown;
 			foreach (Transform root in new Transform[] { UIManager.Instance.GetUIRootMain(), UIManager.Instance.GetUIRootPopup(), UIManager.Instance.GetUIRootSystem() })
 				foreach (Transform panel in root)
-				{
-					if (!panel.gameObject.activeInHierarchy || panel.GetComponent<UIBase>() == null)
-						continue;
-					var buttons = new List<string>();
-					foreach (UISoulzButton b in panel.GetComponentsInChildren<UISoulzButton>())
-						buttons.Add(Path(panel, b.transform));
-					Console.WriteLine("[host] shown: " + panel.name + (buttons.Count > 0 ? " (buttons " + string.Join(", ", buttons) + ")" : ""));
-				}
+					if (panel.gameObject.activeInHierarchy && panel.GetComponent<UIBase>() != null)
+						shown.Add(panel);
+			return shown;
+		}
+
+		// Presses the button at the path on a shown panel when it is shown and active; false while there is none.
+		static bool Tap(string path)
+		{
+			foreach (Transform panel in ShownPanels())
+			{
+				Transform t = panel.Find(path);
+				UISoulzButton button = t == null ? null : t.GetComponent<UISoulzButton>();
+				if (button == null || !button.gameObject.activeInHierarchy || !button.IsInteractable())
+					continue;
+				Console.WriteLine("[host] tap " + panel.name + "/" + path);
+				button.onClick.Invoke();
+				return true;
+			}
+			return false;
 		}
 
 		static string Path(Transform root, Transform t)

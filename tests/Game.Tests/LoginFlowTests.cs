@@ -61,7 +61,7 @@ namespace Game.Tests
 		{
 			using (var world = World.Start())
 			{
-				string file = World.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", "patched"));
+				string file = Host.BootScene.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", "patched"));
 				world.RestartTitle();
 				UIPopUp_NotifyPatch notice = CloseNotice(world);
 				world.Title();
@@ -82,7 +82,7 @@ namespace Game.Tests
 		{
 			using (var world = World.Start())
 			{
-				string file = World.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", "patched"));
+				string file = Host.BootScene.PutBundle(world.RunFolder, AssetBundleType.ui, ("note.txt", "patched"));
 				File.Move(file, file + ".aside");
 				world.RestartTitle();
 				CloseNotice(world);

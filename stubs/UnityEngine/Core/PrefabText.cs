@@ -6,6 +6,8 @@
 //   	TouchButton
 //   		click_size: UISoulzButton
 // Every object is a UI object (RectTransform). The tree is an asset: no Awake, no frames, until it is instantiated.
+// A saved field that only the prefab sets is a line "@Type.field = value" under its object: a number, word or text, or for
+// an engine object the path of the object from the prefab's root ("." the root), a list of them separated by commas.
 using System;
 using System.Collections.Generic;
 
@@ -20,12 +22,19 @@ namespace UnityEngine
 			GameObject root = null;
 			var stack = new List<KeyValuePair<int, Transform>>();
 			var components = new List<KeyValuePair<GameObject, string[]>>();
+			var settings = new List<KeyValuePair<GameObject, string>>();
 			foreach (string raw in text.TrimStart('\uFEFF').Replace("\r", "").Split('\n'))
 			{
 				string line = raw.TrimEnd();
 				if (line.Trim().Length == 0) continue;
 				int indent = line.Length - line.TrimStart().Length;
 				line = line.Trim();
+				if (line.StartsWith("@"))
+				{
+					while (stack.Count > 0 && stack[stack.Count - 1].Key >= indent) stack.RemoveAt(stack.Count - 1);
+					settings.Add(new KeyValuePair<GameObject, string>(stack[stack.Count - 1].Value.gameObject, line.Substring(1)));
+					continue;
+				}
 				int colon = line.IndexOf(':');
 				string name = (colon < 0 ? line : line.Substring(0, colon)).Trim();
 				var go = new GameObject(name, typeof(RectTransform));
@@ -47,7 +56,36 @@ namespace UnityEngine
 					if (type == null) Debug.LogError(source + ": the component " + typeName.Trim() + " of " + kv.Key.name + " is missing");
 					else kv.Key.AddComponent(type);
 				}
+			foreach (var kv in settings)
+				Set(root, kv.Key, kv.Value, source);
 			return root;
+		}
+
+		static void Set(GameObject root, GameObject go, string setting, string source)
+		{
+			int eq = setting.IndexOf('='), dot = setting.LastIndexOf('.', eq < 0 ? setting.Length - 1 : eq);
+			Type type = dot < 0 ? null : FindType(setting.Substring(0, dot).Trim());
+			Component c = type == null ? null : go.GetComponent(type);
+			System.Reflection.FieldInfo field = c == null || eq < 0 ? null : type.GetField(setting.Substring(dot + 1, eq - dot - 1).Trim(),
+				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			if (field == null) { Debug.LogError(source + ": " + go.name + " has no field for " + setting); return; }
+			string value = setting.Substring(eq + 1).Trim();
+			Type ft = field.FieldType, element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType ? ft.GetGenericArguments()[0] : null;
+			if (element == null) { field.SetValue(c, Value(root, ft, value)); return; }
+			var items = new List<object>();
+			foreach (string v in value.Split(',')) items.Add(Value(root, element, v.Trim()));
+			Array array = Array.CreateInstance(element, items.Count);
+			for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+			field.SetValue(c, ft.IsArray ? (object)array : Activator.CreateInstance(ft, array));
+		}
+
+		static object Value(GameObject root, Type type, string value)
+		{
+			if (!typeof(Object).IsAssignableFrom(type))
+				return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+			Transform t = value == "." ? root.transform : root.transform.Find(value);
+			if (t == null) return null;
+			return type == typeof(GameObject) ? (object)t.gameObject : type == typeof(Transform) ? t : t.GetComponent(type);
 		}
 
 		static Type FindType(string name)

@@ -1,5 +1,6 @@
 // Stands in for the engine (Unity): WWW (real HTTP(S) through HttpClient; file:// and plain paths read from disk), Hash128 and Caching
-// (LoadFromCacheOrDownload keeps downloads in a folder under the run's cache path, keyed by url and hash).
+// (LoadFromCacheOrDownload keeps downloads in a folder under the run's cache path, keyed as the engine keys them: by the file
+// name at the end of the url and the hash, whatever the address's host and path).
 // `yield return www` waits until the request is done.
 using System;
 using System.Collections.Generic;
@@ -60,8 +61,9 @@ namespace UnityEngine
 
 		internal static string FileFor(string url, Hash128 hash)
 		{
-			byte[] key = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(url ?? ""));
-			return Path.Combine(CachePath, BitConverter.ToString(key).Replace("-", "") + "_" + hash);
+			string file = (url ?? "").Split('?')[0];
+			file = file.Substring(file.LastIndexOf('/') + 1);
+			return Path.Combine(CachePath, file + "_" + hash);
 		}
 
 

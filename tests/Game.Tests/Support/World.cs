@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -24,10 +23,10 @@ namespace Game.Tests
 			EngineLoop.Reset();
 			FreshProcess();
 			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			// A player who has played before: the store's bundles are the ones the phone has downloaded.
+			// A player who has played before: the store's bundles, as the start publishes them, are the ones the phone has
+			// downloaded.
 			EngineLoop.RootFolder = folder;
-			foreach (var (type, name) in s_StoreBundles)
-				PutBundle(folder, type, (name + ".prefab", name));
+			Host.BootScene.Publish(folder);
 			PlayerPrefsManager.SetDownloadPatchInfo(SoulzJson.FromJson<ClientPatchInfo>(File.ReadAllText(Host.BootScene.PatchListFile(folder))));
 			var world = new World { RunFolder = folder, Boot = Host.BootScene.Start(folder, tableRows) };
 			// The start goes on to the login scene, whose flow ends with the store's bundles loaded (a player can go on
@@ -35,35 +34,6 @@ namespace Game.Tests
 			if (!world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login && AssetBundleManager.Instance.IsDownloadComplete))
 				throw new InvalidOperationException("the start did not reach the login scene");
 			return world;
-		}
-
-		// The bundle store's bundles that the scenes need (a prefab each): on a phone, ArrowManager makes the pawn arrows
-		// once the effects bundle is loaded, and its drag indicator from the world objects' bundle.
-		static readonly (AssetBundleType, string)[] s_StoreBundles =
-		{
-			(AssetBundleType.effects, "arrow_UI_move"), (AssetBundleType.effects, "arrow_UI_attack"),
-			(AssetBundleType.effects, "arrow_UI_forbidden"), (AssetBundleType.WorldObject, "DragPlayerBottom_Indicator"),
-		};
-
-		// Adds the entries to the bundle of the type in the bundle store (the content stand-in's folder of the run, in the
-		// engine stand-in's bundle format: a zip archive) and lists it in the store's patch list; returns the bundle's file.
-		public static string PutBundle(string runFolder, AssetBundleType type, params (string name, string text)[] entries)
-		{
-			string listFile = Host.BootScene.PatchListFile(runFolder);
-			string tag = type.ToString().ToLowerInvariant();
-			string file = Path.Combine(Path.GetDirectoryName(listFile), tag);
-			Directory.CreateDirectory(Path.GetDirectoryName(listFile));
-			using (var zip = ZipFile.Open(file, ZipArchiveMode.Update))
-				foreach (var (name, text) in entries)
-					using (var w = new StreamWriter(zip.CreateEntry(name).Open()))
-						w.Write(text);
-			byte[] data = File.ReadAllBytes(file);
-			var list = File.Exists(listFile) ? SoulzJson.FromJson<ClientPatchInfo>(File.ReadAllText(listFile)) : new ClientPatchInfo { git_commit_count = Host.BootScene.GitCommitCount };
-			list.patch_list.RemoveAll(it => it.GetAssetBundleTag() == tag);
-			byte[] md5 = System.Security.Cryptography.MD5.HashData(data);
-			list.patch_list.Add(AssetBundlePatchInfo.Create(type.ToString(), tag, Hash128.Parse(Convert.ToHexString(md5)), BitConverter.ToUInt32(md5, 0), data.Length));
-			File.WriteAllText(listFile, SoulzJson.ToJson(list));
-			return file;
 		}
 
 		// Each test is a new run of the program: the static state that a run leaves behind starts as a new process

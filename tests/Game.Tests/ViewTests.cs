@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The shipped views: each panel and popup class opens from the start in the lobby, through UIManager as the code
+	// opens it (its ShowUIHelper, else ShowUI_N), from the view that the login flow has downloaded in the ui bundle.
+	public class ViewTests
+	{
+		public static readonly string[] Panels =
+		{
+			"UIArenaPanelNew", "UIBattleCardSelectNew", "UIBattleChallengeStart", "UIBattleClickEvent", "UIBattleDefeatNew",
+			"UIBattleHudNew", "UIBattleSkillGrid_A", "UIBattleSkillGrid_A_New", "UIBattleSkillGrid_B", "UIBattleSkillGrid_B_New",
+			"UIBattleStart", "UIBattleStart_Arena", "UIBattleTurnoverNew", "UIBattleTutorialPanel", "UIBattleTutorialStart",
+			"UIBattleVictoryNew", "UIBattleWaitPanel", "UIBuffSubInfo", "UIChallengePanel", "UICheat_Button", "UIClanPanel",
+			"UICraftPanel_new", "UIDebugPanel", "UIDeckEditorN", "UIDeckPanel_New", "UIEventPanel", "UIFriendPanelNew2",
+			"UIHelpPanel", "UIHelp_General", "UIHelp_MenuSelect", "UIHelp_SkillList", "UIHelp_Tactic", "UIInventoryPanel_New",
+			"UILoadingPanel", "UILobbyBottomPanel", "UILobbyTutorialPanelN", "UILobbyZoneMenu", "UILoginPanel", "UIMailPanel",
+			"UIMarketPanel", "UIMarketPanel_Basic", "UIMarketPanel_Cash", "UIObserverPanel_New", "UIOptionPanelNew",
+			"UIOptionPanel_Account_N", "UIOptionPanel_General_N", "UIOptionPanel_Language_N", "UIOptionPanel_Notifications_N",
+			"UIPopUpAward_Small_New", "UIPopUpHeroCard_Changes", "UIPopUpSkillItem_Changes", "UIPopUp_14DaysPack",
+			"UIPopUp_Acquisition_Invite", "UIPopUp_ArenaEnterGuide", "UIPopUp_ArenaModeSelect", "UIPopUp_AskPanel_AllTrain",
+			"UIPopUp_AskPanel_Battle", "UIPopUp_AskPanel_ClanInvite", "UIPopUp_AskPanel_ClanPromote",
+			"UIPopUp_AskPanel_FreeBattle", "UIPopUp_AskPanel_FriendAdd", "UIPopUp_AskPanel_General", "UIPopUp_AskPanel_Hive",
+			"UIPopUp_AskPanel_Inapp", "UIPopUp_AskPanel_Nick", "UIPopUp_AskPanel_RateLink", "UIPopUp_AskPanel_SkillChange",
+			"UIPopUp_AskPanel_SoulGoldBuy", "UIPopUp_BattleCardsInfo", "UIPopUp_BattleHistory", "UIPopUp_BattleTrophies_Lose",
+			"UIPopUp_BattleTrophies_Win", "UIPopUp_Battle_Info", "UIPopUp_CardInfo", "UIPopUp_CashShop", "UIPopUp_ChallengeAward",
+			"UIPopUp_Chat", "UIPopUp_ClanInfo_other", "UIPopUp_ClanMemberList", "UIPopUp_ContentOpen", "UIPopUp_DeckStartNew",
+			"UIPopUp_EmotionSelect", "UIPopUp_HeroList", "UIPopUp_HeroList_Changer", "UIPopUp_HeroList_Promote",
+			"UIPopUp_HeroPromote", "UIPopUp_ItemInfo", "UIPopUp_ItemSelect", "UIPopUp_ItemSelect_ItemInfo", "UIPopUp_MenuInfo",
+			"UIPopUp_NetworkUnstable", "UIPopUp_New4Market", "UIPopUp_NewHero", "UIPopUp_NotifyPatch", "UIPopUp_PickCardsNew",
+			"UIPopUp_PlayModeSelect", "UIPopUp_QuitApp", "UIPopUp_ServerError", "UIPopUp_SimbolHeroSelect_List",
+			"UIPopUp_SkillChanger", "UIPopUp_SkillInfo", "UIPopUp_SkillInfo_Simul", "UIPopUp_StartDeckSelect",
+			"UIPopUp_TacticInfo_Simul", "UIPopUp_TierUpResult", "UIPopUp_TrainInfo", "UIPopUp_TrainResult", "UIPopUp_TroopsSelect",
+			"UIPopUp_UnionHeroCountList", "UIPopUp_UnionInfo", "UIPopUp_UnionSelect", "UIPopUp_UserInfoNew", "UIPopUp_UserLV_Up",
+			"UIPopupBattleTutoTitle", "UIPopup_ClanFlagSelection", "UIPopup_NotifyReconnect", "UIQMenuPanel", "UIQuestPanel",
+			"UIRankPannel_renew", "UISceneLoadingPanel", "UITemplePanel_new", "UITrainPanel_new", "UITutorialEnd",
+		};
+
+		public static IEnumerable<object[]> PanelCases() { return Panels.Select(p => new object[] { p }); }
+
+		[Theory]
+		[MemberData(nameof(PanelCases))]
+		public void EachPanelOpensFromItsShippedView(string panel)
+		{
+			using (var world = World.Start())
+			{
+				Assert.True(world.LoginToLobby());
+				world.Frames(30);
+				Type type = typeof(UIBase).Assembly.GetType(panel);
+				var errors = new List<string>();
+				Application.LogCallback log = (text, stack, logType) =>
+				{
+					if (logType == LogType.Exception || logType == LogType.Error)
+						errors.Add(text + "\n" + stack);
+				};
+				Application.logMessageReceived += log;
+				try
+				{
+					Open(type);
+					world.Frames(30);
+				}
+				finally
+				{
+					Application.logMessageReceived -= log;
+				}
+				Assert.Empty(errors);
+				Component shown = UIManager.Instance.GetUI_N(type);
+				Assert.NotNull(shown);
+				Assert.True(shown.gameObject.activeSelf);
+			}
+		}
+
+		// As the code opens the panel: its ShowUIHelper with each argument made plainly (an empty text or list, a callback
+		// that does nothing, a default value), else UIManager.ShowUI_N.
+		static void Open(Type type)
+		{
+			MethodInfo helper = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly)
+				.Where(m => m.Name.StartsWith("ShowUIHelper")).OrderBy(m => m.Name.Length).FirstOrDefault();
+			if (helper == null)
+			{
+				typeof(UIManager).GetMethod("ShowUI_N").MakeGenericMethod(type).Invoke(UIManager.Instance, new object[] { new object[0] });
+				return;
+			}
+			helper.Invoke(null, helper.GetParameters().Select(p => Argument(p)).ToArray());
+		}
+
+		static object Argument(ParameterInfo p)
+		{
+			Type t = p.ParameterType;
+			if (p.HasDefaultValue)
+				return p.DefaultValue;
+			if (t == typeof(string))
+				return "";
+			if (typeof(Delegate).IsAssignableFrom(t))
+			{
+				MethodInfo invoke = t.GetMethod("Invoke");
+				var args = invoke.GetParameters().Select(a => Expression.Parameter(a.ParameterType)).ToArray();
+				return Expression.Lambda(t, Expression.Default(invoke.ReturnType), args).Compile();
+			}
+			if (t.IsArray)
+				return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null)
+				return Activator.CreateInstance(t);
+			return null;
+		}
+	}
+}
