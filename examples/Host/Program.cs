@@ -54,6 +54,8 @@ namespace Host
 						Thread.Sleep(TimeSpan.FromSeconds(wait));
 				}
 				PrintShown();
+				// The app closes: its prefs are kept for the next start.
+				Application.Quit();
 				Console.WriteLine("[host] " + frame + " frames, " + clock.Elapsed.TotalSeconds.ToString("0.0", CultureInfo.InvariantCulture)
 					+ " s, scene " + CurrentScene() + (SoulzMain.IsChangingScene() ? " (change not completed)" : ""));
 			}

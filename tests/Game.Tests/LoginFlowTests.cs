@@ -57,6 +57,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFirstStartDownloadsTheShippedBundlesAndReachesTheLobbyTheNextStartTakesThemFromTheCache()
+		{
+			using (var world = World.FirstStart())
+			{
+				CloseNotice(world);
+				UILoginPanel panel = world.Title();
+				string cache = Path.Combine(Application.temporaryCachePath, "UnityCache");
+				string[] cached = Directory.GetFiles(cache);
+				var listed = SoulzJson.FromJson<ClientPatchInfo>(File.ReadAllText(Host.BootScene.PatchListFile(world.RunFolder))).patch_list;
+				Assert.Equal(listed.Count, cached.Length);
+				Assert.NotNull(AssetBundleManager.Instance.Load<GameObject>(AssetBundleType.ui, "UIMailPanel"));
+				world.TouchToStart(panel);
+
+				// The app closes and starts again, its servers on a new port: no notice, nothing downloaded again.
+				world.Restart();
+				world.Title();
+				Assert.False(UIManager.Instance.GetUI_N<UIPopUp_NotifyPatch>().IsActiveUI());
+				Assert.Equal(cached, Directory.GetFiles(cache));
+			}
+		}
+
+		[Fact]
 		public void ANewBundleInThePatchListIsAnnouncedDownloadedIntoTheCacheAndLoaded()
 		{
 			using (var world = World.Start())

@@ -36,6 +36,32 @@ namespace Game.Tests
 			return world;
 		}
 
+		// The phone's first start, as examples/Host makes it: a new run folder, nothing downloaded yet; returns once the
+		// start has reached the login scene.
+		public static World FirstStart()
+		{
+			EngineLoop.Reset();
+			FreshProcess();
+			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			var world = new World { RunFolder = folder, Boot = Host.BootScene.Start(folder) };
+			if (!world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login))
+				throw new InvalidOperationException("the start did not reach the login scene");
+			return world;
+		}
+
+		// The next start of the program in the same run folder (its prefs, caches and store), with new servers.
+		public void Restart()
+		{
+			Application.Quit();
+			Boot.Dispose();
+			Thread.Sleep(100);
+			EngineLoop.Reset();
+			FreshProcess();
+			Boot = Host.BootScene.Start(RunFolder);
+			if (!RunUntil(() => SoulzMain.GetActiveScene() == SceneName.login))
+				throw new InvalidOperationException("the start did not reach the login scene");
+		}
+
 		// Each test is a new run of the program: the static state that a run leaves behind starts as a new process
 		// has it (the scene being changed, the tables loaded once per process, the singletons).
 		static void FreshProcess()
@@ -52,6 +78,9 @@ namespace Game.Tests
 			foreach (var (type, field) in new[] { (typeof(AssetBundleManager), "s_Instance"), (typeof(AliveManager), "s_instance"),
 				(typeof(NotifyManager), "s_Instance"), (typeof(UITextFontManager), "s_Instance"), (typeof(UILocalizeManager), "s_Instance") })
 				type.GetField(field, flags).SetValue(null, null);
+			// The scene singletons' shut-down flags, set when the last run quit.
+			foreach (Type type in new[] { typeof(EffectInstance), typeof(LabelBoard), typeof(ProfileManager), typeof(RenderTextureCreator), typeof(SoundManager), typeof(UIComfirm) })
+				typeof(SingletonDestroy<>).MakeGenericType(type).GetField("m_isShutDown", flags).SetValue(null, false);
 		}
 
 		public void Frames(int count)
