@@ -83,7 +83,13 @@ namespace Host
 			JenkinsParam build = root.AddComponent<SoulzMain>().m_JenkinsParam;
 			build.SetData(BuildParameters);
 			build.GitCommitCount = GitCommitCount;
-			Child(root, "LobbyController").AddComponent<LobbyController>();
+			// The lobby's sky and fog colour for each of its camera zones.
+			LobbyController lobby = Child(root, "LobbyController").AddComponent<LobbyController>();
+			foreach (CameraZone zone in Enum.GetValues(typeof(CameraZone)))
+			{
+				lobby.SkyboxColor.Add(Color.white);
+				lobby.FogColor.Add(Color.gray);
+			}
 			Net net = Child(root, "Net").AddComponent<Net>();
 			net.askServerUrl = askServerUrl;
 			net.version = Version;

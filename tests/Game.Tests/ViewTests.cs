@@ -50,6 +50,7 @@ namespace Game.Tests
 		{
 			using (var world = World.Start())
 			{
+				world.LobbyScene();
 				Assert.True(world.LoginToLobby());
 				world.Frames(30);
 				Type type = typeof(UIBase).Assembly.GetType(panel);
