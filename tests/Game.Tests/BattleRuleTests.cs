@@ -32,10 +32,6 @@ namespace Game.Tests
 					tile.SetData(x, z, TileResType.Tile_Default, null);
 					tiles.Add(tile);
 				}
-			// The arrows a deselection hides.
-			foreach (string arrow in new[] { "arrow_UI_move", "arrow_UI_attack", "arrow_UI_forbidden", "arrow_UI_cardThrow" })
-				AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, arrow, new GameObject(arrow));
-			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.WorldObject, "DragPlayerBottom_Indicator", new GameObject("DragPlayerBottom_Indicator"));
 			if (BattleNet.Instance.m_packetManager == null)
 				BattleNet.Instance.m_packetManager = new GameObject("BattleNetPacketManager").AddComponent<BattleNetPacketManager>();
 			return ctrl;

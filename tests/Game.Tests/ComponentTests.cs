@@ -225,32 +225,34 @@ namespace Game.Tests
 		[Fact]
 		public void EffectInstanceSpawnsEffectsThatRetireWhenTheirParticlesEnd()
 		{
-			EngineLoop.Reset();
-			RegisterEffect("fcomp_fx_hit", false);
-			RegisterEffect("fcomp_fx_timed", true);
-			var effects = SingletonDestroy<EffectInstance>.Instance;
+			// The shipped art: a one-shot particle effect (0.5 s of emission, 0.5 s of particle life) and an effect with
+			// its own AutoDestory.
+			using (var world = World.Start())
+			{
+				var effects = SingletonDestroy<EffectInstance>.Instance;
 
-			GameObject hit = effects.FireWorld("fcomp_fx_hit", new Vector3(1f, 2f, 3f));
-			Assert.Equal(new Vector3(1f, 2f, 3f), hit.transform.position);
-			Assert.Same(effects.transform, hit.transform.parent);
-			hit.GetComponent<ParticleSystem>().Play();	// 0.5 s of emission, 0.5 s of particle life
-			EngineLoop.Run(3, 0.25f);
-			Assert.True(hit != null);
-			EngineLoop.Run(3, 0.25f);
-			Assert.True(hit == null);
+				GameObject hit = effects.FireWorld("fx114_basic_basebuff", new Vector3(1f, 2f, 3f));
+				Assert.Equal(new Vector3(1f, 2f, 3f), hit.transform.position);
+				Assert.Same(effects.transform, hit.transform.parent);
+				hit.GetComponent<ParticleSystem>().Play();	// 0.5 s of emission, 0.5 s of particle life
+				EngineLoop.Run(3, 0.25f);
+				Assert.True(hit != null);
+				EngineLoop.Run(3, 0.25f);
+				Assert.True(hit == null);
 
-			// A local effect sits at its offset under the parent; one with its own AutoDestory gets no second timer.
-			var pawn = new GameObject("pawn");
-			pawn.transform.position = new Vector3(5f, 0f, 0f);
-			GameObject local = effects.FireLocal("fcomp_fx_timed", pawn.transform, new Vector3(0f, 1f, 0f));
-			Assert.Same(pawn.transform, local.transform.parent);
-			Assert.Equal(new Vector3(5f, 1f, 0f), local.transform.position);
-			Assert.Null(local.GetComponent<EffectAutoDestroy>());
+				// A local effect sits at its offset under the parent; one with its own AutoDestory gets no second timer.
+				var pawn = new GameObject("pawn");
+				pawn.transform.position = new Vector3(5f, 0f, 0f);
+				GameObject local = effects.FireLocal("FX941_soulGoldGain_Battle", pawn.transform, new Vector3(0f, 1f, 0f));
+				Assert.Same(pawn.transform, local.transform.parent);
+				Assert.Equal(new Vector3(5f, 1f, 0f), local.transform.position);
+				Assert.Null(local.GetComponent<EffectAutoDestroy>());
 
-			// Clear takes away the effects still alive.
-			effects.Clear();
-			EngineLoop.Step(0.1f);
-			Assert.True(local == null);
+				// Clear takes away the effects still alive.
+				effects.Clear();
+				EngineLoop.Step(0.1f);
+				Assert.True(local == null);
+			}
 		}
 
 		[Fact]
@@ -371,20 +373,6 @@ namespace Game.Tests
 		static Color Tint(GameObject go) => go.GetComponent<Renderer>().material.GetColor("_TintColor");
 		static float Strength(GameObject go) => go.GetComponent<Renderer>().material.GetFloat("_CoreStrength");
 		static Color BodyColor(GameObject go) => go.GetComponent<Renderer>().material.GetColor("_Color");
-
-		// An effect prefab in the built-in assets: a particle system of 0.5 s with 0.5 s particles (and AutoDestory if asked).
-		static void RegisterEffect(string name, bool autoDestory)
-		{
-			var prefab = new GameObject(name);
-			var ps = prefab.AddComponent<ParticleSystem>();
-			ps.loop = false;
-			ps.duration = 0.5f;
-			ps.startLifetime = 0.5f;
-			if (autoDestory)
-				prefab.AddComponent<AutoDestory>().fLife = 5f;
-			Resources.Register("fcomp/" + name, prefab);
-			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.effects, name, prefab);
-		}
 
 		sealed class TweenHost : MonoBehaviour { }
 	}

@@ -58,9 +58,8 @@ namespace Game.Tests
 		{
 			using (var world = World.Start(Rows()))
 			{
-				// Lobby triggers run in the lobby, whose scene start makes the hand guides the tutorial hides at its end.
-				foreach (string name in new[] { "UIPart_HandGuide", "UIPart_HandGuide_Auto" })
-					AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, name, new UnityEngine.GameObject(name, typeof(UnityEngine.RectTransform)));
+				// Lobby triggers run in the lobby, whose scene start makes the hand guides (the shipped views) the tutorial
+				// hides at its end.
 				Assert.True(world.LoginToLobby());
 				var tutorial = TutorialManager.Instance;
 				SoulzData.mainData.t_user.tutorial_step = Util.Int64ToHexString((long)eTutorialSaveFlag.INT_3001);
