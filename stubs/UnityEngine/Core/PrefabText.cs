@@ -16,6 +16,7 @@ namespace UnityEngine
 	internal static class PrefabText
 	{
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+		static bool s_ReferencesLoaded;
 
 		public static GameObject Parse(string text, string source)
 		{
@@ -101,6 +102,15 @@ namespace UnityEngine
 					if (t != null && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
 				}
 				if (found != null) break;
+			}
+			if (found == null && !s_ReferencesLoaded)
+			{
+				// A type of an assembly that nothing has loaded yet: the engine knows all of the game's assemblies.
+				s_ReferencesLoaded = true;
+				foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+					foreach (var reference in asm.GetReferencedAssemblies())
+						try { System.Reflection.Assembly.Load(reference); } catch (System.IO.IOException) { }
+				return FindType(name);
 			}
 			if (found != null) s_Types[name] = found;
 			return found;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace Game.Tests
 {
@@ -22,31 +21,23 @@ namespace Game.Tests
 			return world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby);
 		}
 
-		// The lobby scene's own objects that LobbyController.coInitOnce finds (engine content, not written): its main camera,
-		// the map's zones and colliders and the zone menu's colliders, made when the lobby scene loads during this world.
+		// The lobby scene's own objects that LobbyController.coInitOnce finds (engine content, which the scene's table rows
+		// name, not written): its main camera, the map's zones and colliders and the zone menu's colliders.
 		public static void LobbyScene(this World world)
 		{
-			Action<Scene, LoadSceneMode> build = null;
-			build = (scene, mode) =>
-			{
-				if (scene.name != SceneName.lobby.ToString())
-					return;
-				var camera = new GameObject("Main Camera", typeof(Camera), typeof(Animation));
-				camera.tag = "MainCamera";
-				var map = new GameObject("Map_Lobby");
-				foreach (string path in new[] { "Lobby_F/Lobby_Sky", "Lobby_F/Lobby_B/LobbyCloud" })
-					World.Child(map.transform, path).gameObject.AddComponent<MeshRenderer>();
-				foreach (string path in new[] { "Lobby_F/Lobby_A", "Lobby_F/Lobby_C", "Zone_Effect/Zone_01", "Zone_Effect/Zone_02", "Zone_Effect/Zone_03" })
-					World.Child(map.transform, path);
-				foreach (string path in new[] { "UnionColliders/UinionBT_1zone", "UnionColliders/UinionBT_2zone", "UnionColliders/UinionBT_3zone", "LobbyColliders/HonorRank_3zone" })
-					World.Child(map.transform, path).gameObject.AddComponent<BoxCollider>();
-				var menu = new GameObject("Menu_Collider");
-				foreach (string path in new[] { "1Zone/ObserveCollider", "1Zone/ChallengeCollider", "1Zone/BattleCollider", "1Zone/ArenaCollider",
-					"2Zone/CraftCollider", "2Zone/TrainCollider", "2Zone/MarketCollider", "2Zone/TempleCollider", "3Zone/RankCollider", "3Zone/FriendCollider", "3Zone/ClanCollider" })
-					World.Child(menu.transform, path).gameObject.AddComponent<BoxCollider>();
-			};
-			SceneManager.sceneLoaded += build;
-			world.Disposed += () => SceneManager.sceneLoaded -= build;
+			var camera = new GameObject("Main Camera", typeof(Camera), typeof(Animation));
+			camera.tag = "MainCamera";
+			var map = new GameObject("Map_Lobby");
+			foreach (string path in new[] { "Lobby_F/Lobby_Sky", "Lobby_F/Lobby_B/LobbyCloud" })
+				World.Child(map.transform, path).gameObject.AddComponent<MeshRenderer>();
+			foreach (string path in new[] { "Lobby_F/Lobby_A", "Lobby_F/Lobby_C", "Zone_Effect/Zone_01", "Zone_Effect/Zone_02", "Zone_Effect/Zone_03" })
+				World.Child(map.transform, path);
+			foreach (string path in new[] { "UnionColliders/UinionBT_1zone", "UnionColliders/UinionBT_2zone", "UnionColliders/UinionBT_3zone", "LobbyColliders/HonorRank_3zone" })
+				World.Child(map.transform, path).gameObject.AddComponent<BoxCollider>();
+			var menu = new GameObject("Menu_Collider");
+			foreach (string path in new[] { "1Zone/ObserveCollider", "1Zone/ChallengeCollider", "1Zone/BattleCollider", "1Zone/ArenaCollider",
+				"2Zone/CraftCollider", "2Zone/TrainCollider", "2Zone/MarketCollider", "2Zone/TempleCollider", "3Zone/RankCollider", "3Zone/FriendCollider", "3Zone/ClanCollider" })
+				World.Child(menu.transform, path).gameObject.AddComponent<BoxCollider>();
 		}
 
 		// Presses a button of a shown panel (its onClick, as a tap does).

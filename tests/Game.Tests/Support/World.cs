@@ -150,11 +150,8 @@ namespace Game.Tests
 
 		// The servers stop first (a held request is answered at once) and the answers still on their way are let
 		// in, so that none of them arrives in the next test's run.
-		public event Action Disposed;
-
 		public void Dispose()
 		{
-			Disposed?.Invoke();
 			Boot.Dispose();
 			Thread.Sleep(100);
 			EngineLoop.Reset();
