@@ -86,11 +86,14 @@ namespace Game.Tests
 		[Fact]
 		public void RoleChangesAndAKickReachTheMemberAndHandingOverLeadershipDemotesTheLeader()
 		{
-			using (var world = World.Start())
+			using (var world = World.Start(TlobbySupport.PlainGameRows()))
 			{
+				world.LobbyScene();
 				var bobClient = new OtherPlayer(world, "bob", null);
 				uint bob = bobClient.Uid;
-				uint ann = world.LoginAs("ann");
+				// In the lobby, where the clan panel that founding opens lives.
+				Assert.True(world.LoginToLobby("ann"));
+				uint ann = Net.user_uid;
 				int clanUid = CreateClan(world, "Wolves", (int)CLAN_JOIN_TYPE.OPEN);
 				Assert.Equal(0, (int)bobClient.Call("auth/clan/join", new JObject { ["clan_uid"] = clanUid })["ERRORCODE"]);
 				var clan = ServerClan(world, clanUid);

@@ -48,7 +48,7 @@ namespace Game.Tests
 		[MemberData(nameof(PanelCases))]
 		public void EachPanelOpensFromItsShippedView(string panel)
 		{
-			using (var world = World.Start(LobbyRows()))
+			using (var world = World.Start(TlobbySupport.PlainGameRows()))
 			{
 				world.LobbyScene();
 				Assert.True(world.LoginToLobby());
@@ -76,27 +76,6 @@ namespace Game.Tests
 				Assert.NotNull(shown);
 				Assert.True(shown.gameObject.activeSelf);
 			}
-		}
-
-		// The rows of a plain game that the lobby's set-up reads: an arena opening, ...
-		static Dictionary<Type, object[]> LobbyRows()
-		{
-			return new Dictionary<Type, object[]>
-			{
-				{ typeof(TBL.ArenaTable.ArenaOpen), new object[] { new TBL.ArenaTable.ArenaOpen { ID = 1, StartTime = 0, EndTime = 86399 } } },
-				// The blurred backgrounds of the lobby's zones and menus (none: no art).
-				{ typeof(TBL.DataTable.InitData), new object[] { new TBL.DataTable.InitData { ID = 1, FreeBox = 60, FreeBoxMaxCount = 1, FreeStone = 60, FreeStoneMaxCount = 1, FreeBoxUpgradeCount = 5 } } },
-				// The win boxes of the ladder grade the player starts with.
-				{ typeof(TBL.RewardTable.WinQuest), new object[] { new TBL.RewardTable.WinQuest { ID = 1, BasicBoxID = 1 } } },
-				{ typeof(TBL.DataTable.UseItem), new object[] { new TBL.DataTable.UseItem { ID = 1 } } },
-				// The attendance event's 28 days, which the lobby shows at the first login of a day.
-				{ typeof(TBL.EventTable.Days28), Enumerable.Range(0, 28).Select(id => (object)new TBL.EventTable.Days28 { ID = id, GroupID = 1, DayNo = id + 1 }).ToArray() },
-				{ typeof(TBL.StringTable.UserGrade), new object[] { new TBL.StringTable.UserGrade { ID = 1, UserGradeName = "Novice" } } },
-				{ typeof(TBL.DataTable.Grade), Enumerable.Range(1, 5).Select(id => (object)new TBL.DataTable.Grade { ID = id }).ToArray() },
-				// The arena's rewards of its five tiers.
-				{ typeof(TBL.RewardTable.Arena), Enumerable.Range(1, 5).Select(id => (object)new TBL.RewardTable.Arena { ID = id }).ToArray() },
-				{ typeof(TBL.ClientTable.MapFactor), new[] { 11, 12, 13, 14, 21, 22, 23 }.Select(id => (object)new TBL.ClientTable.MapFactor { ID = id }).ToArray() },
-			};
 		}
 
 		// As the code opens the panel: its ShowUIHelper with each argument made plainly (an empty text or list, a callback

@@ -419,14 +419,15 @@ namespace GameServer.Lobby
 			});
 		}
 
-		// The board's entries after board_id, and the latest notice (msg_type 3).
+		// The board's entries after board_id, and the latest notice (msg_type 3; board_id 0 when there is none, as the
+		// client reads it).
 		static JObject Board(LobbyClan c, uint afterId)
 		{
 			var notice = c.Board.LastOrDefault(b => (int)b["msg_type"] == 3);
 			return new JObject
 			{
 				["ERRORCODE"] = 0, ["board"] = new JArray(c.Board.Where(b => (uint)b["board_id"] > afterId).Select(b => b.DeepClone())),
-				["notice"] = notice != null ? notice.DeepClone() : null,
+				["notice"] = notice != null ? notice.DeepClone() : new JObject { ["board_id"] = 0 },
 			};
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -38,6 +39,27 @@ namespace Game.Tests
 			foreach (string path in new[] { "1Zone/ObserveCollider", "1Zone/ChallengeCollider", "1Zone/BattleCollider", "1Zone/ArenaCollider",
 				"2Zone/CraftCollider", "2Zone/TrainCollider", "2Zone/MarketCollider", "2Zone/TempleCollider", "3Zone/RankCollider", "3Zone/FriendCollider", "3Zone/ClanCollider" })
 				World.Child(menu.transform, path).gameObject.AddComponent<BoxCollider>();
+		}
+
+		// The rows of a plain game that the lobby's set-up reads once its scene is there (LobbyScene), with the values that
+		// the game divides by set: the start values, the first grades and their names, the arena's opening hours and
+		// rewards, the first ladder grade's win box, the zones' and menus' backgrounds (no art), the attendance event's
+		// 28 days, the clan's constants.
+		public static Dictionary<Type, object[]> PlainGameRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.InitData), new object[] { new TBL.DataTable.InitData { ID = 1, FreeBox = 60, FreeBoxMaxCount = 1, FreeStone = 60, FreeStoneMaxCount = 1, FreeBoxUpgradeCount = 5 } } },
+				{ typeof(TBL.DataTable.Grade), Enumerable.Range(1, 5).Select(id => (object)new TBL.DataTable.Grade { ID = id }).ToArray() },
+				{ typeof(TBL.StringTable.UserGrade), new object[] { new TBL.StringTable.UserGrade { ID = 1, UserGradeName = "Novice" } } },
+				{ typeof(TBL.ArenaTable.ArenaOpen), new object[] { new TBL.ArenaTable.ArenaOpen { ID = 1, StartTime = 0, EndTime = 86399 } } },
+				{ typeof(TBL.RewardTable.Arena), Enumerable.Range(1, 5).Select(id => (object)new TBL.RewardTable.Arena { ID = id }).ToArray() },
+				{ typeof(TBL.RewardTable.WinQuest), new object[] { new TBL.RewardTable.WinQuest { ID = 1, BasicBoxID = 1 } } },
+				{ typeof(TBL.DataTable.UseItem), new object[] { new TBL.DataTable.UseItem { ID = 1 } } },
+				{ typeof(TBL.ClientTable.MapFactor), new[] { 11, 12, 13, 14, 21, 22, 23 }.Select(id => (object)new TBL.ClientTable.MapFactor { ID = id }).ToArray() },
+				{ typeof(TBL.EventTable.Days28), Enumerable.Range(0, 28).Select(id => (object)new TBL.EventTable.Days28 { ID = id, GroupID = 1, DayNo = id + 1 }).ToArray() },
+				{ typeof(TBL.ClanTable.ClanFactor), Enum.GetValues(typeof(eClanFactorType)).Cast<int>().Select(id => (object)new TBL.ClanTable.ClanFactor { ID = id, ValueNum = 10 }).ToArray() },
+			};
 		}
 
 		// Presses a button of a shown panel (its onClick, as a tap does).
