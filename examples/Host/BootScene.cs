@@ -24,7 +24,7 @@ namespace Host
 		public static readonly string[] UIRootNames = { "UIRootMain", "UIRootPopup", "UIRootSystemPopup", "UICheat_Button" };
 		public static readonly string[] UISceneObjects =
 		{
-			"UIRootSystemPopup/UIHandGuide", "UIRootPopup/UIPart_HandGuide_Auto",
+			"UIRootSystemPopup/UIHandGuide", "UIRootPopup/UIPart_HandGuide_Auto", "UIRootMain/UIHudTextManager",
 			"UIRootSystemPopup/UIDeepLinkMessage_comp/SystemText:Text", "UIRootSystemPopup/UIDeepLinkMessage_comp/SystemTextPrefab:Text",
 			"UIRootSystemPopup/UISystemMessage_comp_GMS/SystemText:Text", "UIRootSystemPopup/UISystemMessage_comp_GMS/SystemTextPrefab:Text",
 		};

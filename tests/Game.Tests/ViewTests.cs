@@ -10,8 +10,38 @@ namespace Game.Tests
 {
 	// The shipped views: each panel and popup class opens from the start in the lobby, through UIManager as the code
 	// opens it (its ShowUIHelper, else ShowUI_N), from the view that the login flow has downloaded in the ui bundle.
-	public class ViewTests
+	// Where the code opens it with data or elsewhere, its area's case says how (ViewCases*.cs).
+	public partial class ViewTests
 	{
+		// How a panel is opened where plain arguments in a plain lobby don't fit: the rows it reads beyond the plain
+		// game's, the arguments of its ShowUIHelper (made after login), or the whole opening (e.g. in a battle, or a part
+		// through the panel that loads it).
+		public sealed class Case
+		{
+			public Dictionary<Type, object[]> Rows = new Dictionary<Type, object[]>();
+			public Func<World, object[]> Arguments;
+			public Action<World> Open;
+		}
+
+		static partial void LobbyCases(Dictionary<string, Case> cases);
+		static partial void HeroCases(Dictionary<string, Case> cases);
+		static partial void ShopCases(Dictionary<string, Case> cases);
+		static partial void SocialCases(Dictionary<string, Case> cases);
+		static partial void QuestCases(Dictionary<string, Case> cases);
+		static partial void BattleCases(Dictionary<string, Case> cases);
+
+		static Dictionary<string, Case> Cases()
+		{
+			var cases = new Dictionary<string, Case>();
+			LobbyCases(cases);
+			HeroCases(cases);
+			ShopCases(cases);
+			SocialCases(cases);
+			QuestCases(cases);
+			BattleCases(cases);
+			return cases;
+		}
+
 		public static readonly string[] Panels =
 		{
 			"UIArenaPanelNew", "UIBattleCardSelectNew", "UIBattleChallengeStart", "UIBattleClickEvent", "UIBattleDefeatNew",
@@ -48,7 +78,13 @@ namespace Game.Tests
 		[MemberData(nameof(PanelCases))]
 		public void EachPanelOpensFromItsShippedView(string panel)
 		{
-			using (var world = World.Start(TlobbySupport.PlainGameRows()))
+			Case how;
+			Cases().TryGetValue(panel, out how);
+			var rows = TlobbySupport.PlainGameRows();
+			if (how != null)
+				foreach (var kv in how.Rows)
+					rows[kv.Key] = kv.Value;
+			using (var world = World.Start(rows))
 			{
 				world.LobbyScene();
 				Assert.True(world.LoginToLobby());
@@ -64,7 +100,10 @@ namespace Game.Tests
 				Application.logMessageReceived += log;
 				try
 				{
-					Open(type);
+					if (how != null && how.Open != null)
+						how.Open(world);
+					else
+						Open(type, how != null && how.Arguments != null ? how.Arguments(world) : null);
 					world.Frames(30);
 				}
 				finally
@@ -72,15 +111,13 @@ namespace Game.Tests
 					Application.logMessageReceived -= log;
 				}
 				Assert.True(errors.Count == 0, string.Join("\n", errors));
-				Component shown = UIManager.Instance.GetUI_N(type);
-				Assert.NotNull(shown);
-				Assert.True(shown.gameObject.activeSelf);
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType(type), shown => ((Component)shown).gameObject.activeInHierarchy);
 			}
 		}
 
 		// As the code opens the panel: its ShowUIHelper with each argument made plainly (an empty text or list, a callback
 		// that does nothing, a default value), else UIManager.ShowUI_N.
-		static void Open(Type type)
+		static void Open(Type type, object[] arguments)
 		{
 			MethodInfo helper = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly)
 				.Where(m => m.Name.StartsWith("ShowUIHelper")).OrderBy(m => m.Name.Length).FirstOrDefault();
@@ -89,7 +126,7 @@ namespace Game.Tests
 				typeof(UIManager).GetMethod("ShowUI_N").MakeGenericMethod(type).Invoke(UIManager.Instance, new object[] { new object[0] });
 				return;
 			}
-			helper.Invoke(null, helper.GetParameters().Select(p => Argument(p)).ToArray());
+			helper.Invoke(null, arguments ?? helper.GetParameters().Select(p => Argument(p)).ToArray());
 		}
 
 		static object Argument(ParameterInfo p)
