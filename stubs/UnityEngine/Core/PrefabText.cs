@@ -6,8 +6,9 @@
 //   	TouchButton
 //   		click_size: UISoulzButton
 // Every object is a UI object (RectTransform). The tree is an asset: no Awake, no frames, until it is instantiated.
-// A saved field that only the prefab sets is a line "@Type.field = value" under its object: a number, word or text, or for
-// an engine object the path of the object from the prefab's root ("." the root), a list of them separated by commas.
+// A saved field (or property) that only the prefab sets is a line "@Type.field = value" under its object: a number, word or
+// text; for an object of the prefab its path from the root ("." the root); for other engine assets (a clip, a material),
+// which are art, the name of a blank one; "null" for none; a list of them separated by commas.
 using System;
 using System.Collections.Generic;
 
@@ -64,26 +65,46 @@ namespace UnityEngine
 
 		static void Set(GameObject root, GameObject go, string setting, string source)
 		{
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 			int eq = setting.IndexOf('='), dot = setting.LastIndexOf('.', eq < 0 ? setting.Length - 1 : eq);
 			Type type = dot < 0 ? null : FindType(setting.Substring(0, dot).Trim());
 			Component c = type == null ? null : go.GetComponent(type);
-			System.Reflection.FieldInfo field = c == null || eq < 0 ? null : type.GetField(setting.Substring(dot + 1, eq - dot - 1).Trim(),
-				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-			if (field == null) { Debug.LogError(source + ": " + go.name + " has no field for " + setting); return; }
+			string member = eq < 0 ? null : setting.Substring(dot + 1, eq - dot - 1).Trim();
+			System.Reflection.FieldInfo field = c == null || eq < 0 ? null : type.GetField(member, flags);
+			System.Reflection.PropertyInfo property = c == null || eq < 0 || field != null ? null : type.GetProperty(member, flags);
+			if (field == null && (property == null || !property.CanWrite)) { Debug.LogError(source + ": " + go.name + " has no field for " + setting); return; }
 			string value = setting.Substring(eq + 1).Trim();
-			Type ft = field.FieldType, element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType ? ft.GetGenericArguments()[0] : null;
-			if (element == null) { field.SetValue(c, Value(root, ft, value)); return; }
-			var items = new List<object>();
-			foreach (string v in value.Split(',')) items.Add(Value(root, element, v.Trim()));
-			Array array = Array.CreateInstance(element, items.Count);
-			for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-			field.SetValue(c, ft.IsArray ? (object)array : Activator.CreateInstance(ft, array));
+			Type ft = field != null ? field.FieldType : property.PropertyType, element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType ? ft.GetGenericArguments()[0] : null;
+			object set;
+			if (element == null) set = Value(root, ft, value);
+			else
+			{
+				var items = new List<object>();
+				foreach (string v in value.Split(',')) items.Add(Value(root, element, v.Trim()));
+				Array array = Array.CreateInstance(element, items.Count);
+				for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+				set = ft.IsArray ? (object)array : Activator.CreateInstance(ft, array);
+			}
+			if (field != null) field.SetValue(c, set);
+			else property.SetValue(c, set);
 		}
 
+		// A number, word or text; an object of the prefab by its path; other engine assets (a clip, a material) are art: a
+		// blank one of that name.
 		static object Value(GameObject root, Type type, string value)
 		{
 			if (!typeof(Object).IsAssignableFrom(type))
 				return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type) && value != "null")
+			{
+				foreach (var ctor in type.GetConstructors())
+					if (Array.TrueForAll(ctor.GetParameters(), p => !p.ParameterType.IsValueType))
+					{
+						var art = (Object)ctor.Invoke(new object[ctor.GetParameters().Length]);
+						art.name = value;
+						return art;
+					}
+			}
 			Transform t = value == "." ? root.transform : root.transform.Find(value);
 			if (t == null) return null;
 			return type == typeof(GameObject) ? (object)t.gameObject : type == typeof(Transform) ? t : t.GetComponent(type);
