@@ -14,38 +14,6 @@ namespace Game.Tests
 	// ChatClients on the same service.
 	public class ChatTests
 	{
-		// The chat panel's prefab: the children UIPopUp_Chat.InitOnce finds, and its message and friend cells.
-		static void ChatPrefabs()
-		{
-			Type b = typeof(UISoulzButton), t = typeof(Text), f = typeof(InputField);
-			World.Prefab<UIPopUp_Chat>(("OneLineChat/UserID", t), ("OneLineChat/Message", t), ("OneLineChat/btnArea", b),
-				("ChatWindow/Close_button/btn_Area", b), ("ChatWindow/InputField", f), ("ChatWindow/InputField/Send/btn_Area", b),
-				("ChatWindow/Board/Grid", typeof(ScrollRect)), ("ChatWindow/Switch/Switch_button/btnArea", b), ("ChatWindow/Switch/Text", t),
-				("ChatWindow/Switch/Switch_button/Text", t), ("ChatWindow/Buttons/Channel/btnArea", b), ("ChatWindow/Buttons/Whisper/btnArea", b),
-				("ChatWindow/Buttons/Whisper/Alram/Count_num", t), ("ChatWindow/OneLineChatOnOff/On/btnOn", b), ("ChatWindow/OneLineChatOnOff/Off/btnOff", b),
-				("SelectChannel/Close_button/btn_Area", b), ("SelectChannel/MenuButtons/English/btnLanguage", b), ("SelectChannel/MenuButtons/Exit/btnLanguage", b),
-				("SelectChannel/InputField", f), ("SelectChannel/InputField/Send/btn_Area", b),
-				("SelectFriend/Close_button/btn_Area", b), ("SelectFriend/NoUser", null), ("SelectFriend/Refresh/btn_Area", b),
-				("SelectFriend/Contents", typeof(ScrollRect)));
-			foreach (string name in new[] { "UICell_ChatMessage_Basic", "UICell_ChatMessage_Mine" })
-				Cell(name, ("UserID", t), ("Message", t), ("Time", t));
-			Cell("UICell_ChatFriendList", ("UserGrade/Grade_num", t), ("UserGrade/GradeIcon", typeof(Image)), ("Text/UserID_text", t),
-				("Text/ClanTitle_Text", t), ("OnLine", null), ("Offline", null), ("Button/OnGoing", null), ("Button/Send/btn_Area", b));
-		}
-
-		static void Cell(string name, params (string, Type)[] children)
-		{
-			var go = new GameObject(name, typeof(RectTransform), typeof(LayoutElement));
-			go.GetComponent<LayoutElement>().minHeight = 40;
-			foreach (var (path, comp) in children)
-			{
-				Transform c = World.Child(go.transform, path);
-				if (comp != null) c.gameObject.AddComponent(comp);
-			}
-			Resources.Register("placeholder/cell/" + name, go);
-			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, name, go);
-		}
-
 		sealed class Peer : IChatClientListener
 		{
 			public readonly ChatClient Client;
@@ -95,7 +63,6 @@ namespace Game.Tests
 		// language channel.
 		static UIPopUp_Chat OpenChat(World world, out string channel)
 		{
-			ChatPrefabs();
 			Assert.True(world.LoginToLobby());
 			var chat = UIManager.Instance.GetUI_N<UIPopUp_Chat>();
 			Assert.NotNull(chat);

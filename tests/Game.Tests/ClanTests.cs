@@ -150,24 +150,10 @@ namespace Game.Tests
 			}
 		}
 
-		// A row of the clan's waiting list (UICell_ClanInviteList) with the children its InitOnce looks up.
+		// A row of the clan's waiting list, as the clan's invite page makes it from the shipped cell.
 		static UICell_ClanInviteList WaitingRow()
 		{
-			var root = new GameObject("UICell_ClanInviteList", typeof(RectTransform));
-			Action<string, Type> add = (path, type) =>
-			{
-				Transform child = World.Child(root.transform, path);
-				if (type != null)
-					child.gameObject.AddComponent(type);
-			};
-			add("UserGrade/Grade_num", typeof(Text));
-			add("UserGrade/GradeIcon", typeof(Image));
-			add("Text/UserID_text", typeof(Text));
-			add("OnLine", null);
-			add("Offline", null);
-			foreach (var b in new[] { "Accept/btn_Area", "Decline/btn_Area", "InviteCancel/btn_Area", "btnArea" })
-				add(b, typeof(UISoulzButton));
-			return root.AddComponent<UICell_ClanInviteList>();
+			return SoulzFactory.Instance.CreateUICell_ClanInviteList(null);
 		}
 
 		[Fact]

@@ -44,9 +44,6 @@ namespace Game.Tests
 		{
 			using (var world = World.Start(Rows()))
 			{
-				Type b = typeof(UISoulzButton);
-				World.Prefab<UIPopUp_AskPanel_FriendAdd>(("General/YesNo/YesButton/btn_Area", b), ("General/YesNo/NoButton/btn_Area", b),
-					("General/Close_button/btn_Area", b), ("General/Question_text", typeof(UnityEngine.UI.Text)));
 				Assert.True(world.LoginToLobby());
 				var bob = new OtherPlayer(world, "bob", "Bob");
 				bob.Call("auth/AddFriend", new JObject { ["friend_uid"] = Net.user_uid });

@@ -103,22 +103,7 @@ namespace Game.Tests
 			return true;
 		}
 
-		// A UI prefab with the children its InitOnce finds by path (and the component it reads on each, if any).
-		public static GameObject Prefab<T>(params (string path, Type component)[] children) where T : UIBase
-		{
-			var go = new GameObject(typeof(T).ToString(), typeof(RectTransform));
-			foreach (var (path, component) in children)
-			{
-				Transform t = Child(go.transform, path);
-				if (component != null && t.GetComponent(component) == null)
-					t.gameObject.AddComponent(component);
-			}
-			Resources.Register("placeholder/" + typeof(T), go);
-			AssetBundleManager.Instance.AddToBuiltinAsset(AssetBundleType.ui, typeof(T).ToString(), go);
-			return go;
-		}
-
-		// The child at the path under the root, made (as UI objects) where it is missing.
+		// The child at the path under the root, made (as UI objects) where it is missing (a test's scene objects).
 		public static Transform Child(Transform root, string path)
 		{
 			Transform t = root;
