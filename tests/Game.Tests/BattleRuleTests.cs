@@ -37,29 +37,14 @@ namespace Game.Tests
 			return ctrl;
 		}
 
-		// A pawn on the board with its card data and the status flag it refreshes (the children its InitOnce finds).
+		// A pawn on the board with its card data and the status flag it refreshes (the shipped one, as the factory makes it).
 		static Pawn AddPawn(ulong uid, int team, int tid, int x, int z, eJobClass job, int soldierTid = 0)
 		{
 			var pawn = new GameObject("pawn" + uid).AddComponent<Pawn>();
 			var data = new Net.CardData { uid = uid, tid = tid, soldier_tid = soldierTid, team = team, x = x, z = z, soldierCount = 100 };
 			typeof(Pawn).GetField("m_CardData", Private).SetValue(pawn, data);
 			pawn.m_jobClass = job;
-			var flag = new GameObject("StatusFlag");
-			var root = new GameObject("root");
-			root.transform.SetParent(flag.transform, false);
-			foreach (string child in new[] { "Archer", "Spear", "Rider", "Activation", "Skill01", "Skill02", "Skill03", "UIFlag_color", "UnitCount" })
-			{
-				var go = new GameObject(child);
-				go.transform.SetParent(root.transform, false);
-				if (child.StartsWith("Skill"))
-					go.AddComponent<SpriteRenderer>();
-				else if (child == "UIFlag_color")
-					go.AddComponent<MeshRenderer>();
-				else if (child == "UnitCount")
-					go.AddComponent<TextMesh>();
-			}
-			var bar = flag.AddComponent<BattleStatusFlag_N>();
-			bar.InitOnce();
+			var bar = SoulzFactory.Instance.CreateBattleStatusFlag(pawn.transform, false);
 			typeof(Pawn).GetField("m_StatusBar", Private).SetValue(pawn, bar);
 			BoardManager.Instance.m_pawnList.Add(pawn);
 			return pawn;
