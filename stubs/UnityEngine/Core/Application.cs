@@ -97,17 +97,27 @@ namespace UnityEngine
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
-			logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+			Call(logMessageReceivedThreaded, condition, stackTrace, type);
 			// As in the engine, logMessageReceived runs on the main thread: logs from other threads reach it through the frame loop.
 			if (EngineLoop.MainThreadId == -1 || EngineLoop.MainThreadId == Environment.CurrentManagedThreadId)
-				logMessageReceived?.Invoke(condition, stackTrace, type);
+				Call(logMessageReceived, condition, stackTrace, type);
 			else
-				EngineLoop.Post(() => logMessageReceived?.Invoke(condition, stackTrace, type));
+				EngineLoop.Post(() => Call(logMessageReceived, condition, stackTrace, type));
 		}
+		// As in the engine, a handler that throws does not reach the code that logged, nor the other handlers.
+		static void Call(LogCallback handlers, string condition, string stackTrace, LogType type)
+		{
+			if (handlers == null) return;
+			foreach (LogCallback handler in handlers.GetInvocationList())
+				try { handler(condition, stackTrace, type); } catch (Exception) { }
+		}
+		// A new process: no log handlers either.
 		internal static void ResetState()
 		{
 			s_OpenedUrls.Clear();
 			QuitRequested = false;
+			logMessageReceived = null;
+			logMessageReceivedThreaded = null;
 		}
 	}
 }
