@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	// How the quest, event, option, help, emotion, chat and debug panels open where the plain lobby doesn't fit: the
+	// option and help tabs are parts that their panel loads when its tab is pressed.
+	public partial class ViewTests
+	{
+		static T Shown<T>() where T : Component
+		{
+			foreach (T shown in UnityEngine.Object.FindObjectsOfType(typeof(T)))
+				if (shown.gameObject.activeInHierarchy)
+					return shown;
+			return null;
+		}
+
+		// The option panel opens on the General tab (the lobby opens it so), then the tab of the part is pressed.
+		static Action<World> OptionTab(string tab)
+		{
+			return world =>
+			{
+				UIOptionPanelNew.ShowUIHelper(UIOptionPanelNew.OptionPanelType.General);
+				world.Frames(2);
+				if (tab != null)
+					TlobbySupport.Press(Shown<UIOptionPanelNew>(), "ListTab/" + tab + "/btn_Area");
+			};
+		}
+
+		// The lobby opens the event panel on its 28-day page when it comes up (LobbyController.coInitOnceUI); the page is
+		// shown once the attendance answer is in.
+		static void LobbyEventPanelUp(World world)
+		{
+			world.RunUntil(() => Shown<UIEvent_28DailyReward>() != null);
+		}
+
+		// The emblem (emoticon) 1 with its six slots, which the user owns and has chosen; the login gives it to the client.
+		static void GiveEmoticon(World world)
+		{
+			var lobby = world.Servers.Lobby;
+			lock (lobby.Sync)
+			{
+				var user = lobby.User((uint)Net.user_uid);
+				user.Emoticons[1] = new Newtonsoft.Json.Linq.JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 1, ["slot3"] = 1, ["slot4"] = 1, ["slot5"] = 1, ["slot6"] = 1 };
+				user.Set("select_emoticon", 1);
+			}
+			LobbyEventPanelUp(world);
+			world.Login();
+		}
+
+		static Dictionary<Type, object[]> EmotionRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1, NameTID = 1, TotalCount = 6 } } },
+				{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 1, Name = "Hero" } } },
+			};
+		}
+
+		static partial void QuestCases(Dictionary<string, Case> cases)
+		{
+			// Opened again from the lobby's bottom menu (UILobbyBottomPanel) once the lobby's own opening is done.
+			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
+			cases["UIPopUp_EmotionSelect"] = new Case
+			{
+				Rows = EmotionRows(),
+				Arguments = world => { GiveEmoticon(world); return null; },
+			};
+			cases["UIPopUp_SimbolHeroSelect_List"] = new Case
+			{
+				Rows = EmotionRows(),
+				Arguments = world => { GiveEmoticon(world); return new object[] { UISimbolHero.GetEmotionData(1), 0, 0, 0, (Action<bool>)(changed => { }) }; },
+			};
+			cases["UIOptionPanel_General_N"] = new Case { Open = OptionTab(null) };
+			cases["UIOptionPanel_Account_N"] = new Case { Rows = EmotionRows(), Open = world => { GiveEmoticon(world); OptionTab("Account")(world); } };
+			cases["UIOptionPanel_Notifications_N"] = new Case { Open = OptionTab("Notifications") };
+			cases["UIOptionPanel_Language_N"] = new Case { Open = OptionTab("Language") };
+		}
+	}
+}
