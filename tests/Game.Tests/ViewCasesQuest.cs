@@ -58,8 +58,48 @@ namespace Game.Tests
 			};
 		}
 
+		// The help's guide rows: a class guide (the general view), the heroes' slot skills of skill class 1, the tactics;
+		// each its own category with one chapter.
+		static Dictionary<Type, object[]> GuideRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.GuideTable.Guide), new object[] {
+					new TBL.GuideTable.Guide { ID = 1, CategoryID = 1, ChapterID = 1, GuideType = (int)eUIHelpPanelSubMenu.Baireuk_Guide },
+					new TBL.GuideTable.Guide { ID = 2, CategoryID = 2, ChapterID = 2, GuideType = (int)eUIHelpPanelSubMenu.Hero_SlotSkill, DetailText = { 1 } },
+					new TBL.GuideTable.Guide { ID = 3, CategoryID = 3, ChapterID = 3, GuideType = (int)eUIHelpPanelSubMenu.Tactic } } },
+				{ typeof(TBL.DataTable.SkillAndItem), new object[] {
+					new TBL.DataTable.SkillAndItem { ID = 1, SectionType = (int)TBL.Enum.Skill.SectionType.SKILL, SkillClass1 = 1, ActivatedItem = 1 } } },
+				{ typeof(TBL.DataTable.Card), new object[] {
+					new TBL.DataTable.Card { ID = 1, SectionType = (int)TBL.Enum.Skill.SectionType.MAGIC, CardActivate = 1 } } },
+				{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" } } },
+				{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 1, Name = "Tactic" } } },
+				{ typeof(TBL.GeneralCard.TacticGuide), new object[] {
+					new TBL.GeneralCard.TacticGuide { TacticTID = 1, TacticTypeStringID = 1, DurationStringID = 1, TargetStringID = 1, TacticStringID = 1 } } },
+				{ typeof(TBL.StringTable.TacticGuide), new object[] { new TBL.StringTable.TacticGuide { ID = 1, Text = "Tactic" } } },
+			};
+		}
+
+		// The help opens from the title bar's quick menu on its category picker (LobbyController.ShowQuickMenu); the
+		// picker's cell of a category is pressed.
+		static Action<World> HelpCategory(int category)
+		{
+			return world =>
+			{
+				UIHelpPanel.ShowUIHelper(-1, true, false, () => { });
+				world.RunUntil(() => Shown<UIHelp_MenuSelect>() != null);
+				if (category > 0)
+					TlobbySupport.Press(Shown<UIHelp_MenuSelect>().GetComponentsInChildren<UICell_HelpMenuSelect>()[category - 1], "btnArea");
+			};
+		}
+
 		static partial void QuestCases(Dictionary<string, Case> cases)
 		{
+			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
+			cases["UIHelp_MenuSelect"] = new Case { Rows = GuideRows(), Open = HelpCategory(0) };
+			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1) };
+			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
+			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// Opened again from the lobby's bottom menu (UILobbyBottomPanel) once the lobby's own opening is done.
 			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
 			cases["UIPopUp_EmotionSelect"] = new Case
