@@ -95,6 +95,18 @@ namespace Game.Tests
 
 		static partial void QuestCases(Dictionary<string, Case> cases)
 		{
+			// The UI manager makes the cheat button when a scene has loaded on a server that is not the master
+			// (UIManager.ChangeScenePost); its toggle shows its groups, and its debug group opens the debug panel.
+			cases["UICheat_Button"] = new Case { Open = world => TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
+			cases["UIDebugPanel"] = new Case
+			{
+				Open = world =>
+				{
+					TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle");
+					world.Frames(2);
+					TlobbySupport.Press(UIManager.Instance.CheatButton, "Debug_Button_group");
+				},
+			};
 			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
 			cases["UIHelp_MenuSelect"] = new Case { Rows = GuideRows(), Open = HelpCategory(0) };
 			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1) };
