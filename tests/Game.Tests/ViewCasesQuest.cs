@@ -95,6 +95,13 @@ namespace Game.Tests
 
 		static partial void QuestCases(Dictionary<string, Case> cases)
 		{
+			// The chat opens once its content is unlocked (ContentsManager.IsLocked): a flow row of the chat with no
+			// condition. The login has opened it (Net.InitLoginSuccess); the lobby's chat button shows its main chat.
+			cases["UIPopUp_Chat"] = new Case
+			{
+				Rows = { { typeof(TBL.ClientTable.FlowDefine), new object[] { new TBL.ClientTable.FlowDefine { ID = 1, ContentID = (int)eTitleMenuID.Chat } } } },
+				Open = world => TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "UIQMenuBar_Left/Chat_button/btnArea"),
+			};
 			// The UI manager makes the cheat button when a scene has loaded on a server that is not the master
 			// (UIManager.ChangeScenePost); its toggle shows its groups, and its debug group opens the debug panel.
 			cases["UICheat_Button"] = new Case { Open = world => TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
