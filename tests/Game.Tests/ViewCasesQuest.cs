@@ -16,7 +16,7 @@ namespace Game.Tests
 			return null;
 		}
 
-		// The option panel opens on the General tab (the lobby opens it so), then the tab of the part is pressed.
+		// The option panel opens on its General tab, then the tab of the part is pressed.
 		static Action<World> OptionTab(string tab)
 		{
 			return world =>
@@ -46,7 +46,7 @@ namespace Game.Tests
 				user.Set("select_emoticon", 1);
 			}
 			LobbyEventPanelUp(world);
-			world.Login();
+			Xunit.Assert.True(world.Login());
 		}
 
 		static Dictionary<Type, object[]> EmotionRows()
@@ -112,7 +112,7 @@ namespace Game.Tests
 			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1) };
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
-			// Opened again from the lobby's bottom menu (UILobbyBottomPanel) once the lobby's own opening is done.
+			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done.
 			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
 			cases["UIPopUp_EmotionSelect"] = new Case
 			{
