@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	// How the quest, event, option, help, emotion, chat and debug panels open where the plain lobby doesn't fit: the
+	// option and help tabs are parts that their panel loads when its tab is pressed.
+	public partial class ViewTests
+	{
+		static T Shown<T>() where T : Component
+		{
+			foreach (T shown in UnityEngine.Object.FindObjectsOfType(typeof(T)))
+				if (shown.gameObject.activeInHierarchy)
+					return shown;
+			return null;
+		}
+
+		// The option panel opens on its General tab, then the tab of the part is pressed.
+		static Action<World> OptionTab(string tab)
+		{
+			return world =>
+			{
+				UIOptionPanelNew.ShowUIHelper(UIOptionPanelNew.OptionPanelType.General);
+				world.Frames(2);
+				if (tab != null)
+					TlobbySupport.Press(Shown<UIOptionPanelNew>(), "ListTab/" + tab + "/btn_Area");
+			};
+		}
+
+		// The lobby opens the event panel on its 28-day page when it comes up (LobbyController.coInitOnceUI); the page is
+		// shown once the attendance answer is in.
+		static void LobbyEventPanelUp(World world)
+		{
+			world.RunUntil(() => Shown<UIEvent_28DailyReward>() != null);
+		}
+
+		// The emblem (emoticon) 1 with its six slots, which the user owns and has chosen; the login gives it to the client.
+		static void GiveEmoticon(World world)
+		{
+			var lobby = world.Servers.Lobby;
+			lock (lobby.Sync)
+			{
+				var user = lobby.User((uint)Net.user_uid);
+				user.Emoticons[1] = new Newtonsoft.Json.Linq.JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 1, ["slot3"] = 1, ["slot4"] = 1, ["slot5"] = 1, ["slot6"] = 1 };
+				user.Set("select_emoticon", 1);
+			}
+			LobbyEventPanelUp(world);
+			Xunit.Assert.True(world.Login());
+		}
+
+		static Dictionary<Type, object[]> EmotionRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1, NameTID = 1, TotalCount = 6 } } },
+				{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 1, Name = "Hero" } } },
+			};
+		}
+
+		// The help's guide rows: a class guide (the general view), the heroes' slot skills of skill class 1, the tactics;
+		// each its own category with one chapter.
+		static Dictionary<Type, object[]> GuideRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.GuideTable.Guide), new object[] {
+					new TBL.GuideTable.Guide { ID = 1, CategoryID = 1, ChapterID = 1, GuideType = (int)eUIHelpPanelSubMenu.Baireuk_Guide },
+					new TBL.GuideTable.Guide { ID = 2, CategoryID = 2, ChapterID = 2, GuideType = (int)eUIHelpPanelSubMenu.Hero_SlotSkill, DetailText = { 1 } },
+					new TBL.GuideTable.Guide { ID = 3, CategoryID = 3, ChapterID = 3, GuideType = (int)eUIHelpPanelSubMenu.Tactic } } },
+				{ typeof(TBL.DataTable.SkillAndItem), new object[] {
+					new TBL.DataTable.SkillAndItem { ID = 1, SectionType = (int)TBL.Enum.Skill.SectionType.SKILL, SkillClass1 = 1, ActivatedItem = 1 } } },
+				{ typeof(TBL.DataTable.Card), new object[] {
+					new TBL.DataTable.Card { ID = 1, SectionType = (int)TBL.Enum.Skill.SectionType.MAGIC, CardActivate = 1 } } },
+				{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" } } },
+				{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 1, Name = "Tactic" } } },
+				{ typeof(TBL.GeneralCard.TacticGuide), new object[] {
+					new TBL.GeneralCard.TacticGuide { TacticTID = 1, TacticTypeStringID = 1, DurationStringID = 1, TargetStringID = 1, TacticStringID = 1 } } },
+				{ typeof(TBL.StringTable.TacticGuide), new object[] { new TBL.StringTable.TacticGuide { ID = 1, Text = "Tactic" } } },
+			};
+		}
+
+		// The help opens from the title bar's quick menu on its category picker (LobbyController.ShowQuickMenu); the
+		// picker's cell of a category is pressed.
+		static Action<World> HelpCategory(int category)
+		{
+			return world =>
+			{
+				UIHelpPanel.ShowUIHelper(-1, true, false, () => { });
+				world.RunUntil(() => Shown<UIHelp_MenuSelect>() != null);
+				if (category > 0)
+					TlobbySupport.Press(Shown<UIHelp_MenuSelect>().GetComponentsInChildren<UICell_HelpMenuSelect>()[category - 1], "btnArea");
+			};
+		}
+
+		static partial void QuestCases(Dictionary<string, Case> cases)
+		{
+			// The chat opens once its content is unlocked (ContentsManager.IsLocked): a flow row of the chat with no
+			// condition. The login has opened it (Net.InitLoginSuccess); the lobby's chat button shows its main chat.
+			cases["UIPopUp_Chat"] = new Case
+			{
+				Rows = { { typeof(TBL.ClientTable.FlowDefine), new object[] { new TBL.ClientTable.FlowDefine { ID = 1, ContentID = (int)eTitleMenuID.Chat } } } },
+				Open = world => TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "UIQMenuBar_Left/Chat_button/btnArea"),
+			};
+			// The UI manager makes the cheat button when a scene has loaded on a server that is not the master
+			// (UIManager.ChangeScenePost); its toggle shows its groups. Its debug group opens UIDebugPanel, which is left
+			// without a case: the panel never removes its log handler (UIDebugPanel.cs:238), which then throws on the
+			// next world's logs (UIDebugPanel.cs:456) and fails the tests that run after it.
+			cases["UICheat_Button"] = new Case { Open = world => TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
+			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
+			cases["UIHelp_MenuSelect"] = new Case { Rows = GuideRows(), Open = HelpCategory(0) };
+			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1) };
+			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
+			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
+			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done.
+			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
+			cases["UIPopUp_EmotionSelect"] = new Case
+			{
+				Rows = EmotionRows(),
+				Arguments = world => { GiveEmoticon(world); return null; },
+			};
+			cases["UIPopUp_SimbolHeroSelect_List"] = new Case
+			{
+				Rows = EmotionRows(),
+				Arguments = world => { GiveEmoticon(world); return new object[] { UISimbolHero.GetEmotionData(1), 0, 0, 0, (Action<bool>)(changed => { }) }; },
+			};
+			cases["UIOptionPanel_General_N"] = new Case { Open = OptionTab(null) };
+			cases["UIOptionPanel_Account_N"] = new Case { Rows = EmotionRows(), Open = world => { GiveEmoticon(world); OptionTab("Account")(world); } };
+			cases["UIOptionPanel_Notifications_N"] = new Case { Open = OptionTab("Notifications") };
+			cases["UIOptionPanel_Language_N"] = new Case { Open = OptionTab("Language") };
+		}
+	}
+}
