@@ -103,10 +103,16 @@ namespace Game.Tests
 				Open = world => TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "UIQMenuBar_Left/Chat_button/btnArea"),
 			};
 			// The UI manager makes the cheat button when a scene has loaded on a server that is not the master
-			// (UIManager.ChangeScenePost); its toggle shows its groups. Its debug group opens UIDebugPanel, which is left
-			// without a case: the panel never removes its log handler (UIDebugPanel.cs:238), which then throws on the
-			// next world's logs (UIDebugPanel.cs:456) and fails the tests that run after it.
+			// (UIManager.ChangeScenePost); its toggle shows its groups, and its debug group opens UIDebugPanel.
 			cases["UICheat_Button"] = new Case { Open = world => TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
+			cases["UIDebugPanel"] = new Case
+			{
+				Open = world =>
+				{
+					TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle");
+					TlobbySupport.Press(UIManager.Instance.CheatButton, "Debug_Button_group");
+				},
+			};
 			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
 			cases["UIHelp_MenuSelect"] = new Case { Rows = GuideRows(), Open = HelpCategory(0) };
 			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1) };
