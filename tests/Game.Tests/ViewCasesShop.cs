@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer.Lobby;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// How the shop's, craft's, train's, temple's and inventory's panels open where the plain lobby doesn't fit: the
+	// market's parts through the panel that loads them, the cash shop on a cash tab, the temple on its three heroes
+	// from the lobby stand-in's catalogue, the popups on the rows of what they show.
+	public partial class ViewTests
+	{
+		// The plain game's start values with the nick change's price in stones.
+		static object[] ShopInitData()
+		{
+			var init = (TBL.DataTable.InitData)TlobbySupport.PlainGameRows()[typeof(TBL.DataTable.InitData)][0];
+			init.NickChangeCurrency = (int)PriceType.Stone;
+			init.NickChangeCost = 100;
+			return new object[] { init };
+		}
+
+		// The currencies' item rows.
+		static object[] CurrencyItems()
+		{
+			return new[] { 4001, 4002, 4004, 4005, 4006 }.Select(id => (object)new TBL.DataTable.SkillAndItem { ID = id }).ToArray();
+		}
+
+		static object[] CurrencyNames()
+		{
+			return new[] { 4001, 4002, 4004, 4005, 4006 }.Select(id => (object)new TBL.StringTable.SkillAndItem { ID = id, Name = "Currency" }).ToArray();
+		}
+
+		static T Shown<T>() where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.gameObject.activeInHierarchy);
+		}
+
+		static partial void ShopCases(Dictionary<string, Case> cases)
+		{
+			// The lobby's cash shop button opens it on a cash tab.
+			cases["UIPopUp_CashShop"] = new Case
+			{
+				Arguments = world => new object[] { eMarketMenu.Cash_Price, true, false, (Action)(() => { }) },
+			};
+			// The cash part opens in the cash shop popup (and in the market panel on a cash tab).
+			cases["UIMarketPanel_Cash"] = new Case
+			{
+				Open = world => UIPopUp_CashShop.ShowUIHelper(eMarketMenu.Cash_Price, true, false, () => { }),
+			};
+			// The basic part opens when the market's selector's item market is pressed.
+			cases["UIMarketPanel_Basic"] = new Case
+			{
+				Open = world =>
+				{
+					UIMarketPanel.ShowUIHelper(eMarketMenu.Market_Select, true, false, true, () => { });
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UIMarketPanel>(), "Market_Selector/MarketSelect_grid/Viewport/ModeSelect_grid/UICell_ItemMaket/btn_Area");
+				},
+			};
+			// The account option's nick change, priced in stones.
+			cases["UIPopUp_AskPanel_Nick"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.InitData), ShopInitData() },
+					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
+					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
+				},
+			};
+			// A quest's reward of gold.
+			cases["UIPopUpAward_Small_New"] = new Case
+			{
+				Rows = { { typeof(TBL.DataTable.SkillAndItem), CurrencyItems() }, { typeof(TBL.StringTable.SkillAndItem), CurrencyNames() } },
+				Open = world => UIPopUpAward_Small_New.ShowUIHelper(new List<Net.RewardData> { new Net.RewardData { tid = 4001, reward_count = 100 } }, "", "", 0, () => { }),
+			};
+			// The cash shop's 14 days pack (listing type 8): 14 days of gold and stones.
+			cases["UIPopUp_14DaysPack"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.CashShop), new object[] { new TBL.DataTable.CashShop { ID = 1, ListingType = DefineValue.CashItemType.PeriodlPackage, GetItem = 1, PriceType = 4000, PriceTag = 10 } } },
+					{ typeof(TBL.TermGoods.Days14Pack), Enumerable.Range(1, 14).Select(day => (object)new TBL.TermGoods.Days14Pack { ID = day, PackID = 1, DayNo = day, ShowItem01ID = 4001, ShowAmount01 = 100, ShowItem02ID = 4002, ShowAmount02 = 10 }).ToArray() },
+					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
+				},
+				Arguments = world =>
+				{
+					// The pack's purchase date as the server's user data carries it ("yyyy-MM-dd hh:mm:ss"; long past: not bought).
+					var lobby = world.Servers.Lobby;
+					lock (lobby.Sync)
+						lobby.User(Net.user_uid).Set("term2week_ticket_date1", "2000-01-01 00:00:00");
+					SoulzData.mainData.t_user.term2week_ticket_date1 = "2000-01-01 00:00:00";
+					return new object[] { 1 };
+				},
+			};
+			// The temple's three heroes, from the lobby stand-in's catalogue, refreshed with stones as the player does.
+			cases["UITemplePanel_new"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.Card), new[] { 1, 2, 3 }.SelectMany(job => new object[] { new TBL.DataTable.Card { ID = 100 + job, CardType = job }, new TBL.DataTable.Card { ID = job, CardType = job } }).ToArray() },
+					{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 101, Name = "A" }, new TBL.StringTable.Card { ID = 102, Name = "B" }, new TBL.StringTable.Card { ID = 103, Name = "C" } } },
+					{ typeof(TBL.DataTable.HeroGrade), Enumerable.Range(1, 5).Select(id => (object)new TBL.DataTable.HeroGrade { ID = id, ActivateType = 4001, TrainTimes2Next = 5, HeroPiecePerTrain = 5 }).ToArray() },
+				},
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					lock (lobby.Sync)
+						for (int i = 0; i < 3; i++)
+							lobby.ShopCatalogue[4][i] = new ShopItem { Tid = 101 + i, MaxCount = 3, CardTier = 1 };
+					bool refreshed = false;
+					Net.Instance.ReqUpdateShop(eMarketID.Temple, true, false, 0, () => refreshed = true);
+					Assert.True(world.RunUntil(() => refreshed));
+					UITemplePanel_new.ShowUIHelper();
+				},
+			};
+		}
+	}
+}
