@@ -32,6 +32,32 @@ namespace Game.Tests
 			return new[] { 4001, 4002, 4004, 4005, 4006 }.Select(id => (object)new TBL.StringTable.SkillAndItem { ID = id, Name = "Currency" }).ToArray();
 		}
 
+		// An item (3001) sold for gold, the items' mail icon row (1) and the currencies.
+		static Dictionary<Type, object[]> MarketRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item }, new TBL.DataTable.SkillAndItem { ID = 3001, Jump2Price = 1 } }).ToArray() },
+				{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames().Concat(new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" } }).ToArray() },
+				{ typeof(TBL.DataTable.Price), new object[] { new TBL.DataTable.Price { ID = 1, PriceType = (int)PriceType.Gold, PriceNum = 100 } } },
+				// The item market is open from the start.
+				{ typeof(TBL.ClientTable.FlowDefine), new object[] { new TBL.ClientTable.FlowDefine { ID = 1, ContentID = (int)eTitleMenuID.Market_Basic } } },
+			};
+		}
+
+		// The item, skill and special markets' slots in the lobby stand-in's catalogue, refreshed with stones as the player does.
+		static void StockMarkets(World world)
+		{
+			var lobby = world.Servers.Lobby;
+			lock (lobby.Sync)
+				for (int market = 1; market <= 3; market++)
+					for (int i = 0; i < 4; i++)
+						lobby.ShopCatalogue[market][i] = new ShopItem { Tid = 3001, MaxCount = 5, Gold = 100 };
+			bool refreshed = false;
+			Net.Instance.ReqUpdateShop(eMarketID.Item, true, false, 0, () => refreshed = true);
+			Assert.True(world.RunUntil(() => refreshed));
+		}
+
 		static T Shown<T>() where T : Component
 		{
 			return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.gameObject.activeInHierarchy);
@@ -52,8 +78,10 @@ namespace Game.Tests
 			// The basic part opens when the market's selector's item market is pressed.
 			cases["UIMarketPanel_Basic"] = new Case
 			{
+				Rows = MarketRows(),
 				Open = world =>
 				{
+					StockMarkets(world);
 					UIMarketPanel.ShowUIHelper(eMarketMenu.Market_Select, true, false, true, () => { });
 					world.Frames(5);
 					TlobbySupport.Press(Shown<UIMarketPanel>(), "Market_Selector/MarketSelect_grid/Viewport/ModeSelect_grid/UICell_ItemMaket/btn_Area");
@@ -92,6 +120,24 @@ namespace Game.Tests
 						lobby.User(Net.user_uid).Set("term2week_ticket_date1", "2000-01-01 00:00:00");
 					SoulzData.mainData.t_user.term2week_ticket_date1 = "2000-01-01 00:00:00";
 					return new object[] { 1 };
+				},
+			};
+			// A new special offer of stones that a server's answer has brought (new_special_items), shown once the lobby is up.
+			cases["UIPopUp_New4Market"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.CashShop), new object[] { new TBL.DataTable.CashShop { ID = 1, ListingType = DefineValue.CashItemType.Special, ShopCategory = 2, GetItem = 4002, GetAmount = 100, PriceType = 4000, PriceTag = 10 } } },
+					{ typeof(TBL.StringTable.CashShop), new object[] { new TBL.StringTable.CashShop { ID = 1, CashItem_Title = "Offer" } } },
+					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
+					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
+				},
+				Open = world =>
+				{
+					SoulzData.SetNewSpecialItems(new List<Net.SpecialItemData> { new Net.SpecialItemData { soul_shop_tid = 1, count = 1, end_time = SoulzData.ServerTimeSeconds + 86400 } });
+					UIPopUp_New4Market.ShowUIHelper(() => { });
+					// The list is a static of the process that the next test's start would keep (the popup has taken its offer).
+					SoulzData.new_special_items.Clear();
 				},
 			};
 			// The temple's three heroes, from the lobby stand-in's catalogue, refreshed with stones as the player does.
