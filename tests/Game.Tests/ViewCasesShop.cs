@@ -45,6 +45,15 @@ namespace Game.Tests
 			};
 		}
 
+		// An equipment (3001) that can be crafted, with the market's rows.
+		static Dictionary<Type, object[]> CraftRows()
+		{
+			var rows = MarketRows();
+			rows[typeof(TBL.DataTable.SkillAndItem)] = CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item },
+				new TBL.DataTable.SkillAndItem { ID = 3001, Jump2Price = 1, SectionType = (int)eSectionType.EQUIP, ActivatedItem = 1, Able2Craft = 1 } }).ToArray();
+			return rows;
+		}
+
 		// The item, skill and special markets' slots in the lobby stand-in's catalogue, refreshed with stones as the player does.
 		static void StockMarkets(World world)
 		{
@@ -139,6 +148,29 @@ namespace Game.Tests
 					// The list is a static of the process that the next test's start would keep (the popup has taken its offer).
 					SoulzData.new_special_items.Clear();
 				},
+			};
+			// The craft panel's crafting slot opens it on the items that can be crafted (an equipment, 3001).
+			cases["UIPopUp_ItemSelect"] = new Case
+			{
+				Rows = CraftRows(),
+				Arguments = world => new object[] { UIPopUp_ItemSelect.eOpenType.Crafting, (UIPopUp_ItemSelect.OnClick_Delegate)((result, tid, count) => { }) },
+			};
+			// The item select's info button on the selected item.
+			cases["UIPopUp_ItemSelect_ItemInfo"] = new Case
+			{
+				Rows = CraftRows(),
+				Arguments = world => new object[] { new Net.ItemData { tid = 3001, cnt = 0 }, (Action)(() => { }) },
+			};
+			// A cash shop product of gold (no caller in the code: on a product row).
+			cases["UIPopUp_AskPanel_SoulGoldBuy"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.CashShop), new object[] { new TBL.DataTable.CashShop { ID = 1, ListingType = DefineValue.CashItemType.Gold, GetItem = 4001, Amount = 1000, PriceType = 4002, PriceTag = 10 } } },
+					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
+					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
+				},
+				Arguments = world => new object[] { 1, (UIPopUp_AskPanel_SoulGoldBuy.OnResult_Delegate)(result => { }) },
 			};
 			// The temple's three heroes, from the lobby stand-in's catalogue, refreshed with stones as the player does.
 			cases["UITemplePanel_new"] = new Case
