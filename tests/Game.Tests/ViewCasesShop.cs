@@ -172,6 +172,19 @@ namespace Game.Tests
 				},
 				Arguments = world => new object[] { 1, (UIPopUp_AskPanel_SoulGoldBuy.OnResult_Delegate)(result => { }) },
 			};
+			// The lobby's inventory button, with an equipment in the bag (given by the server, taken in as a reward's item).
+			cases["UIInventoryPanel_New"] = new Case
+			{
+				Rows = CraftRows(),
+				Arguments = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					lock (lobby.Sync)
+						lobby.User(Net.user_uid).AddItem(3001, 5);
+					SoulzData.IncItem(new Net.ItemData { tid = 3001, cnt = 5 });
+					return new object[] { UIInventoryPanel_New.eOpenType.Lobby, null };
+				},
+			};
 			// The temple's three heroes, from the lobby stand-in's catalogue, refreshed with stones as the player does.
 			cases["UITemplePanel_new"] = new Case
 			{
