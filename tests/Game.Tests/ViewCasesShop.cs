@@ -74,6 +74,12 @@ namespace Game.Tests
 
 		static partial void ShopCases(Dictionary<string, Case> cases)
 		{
+			// The lobby's market zone opens it (its title row says which of exit and back show).
+			cases["UIMarketPanel"] = new Case
+			{
+				Rows = { { typeof(TBL.ClientTable.MenuTitle), new object[] { new TBL.ClientTable.MenuTitle { ID = (int)eTitleMenuID.Market, Exit_button = 1 } } } },
+				Open = world => UIMarketPanel.ShowUIHelper(),
+			};
 			// The lobby's cash shop button opens it on a cash tab.
 			cases["UIPopUp_CashShop"] = new Case
 			{
