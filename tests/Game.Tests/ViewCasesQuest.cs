@@ -8,14 +8,6 @@ namespace Game.Tests
 	// option and help tabs are parts that their panel loads when its tab is pressed.
 	public partial class ViewTests
 	{
-		static T Shown<T>() where T : Component
-		{
-			foreach (T shown in UnityEngine.Object.FindObjectsOfType(typeof(T)))
-				if (shown.gameObject.activeInHierarchy)
-					return shown;
-			return null;
-		}
-
 		// The option panel opens on its General tab, then the tab of the part is pressed.
 		static Action<World> OptionTab(string tab)
 		{

@@ -67,11 +67,6 @@ namespace Game.Tests
 			Assert.True(world.RunUntil(() => refreshed));
 		}
 
-		static T Shown<T>() where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.gameObject.activeInHierarchy);
-		}
-
 		static partial void ShopCases(Dictionary<string, Case> cases)
 		{
 			// The lobby's market zone opens it (its title row says which of exit and back show).
@@ -151,8 +146,6 @@ namespace Game.Tests
 				{
 					SoulzData.SetNewSpecialItems(new List<Net.SpecialItemData> { new Net.SpecialItemData { soul_shop_tid = 1, count = 1, end_time = SoulzData.ServerTimeSeconds + 86400 } });
 					UIPopUp_New4Market.ShowUIHelper(() => { });
-					// The list is a static of the process that the next test's start would keep (the popup has taken its offer).
-					SoulzData.new_special_items.Clear();
 				},
 			};
 			// The craft panel's crafting slot opens it on the items that can be crafted (an equipment, 3001).

@@ -30,6 +30,15 @@ namespace Game.Tests
 		static partial void QuestCases(Dictionary<string, Case> cases);
 		static partial void BattleCases(Dictionary<string, Case> cases);
 
+		// The shown instance of a panel or part (null while none is shown).
+		static T Shown<T>() where T : Component
+		{
+			foreach (T shown in UnityEngine.Object.FindObjectsOfType(typeof(T)))
+				if (shown.gameObject.activeInHierarchy)
+					return shown;
+			return null;
+		}
+
 		static Dictionary<string, Case> Cases()
 		{
 			var cases = new Dictionary<string, Case>();
