@@ -71,9 +71,10 @@ namespace Game.Tests
 			typeof(SoulzMain).GetField("s_IsChangingScene", flags).SetValue(null, false);
 			typeof(SoulzMain).GetField("s_SceneCurrent", flags).SetValue(null, SceneName.none);
 			SoulzMain.s_ChangingScene = SceneName.none;
-			// The game's data as a new process has it (the platform SDK's state among it: set up and signed in by the login
-			// flow only).
-			typeof(SoulzData).TypeInitializer.Invoke(null, null);
+			// The platform SDK's state: set up and signed in by the login flow only.
+			SoulzData.hiveData = new NewHiveData();
+			// The special offers a server's answer has brought (none before the login's).
+			SoulzData.new_special_items.Clear();
 			typeof(hive.Auth).GetField("s_current", flags).SetValue(null, null);
 			// The plain singletons (their caches hold the engine objects of the run that made them).
 			foreach (var (type, field) in new[] { (typeof(AssetBundleManager), "s_Instance"), (typeof(AliveManager), "s_instance"),
