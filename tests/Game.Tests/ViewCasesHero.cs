@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	// How the heroes' and decks' panels open where the plain lobby doesn't fit: on the user's own cards and deck, which
+	// the lobby stand-in gives and the client takes in as a reward's card (SoulzData.AddCard).
+	public partial class ViewTests
+	{
+		// A card of the user on the server and in SoulzData; a hero leads troops of its base unit.
+		static Net.CardData GiveCard(World world, int tid, Action<JObject> setUp = null)
+		{
+			var lobby = world.Servers.Lobby;
+			JObject card;
+			lock (lobby.Sync)
+			{
+				card = lobby.GiveCard(lobby.User(Net.user_uid), tid);
+				if (DefineValue.IsHero(tid))
+					card["base_id"] = DefineValue.DEFAULT_HERO_UNIT_TID;
+				setUp?.Invoke(card);
+				card = (JObject)card.DeepClone();
+			}
+			var data = card.ToObject<Net.CardData>();
+			SoulzData.AddCard(data);
+			return data;
+		}
+
+		// A deck of the given cards (auth/AddDeck).
+		static Net.DeckData GiveDeck(World world, params int[] tids)
+		{
+			string cards = string.Join(",", tids.Select(tid => GiveCard(world, tid).uid));
+			bool added = false;
+			Net.Instance.AddDeck("deck", cards, () => added = true);
+			Assert.True(world.RunUntil(() => added));
+			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck");
+		}
+
+		// The cards' rows: a hero (101) with its troops (the first hero unit), a unit (1) and a spell (1001), the union of all heroes, the class guides.
+		static Dictionary<Type, object[]> CardRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.Card), new object[] {
+					new TBL.DataTable.Card { ID = 101, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, Cost = 2, SoldierNum = 1, BirthGrade = 1 },
+					new TBL.DataTable.Card { ID = DefineValue.DEFAULT_HERO_UNIT_TID, CardType = 1, Cost = 1, SoldierNum = 3, BirthGrade = 1 },
+					new TBL.DataTable.Card { ID = 1, CardType = 2, Cost = 1, SoldierNum = 1, BirthGrade = 1 },
+					new TBL.DataTable.Card { ID = 1001, CardType = 3, Cost = 1, BirthGrade = 1 } } },
+				{ typeof(TBL.DataTable.HeroGrade), Enumerable.Range(1, 6).Select(id => (object)new TBL.DataTable.HeroGrade { ID = id, TrainTimes2Next = 2 * id + 1, HeroPiecePerTrain = 10, RequestedTime = 30 }).ToArray() },
+				{ typeof(TBL.DataTable.Unions), new object[] { new TBL.DataTable.Unions { ID = (int)eOPS_HeroCategory.ALL, UnionNumber = (int)eOPS_HeroCategory.ALL } } },
+				{ typeof(TBL.StringTable.Unions), new object[] { new TBL.StringTable.Unions { ID = (int)eOPS_HeroCategory.ALL, Union = "All" } } },
+				{ typeof(TBL.GeneralCard.ClassGuide), Enumerable.Range(0, 4).Select(id => (object)new TBL.GeneralCard.ClassGuide { TacticTID = id }).ToArray() },
+				{ typeof(TBL.StringTable.Card), new object[] {
+					new TBL.StringTable.Card { ID = 101, Name = "Hero" }, new TBL.StringTable.Card { ID = 1, Name = "Unit" },
+					new TBL.StringTable.Card { ID = 1001, Name = "Spell" } } },
+			};
+		}
+
+		static partial void HeroCases(Dictionary<string, Case> cases)
+		{
+			cases["UIDeckPanel_New"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world =>
+				{
+					GiveDeck(world, 101, 1, 1001);
+					return new object[] { UIDeckPanel_New.eDeckOpenType.Deck, 0UL, "", "", 0, true, false, (UIDeckPanel_New.OnHide_Delegate)(() => { }) };
+				},
+			};
+		}
+	}
+}
