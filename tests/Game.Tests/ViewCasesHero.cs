@@ -69,6 +69,11 @@ namespace Game.Tests
 					return new object[] { UIDeckPanel_New.eDeckOpenType.Deck, 0UL, "", "", 0, true, false, (UIDeckPanel_New.OnHide_Delegate)(() => { }) };
 				},
 			};
+			cases["UIDeckEditorN"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { GiveDeck(world, 101, 1, 1001).uid, UIDeckPanel_New.eDeckOpenType.Deck, (UIDeckEditorN.OnHide_Delegate)(() => { }) },
+			};
 		}
 	}
 }
