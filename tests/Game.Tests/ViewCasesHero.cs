@@ -19,7 +19,12 @@ namespace Game.Tests
 			{
 				card = lobby.GiveCard(lobby.User(Net.user_uid), tid);
 				if (DefineValue.IsHero(tid))
+				{
 					card["base_id"] = DefineValue.DEFAULT_HERO_UNIT_TID;
+					card["skill1_tid"] = 1;
+					card["skill1_level"] = 1;
+					card["item_level"] = 1;
+				}
 				setUp?.Invoke(card);
 				card = (JObject)card.DeepClone();
 			}
@@ -38,13 +43,14 @@ namespace Game.Tests
 			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck");
 		}
 
-		// The cards' rows: a hero (101) with its troops (the first hero unit), a unit (1) and a spell (1001), the union of all heroes, the class guides.
+		// The cards' rows: a hero (101) with its troops (the first hero unit), its skill (1), item (3001) and soul item (3002, its
+		// art a plain shipped view), a unit (1) and a spell (1001), the union of all heroes, the class guides.
 		static Dictionary<Type, object[]> CardRows()
 		{
 			return new Dictionary<Type, object[]>
 			{
 				{ typeof(TBL.DataTable.Card), new object[] {
-					new TBL.DataTable.Card { ID = 101, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, Cost = 2, SoldierNum = 1, BirthGrade = 1 },
+					new TBL.DataTable.Card { ID = 101, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, Cost = 2, SoldierNum = 1, BirthGrade = 1, DefaultSkill = 1, DefaultItem = 3001, SoulItemID = 3002 },
 					new TBL.DataTable.Card { ID = DefineValue.DEFAULT_HERO_UNIT_TID, CardType = 1, Cost = 1, SoldierNum = 3, BirthGrade = 1 },
 					new TBL.DataTable.Card { ID = 1, CardType = 2, Cost = 1, SoldierNum = 1, BirthGrade = 1 },
 					new TBL.DataTable.Card { ID = 1001, CardType = 3, Cost = 1, BirthGrade = 1 } } },
@@ -52,6 +58,14 @@ namespace Game.Tests
 				{ typeof(TBL.DataTable.Unions), new object[] { new TBL.DataTable.Unions { ID = (int)eOPS_HeroCategory.ALL, UnionNumber = (int)eOPS_HeroCategory.ALL } } },
 				{ typeof(TBL.StringTable.Unions), new object[] { new TBL.StringTable.Unions { ID = (int)eOPS_HeroCategory.ALL, Union = "All" } } },
 				{ typeof(TBL.GeneralCard.ClassGuide), Enumerable.Range(0, 4).Select(id => (object)new TBL.GeneralCard.ClassGuide { TacticTID = id }).ToArray() },
+				{ typeof(TBL.DataTable.SkillAndItem), new object[] {
+					new TBL.DataTable.SkillAndItem { ID = 1, CardTID = 101, Grade1 = 1 }, new TBL.DataTable.SkillAndItem { ID = 3001, CardTID = 101, Grade1 = 1 },
+					new TBL.DataTable.SkillAndItem { ID = 3002, CardTID = 101, HeroTID = 101, Grade1 = 1, SoulFX_item = "FX_SoulItem" } } },
+				{ typeof(TBL.StringTable.SkillAndItem), new object[] {
+					new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" }, new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" },
+					new TBL.StringTable.SkillAndItem { ID = 3002, Name = "Soul item" } } },
+				{ typeof(TBL.DataTable.DamageFactor), new object[] { new TBL.DataTable.DamageFactor { ID = 1, Attack = 1, Defence = 1, MaxAttackRate = 1, MaxDefenseRate = 1, MaxCriticalRate = 1 } } },
+				{ typeof(TBL.DataTable.SoulItemActive), new object[] { new TBL.DataTable.SoulItemActive { ID = 1 } } },
 				{ typeof(TBL.StringTable.Card), new object[] {
 					new TBL.StringTable.Card { ID = 101, Name = "Hero" }, new TBL.StringTable.Card { ID = 1, Name = "Unit" },
 					new TBL.StringTable.Card { ID = 1001, Name = "Spell" } } },
@@ -73,6 +87,15 @@ namespace Game.Tests
 			{
 				Rows = CardRows(),
 				Arguments = world => new object[] { GiveDeck(world, 101, 1, 1001).uid, UIDeckPanel_New.eDeckOpenType.Deck, (UIDeckEditorN.OnHide_Delegate)(() => { }) },
+			};
+			cases["UIPopUp_CardInfo"] = new Case
+			{
+				Rows = CardRows(),
+				Open = world =>
+				{
+					var hero = GiveCard(world, 101);
+					UIPopUp_CardInfo.ShowUIHelper(UIPopUp_CardInfo.eOpenType.HeroCollection, hero.tid, hero);
+				},
 			};
 		}
 	}
