@@ -43,7 +43,7 @@ namespace Game.Tests
 			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck");
 		}
 
-		// The cards' rows: a hero (101) with its troops (the first hero unit), its skill (1), item (3001) and soul item (3002, its
+		// The cards' rows: a hero (101) with its troops (the first hero unit), its skill (1, its guide), item (3001) and soul item (3002, its
 		// art a plain shipped view), a unit (1) and a spell (1001), the union of all heroes, the class guides.
 		static Dictionary<Type, object[]> CardRows()
 		{
@@ -66,6 +66,7 @@ namespace Game.Tests
 					new TBL.StringTable.SkillAndItem { ID = 3002, Name = "Soul item" } } },
 				{ typeof(TBL.DataTable.DamageFactor), new object[] { new TBL.DataTable.DamageFactor { ID = 1, Attack = 1, Defence = 1, MaxAttackRate = 1, MaxDefenseRate = 1, MaxCriticalRate = 1 } } },
 				{ typeof(TBL.DataTable.SoulItemActive), new object[] { new TBL.DataTable.SoulItemActive { ID = 1 } } },
+				{ typeof(TBL.SkillGuideTable.SkillGuide), new object[] { new TBL.SkillGuideTable.SkillGuide { SkillTID = 1 } } },
 				{ typeof(TBL.StringTable.Card), new object[] {
 					new TBL.StringTable.Card { ID = 101, Name = "Hero" }, new TBL.StringTable.Card { ID = 1, Name = "Unit" },
 					new TBL.StringTable.Card { ID = 1001, Name = "Spell" } } },
@@ -95,6 +96,15 @@ namespace Game.Tests
 				{
 					var hero = GiveCard(world, 101);
 					UIPopUp_CardInfo.ShowUIHelper(UIPopUp_CardInfo.eOpenType.HeroCollection, hero.tid, hero);
+				},
+			};
+			cases["UIPopUp_SkillInfo"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world =>
+				{
+					var hero = GiveCard(world, 101);
+					return new object[] { hero, hero.tid, eHeroSlotIndex.Skill_1, (Action)(() => { }), (Action<eHeroSlotIndex>)(i => { }) };
 				},
 			};
 		}
