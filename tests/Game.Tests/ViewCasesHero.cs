@@ -43,7 +43,7 @@ namespace Game.Tests
 			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck");
 		}
 
-		// The cards' rows: a hero (101) with its troops (the first hero unit), its skill (1, its guide), item (3001) and soul item (3002, its
+		// The cards' rows: a hero (101) with its troops (a hero unit of the nine: three classes by three troops), its skill (1, its guide), item (3001) and soul item (3002, its
 		// art a plain shipped view), a unit (1) and a spell (1001), the union of all heroes, the class guides.
 		static Dictionary<Type, object[]> CardRows()
 		{
@@ -51,9 +51,9 @@ namespace Game.Tests
 			{
 				{ typeof(TBL.DataTable.Card), new object[] {
 					new TBL.DataTable.Card { ID = 101, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, Cost = 2, SoldierNum = 1, BirthGrade = 1, DefaultSkill = 1, DefaultItem = 3001, SoulItemID = 3002 },
-					new TBL.DataTable.Card { ID = DefineValue.DEFAULT_HERO_UNIT_TID, CardType = 1, Cost = 1, SoldierNum = 3, BirthGrade = 1 },
 					new TBL.DataTable.Card { ID = 1, CardType = 2, Cost = 1, SoldierNum = 1, BirthGrade = 1 },
-					new TBL.DataTable.Card { ID = 1001, CardType = 3, Cost = 1, BirthGrade = 1 } } },
+					new TBL.DataTable.Card { ID = 1001, CardType = 3, Cost = 1, BirthGrade = 1 } }
+					.Concat(Enumerable.Range(0, 9).Select(i => (object)new TBL.DataTable.Card { ID = DefineValue.DEFAULT_HERO_UNIT_TID + i, CardType = i % 3 + 1, Cost = 1, SoldierNum = 3, BirthGrade = 1 })).ToArray() },
 				{ typeof(TBL.DataTable.HeroGrade), Enumerable.Range(1, 6).Select(id => (object)new TBL.DataTable.HeroGrade { ID = id, TrainTimes2Next = 2 * id + 1, HeroPiecePerTrain = 10, RequestedTime = 30 }).ToArray() },
 				{ typeof(TBL.DataTable.Unions), new object[] { new TBL.DataTable.Unions { ID = (int)eOPS_HeroCategory.ALL, UnionNumber = (int)eOPS_HeroCategory.ALL } } },
 				{ typeof(TBL.StringTable.Unions), new object[] { new TBL.StringTable.Unions { ID = (int)eOPS_HeroCategory.ALL, Union = "All" } } },
@@ -105,6 +105,69 @@ namespace Game.Tests
 				{
 					var hero = GiveCard(world, 101);
 					return new object[] { hero, hero.tid, eHeroSlotIndex.Skill_1, (Action)(() => { }), (Action<eHeroSlotIndex>)(i => { }) };
+				},
+			};
+			cases["UIPopUp_HeroPromote"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { GiveCard(world, 101).uid, 2, (Action<ulong, bool>)((u, b) => { }) },
+			};
+			cases["UIPopUp_TroopsSelect"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { GiveCard(world, 101).uid, UIPopUp_TroopsSelect.SelectType.Class, (Action<ulong, int>)((u, b) => { }) },
+			};
+			cases["UIPopUp_TierUpResult"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { GiveCard(world, 101, c => c["tier"] = 2), (UIPopUp_TierUpResult.OnResult_Delegate)(() => { }) },
+			};
+			cases["UIPopUpHeroCard_Changes"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world =>
+				{
+					var before = GiveCard(world, 101);
+					var after = GiveCard(world, 101, c => { c["uid"] = before.uid; c["base_id"] = DefineValue.DEFAULT_HERO_UNIT_TID + 1; });
+					return new object[] { before, after };
+				},
+			};
+			cases["UIPopUpSkillItem_Changes"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { 3001, 1, 3002, 1 },
+			};
+			cases["UIPopUp_NewHero"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { GiveCard(world, 101).uid, (Action<UIPopUp_NewHero.eResult>)(r => { }) },
+			};
+			cases["UIPopUp_ItemInfo"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world =>
+				{
+					var hero = GiveCard(world, 101);
+					return new object[] { hero, hero.tid, eHeroSlotIndex.Item, (Action)(() => { }), (Action<eHeroSlotIndex>)(i => { }) };
+				},
+			};
+			cases["UIPopUp_TrainInfo"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world =>
+				{
+					var hero = GiveCard(world, 101);
+					return new object[] { hero.tid, hero, (UIPopUp_TrainInfo.OnResult_Delegate)((r, t, c) => { }), null };
+				},
+			};
+			cases["UIPopUp_TrainResult"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world =>
+				{
+					var before = GiveCard(world, 101);
+					var after = GiveCard(world, 101, c => { c["uid"] = before.uid; c["training_cnt"] = 1; });
+					return new object[] { before, after, null, (UIPopUp_TrainResult.OnResult_Delegate)((r, c) => { }) };
 				},
 			};
 		}
