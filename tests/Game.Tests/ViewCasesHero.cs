@@ -170,6 +170,15 @@ namespace Game.Tests
 					return new object[] { before, after, null, (UIPopUp_TrainResult.OnResult_Delegate)((r, c) => { }) };
 				},
 			};
+			cases["UIPopUp_UnionInfo"] = new Case
+			{
+				Rows = new Dictionary<Type, object[]>
+				{
+					{ typeof(TBL.UnionTable.UnionBuff), new object[] { new TBL.UnionTable.UnionBuff { ID = (int)eUnion.Western } } },
+					{ typeof(TBL.StringTable.Unions), new object[] { new TBL.StringTable.Unions { ID = (int)eUnion.Western, Union = "Western" } } },
+				},
+				Arguments = world => new object[] { TBL.UnionTable.UnionBuffManager.GetData((int)eUnion.Western) },
+			};
 		}
 	}
 }
