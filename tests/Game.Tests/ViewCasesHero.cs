@@ -43,7 +43,7 @@ namespace Game.Tests
 			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck");
 		}
 
-		// The cards' rows: a hero (101) with its troops (a hero unit of the nine: three classes by three troops), its skill (1, its guide), item (3001) and soul item (3002, its
+		// The cards' rows: a hero (101) with its troops (a hero unit of the nine: three classes by three troops), its skills (1, and 2 to change to, their guides), item (3001) and soul item (3002, its
 		// art a plain shipped view), a unit (1) and a spell (1001), the union of all heroes, the class guides.
 		static Dictionary<Type, object[]> CardRows()
 		{
@@ -59,18 +59,29 @@ namespace Game.Tests
 				{ typeof(TBL.StringTable.Unions), new object[] { new TBL.StringTable.Unions { ID = (int)eOPS_HeroCategory.ALL, Union = "All" } } },
 				{ typeof(TBL.GeneralCard.ClassGuide), Enumerable.Range(0, 4).Select(id => (object)new TBL.GeneralCard.ClassGuide { TacticTID = id }).ToArray() },
 				{ typeof(TBL.DataTable.SkillAndItem), new object[] {
-					new TBL.DataTable.SkillAndItem { ID = 1, CardTID = 101, Grade1 = 1 }, new TBL.DataTable.SkillAndItem { ID = 3001, CardTID = 101, Grade1 = 1 },
+					new TBL.DataTable.SkillAndItem { ID = 1, CardTID = 101, Grade1 = 1 }, new TBL.DataTable.SkillAndItem { ID = 2, CardTID = 101, Grade1 = 1 },
+					new TBL.DataTable.SkillAndItem { ID = 3001, CardTID = 101, Grade1 = 1 },
 					new TBL.DataTable.SkillAndItem { ID = 3002, CardTID = 101, HeroTID = 101, Grade1 = 1, SoulFX_item = "FX_SoulItem" } } },
 				{ typeof(TBL.StringTable.SkillAndItem), new object[] {
-					new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" }, new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" },
+					new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" }, new TBL.StringTable.SkillAndItem { ID = 2, Name = "Other skill" },
+					new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" },
 					new TBL.StringTable.SkillAndItem { ID = 3002, Name = "Soul item" } } },
 				{ typeof(TBL.DataTable.DamageFactor), new object[] { new TBL.DataTable.DamageFactor { ID = 1, Attack = 1, Defence = 1, MaxAttackRate = 1, MaxDefenseRate = 1, MaxCriticalRate = 1 } } },
 				{ typeof(TBL.DataTable.SoulItemActive), new object[] { new TBL.DataTable.SoulItemActive { ID = 1 } } },
-				{ typeof(TBL.SkillGuideTable.SkillGuide), new object[] { new TBL.SkillGuideTable.SkillGuide { SkillTID = 1 } } },
+				{ typeof(TBL.SkillGuideTable.SkillGuide), new object[] { new TBL.SkillGuideTable.SkillGuide { SkillTID = 1 }, new TBL.SkillGuideTable.SkillGuide { SkillTID = 2 } } },
 				{ typeof(TBL.StringTable.Card), new object[] {
 					new TBL.StringTable.Card { ID = 101, Name = "Hero" }, new TBL.StringTable.Card { ID = 1, Name = "Unit" },
 					new TBL.StringTable.Card { ID = 1001, Name = "Spell" } } },
 			};
+		}
+
+		// The union's buff row and name (the western union).
+		static Dictionary<Type, object[]> UnionRows()
+		{
+			var rows = CardRows();
+			rows[typeof(TBL.UnionTable.UnionBuff)] = new object[] { new TBL.UnionTable.UnionBuff { ID = (int)eUnion.Western } };
+			rows[typeof(TBL.StringTable.Unions)] = new object[] { new TBL.StringTable.Unions { ID = (int)eUnion.Western, Union = "Western" } };
+			return rows;
 		}
 
 		static partial void HeroCases(Dictionary<string, Case> cases)
@@ -172,13 +183,50 @@ namespace Game.Tests
 			};
 			cases["UIPopUp_UnionInfo"] = new Case
 			{
-				Rows = new Dictionary<Type, object[]>
-				{
-					{ typeof(TBL.UnionTable.UnionBuff), new object[] { new TBL.UnionTable.UnionBuff { ID = (int)eUnion.Western } } },
-					{ typeof(TBL.StringTable.Unions), new object[] { new TBL.StringTable.Unions { ID = (int)eUnion.Western, Union = "Western" } } },
-				},
+				Rows = UnionRows(),
 				Arguments = world => new object[] { TBL.UnionTable.UnionBuffManager.GetData((int)eUnion.Western) },
 			};
+			cases["UIPopUp_SkillChanger"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { 1, 1, 1, new List<Net.ItemData> { new Net.ItemData { tid = 2, cnt = 1 } }, (UIPopUp_SkillChanger.OnResult_Delegate)((t, m) => { }) },
+			};
+			cases["UIPopUp_AskPanel_SkillChange"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { 1, 1, 1, 2, 1, false, (UIPopUp_AskPanel_SkillChange.OnResult_Delegate)(r => { }) },
+			};
+			cases["UIPopUp_AskPanel_AllTrain"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => new object[] { GiveCard(world, 101), (UIPopUp_AskPanel_AllTrain.OnResult_Delegate)(r => { }) },
+			};
+			cases["UIPopUp_HeroList_Changer"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => { GiveCard(world, 101); return new object[] { (UIPopUp_HeroList_Changer.OnResult_Delegate)(u => { }) }; },
+			};
+			cases["UIPopUp_HeroList_Promote"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world => { GiveCard(world, 101); return new object[] { 1, (UIPopUp_HeroList_Promote.OnResult_Delegate)(u => { }) }; },
+			};
+			cases["UIPopUp_HeroList"] = new Case
+			{
+				Rows = CardRows(),
+				Arguments = world =>
+				{
+					GiveCard(world, 101);
+					return new object[] { UIPopUp_HeroList.eGridType.HeroCollectionList, eHeroSortType.HeroTier_Descending, eUnion.None, false, true, false,
+						(UIPopUp_HeroList.OnResult_Delegate)(r => { }) };
+				},
+			};
+			cases["UIPopUp_UnionHeroCountList"] = new Case
+			{
+				Rows = UnionRows(),
+				Arguments = world => new object[] { TBL.UnionTable.UnionBuffManager.GetData((int)eUnion.Western) },
+			};
+			cases["UIPopUp_UnionSelect"] = new Case { Rows = UnionRows() };
 		}
 	}
 }
