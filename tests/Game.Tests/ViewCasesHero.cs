@@ -84,6 +84,15 @@ namespace Game.Tests
 			return rows;
 		}
 
+		// The starter decks' cards (the first, defense deck: a hero and a spell).
+		static Dictionary<Type, object[]> StartDeckRows()
+		{
+			var rows = CardRows();
+			rows[typeof(TBL.DataTable.InitData)] = new object[] { new TBL.DataTable.InitData { ID = 1, FreeBox = 60, FreeBoxMaxCount = 1, FreeStone = 60,
+				FreeStoneMaxCount = 1, FreeBoxUpgradeCount = 5, DefenseDeckTid = "101,1001", BalanceDeckTid = "101,1001", AggressiveDeckTid = "101,1001" } };
+			return rows;
+		}
+
 		static partial void HeroCases(Dictionary<string, Case> cases)
 		{
 			cases["UIDeckPanel_New"] = new Case
@@ -227,6 +236,19 @@ namespace Game.Tests
 				Arguments = world => new object[] { TBL.UnionTable.UnionBuffManager.GetData((int)eUnion.Western) },
 			};
 			cases["UIPopUp_UnionSelect"] = new Case { Rows = UnionRows() };
+			// The new player's deck choice: a deck's cell opens its detail (the starter decks' heroes and spells).
+			cases["UIPopUp_StartDeckSelect"] = new Case
+			{
+				Rows = StartDeckRows(),
+				Open = world =>
+				{
+					UIPopUp_StartDeckSelect.ShowUIHelper(r => { });
+					world.Frames(5);
+					var panel = UnityEngine.Object.FindObjectsOfType<UIPopUp_StartDeckSelect>().Single();
+					panel.GetComponentsInChildren<UISoulzButton>(true)
+						.First(b => b.name == "btn_Area" && b.transform.parent.name.StartsWith("UIPopUp_StartDeckSelect_FantasyHero") && !b.transform.parent.name.Contains("Detail")).onClick.Invoke();
+				},
+			};
 		}
 	}
 }
