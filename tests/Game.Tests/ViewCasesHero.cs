@@ -116,6 +116,14 @@ namespace Game.Tests
 				{
 					var hero = GiveCard(world, 101);
 					UIPopUp_CardInfo.ShowUIHelper(UIPopUp_CardInfo.eOpenType.HeroCollection, hero.tid, hero);
+					world.Frames(5);
+					// The hero's tabs: stats, story, soul item, back to the skills and item.
+					var panel = UnityEngine.Object.FindObjectsOfType<UIPopUp_CardInfo>().Single();
+					foreach (string tab in new[] { "HeroStats", "AboutHero", "SoulItem", "SkillInfo" })
+					{
+						TlobbySupport.Press(panel, "BotSection/HeroInfo/HeroInfo/" + tab + "/btn_area");
+						world.Frames(2);
+					}
 				},
 			};
 			cases["UIPopUp_SkillInfo"] = new Case
