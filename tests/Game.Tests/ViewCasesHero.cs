@@ -33,6 +33,23 @@ namespace Game.Tests
 			return data;
 		}
 
+		// The server changes the user's card (a tier up, a training, new troops) and the client takes the changed card in;
+		// the card given before stays as the card before the change.
+		static Net.CardData ChangeCard(World world, ulong uid, Action<JObject> change)
+		{
+			var lobby = world.Servers.Lobby;
+			JObject card;
+			lock (lobby.Sync)
+			{
+				card = lobby.User(Net.user_uid).Cards[uid];
+				change(card);
+				card = (JObject)card.DeepClone();
+			}
+			var data = card.ToObject<Net.CardData>();
+			SoulzData.AddCard(data);
+			return data;
+		}
+
 		// A deck of the given cards (auth/AddDeck).
 		static Net.DeckData GiveDeck(World world, params int[] tids)
 		{
@@ -43,8 +60,9 @@ namespace Game.Tests
 			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck");
 		}
 
-		// The cards' rows: a hero (101) with its troops (a hero unit of the nine: three classes by three troops), its skills (1, and 2 to change to, their guides), item (3001) and soul item (3002, its
-		// art a plain shipped view), a unit (1) and a spell (1001), the union of all heroes, the class guides.
+		// The cards' rows: a hero (101) with its troops (a hero unit of the nine: three classes by three troops), its skills
+		// (1, and 2 to change to, their guides), item (3001) and soul item (3002, its art a plain shipped view), a unit (1)
+		// and a spell (1001); the hero grades, the union of all heroes, the class guides, the damage and soul item factors.
 		static Dictionary<Type, object[]> CardRows()
 		{
 			return new Dictionary<Type, object[]>
@@ -80,11 +98,12 @@ namespace Game.Tests
 		{
 			var rows = CardRows();
 			rows[typeof(TBL.UnionTable.UnionBuff)] = new object[] { new TBL.UnionTable.UnionBuff { ID = (int)eUnion.Western } };
-			rows[typeof(TBL.StringTable.Unions)] = new object[] { new TBL.StringTable.Unions { ID = (int)eUnion.Western, Union = "Western" } };
+			rows[typeof(TBL.StringTable.Unions)] = rows[typeof(TBL.StringTable.Unions)]
+				.Append(new TBL.StringTable.Unions { ID = (int)eUnion.Western, Union = "Western" }).ToArray();
 			return rows;
 		}
 
-		// The starter decks' cards (the first, defense deck: a hero and a spell).
+		// The starter decks' cards (each deck: a hero and a spell).
 		static Dictionary<Type, object[]> StartDeckRows()
 		{
 			var rows = CardRows();
@@ -156,7 +175,7 @@ namespace Game.Tests
 				Arguments = world =>
 				{
 					var before = GiveCard(world, 101);
-					var after = GiveCard(world, 101, c => { c["uid"] = before.uid; c["base_id"] = DefineValue.DEFAULT_HERO_UNIT_TID + 1; });
+					var after = ChangeCard(world, before.uid, c => c["base_id"] = DefineValue.DEFAULT_HERO_UNIT_TID + 1);
 					return new object[] { before, after };
 				},
 			};
@@ -194,7 +213,7 @@ namespace Game.Tests
 				Arguments = world =>
 				{
 					var before = GiveCard(world, 101);
-					var after = GiveCard(world, 101, c => { c["uid"] = before.uid; c["training_cnt"] = 1; });
+					var after = ChangeCard(world, before.uid, c => c["training_cnt"] = 1);
 					return new object[] { before, after, null, (UIPopUp_TrainResult.OnResult_Delegate)((r, c) => { }) };
 				},
 			};
