@@ -126,7 +126,18 @@ namespace Game.Tests
 			cases["UIDeckEditorN"] = new Case
 			{
 				Rows = CardRows(),
-				Arguments = world => new object[] { GiveDeck(world, 101, 1, 1001).uid, UIDeckPanel_New.eDeckOpenType.Deck, (UIDeckEditorN.OnHide_Delegate)(() => { }) },
+				Open = world =>
+				{
+					UIDeckEditorN.ShowUIHelper(GiveDeck(world, 101, 1, 1001).uid, UIDeckPanel_New.eDeckOpenType.Deck, () => { });
+					world.Frames(5);
+					// The collection's tabs: spells, units, a union's heroes, back to the heroes.
+					var panel = UnityEngine.Object.FindObjectsOfType<UIDeckEditorN>().Single();
+					foreach (string tab in new[] { "Tactic", "Unit", "UnionTab02", "Hero" })
+					{
+						TlobbySupport.Press(panel, "CollectionCards/CardButtonGroup/" + tab + "/btn_area");
+						world.Frames(2);
+					}
+				},
 			};
 			cases["UIPopUp_CardInfo"] = new Case
 			{
