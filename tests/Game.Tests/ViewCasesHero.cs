@@ -261,11 +261,21 @@ namespace Game.Tests
 			cases["UIPopUp_HeroList"] = new Case
 			{
 				Rows = CardRows(),
-				Arguments = world =>
+				Open = world =>
 				{
 					GiveCard(world, 101);
-					return new object[] { UIPopUp_HeroList.eGridType.HeroCollectionList, eHeroSortType.HeroTier_Descending, eUnion.None, false, true, false,
-						(UIPopUp_HeroList.OnResult_Delegate)(r => { }) };
+					UIPopUp_HeroList.ShowUIHelper(UIPopUp_HeroList.eGridType.HeroCollectionList, eHeroSortType.HeroTier_Descending, eUnion.None, false, true, false, r => { });
+					world.Frames(5);
+					// A union's tab and back to all; the sorting's options: by class, by tier.
+					var panel = UnityEngine.Object.FindObjectsOfType<UIPopUp_HeroList>().Single();
+					var unions = panel.GetComponentInChildren<UIPart_HeroUnionSelector>(true);
+					var sorting = panel.GetComponentInChildren<UIPart_HeroSorting>(true);
+					foreach (var (part, path) in new (UnityEngine.Component, string)[] { (unions, "UnionTab05_Western/btn_area"), (unions, "UnionTab00_All/btn_area"),
+						(sorting, "TitleButton/btn_Area"), (sorting, "SelectOption/ClassOrder/btn_Area"), (sorting, "TitleButton/btn_Area"), (sorting, "SelectOption/TierOrder/btn_Area") })
+					{
+						TlobbySupport.Press(part, path);
+						world.Frames(2);
+					}
 				},
 			};
 			cases["UIPopUp_UnionHeroCountList"] = new Case
