@@ -212,10 +212,13 @@ namespace Game.Tests
 			cases["UIPopUp_TrainInfo"] = new Case
 			{
 				Rows = CardRows(),
-				Arguments = world =>
+				Open = world =>
 				{
 					var hero = GiveCard(world, 101);
-					return new object[] { hero.tid, hero, (UIPopUp_TrainInfo.OnResult_Delegate)((r, t, c) => { }), null };
+					UIPopUp_TrainInfo.ShowUIHelper(hero.tid, hero, (r, t, c) => { });
+					world.Frames(5);
+					// The train-all question over it.
+					TlobbySupport.Press(UnityEngine.Object.FindObjectsOfType<UIPopUp_TrainInfo>().Single(), "Train/GeneralTrain/TrainAllButton/btn_area");
 				},
 			};
 			cases["UIPopUp_TrainResult"] = new Case
