@@ -11,12 +11,18 @@ namespace Game.Tests
 		{
 			cases["UIRankPannel_renew"] = new Case
 			{
-				Rows = { { typeof(TBL.MatchingTable.BattleGrade), Enumerable.Range(1, 7).Select(id => (object)new TBL.MatchingTable.BattleGrade { ID = id }).ToArray() } },
+				Rows = { { typeof(TBL.MatchingTable.BattleGrade), BattleGrades() } },
 			};
 			cases["UIPopUp_UserInfoNew"] = new Case
 			{
+				Rows = { { typeof(TBL.MatchingTable.BattleGrade), BattleGrades() } },
 				Arguments = world => new object[] { new OtherPlayer(world, "bob", "Bob").Uid, null },
 			};
+		}
+
+		static object[] BattleGrades()
+		{
+			return Enumerable.Range(1, 7).Select(id => (object)new TBL.MatchingTable.BattleGrade { ID = id }).ToArray();
 		}
 	}
 }
