@@ -4,7 +4,7 @@ using System.Linq;
 namespace Game.Tests
 {
 	// How the social panels open where the plain lobby doesn't fit: the rank panel reads the battle grades, the user
-	// info popup asks the server about another real player.
+	// info popup asks the server about another real player and shows his battle grade.
 	public partial class ViewTests
 	{
 		static partial void SocialCases(Dictionary<string, Case> cases)
