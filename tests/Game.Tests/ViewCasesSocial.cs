@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 namespace Game.Tests
 {
 	// How the social panels open where the plain lobby doesn't fit: the rank panel reads the battle grades, the user
-	// info popup asks the server about another real player and shows his battle grade.
+	// info popup asks the server about another real player and shows his battle grade, another player's clan shows
+	// as the clan search finds it and its members as the server lists them.
 	public partial class ViewTests
 	{
 		static partial void SocialCases(Dictionary<string, Case> cases)
@@ -18,6 +20,28 @@ namespace Game.Tests
 				Rows = { { typeof(TBL.MatchingTable.BattleGrade), BattleGrades() } },
 				Arguments = world => new object[] { new OtherPlayer(world, "bob", "Bob").Uid, null },
 			};
+			cases["UIPopUp_ClanInfo_other"] = new Case
+			{
+				Arguments = world =>
+				{
+					OthersClan(world);
+					List<Net.ClanInfoData> found = null;
+					Net.Instance.ClanSearch("Kni", list => found = list);
+					world.RunUntil(() => found != null);
+					return new object[] { found[0] };
+				},
+			};
+			cases["UIPopUp_ClanMemberList"] = new Case
+			{
+				Open = world => Net.Instance.ClanMember(OthersClan(world), "Knights"),
+			};
+		}
+
+		// Bob founds the clan Knights.
+		static int OthersClan(World world)
+		{
+			var bob = new OtherPlayer(world, "bob", "Bob");
+			return (int)bob.Call("auth/clan/create", new JObject { ["clan_name"] = "Knights", ["join_type"] = 0 })["clan_uid"];
 		}
 
 		static object[] BattleGrades()
