@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 namespace Game.Tests
 {
 	// How the lobby and arena panels open where the plain lobby doesn't fit: the play mode choice and the friend's
