@@ -5,8 +5,8 @@ using Xunit;
 namespace Game.Tests
 {
 	// How the lobby and arena panels open where the plain lobby doesn't fit: the play mode choice and the friend's
-	// battle question open as their callers open them, the arena pick reads its define row, the loading indicator
-	// shows once the lobby's start-up requests are answered (each answered request hides it).
+	// battle question open as their callers open them, the arena pick reads its define row, and all open once the
+	// lobby's start-up is over.
 	public partial class ViewTests
 	{
 		static partial void LobbyCases(Dictionary<string, Case> cases)
@@ -25,12 +25,35 @@ namespace Game.Tests
 			};
 			cases["UILoadingPanel"] = new Case
 			{
-				Open = world =>
+				Open = world => UILoadingPanel.ShowUIHelper(eLoadingWaitType.ShowIndicator_WithoutErrorPopup_10sec),
+			};
+			AfterLobbyStart(cases, "UILobbyBottomPanel", "UILobbyZoneMenu", "UIQMenuPanel", "UILobbyTutorialPanelN", "UITutorialEnd",
+				"UIPopUp_UserLV_Up", "UIPopUp_ContentOpen", "UIPopUp_MenuInfo", "UIPopup_NotifyReconnect", "UILoginPanel", "UILoadingPanel",
+				"UISceneLoadingPanel", "UIPopUp_NotifyPatch", "UIPopUp_NetworkUnstable", "UIPopUp_ServerError", "UIPopUp_AskPanel_General",
+				"UIArenaPanelNew", "UIChallengePanel", "UIPopUp_ArenaEnterGuide", "UIPopUp_ArenaModeSelect", "UIPopUp_PlayModeSelect",
+				"UIPopUp_AskPanel_Battle", "UIPopUp_AskPanel_FreeBattle", "UIPopUp_PickCardsNew");
+		}
+
+		// The player opens these once the lobby's start-up is over: its requests answered and its event popup up (the
+		// popup hides a panel opened before it, and each answered request hides the loading indicator).
+		static void AfterLobbyStart(Dictionary<string, Case> cases, params string[] panels)
+		{
+			foreach (string panel in panels)
+			{
+				Case how;
+				if (!cases.TryGetValue(panel, out how))
+					cases[panel] = how = new Case();
+				Action<World> open = how.Open;
+				Func<World, object[]> arguments = how.Arguments;
+				how.Open = world =>
 				{
 					LobbyQuiet(world);
-					UILoadingPanel.ShowUIHelper(eLoadingWaitType.ShowIndicator_WithoutErrorPopup_10sec);
-				},
-			};
+					if (open != null)
+						open(world);
+					else
+						Open(typeof(UIBase).Assembly.GetType(panel), arguments != null ? arguments(world) : null);
+				};
+			}
 		}
 
 		// Runs frames until no lobby request but the held auth/Alive has been waiting for 30 frames in a row.

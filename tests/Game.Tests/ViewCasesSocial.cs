@@ -6,7 +6,8 @@ namespace Game.Tests
 {
 	// How the social panels open where the plain lobby doesn't fit: the rank panel reads the battle grades, the user
 	// info popup asks the server about another real player and shows his battle grade, another player's clan shows
-	// as the clan search finds it and its members as the server lists them.
+	// as the clan search finds it and its members as the server lists them; all open once
+	// the lobby's start-up is over (ViewCasesLobby.cs).
 	public partial class ViewTests
 	{
 		static partial void SocialCases(Dictionary<string, Case> cases)
@@ -35,6 +36,9 @@ namespace Game.Tests
 			{
 				Open = world => Net.Instance.ClanMember(OthersClan(world), "Knights"),
 			};
+			AfterLobbyStart(cases, "UIClanPanel", "UIPopUp_ClanInfo_other", "UIPopUp_ClanMemberList", "UIPopup_ClanFlagSelection",
+				"UIPopUp_AskPanel_ClanInvite", "UIPopUp_AskPanel_ClanPromote", "UIFriendPanelNew2", "UIPopUp_AskPanel_FriendAdd",
+				"UIRankPannel_renew", "UIObserverPanel_New", "UIPopUp_Acquisition_Invite", "UIPopUp_UserInfoNew");
 		}
 
 		// Bob founds the clan Knights.
