@@ -19,7 +19,11 @@ namespace Game.Tests
 			cases["UIPopUp_UserInfoNew"] = new Case
 			{
 				Rows = { { typeof(TBL.MatchingTable.BattleGrade), BattleGrades() } },
-				Arguments = world => new object[] { new OtherPlayer(world, "bob", "Bob").Uid, null },
+				Open = world =>
+				{
+					UIPopUp_UserInfoNew.ShowUIHelper(new OtherPlayer(world, "bob", "Bob").Uid);
+					Answered<UIPopUp_UserInfoNew>(world);
+				},
 			};
 			cases["UIPopUp_ClanInfo_other"] = new Case
 			{
@@ -34,7 +38,11 @@ namespace Game.Tests
 			};
 			cases["UIPopUp_ClanMemberList"] = new Case
 			{
-				Open = world => Net.Instance.ClanMember(OthersClan(world), "Knights"),
+				Open = world =>
+				{
+					Net.Instance.ClanMember(OthersClan(world), "Knights");
+					Answered<UIPopUp_ClanMemberList>(world);
+				},
 			};
 			AfterLobbyStart(cases, "UIClanPanel", "UIPopUp_ClanInfo_other", "UIPopUp_ClanMemberList", "UIPopup_ClanFlagSelection",
 				"UIPopUp_AskPanel_ClanInvite", "UIPopUp_AskPanel_ClanPromote", "UIFriendPanelNew2", "UIPopUp_AskPanel_FriendAdd",
@@ -46,6 +54,12 @@ namespace Game.Tests
 		{
 			var bob = new OtherPlayer(world, "bob", "Bob");
 			return (int)bob.Call("auth/clan/create", new JObject { ["clan_name"] = "Knights", ["join_type"] = 0 })["clan_uid"];
+		}
+
+		// Runs frames until the server's answer has opened the panel.
+		static void Answered<T>(World world) where T : UIBase
+		{
+			world.RunUntil(() => UIManager.Instance.IsActiveUI<T>());
 		}
 
 		static object[] BattleGrades()
