@@ -44,9 +44,6 @@ namespace Game.Tests
 					Answered<UIPopUp_ClanMemberList>(world);
 				},
 			};
-			AfterLobbyStart(cases, "UIClanPanel", "UIPopUp_ClanInfo_other", "UIPopUp_ClanMemberList", "UIPopup_ClanFlagSelection",
-				"UIPopUp_AskPanel_ClanInvite", "UIPopUp_AskPanel_ClanPromote", "UIFriendPanelNew2", "UIPopUp_AskPanel_FriendAdd",
-				"UIRankPannel_renew", "UIObserverPanel_New", "UIPopUp_Acquisition_Invite", "UIPopUp_UserInfoNew");
 		}
 
 		// Bob founds the clan Knights.

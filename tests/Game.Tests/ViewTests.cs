@@ -39,6 +39,14 @@ namespace Game.Tests
 			return null;
 		}
 
+		// Runs frames until no lobby request but the held auth/Alive has been waiting for 30 frames in a row.
+		static void LobbyQuiet(World world)
+		{
+			var pending = (List<string>)typeof(Net).GetField("m_webPacketList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Net.Instance);
+			int quiet = 0;
+			Assert.True(world.RunUntil(() => (quiet = pending.TrueForAll(url => url.EndsWith("auth/Alive")) ? quiet + 1 : 0) >= 30), "lobby requests still waiting");
+		}
+
 		static Dictionary<string, Case> Cases()
 		{
 			var cases = new Dictionary<string, Case>();
@@ -97,8 +105,10 @@ namespace Game.Tests
 			{
 				world.LobbyScene();
 				Assert.True(world.LoginToLobby());
-				// The lobby's set-up ends with its input on.
+				// The lobby's set-up ends with its input on; the player opens a panel once its start-up is over: its requests
+				// answered (each answer hides the loading indicator) and its event popup up (which hides a panel opened before it).
 				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
+				LobbyQuiet(world);
 				Type type = typeof(UIBase).Assembly.GetType(panel);
 				var errors = new List<string>();
 				Application.LogCallback log = (text, stack, logType) =>
