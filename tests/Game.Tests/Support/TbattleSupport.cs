@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// A battle started from the lobby against the local battle server (as BattleTests does), in the battle scene's own
+	// objects that BattlenetController.coInitOnce finds (scene content, not views).
+	public static class TbattleSupport
+	{
+		public const string MapName = "Map_Battle";
+		public static readonly int[] DeckCards = { 1, 2, 3, 4, 5, 6 };
+
+		// The rows a battle reads beyond the plain game's: the stage and its map, the card defines and grades, the deck's cards.
+		public static Dictionary<Type, object[]> Rows(Dictionary<Type, object[]> extra = null)
+		{
+			var rows = new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.Stage), new object[] { new TBL.DataTable.Stage { ID = 1, MapID = 11, MaxX = 5, MaxZ = 3, Team1BaseX = 0, Team1BaseZ = 1, Team2BaseX = 4, Team2BaseZ = 1, TurnDuration01 = 60, TurnDuration02 = 60, TurnDurationLimited = 60 } } },
+				{ typeof(TBL.ClientTable.MapFactor), new[] { 11, 12, 13, 14, 21, 22, 23 }.Select(id => (object)new TBL.ClientTable.MapFactor { ID = id, BattleScene = "", Map_Path = id == 11 ? MapName : "", ShadowName_Soldier = "Shadow_Soldier", ShadowName_Hero = "Shadow_Hero" }).ToArray() },
+				{ typeof(TBL.ClientTable.DefineCard), new object[] { new TBL.ClientTable.DefineCard { ID = "Card", Card3d_Scale_Factor = 1, BattleHandCard_Scale_XY = 1 } } },
+				{ typeof(TBL.MatchingTable.BattleGrade), Enumerable.Range(1, 5).Select(id => (object)new TBL.MatchingTable.BattleGrade { ID = id }).ToArray() },
+				{ typeof(TBL.GeneralCard.ClassGuide), Enumerable.Range(0, 4).Select(id => (object)new TBL.GeneralCard.ClassGuide { TacticTID = id }).ToArray() },
+				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1 } } },
+				{ typeof(TBL.DataTable.Card), DeckCards.Select(id => (object)new TBL.DataTable.Card { ID = id }).ToArray() },
+			};
+			if (extra != null)
+				foreach (var kv in extra)
+					rows[kv.Key] = kv.Value;
+			return rows;
+		}
+
+		// The battle scene's objects: the world manager (tagged) with its camera root, camera and world canvas, and the
+		// controller's map points.
+		public static void BattleScene(this World world)
+		{
+			var manager = new GameObject("BattlenetWorldManager");
+			manager.tag = eTagName.BattlenetWorldManager.ToString();
+			var cameraRoot = World.Child(manager.transform, "CameraRoot").gameObject;
+			cameraRoot.AddComponent<CameraRoot>();
+			var camera = World.Child(cameraRoot.transform, "Main Camera").gameObject;
+			camera.AddComponent<Camera>();
+			camera.AddComponent<Animation>();
+			World.Child(manager.transform, "CanvasWorld").gameObject.AddComponent<Canvas>();
+			// The map (its table row names it) with a point for each tile, named by its x and z.
+			var map = new GameObject(MapName);
+			for (int x = 0; x < 5; x++)
+				for (int z = 0; z < 3; z++)
+					World.Child(map.transform, x + "" + z);
+			Transform controller = SoulzMain.Instance.m_battlenet_controller.transform;
+			foreach (string path in new[] { "map_center", "map_left", "map_right" })
+				World.Child(controller, path);
+		}
+
+		// From the lobby: the user's cards in one deck, the battle request, the connect; returns once the client is in
+		// the battle scene.
+		public static void StartBattle(this World world)
+		{
+			world.BattleScene();
+			var lobby = world.Servers.Lobby;
+			string cards;
+			lock (lobby.Sync)
+			{
+				var user = lobby.User((uint)Net.user_uid);
+				user.Emoticons[1] = new JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 2, ["slot3"] = 3, ["slot4"] = 4, ["slot5"] = 5, ["slot6"] = 6 };
+				user.Set("select_emoticon", 1);
+				cards = string.Join(",", DeckCards.Select(tid => (ulong)lobby.GiveCard(user, tid)["uid"]));
+			}
+			// The user's emoticon set comes with the login's user data (a real account has one).
+			Assert.True(world.Login());
+			bool added = false;
+			Net.Instance.AddDeck("deck", cards, () => added = true);
+			Assert.True(world.RunUntil(() => added));
+			ulong deckUid = SoulzData.mainData.t_deck.Values.First(d => d.name == "deck").uid;
+			BattleTests.RequestBattle(world, deckUid, BattleNetMode.battle);
+			BattleNet.Instance.ConnectBattle(deckUid, 0, false, e => { });
+			Assert.True(world.RunUntil(() => BattleNet.Instance.m_IsStartBattle && SoulzMain.GetActiveScene() == SceneName.battleNet));
+		}
+	}
+}
