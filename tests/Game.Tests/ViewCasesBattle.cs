@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Xunit;
 namespace Game.Tests
 {
 	// How the battle's panels open: in a battle started from the lobby (TbattleSupport.StartBattle), whose set-up builds
@@ -11,7 +12,12 @@ namespace Game.Tests
 			cases["UIBattleHudNew"] = new Case
 			{
 				Rows = TbattleSupport.Rows(),
-				Open = world => { world.StartBattle(); world.Frames(60); },
+				Open = world => { world.StartBattle(); world.TakeMulligan(); },
+			};
+			cases["UIBattleCardSelectNew"] = new Case
+			{
+				Rows = TbattleSupport.Rows(),
+				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleCardSelectNew>() != null)); },
 			};
 		}
 	}

@@ -23,6 +23,8 @@ namespace Game.Tests
 				{ typeof(TBL.ClientTable.MapFactor), new[] { 11, 12, 13, 14, 21, 22, 23 }.Select(id => (object)new TBL.ClientTable.MapFactor { ID = id, BattleScene = "", Map_Path = id == 11 ? MapName : "", ShadowName_Soldier = "Shadow_Soldier", ShadowName_Hero = "Shadow_Hero" }).ToArray() },
 				{ typeof(TBL.ClientTable.DefineCard), new object[] { new TBL.ClientTable.DefineCard { ID = "Card", Card3d_Scale_Factor = 1, BattleHandCard_Scale_XY = 1 } } },
 				{ typeof(TBL.MatchingTable.BattleGrade), Enumerable.Range(1, 5).Select(id => (object)new TBL.MatchingTable.BattleGrade { ID = id }).ToArray() },
+				// The battle's time runs at the normal speed (SoulzMain.coChangeScene sets Time.timeScale to it).
+				{ typeof(TBL.ClientTable.Define), new object[] { new TBL.ClientTable.Define { ID = "1", TimeScaleBase = 1 } } },
 				{ typeof(TBL.GeneralCard.ClassGuide), Enumerable.Range(0, 4).Select(id => (object)new TBL.GeneralCard.ClassGuide { TacticTID = id }).ToArray() },
 				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1 } } },
 				{ typeof(TBL.DataTable.Card), DeckCards.Select(id => (object)new TBL.DataTable.Card { ID = id }).ToArray() },
@@ -78,6 +80,20 @@ namespace Game.Tests
 			BattleTests.RequestBattle(world, deckUid, BattleNetMode.battle);
 			BattleNet.Instance.ConnectBattle(deckUid, 0, false, e => { });
 			Assert.True(world.RunUntil(() => BattleNet.Instance.m_IsStartBattle && SoulzMain.GetActiveScene() == SceneName.battleNet));
+		}
+	
+
+		// The mulligan as the player takes it: the card select's confirm (no card changed), then the first turn with the HUD up.
+		public static void TakeMulligan(this World world)
+		{
+			Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null));
+			TlobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
+			Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
+		}
+
+		public static T Shown<T>() where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
 		}
 	}
 }
