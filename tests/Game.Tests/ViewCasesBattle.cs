@@ -1,24 +1,87 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 namespace Game.Tests
 {
-	// How the battle's panels open: in a battle started from the lobby (TbattleSupport.StartBattle), whose set-up builds
-	// the HUD and the battle's parts.
+	// How the battle's panels open: in a battle started from the lobby against the local battle server
+	// (TbattleSupport.StartBattle), whose set-up builds the HUD and the battle's parts; then as the battle goes on.
 	public partial class ViewTests
 	{
 		static partial void BattleCases(Dictionary<string, Case> cases)
 		{
+			// The HUD comes up after the mulligan, at the first turn.
 			cases["UIBattleHudNew"] = new Case
 			{
 				Rows = TbattleSupport.Rows(),
 				Open = world => { world.StartBattle(); world.TakeMulligan(); },
 			};
+			// The mulligan's card select, at the battle's start.
 			cases["UIBattleCardSelectNew"] = new Case
 			{
 				Rows = TbattleSupport.Rows(),
 				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleCardSelectNew>() != null)); },
 			};
+			// The battle's start banner (shown for its duration before the mulligan).
+			cases["UIBattleStart"] = new Case
+			{
+				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
+				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleStart>() != null)); },
+			};
+			// The turn banner after the mulligan.
+			cases["UIBattleTurnoverNew"] = new Case
+			{
+				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleTurnoverNew_Duration = 60 })),
+				Open = world =>
+				{
+					world.StartBattle();
+					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleCardSelectNew>() != null));
+					TlobbySupport.Press(TbattleSupport.Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
+					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleTurnoverNew>() != null, 20f));
+				},
+			};
+			// Quitting the battle (BattlenetController.ReqQuitBattle) loses it.
+			cases["UIBattleDefeatNew"] = new Case
+			{
+				Rows = TbattleSupport.Rows(),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					BattlenetController.Instance.ReqQuitBattle();
+					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleDefeatNew>() != null, 20f));
+				},
+			};
+			// The cheat button's win (UICheat_Button.OnClick_CheatWin).
+			cases["UIBattleVictoryNew"] = new Case
+			{
+				Rows = TbattleSupport.Rows(),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					BattleNet.Instance.CheatWinLose(BattlenetController.Instance.m_myUser.Team);
+					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleVictoryNew>() != null, 20f));
+				},
+			};
+			// The HUD's menu, then its history button.
+			cases["UIPopUp_BattleHistory"] = new Case
+			{
+				Rows = TbattleSupport.Rows(),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					TlobbySupport.Press(TbattleSupport.Shown<UIBattleHudNew>(), "Fold_button/btnArena");
+					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattle_Info>() != null));
+					TlobbySupport.Press(TbattleSupport.Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");
+				},
+			};
+		}
+
+		static Dictionary<Type, object[]> Durations(TBL.ClientTable.DefineDuration row)
+		{
+			return new Dictionary<Type, object[]> { { typeof(TBL.ClientTable.DefineDuration), new object[] { row } } };
 		}
 	}
 }
