@@ -43,7 +43,7 @@ namespace Game.Tests
 			// Quitting the battle (BattlenetController.ReqQuitBattle) loses it.
 			cases["UIBattleDefeatNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = TbattleSupport.Rows(Durations(ResultDurations())),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -55,7 +55,7 @@ namespace Game.Tests
 			// The cheat button's win (UICheat_Button.OnClick_CheatWin).
 			cases["UIBattleVictoryNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = TbattleSupport.Rows(Durations(ResultDurations())),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -77,6 +77,12 @@ namespace Game.Tests
 					TlobbySupport.Press(TbattleSupport.Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");
 				},
 			};
+		}
+
+		// The result popups stay up for their durations.
+		static TBL.ClientTable.DefineDuration ResultDurations()
+		{
+			return new TBL.ClientTable.DefineDuration { ID = "1", UIBattleLoseDefualt_Duration = 60, UIBattleWinDefualt_Duration = 60, UIBattleWinLoseGradeUp_Duration = 60, UIBattleWinLoseClose_Duration = 60 };
 		}
 
 		static Dictionary<Type, object[]> Durations(TBL.ClientTable.DefineDuration row)
