@@ -64,6 +64,18 @@ namespace Game.Tests
 					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleVictoryNew>() != null, 20f));
 				},
 			};
+			// A pawn on the board picked (BattlenetController.SelectPickPawn, as a tap on its tile does).
+			cases["UIBattleClickEvent"] = new Case
+			{
+				Rows = TbattleSupport.Rows(),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					world.PlaceUnit();
+					BattlenetController.Instance.SelectPickPawn(BoardManager.Instance.m_pawnList[0]);
+				},
+			};
 			// The HUD's menu, then its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{

@@ -24,10 +24,12 @@ namespace Game.Tests
 				{ typeof(TBL.ClientTable.DefineCard), new object[] { new TBL.ClientTable.DefineCard { ID = "Card", Card3d_Scale_Factor = 1, BattleHandCard_Scale_XY = 1 } } },
 				{ typeof(TBL.MatchingTable.BattleGrade), Enumerable.Range(1, 5).Select(id => (object)new TBL.MatchingTable.BattleGrade { ID = id }).ToArray() },
 				// The battle's time runs at the normal speed (SoulzMain.coChangeScene sets Time.timeScale to it).
-				{ typeof(TBL.ClientTable.Define), new object[] { new TBL.ClientTable.Define { ID = "1", TimeScaleBase = 1 } } },
+				{ typeof(TBL.ClientTable.Define), new object[] { new TBL.ClientTable.Define { ID = "1", TimeScaleBase = 1, MinimumTroop = 1, TroopPerModel = 100, MaxModel = 2, ModelScale = 1 } } },
 				{ typeof(TBL.GeneralCard.ClassGuide), Enumerable.Range(0, 4).Select(id => (object)new TBL.GeneralCard.ClassGuide { TacticTID = id }).ToArray() },
+				{ typeof(TBL.DataTable.DamageFactor), new object[] { new TBL.DataTable.DamageFactor { ID = 1 } } },
+				{ typeof(TBL.DataTable.HeroGrade), Enumerable.Range(1, 6).Select(id => (object)new TBL.DataTable.HeroGrade { ID = id }).ToArray() },
 				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1 } } },
-				{ typeof(TBL.DataTable.Card), DeckCards.Select(id => (object)new TBL.DataTable.Card { ID = id }).ToArray() },
+				{ typeof(TBL.DataTable.Card), DeckCards.Select(id => (object)new TBL.DataTable.Card { ID = id, CardType = (id - 1) % 3 + 1 }).ToArray() },
 			};
 			if (extra != null)
 				foreach (var kv in extra)
@@ -89,6 +91,14 @@ namespace Game.Tests
 			Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null));
 			TlobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
 			Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
+		}
+
+		// The first card of the hand played on the tile beside the user's base (its first turn), until its pawn is on the board.
+		public static void PlaceUnit(this World world)
+		{
+			Net.CardData card = BattleNet.Instance.hand[0];
+			BattleNet.Instance.UseCardReq(card.uid, 1, 1);
+			Assert.True(world.RunUntil(() => BoardManager.Instance.m_pawnList.Count > 0, 20f));
 		}
 
 		public static T Shown<T>() where T : Component
