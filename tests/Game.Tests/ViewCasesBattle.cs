@@ -76,6 +76,22 @@ namespace Game.Tests
 					BattlenetController.Instance.SelectPickPawn(BoardManager.Instance.m_pawnList[0]);
 				},
 			};
+			// The click event's attack icon pressed shows its sub info.
+			cases["UIBuffSubInfo"] = new Case
+			{
+				// The attack info's titles (a second press of the same title closes it).
+				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.StringTable),
+					TlobbySupport.Strings((1000010049, "Attack"), (1000010050, "Can attack"), (1000010051, "No attack"), (1000010052, "Cannot attack")) } }),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					world.PlaceUnit();
+					BattlenetController.Instance.SelectPickPawn(BoardManager.Instance.m_pawnList[0]);
+					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleClickEvent>() != null));
+					TlobbySupport.Press(TbattleSupport.Shown<UIBattleClickEvent>(), "InfoGrid/IconGrid/Attack/btn_Area");
+				},
+			};
 			// The HUD's menu, then its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{
