@@ -92,6 +92,18 @@ namespace Game.Tests
 					TlobbySupport.Press(TbattleSupport.Shown<UIBattleClickEvent>(), "InfoGrid/IconGrid/Attack/btn_Area");
 				},
 			};
+			// The user's tactic card played shows its card in the user's skill grid.
+			cases["UIBattleSkillGrid_A_New"] = new Case
+			{
+				Rows = TbattleSupport.Rows(),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					world.PlayTactic();
+					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleSkillGrid_A_New>() != null, 20f));
+				},
+			};
 			// The HUD's menu, then its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{

@@ -12,7 +12,7 @@ namespace Game.Tests
 	public static class TbattleSupport
 	{
 		public const string MapName = "Map_Battle";
-		public static readonly int[] DeckCards = { 1, 2, 3, 4, 5, 6 };
+		public static readonly int[] DeckCards = { 1, 2, 3, 4, 5, 1001 };
 
 		// The rows a battle reads beyond the plain game's: the stage and its map, the card defines and grades, the deck's cards.
 		public static Dictionary<Type, object[]> Rows(Dictionary<Type, object[]> extra = null)
@@ -28,8 +28,9 @@ namespace Game.Tests
 				{ typeof(TBL.GeneralCard.ClassGuide), Enumerable.Range(0, 4).Select(id => (object)new TBL.GeneralCard.ClassGuide { TacticTID = id }).ToArray() },
 				{ typeof(TBL.DataTable.DamageFactor), new object[] { new TBL.DataTable.DamageFactor { ID = 1 } } },
 				{ typeof(TBL.DataTable.HeroGrade), Enumerable.Range(1, 6).Select(id => (object)new TBL.DataTable.HeroGrade { ID = id }).ToArray() },
+				{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 1001, Name = "Tactic" } } },
 				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1 } } },
-				{ typeof(TBL.DataTable.Card), DeckCards.Select(id => (object)new TBL.DataTable.Card { ID = id, CardType = (id - 1) % 3 + 1 }).ToArray() },
+				{ typeof(TBL.DataTable.Card), DeckCards.Select(id => (object)new TBL.DataTable.Card { ID = id, CardType = id < 1000 ? (id - 1) % 3 + 1 : 0 }).ToArray() },
 			};
 			if (extra != null)
 				foreach (var kv in extra)
@@ -64,6 +65,8 @@ namespace Game.Tests
 		public static void StartBattle(this World world)
 		{
 			world.BattleScene();
+			// The whole deck in the first hand (the stand-in's deal, which the test may set).
+			world.Servers.Battle.HandSize = DeckCards.Length;
 			var lobby = world.Servers.Lobby;
 			string cards;
 			lock (lobby.Sync)
@@ -93,12 +96,19 @@ namespace Game.Tests
 			Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
 		}
 
-		// The first card of the hand played on the tile beside the user's base (its first turn), until its pawn is on the board.
+		// The first unit card of the hand played on the tile beside the user's base (its first turn), until its pawn is on the board.
 		public static void PlaceUnit(this World world)
 		{
-			Net.CardData card = BattleNet.Instance.hand[0];
+			Net.CardData card = BattleNet.Instance.hand.First(c => c.tid < 1000);
 			BattleNet.Instance.UseCardReq(card.uid, 1, 1);
 			Assert.True(world.RunUntil(() => BoardManager.Instance.m_pawnList.Count > 0, 20f));
+		}
+
+		// The tactic card of the hand played on the tile beside the user's base.
+		public static void PlayTactic(this World world)
+		{
+			Net.CardData card = BattleNet.Instance.hand.First(c => c.tid > 1000);
+			BattleNet.Instance.UseCardReq(card.uid, 1, 1);
 		}
 
 		public static T Shown<T>() where T : Component
