@@ -104,6 +104,29 @@ namespace Game.Tests
 					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleSkillGrid_A_New>() != null, 20f));
 				},
 			};
+			// The older skill grids (no caller left in the game): a hero's skill, with its rows.
+			foreach (string grid in new[] { "UIBattleSkillGrid_A", "UIBattleSkillGrid_B" })
+				cases[grid] = new Case
+				{
+					Rows =
+					{
+						{ typeof(TBL.DataTable.Card), new object[] { new TBL.DataTable.Card { ID = 101, CardType = 1 } } },
+						{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 1 } } },
+						{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" } } },
+					},
+					Arguments = world => new object[] { 101, 1 },
+				};
+			// The opponent's skill grid, as an opponent pawn's skill shows it (Pawn.coUseSkill): the pawn's card and the skill.
+			cases["UIBattleSkillGrid_B_New"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.Card), new object[] { new TBL.DataTable.Card { ID = 1, CardType = 1 } } },
+					{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 1 } } },
+					{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" } } },
+				},
+				Arguments = world => new object[] { eBattleGridType.Skill, 1, 1 },
+			};
 			// The HUD's menu, then its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{
