@@ -127,6 +127,29 @@ namespace Game.Tests
 				},
 				Arguments = world => new object[] { eBattleGridType.Skill, 1, 1 },
 			};
+			// The cards info of a pawn on the board.
+			cases["UIPopUp_BattleCardsInfo"] = new Case
+			{
+				Rows = TbattleSupport.Rows(),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					world.PlaceUnit();
+					UIPopUp_BattleCardsInfo.ShowUIHelper(BoardManager.Instance.m_pawnList[0].Data.uid);
+				},
+			};
+			// A single battle's challenge banner (BattleNetPacketManager.coAllHand), for its duration.
+			cases["UIBattleChallengeStart"] = new Case
+			{
+				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
+				{
+					{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 } } },
+					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Challenge, DisplayNum = 5 } } },
+					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
+				}),
+				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleChallengeStart>() != null, 20f)); },
+			};
 			// The HUD's menu, then its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{

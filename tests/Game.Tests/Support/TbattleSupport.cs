@@ -88,6 +88,23 @@ namespace Game.Tests
 		}
 	
 
+		// From the lobby: a single battle of the challenge (as BattleTests does), until the client is in the battle scene.
+		public static void StartSingle(this World world, int challengeTid)
+		{
+			world.BattleScene();
+			var lobby = world.Servers.Lobby;
+			lock (lobby.Sync)
+			{
+				var user = lobby.User((uint)Net.user_uid);
+				user.Emoticons[1] = new JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 2, ["slot3"] = 3, ["slot4"] = 4, ["slot5"] = 5, ["slot6"] = 6 };
+				user.Set("select_emoticon", 1);
+			}
+			Assert.True(world.Login());
+			BattleTests.RequestBattle(world, 0, BattleNetMode.single);
+			BattleNet.Instance.ConnectSingle(0, challengeTid, e => { });
+			Assert.True(world.RunUntil(() => BattleNet.Instance.m_IsStartBattle && SoulzMain.GetActiveScene() == SceneName.battleNet));
+		}
+
 		// The mulligan as the player takes it: the card select's confirm (no card changed), then the first turn with the HUD up.
 		public static void TakeMulligan(this World world)
 		{
