@@ -150,6 +150,29 @@ namespace Game.Tests
 				}),
 				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleChallengeStart>() != null, 20f)); },
 			};
+			// A basic (tutorial) single battle's start banner, for its duration.
+			cases["UIBattleTutorialStart"] = new Case
+			{
+				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
+				{
+					{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 } } },
+					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Basic, DisplayNum = 3 } } },
+					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
+				}),
+				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleTutorialStart>() != null, 20f)); },
+			};
+			// A skill simulation challenge (type 3) shows its title at the first turn (BattlenetController.coTurnChange).
+			cases["UIPopupBattleTutoTitle"] = new Case
+			{
+				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
+				{
+					{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1", UIBattleTurnoverNew_Duration = 60 } } },
+					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Challenge, ChallengeType = 3, ChallengeTypeValue = 1, DisplayNum = 5 } } },
+					{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 1 } } },
+					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
+				}),
+				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIPopupBattleTutoTitle>() != null, 20f)); },
+			};
 			// The HUD's menu, then its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{
