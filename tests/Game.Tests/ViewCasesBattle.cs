@@ -28,6 +28,12 @@ namespace Game.Tests
 				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
 				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleStart>() != null)); },
 			};
+			// An arena battle's start banner.
+			cases["UIBattleStart_Arena"] = new Case
+			{
+				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
+				Open = world => { world.StartBattle(BattleNetMode.arena); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleStart_Arena>() != null)); },
+			};
 			// The turn banner after the mulligan.
 			cases["UIBattleTurnoverNew"] = new Case
 			{

@@ -62,7 +62,7 @@ namespace Game.Tests
 
 		// From the lobby: the user's cards in one deck, the battle request, the connect; returns once the client is in
 		// the battle scene.
-		public static void StartBattle(this World world)
+		public static void StartBattle(this World world, BattleNetMode mode = BattleNetMode.battle)
 		{
 			world.BattleScene();
 			// The whole deck in the first hand (the stand-in's deal, which the test may set).
@@ -82,8 +82,11 @@ namespace Game.Tests
 			Net.Instance.AddDeck("deck", cards, () => added = true);
 			Assert.True(world.RunUntil(() => added));
 			ulong deckUid = SoulzData.mainData.t_deck.Values.First(d => d.name == "deck").uid;
-			BattleTests.RequestBattle(world, deckUid, BattleNetMode.battle);
-			BattleNet.Instance.ConnectBattle(deckUid, 0, false, e => { });
+			BattleTests.RequestBattle(world, deckUid, mode);
+			if (mode == BattleNetMode.arena)
+				BattleNet.Instance.ConnectArena(e => { });
+			else
+				BattleNet.Instance.ConnectBattle(deckUid, 0, false, e => { });
 			Assert.True(world.RunUntil(() => BattleNet.Instance.m_IsStartBattle && SoulzMain.GetActiveScene() == SceneName.battleNet));
 		}
 	
