@@ -20,19 +20,19 @@ namespace Game.Tests
 			cases["UIBattleCardSelectNew"] = new Case
 			{
 				Rows = TbattleSupport.Rows(),
-				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleCardSelectNew>() != null)); },
+				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null)); },
 			};
 			// The battle's start banner (shown for its duration before the mulligan).
 			cases["UIBattleStart"] = new Case
 			{
 				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
-				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleStart>() != null)); },
+				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => Shown<UIBattleStart>() != null)); },
 			};
 			// An arena battle's start banner.
 			cases["UIBattleStart_Arena"] = new Case
 			{
 				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
-				Open = world => { world.StartBattle(BattleNetMode.arena); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleStart_Arena>() != null)); },
+				Open = world => { world.StartBattle(BattleNetMode.arena); Assert.True(world.RunUntil(() => Shown<UIBattleStart_Arena>() != null)); },
 			};
 			// The turn banner after the mulligan.
 			cases["UIBattleTurnoverNew"] = new Case
@@ -41,9 +41,9 @@ namespace Game.Tests
 				Open = world =>
 				{
 					world.StartBattle();
-					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleCardSelectNew>() != null));
-					TlobbySupport.Press(TbattleSupport.Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
-					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleTurnoverNew>() != null, 20f));
+					Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null));
+					TlobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
+					Assert.True(world.RunUntil(() => Shown<UIBattleTurnoverNew>() != null, 20f));
 				},
 			};
 			// Quitting the battle (BattlenetController.ReqQuitBattle) loses it.
@@ -55,7 +55,7 @@ namespace Game.Tests
 					world.StartBattle();
 					world.TakeMulligan();
 					BattlenetController.Instance.ReqQuitBattle();
-					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleDefeatNew>() != null, 20f));
+					Assert.True(world.RunUntil(() => Shown<UIBattleDefeatNew>() != null, 20f));
 				},
 			};
 			// The cheat button's win (UICheat_Button.OnClick_CheatWin).
@@ -67,7 +67,7 @@ namespace Game.Tests
 					world.StartBattle();
 					world.TakeMulligan();
 					BattleNet.Instance.CheatWinLose(BattlenetController.Instance.m_myUser.Team);
-					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleVictoryNew>() != null, 20f));
+					Assert.True(world.RunUntil(() => Shown<UIBattleVictoryNew>() != null, 20f));
 				},
 			};
 			// A pawn on the board picked (BattlenetController.SelectPickPawn, as a tap on its tile does).
@@ -94,8 +94,8 @@ namespace Game.Tests
 					world.TakeMulligan();
 					world.PlaceUnit();
 					BattlenetController.Instance.SelectPickPawn(BoardManager.Instance.m_pawnList[0]);
-					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleClickEvent>() != null));
-					TlobbySupport.Press(TbattleSupport.Shown<UIBattleClickEvent>(), "InfoGrid/IconGrid/Attack/btn_Area");
+					Assert.True(world.RunUntil(() => Shown<UIBattleClickEvent>() != null));
+					TlobbySupport.Press(Shown<UIBattleClickEvent>(), "InfoGrid/IconGrid/Attack/btn_Area");
 				},
 			};
 			// The user's tactic card played shows its card in the user's skill grid.
@@ -107,7 +107,7 @@ namespace Game.Tests
 					world.StartBattle();
 					world.TakeMulligan();
 					world.PlayTactic();
-					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleSkillGrid_A_New>() != null, 20f));
+					Assert.True(world.RunUntil(() => Shown<UIBattleSkillGrid_A_New>() != null, 20f));
 				},
 			};
 			// The older skill grids (no caller left in the game): a hero's skill, with its rows.
@@ -154,7 +154,7 @@ namespace Game.Tests
 					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Challenge, DisplayNum = 5 } } },
 					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
 				}),
-				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleChallengeStart>() != null, 20f)); },
+				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => Shown<UIBattleChallengeStart>() != null, 20f)); },
 			};
 			// A basic (tutorial) single battle's start banner, for its duration.
 			cases["UIBattleTutorialStart"] = new Case
@@ -165,7 +165,7 @@ namespace Game.Tests
 					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Basic, DisplayNum = 3 } } },
 					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
 				}),
-				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattleTutorialStart>() != null, 20f)); },
+				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => Shown<UIBattleTutorialStart>() != null, 20f)); },
 			};
 			// A skill simulation challenge (type 3) shows its title at the first turn (BattlenetController.coTurnChange).
 			cases["UIPopupBattleTutoTitle"] = new Case
@@ -177,7 +177,7 @@ namespace Game.Tests
 					{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 1 } } },
 					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
 				}),
-				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIPopupBattleTutoTitle>() != null, 20f)); },
+				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => Shown<UIPopupBattleTutoTitle>() != null, 20f)); },
 			};
 			// The HUD's menu, then its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
@@ -187,9 +187,9 @@ namespace Game.Tests
 				{
 					world.StartBattle();
 					world.TakeMulligan();
-					TlobbySupport.Press(TbattleSupport.Shown<UIBattleHudNew>(), "Fold_button/btnArena");
-					Assert.True(world.RunUntil(() => TbattleSupport.Shown<UIBattle_Info>() != null));
-					TlobbySupport.Press(TbattleSupport.Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");
+					TlobbySupport.Press(Shown<UIBattleHudNew>(), "Fold_button/btnArena");
+					Assert.True(world.RunUntil(() => Shown<UIBattle_Info>() != null));
+					TlobbySupport.Press(Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");
 				},
 			};
 		}

@@ -29,6 +29,8 @@ namespace Game.Tests
 		static partial void SocialCases(Dictionary<string, Case> cases);
 		static partial void QuestCases(Dictionary<string, Case> cases);
 		static partial void BattleCases(Dictionary<string, Case> cases);
+		static partial void BattleEndCases(Dictionary<string, Case> cases);
+		static partial void ReplayCases(Dictionary<string, Case> cases);
 
 		// The shown instance of a panel or part (null while none is shown).
 		static T Shown<T>() where T : Component
@@ -56,6 +58,8 @@ namespace Game.Tests
 			SocialCases(cases);
 			QuestCases(cases);
 			BattleCases(cases);
+			BattleEndCases(cases);
+			ReplayCases(cases);
 			return cases;
 		}
 

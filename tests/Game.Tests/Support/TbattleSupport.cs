@@ -130,10 +130,5 @@ namespace Game.Tests
 			Net.CardData card = BattleNet.Instance.hand.First(c => c.tid > 1000);
 			BattleNet.Instance.UseCardReq(card.uid, 1, 1);
 		}
-
-		public static T Shown<T>() where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
-		}
 	}
 }
