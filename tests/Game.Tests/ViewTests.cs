@@ -33,7 +33,7 @@ namespace Game.Tests
 		static partial void ReplayCases(Dictionary<string, Case> cases);
 
 		// The shown instance of a panel or part (null while none is shown).
-		static T Shown<T>() where T : Component
+		internal static T Shown<T>() where T : Component
 		{
 			foreach (T shown in UnityEngine.Object.FindObjectsOfType(typeof(T)))
 				if (shown.gameObject.activeInHierarchy)

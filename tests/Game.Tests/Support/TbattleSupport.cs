@@ -111,9 +111,9 @@ namespace Game.Tests
 		// The mulligan as the player takes it: the card select's confirm (no card changed), then the first turn with the HUD up.
 		public static void TakeMulligan(this World world)
 		{
-			Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null));
-			TlobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
-			Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
+			Assert.True(world.RunUntil(() => ViewTests.Shown<UIBattleCardSelectNew>() != null));
+			TlobbySupport.Press(ViewTests.Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
+			Assert.True(world.RunUntil(() => ViewTests.Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
 		}
 
 		// The first unit card of the hand played on the tile beside the user's base (its first turn), until its pawn is on the board.
