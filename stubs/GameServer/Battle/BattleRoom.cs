@@ -816,6 +816,7 @@ namespace GameServer.Battle
 						["win_type"] = 0,
 						["my_replay_url"] = m_server.ReplayUrl(RoomId, side.Team),
 						["opponent_replay_url"] = m_server.ReplayUrl(RoomId, Other(side).Team),
+						["add_items"] = new JArray(),
 					});
 				}
 			}
