@@ -57,13 +57,15 @@ namespace Game.Tests
 			});
 		}
 
+		// A simulation challenge: its value is the skill (type 3, an honor skill: the list's first class) or the tactic card (type 4).
 		static Dictionary<Type, object[]> SimulRows(int challengeType)
 		{
 			return TbattleSupport.Rows(new Dictionary<Type, object[]>
 			{
-				{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = TutorialChallenge, ModeType = (int)eSingleModeType.Challenge, ChallengeType = challengeType, ChallengeTypeValue = 1, DisplayNum = 5 } } },
+				{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = TutorialChallenge, ModeType = (int)eSingleModeType.Challenge, ChallengeType = challengeType, ChallengeTypeValue = challengeType == 3 ? 1 : 1001, DisplayNum = 5 } } },
 				{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = TutorialChallenge, StageName = "Stage" } } },
-				{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 1 } } },
+				{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 1, SkillClass1 = (int)eSkillClass.Honor } } },
+				{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 1, Name = "Skill" } } },
 			});
 		}
 
