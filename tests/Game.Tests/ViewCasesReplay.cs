@@ -84,15 +84,7 @@ namespace Game.Tests
 		static void ReplayChallenge(World world, int challengeTid)
 		{
 			world.BattleScene();
-			// The user's emoticon set comes with the login's user data (a real account has one).
-			var lobby = world.Servers.Lobby;
-			lock (lobby.Sync)
-			{
-				var user = lobby.User((uint)Net.user_uid);
-				user.Emoticons[1] = new JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 2, ["slot3"] = 3, ["slot4"] = 4, ["slot5"] = 5, ["slot6"] = 6 };
-				user.Set("select_emoticon", 1);
-			}
-			Assert.True(world.Login());
+			world.LoginWithEmoticons();
 			var start = new JObject
 			{
 				["my_user_uid"] = (ulong)Net.user_uid, ["my_user_name"] = "me", ["my_team"] = 1, ["my_tid"] = new JArray(),
