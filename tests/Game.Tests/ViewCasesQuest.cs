@@ -27,20 +27,6 @@ namespace Game.Tests
 			world.RunUntil(() => Shown<UIEvent_28DailyReward>() != null);
 		}
 
-		// The emblem (emoticon) 1 with its six slots, which the user owns and has chosen; the login gives it to the client.
-		static void GiveEmoticon(World world)
-		{
-			var lobby = world.Servers.Lobby;
-			lock (lobby.Sync)
-			{
-				var user = lobby.User((uint)Net.user_uid);
-				user.Emoticons[1] = new Newtonsoft.Json.Linq.JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 1, ["slot3"] = 1, ["slot4"] = 1, ["slot5"] = 1, ["slot6"] = 1 };
-				user.Set("select_emoticon", 1);
-			}
-			LobbyEventPanelUp(world);
-			Xunit.Assert.True(world.Login());
-		}
-
 		static Dictionary<Type, object[]> EmotionRows()
 		{
 			return new Dictionary<Type, object[]>
@@ -112,18 +98,14 @@ namespace Game.Tests
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done.
 			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
-			cases["UIPopUp_EmotionSelect"] = new Case
-			{
-				Rows = EmotionRows(),
-				Arguments = world => { GiveEmoticon(world); return null; },
-			};
+			cases["UIPopUp_EmotionSelect"] = new Case { Rows = EmotionRows() };
 			cases["UIPopUp_SimbolHeroSelect_List"] = new Case
 			{
 				Rows = EmotionRows(),
-				Arguments = world => { GiveEmoticon(world); return new object[] { UISimbolHero.GetEmotionData(1), 0, 0, 0, (Action<bool>)(changed => { }) }; },
+				Arguments = world => new object[] { UISimbolHero.GetEmotionData(1), 0, 0, 0, (Action<bool>)(changed => { }) },
 			};
 			cases["UIOptionPanel_General_N"] = new Case { Open = OptionTab(null) };
-			cases["UIOptionPanel_Account_N"] = new Case { Rows = EmotionRows(), Open = world => { GiveEmoticon(world); OptionTab("Account")(world); } };
+			cases["UIOptionPanel_Account_N"] = new Case { Rows = EmotionRows(), Open = OptionTab("Account") };
 			cases["UIOptionPanel_Notifications_N"] = new Case { Open = OptionTab("Notifications") };
 			cases["UIOptionPanel_Language_N"] = new Case { Open = OptionTab("Language") };
 		}

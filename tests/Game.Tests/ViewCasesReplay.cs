@@ -84,7 +84,6 @@ namespace Game.Tests
 		static void ReplayChallenge(World world, int challengeTid)
 		{
 			world.BattleScene();
-			world.LoginWithEmoticons();
 			var start = new JObject
 			{
 				["my_user_uid"] = (ulong)Net.user_uid, ["my_user_name"] = "me", ["my_team"] = 1, ["my_tid"] = new JArray(),

@@ -146,6 +146,9 @@ namespace GameServer.Lobby
 			ulong arenaUid = m_nextUid++;
 			u.Train["state1"] = 1;  // altar 1 open (1 open, 2 training, 0 locked)
 			u.Decks[arenaUid] = new JObject { ["type"] = 1, ["uid"] = arenaUid, ["name"] = "arena", ["cards"] = string.Empty };
+			// Emoticon set 1 with its six slots, owned and selected (the client's default set, which it reads unchecked).
+			u.Emoticons[1] = new JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 1, ["slot3"] = 1, ["slot4"] = 1, ["slot5"] = 1, ["slot6"] = 1 };
+			u.Set("select_emoticon", 1);
 			int nextDay = NowSeconds + 86400;
 			foreach (var p in u.UserShop.Properties().ToList())
 				p.Value = nextDay;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -60,20 +59,6 @@ namespace Game.Tests
 				World.Child(controller, path);
 		}
 
-		// Gives the user the emoticon set 1 and logs in again: the set comes with the login's user data (a real account
-		// has one, which the battle's emotion popup reads).
-		public static void LoginWithEmoticons(this World world)
-		{
-			var lobby = world.Servers.Lobby;
-			lock (lobby.Sync)
-			{
-				var user = lobby.User((uint)Net.user_uid);
-				user.Emoticons[1] = new JObject { ["tid"] = 1, ["slot1"] = 1, ["slot2"] = 2, ["slot3"] = 3, ["slot4"] = 4, ["slot5"] = 5, ["slot6"] = 6 };
-				user.Set("select_emoticon", 1);
-			}
-			Assert.True(world.Login());
-		}
-
 		// From the lobby: the user's cards in one deck, the battle request, the connect; returns once the client is in
 		// the battle scene.
 		public static void StartBattle(this World world, BattleNetMode mode = BattleNetMode.battle)
@@ -85,7 +70,6 @@ namespace Game.Tests
 			string cards;
 			lock (lobby.Sync)
 				cards = string.Join(",", DeckCards.Select(tid => (ulong)lobby.GiveCard(lobby.User((uint)Net.user_uid), tid)["uid"]));
-			world.LoginWithEmoticons();
 			bool added = false;
 			Net.Instance.AddDeck("deck", cards, () => added = true);
 			Assert.True(world.RunUntil(() => added));
@@ -103,7 +87,6 @@ namespace Game.Tests
 		public static void StartSingle(this World world, int challengeTid)
 		{
 			world.BattleScene();
-			world.LoginWithEmoticons();
 			BattleTests.RequestBattle(world, 0, BattleNetMode.single);
 			BattleNet.Instance.ConnectSingle(0, challengeTid, e => { });
 			Assert.True(world.RunUntil(() => BattleNet.Instance.m_IsStartBattle && SoulzMain.GetActiveScene() == SceneName.battleNet));
