@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// Events: the hot times the lobby sends (Net.GetHottimeData, SoulzData.GetHotTime with its Everyday/Weekly
-	// repeat rules) and the level-up reward claim rule of the event panel.
+	// repeat rules), the level-up reward claim rule of the event panel and the level-up and return rewards' claims.
 	public class EventTests
 	{
 		static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -103,6 +103,53 @@ namespace Game.Tests
 				Assert.Equal(2, tid);
 				user.event_reward_level = 4;
 				Assert.False(UICell_LvUpReward.HasLevelUpReward(out tid));
+			}
+		}
+
+		[Fact]
+		public void LevelUpAndReturnRewardsAreGivenOnceEachThroughTheAwardPopup()
+		{
+			var rows = new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 3001 } } },
+				{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Sword" } } },
+				{ typeof(TBL.ServerStringTable.ServerMessage), TlobbySupport.ServerMessages() },
+				// The grade 2 that the popup's title shows.
+				{ typeof(TBL.DataTable.UserGrade), new object[] { new TBL.DataTable.UserGrade { ID = 1, UserGradeNum = 1 }, new TBL.DataTable.UserGrade { ID = 2, UserGradeNum = 2 } } },
+				{ typeof(TBL.StringTable.UserGrade), new object[] { new TBL.StringTable.UserGrade { ID = 2, UserGradeName = "Squire" } } },
+			};
+			using (var world = World.Start(rows))
+			{
+				var lobby = world.Servers.Lobby;
+				lobby.LevelRewards[2] = (3001, 3);
+				lobby.ReturnRewards[100] = (3001, 1);
+				world.LoginWith("ann", u => u.Set("user_grade", 2));
+
+				Net.Instance.EventRewardLevel(null);
+				UIPopUpAward_Small_New award = null;
+				Assert.True(world.RunUntil(() => (award = ViewTests.Shown<UIPopUpAward_Small_New>()) != null));
+				Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 3001 && i.m_itemData.cnt == 3);
+				Assert.Equal(2, SoulzData.mainData.t_user.event_reward_level);
+				// The player's two taps: the first ends the reveal, the second closes it.
+				TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+				TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+				Assert.Null(ViewTests.Shown<UIPopUpAward_Small_New>());
+				bool? returned = null;
+				Net.Instance.GetReturnReward(100, ok => returned = ok);
+				Assert.True(world.RunUntil(() => returned.HasValue));
+				Assert.Equal(100, SoulzData.mainData.t_user.return_reward_value);
+				Assert.Equal(4, SoulzData.GetItemCount(3001));
+				lock (lobby.Sync)
+					Assert.Equal(4, lobby.User(Net.user_uid).Items[3001]);
+
+				// Each claimed again has no reward left: an error, which the client shows.
+				foreach (Action claim in new Action[] { () => Net.Instance.EventRewardLevel(null), () => Net.Instance.GetReturnReward(100, ok => { }) })
+				{
+					UIManager.Instance.HideUI_N<UIPopUp_ServerError>();
+					claim();
+					Assert.True(world.RunUntil(() => ViewTests.Shown<UIPopUp_ServerError>() != null));
+				}
+				Assert.Equal(4, SoulzData.GetItemCount(3001));
 			}
 		}
 	}

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
 	// The user's data that the lobby's answers write into SoulzData and that the jobs not covered elsewhere
 	// rest on: the ranking lists (Net.GetRankList/GetRankTotal/GetMyRank, read by NetExtention.ToRankList),
-	// crafting (Net.ReqCraftStart/ReqCraftEnd and the craft slot state), the union level-up with its donated
+	// crafting (Net.ReqCraftStart, the craft panel's end of it), the union level-up with its donated
 	// hero pieces (Net.UnionBuffLevelupReq), using an item (Net.UseItem) and the arena draft
 	// (Net.SelectArenaPickMode/InitArena/SelectArenaCardReq).
 	public class UserDataTests
@@ -47,34 +47,42 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CraftingFillsItsSlotOnlyWhenOpenAndTheEndEmptiesItAndTakesTheServersGold()
+		public void ACraftKeepsItsItemInTheSlotAndItsEndGivesItToTheBagThroughTheAwardPopup()
 		{
-			var rows = new Dictionary<Type, object[]>
-			{
-				{ typeof(Grade), new object[] { new Grade { ID = 1, TableOpenGrade = 1 }, new Grade { ID = 2, TableOpenGrade = 1 }, new Grade { ID = 3, TableOpenGrade = 5 } } },
-			};
+			var rows = TlobbySupport.PlainGameRows();
+			rows[typeof(Grade)] = Enumerable.Range(1, 5).Select(id => (object)new Grade { ID = id, TableOpenGrade = 1 }).ToArray();
+			rows[typeof(TBL.DataTable.SkillAndItem)] = new object[] { new TBL.DataTable.SkillAndItem { ID = 3001 } };
+			rows[typeof(TBL.StringTable.SkillAndItem)] = new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Sword" } };
+			rows[typeof(TBL.ServerStringTable.ServerMessage)] = TlobbySupport.ServerMessages();
 			using (var world = World.Start(rows))
 			{
-				world.LoginWith("smith", u => u.Set("soul_gold", 40));
-				Assert.Equal(eCraftState.Empty, SoulzData.GetCraftState(eCraftSlotType.FreeTreasure));
-				Assert.Equal(eCraftState.Lock, SoulzData.GetCraftState(eCraftSlotType.Crafting));
-				Assert.Equal(2, SoulzData.GetCraftSlotOpenCount());
-
-				bool started = false;
-				Net.Instance.ReqCraftStart_FreeTreasure(() => started = true);
-				Assert.True(world.RunUntil(() => started));
-				Assert.Equal(eCraftState.Crafting, SoulzData.GetCraftState(eCraftSlotType.FreeTreasure));
-				Assert.True(SoulzData.IsWorkingCraft());
-
+				world.Servers.Lobby.CraftGold = 10;
+				Assert.True(world.Login("smith"));
 				lock (world.Servers.Lobby.Sync)
-					world.Servers.Lobby.User(Net.user_uid).Set("soul_gold", 30);	// what the server's craft left (a gain would play the coin effect, not in the tables)
-				List<Net.RewardData> got = null;
-				Net.Instance.ReqCraftEnd(eCraftSlotType.FreeTreasure, false, false, l => got = l);
-				Assert.True(world.RunUntil(() => got != null));
-				Assert.Equal(eCraftState.Empty, SoulzData.GetCraftState(eCraftSlotType.FreeTreasure));
-				Assert.False(SoulzData.IsWorkingCraft());
-				Assert.Equal(30, SoulzData.GetSoulGold());
-				Assert.DoesNotContain(got, r => r.tid == 4001);
+					world.Servers.Lobby.User(Net.user_uid).Set("soul_gold", 40);
+				world.LobbyScene();
+				Assert.True(world.LoginToLobby("smith"));
+				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
+				bool started = false;
+				Net.Instance.ReqCraftStart(eCraftSlotType.Crafting, 3001, 2, () => started = true);
+				Assert.True(world.RunUntil(() => started));
+				Assert.Equal(3001, SoulzData.GetCraftItemTid(eCraftSlotType.Crafting));
+				Assert.Equal(30, SoulzData.GetSoulGold());	// the server's gold
+
+				// The craft panel ends it from its completed bar: the award popup shows the item, which is in the bag.
+				UICraftPanel_new.ShowUIHelper();
+				var panel = UIManager.Instance.GetUI_N<UICraftPanel_new>();
+				Assert.True(world.RunUntil(() => panel.transform.Find("CraftBar_3/UICell_CraftBar(Clone)/Completed").gameObject.activeSelf));
+				TlobbySupport.Press(panel, "CraftBar_3/UICell_CraftBar(Clone)/Completed/btnCompleted");
+				UIPopUpAward_Small_New award = null;
+				Assert.True(world.RunUntil(() => (award = ViewTests.Shown<UIPopUpAward_Small_New>()) != null));
+				Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 3001 && i.m_itemData.cnt == 2);
+				Assert.Equal(2, SoulzData.GetItemCount(3001));
+				Assert.Equal(eCraftState.Empty, SoulzData.GetCraftState(eCraftSlotType.Crafting));
+
+				// Ending the empty slot is an error, which the client shows.
+				Net.Instance.ReqCraftEnd(eCraftSlotType.Crafting, false, false, l => { });
+				Assert.True(world.RunUntil(() => ViewTests.Shown<UIPopUp_ServerError>() != null));
 			}
 		}
 

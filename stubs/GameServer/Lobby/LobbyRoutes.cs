@@ -11,10 +11,10 @@ namespace GameServer.Lobby
 	{
 		// Routes the client calls whose answer is Base() alone: nothing here keeps state they would change
 		// (their costs and results are in the game's tables, which this server does not have).
-		static readonly HashSet<string> s_plainRoutes = new HashSet<string>(("auth/ReqCraftStart auth/ReqCraftEnd auth/ReqCraftOpen "
+		static readonly HashSet<string> s_plainRoutes = new HashSet<string>(("auth/ReqCraftOpen "
 			+ "auth/RechargeSoulTime auth/UseSoulTime auth/GetRandomSoulStone auth/gmsSystemMsg "
 			+ "auth/SelectDeckFreeBattle auth/clan/cardDonation auth/GiveUpLastBattle auth/OpenSoulShop auth/GetLimitedItems auth/attendanceData "
-			+ "auth/eventReturnReward auth/getReturnReward auth/eventRewardLevel auth/GetLastTranID").Split(' '));
+			+ "auth/eventReturnReward auth/GetLastTranID").Split(' '));
 
 		void MapRoutes()
 		{
@@ -60,6 +60,8 @@ namespace GameServer.Lobby
 			a["auth/ReqTierUp"] = (u, req) => WithCard(u, req, "card");
 			a["auth/ReqTierUpByAllTrain"] = TierUpByAllTrain;
 			a["auth/ChangeSkill"] = ChangeSkill;
+			a["auth/ReqCraftStart"] = CraftStart;
+			a["auth/ReqCraftEnd"] = CraftEnd;
 			a["auth/ReqTrainOpen"] = TrainOpen;
 			a["auth/ReqTrainStart"] = TrainStart;
 			a["auth/ReqTrainEnd"] = TrainEnd;
@@ -77,6 +79,8 @@ namespace GameServer.Lobby
 			a["auth/RemoveQuestReq"] = (u, req) => { u.Quests.Remove(I(req, "quest_tid")); return QuestAck(u, req); };
 			a["auth/ResetQuestReq"] = (u, req) => QuestAck(u, req);
 			a["auth/achieveRewards"] = AchieveRewards;
+			a["auth/eventRewardLevel"] = EventRewardLevel;
+			a["auth/getReturnReward"] = GetReturnReward;
 			a["auth/eventHottimeList"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["hottime_list"] = HotTimes.DeepClone() };
 
 			a["auth/mailbox/getList"] = MailList;
@@ -472,6 +476,62 @@ namespace GameServer.Lobby
 			return ack;
 		}
 
+		// auth/ReqCraftStart: fills an empty slot (item_tid 0) with its craft until CraftSeconds from now. The crafting slot (3)
+		// makes the requested item and count for CraftGold; the free treasure (1) and an extraction (2, which takes the
+		// requested items) make what CraftYields gives for their slot.
+		JObject CraftStart(LobbyUser u, JObject req)
+		{
+			int slot = I(req, "craft_index"), tid = I(req, "item_tid"), count = I(req, "craft_count");
+			if (slot < 1 || slot > 3 || (int)u.Craft["item_tid" + slot] != 0)
+				return Error(ERR_NOT_ALLOWED, "no such empty craft slot");
+			var make = (Tid: tid, Count: count);
+			if (slot != 3)
+				CraftYields.TryGetValue(slot, out make);
+			// The free treasure, which the client starts by itself, starts even when it makes nothing (its end is then an error).
+			if (slot != 1 && (make.Tid == 0 || make.Count <= 0))
+				return Error(ERR_NOT_FOUND, "nothing to make here");
+			int owned;
+			u.Items.TryGetValue(tid, out owned);
+			if (slot == 2 && (count <= 0 || owned < count))
+				return Error(ERR_NOT_FOUND, "not enough items");
+			int gold = slot == 3 ? CraftGold : 0;
+			if (u.Int("soul_gold") < gold)
+				return Error(ERR_NOT_ENOUGH_GOLD, "not enough gold");
+			u.Set("soul_gold", u.Int("soul_gold") - gold);
+			if (slot == 2)
+				u.AddItem(tid, -count);
+			u.Craft["item_tid" + slot] = slot == 1 ? 1 : tid;
+			u.Craft["end_time" + slot] = NowSeconds + CraftSeconds;
+			u.Craft["add_item_tid" + slot] = make.Tid;
+			u.Craft["add_item_count" + slot] = make.Count;
+			var ack = Base(u, req);
+			ack["craft_item_tid"] = make.Tid;
+			ack["craft_dec_item_tid"] = slot == 2 ? tid : 0;
+			ack["craft_dec_item_count"] = slot == 2 ? count : 0;
+			ack["craft_end_time"] = u.Craft["end_time" + slot];
+			return ack;
+		}
+
+		// auth/ReqCraftEnd: gives the slot's craft to the user and empties the slot. A craft not yet done ends early only on
+		// the player's stones or soul time, whose price is the tables' (not charged here).
+		JObject CraftEnd(LobbyUser u, JObject req)
+		{
+			int slot = I(req, "craft_index");
+			if (slot < 1 || slot > 3 || (int)u.Craft["add_item_tid" + slot] == 0)
+				return Error(ERR_NOT_FOUND, "nothing is crafted in this slot");
+			if ((int)u.Craft["end_time" + slot] > NowSeconds && I(req, "use_soul_stone") == 0 && I(req, "use_soul_time") == 0)
+				return Error(ERR_NOT_ALLOWED, "the craft is not done yet");
+			int tid = (int)u.Craft["add_item_tid" + slot], count = (int)u.Craft["add_item_count" + slot];
+			u.Give(tid, count);
+			foreach (var f in new[] { "item_tid", "end_time", "add_item_tid", "add_item_count" })
+				u.Craft[f + slot] = 0;
+			var ack = Base(u, req);
+			ack["craft_count"] = count;
+			ack["craft_add_item_tid"] = tid;
+			ack["craft_add_item_count"] = count;
+			return ack;
+		}
+
 		JObject TrainOpen(LobbyUser u, JObject req)
 		{
 			int altar = I(req, "altar_index");
@@ -650,6 +710,42 @@ namespace GameServer.Lobby
 			return ack;
 		}
 
+		// A reward given to the user, as the client applies it (Net.ApplyReward).
+		static JObject Reward(LobbyUser u, int tid, int count)
+		{
+			u.Give(tid, count);
+			return new JObject { ["reward_type"] = 1, ["tid"] = tid, ["reward_count"] = count, ["cnt"] = count, ["extra"] = 0 };
+		}
+
+		// auth/eventRewardLevel: the level-up reward of the lowest level in LevelRewards above the last claimed that the
+		// user's grade has reached.
+		JObject EventRewardLevel(LobbyUser u, JObject req)
+		{
+			int claimed = u.Int("event_reward_level"), grade = u.Int("user_grade");
+			var next = LevelRewards.Keys.Where(l => l > claimed && l <= grade).OrderBy(l => l).ToList();
+			if (next.Count == 0)
+				return Error(ERR_NOT_FOUND, "no level-up reward left");
+			u.Set("event_reward_level", next[0]);
+			var ack = Ok();
+			ack["event_reward_level"] = next[0];
+			ack["reward"] = Reward(u, LevelRewards[next[0]].Tid, LevelRewards[next[0]].Count);
+			return ack;
+		}
+
+		// auth/getReturnReward: the return reward of refund_criteria in ReturnRewards, once, above the last claimed.
+		JObject GetReturnReward(LobbyUser u, JObject req)
+		{
+			int criterion = I(req, "refund_criteria");
+			(int Tid, int Count) reward;
+			if (criterion <= u.Int("return_reward_value") || !ReturnRewards.TryGetValue(criterion, out reward))
+				return Error(ERR_NOT_FOUND, "no such return reward left");
+			u.Set("return_reward_value", criterion);
+			var ack = Ok();
+			ack["return_reward_value"] = criterion;
+			ack["reward"] = Reward(u, reward.Tid, reward.Count);
+			return ack;
+		}
+
 		JObject MailList(LobbyUser u, JObject req)
 		{
 			var mails = new JObject();
@@ -662,14 +758,7 @@ namespace GameServer.Lobby
 		static JObject TakeMail(LobbyUser u, JObject mail)
 		{
 			int tid = (int)mail["item_tid"], count = (int)mail["item_count"];
-			if (tid == 4001)
-				u.Set("soul_gold", u.Int("soul_gold") + count);
-			else if (tid == 4002)
-				u.Set("soul_stone", u.Int("soul_stone") + count);
-			else if (tid == 4004)
-				u.Set("soul_medal", u.Int("soul_medal") + count);
-			else if (tid > 0)
-				u.AddItem(tid, count);
+			u.Give(tid, count);
 			u.Mails.Remove((long)mail["mail_id"]);
 			return new JObject { ["mail_id"] = mail["mail_id"], ["reward_type"] = 1, ["tid"] = tid, ["reward_count"] = count, ["cnt"] = count, ["extra"] = 0 };
 		}

@@ -55,6 +55,15 @@ namespace GameServer.Lobby
 		public readonly Dictionary<int, List<int>> StarterDecks = new Dictionary<int, List<int>>();
 		// The hot-time events auth/eventHottimeList answers (Net.Hottime's JSON); a test may fill it.
 		public readonly JArray HotTimes = new JArray();
+		// Crafting, where the tables would decide: a craft's time in seconds, the gold a craft of the crafting slot costs, and
+		// what the free treasure (slot 1) and an extraction (slot 2) make (none: the free treasure makes nothing, an
+		// extraction can't start).
+		public int CraftSeconds;
+		public int CraftGold;
+		public readonly Dictionary<int, (int Tid, int Count)> CraftYields = new Dictionary<int, (int Tid, int Count)>();
+		// The event rewards: level-up rewards by user grade, return rewards by refund criterion (none: nothing to claim).
+		public readonly Dictionary<int, (int Tid, int Count)> LevelRewards = new Dictionary<int, (int Tid, int Count)>();
+		public readonly Dictionary<int, (int Tid, int Count)> ReturnRewards = new Dictionary<int, (int Tid, int Count)>();
 
 		public LobbyServer(LocalServers servers)
 		{

@@ -27,7 +27,9 @@ namespace GameServer.Lobby
 
 		// The client's t_user, field for field.
 		public readonly JObject Info = new JObject();
-		public readonly JObject Craft = Zeros("item_tid1 item_tid2 item_tid3 end_time1 end_time2 end_time3");
+		// The client's t_craft, and what each slot's craft gives at its end (add_item_tid, add_item_count).
+		public readonly JObject Craft = Zeros("item_tid1 item_tid2 item_tid3 end_time1 end_time2 end_time3 "
+			+ "add_item_tid1 add_item_tid2 add_item_tid3 add_item_count1 add_item_count2 add_item_count3");
 		public readonly JObject Train = Zeros("state1 state2 state3 card_uid1 end_time1 card_uid2 end_time2 card_uid3 end_time3");
 		public readonly JObject UserShop = Zeros("reset_time1 reset_time2 reset_time3 reset_time4");
 		public readonly Dictionary<ulong, JObject> Cards = new Dictionary<ulong, JObject>();
@@ -110,6 +112,19 @@ namespace GameServer.Lobby
 				Items[tid] = cnt;
 			else
 				Items.Remove(tid);
+		}
+
+		// Gives count of tid: 4001 gold, 4002 stone, 4004 medal, else an item.
+		public void Give(int tid, int count)
+		{
+			if (tid == 4001)
+				Set("soul_gold", Int("soul_gold") + count);
+			else if (tid == 4002)
+				Set("soul_stone", Int("soul_stone") + count);
+			else if (tid == 4004)
+				Set("soul_medal", Int("soul_medal") + count);
+			else if (tid > 0)
+				AddItem(tid, count);
 		}
 
 		// The client's UserData (friend lists, user info), with the friend status asked for.
