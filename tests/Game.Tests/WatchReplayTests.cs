@@ -39,16 +39,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AFriendWatchesARunningFreeBattleFromItsStart()
+		public void AFriendWatchesARunningFreeBattleWithItsHudAndBoardAndItsNextMove()
 		{
-			var rows = new Dictionary<Type, object[]>
-			{
-				{ typeof(TBL.ServerStringTable.ServerMessage), TlobbySupport.ServerMessages() },
-				{ typeof(TBL.StringTable.StringTable), TlobbySupport.Strings((1200001047, "Watch {0}?")) },
-			};
+			// A plain game's lobby and battle (as the view tests have them).
+			var rows = TlobbySupport.PlainGameRows();
+			foreach (var kv in TbattleSupport.Rows())
+				rows[kv.Key] = kv.Value;
+			rows[typeof(TBL.ServerStringTable.ServerMessage)] = TlobbySupport.ServerMessages();
+			rows[typeof(TBL.StringTable.StringTable)] = TlobbySupport.Strings((1200001047, "Watch {0}?"));
 			using (var world = World.Start(rows))
 			{
+				world.LobbyScene();
 				Assert.True(world.LoginToLobby());
+				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
+				world.Servers.Battle.HandSize = TbattleSupport.DeckCards.Length;
 				var lobby = world.Servers.Lobby;
 				var bob = new OtherPlayer(world, "bob", "Bob");
 				string cards;
@@ -57,43 +61,61 @@ namespace Game.Tests
 					lobby.User(Net.user_uid).Friends.Add(bob.Uid);
 					lobby.User(bob.Uid).Friends.Add(Net.user_uid);
 					var user = lobby.User(bob.Uid);
-					cards = string.Join(",", new[] { 1, 2, 3, 4, 5, 6 }.Select(tid => (ulong)lobby.GiveCard(user, tid)["uid"]));
+					cards = string.Join(",", TbattleSupport.DeckCards.Select(tid => (ulong)lobby.GiveCard(user, tid)["uid"]));
 				}
 				ulong deckUid = (ulong)bob.Call("auth/AddDeck", new JObject { ["name"] = "deck", ["cards"] = cards })["deck"]["uid"];
 				Assert.Equal(0, (int)bob.Call("auth/ReqBattle", new JObject { ["deck_uid"] = deckUid, ["battle_mode"] = "free_battle" })["ERRORCODE"]);
 
-				// Bob's battle starts, and his mulligan changes a card, before anyone watches.
+				// Bob's battle starts, he keeps his hand and plays a unit before anyone watches.
 				var bobBattle = new OtherBattle(world, bob, deckUid, "free_battle");
 				BattleRoom room = null;
 				Assert.True(world.RunUntil(() => (room = BattleTests.Room(world)) != null));
 				bobBattle.Send("BattleReady", new JObject());
 				Assert.True(world.RunUntil(() => room.Phase == BattleRoom.Phases.Mulligan));
-				ulong drawn = (ulong)room.Player.Deck[0]["uid"];
-				bobBattle.Send("ChangeHandReq", new JObject { ["card_uid1"] = room.Player.Hand[0]["uid"] });
+				bobBattle.Send("ChangeHandReq", new JObject());
 				Assert.True(world.RunUntil(() => room.Turn == 1));
+				Func<int, JObject> unit = tid => new JObject { ["card_uid"] = room.Player.Hand.First(c => (int)c["tid"] == tid)["uid"], ["x"] = 1, ["z"] = tid - 1, ["team"] = 1 };
+				bobBattle.Send("UseCardReq", unit(1));
+				Assert.True(world.RunUntil(() => room.Board.Count == 1));
 
-				// The friend list shows where Bob plays; watching from there shows his side from the battle's start.
+				// The friend list shows where Bob plays; watching from there shows his side as it stands, with no exception.
 				bool? listed = null;
 				Net.Instance.GetFriendList((ok, ack) => listed = ok);
 				Assert.True(world.RunUntil(() => listed.HasValue));
 				var friend = SoulzData.friend_list.Single(f => f.user_uid == bob.Uid);
 				Assert.Equal(Net.FriendState.InBattle, SoulzData.GetFriendState(friend));
+				world.BattleScene();
 				LobbyController.Instance.ConnectObserve(friend.nick, friend.battle_mode, friend.battle_room_name, friend.battle_team);
 				UIPopUp_AskPanel_General ask = null;
 				Assert.True(world.RunUntil(() => (ask = UIManager.Instance.GetUI_N<UIPopUp_AskPanel_General>()) != null && ask.gameObject.activeSelf));
-				TlobbySupport.Press(ask, "General/YesNo/YesButton/btn_Area");
+				var errors = new List<string>();
+				UnityEngine.Application.LogCallback log = (text, stack, type) =>
+				{
+					if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error)
+						errors.Add(text + "\n" + stack);
+				};
+				UnityEngine.Application.logMessageReceived += log;
+				try
+				{
+					TlobbySupport.Press(ask, "General/YesNo/YesButton/btn_Area");
+					var battle = BattleNet.Instance;
+					Assert.True(world.RunUntil(() => ViewTests.Shown<UIBattleHudNew>() != null && BoardManager.Instance.m_pawnList.Count == 1, 20f));
+					Assert.True(battle.IsObserver());
+					Assert.Equal(room.RoomId, battle.m_packet_start_battle.room_id);
+					Assert.Equal((ulong)bob.Uid, battle.m_packet_start_battle.my_user_uid);
 
-				var battle = BattleNet.Instance;
-				Assert.True(world.RunUntil(() => battle.m_IsStartBattle && battle.FindCard_In_Hand(drawn) != null),
-					"watching: started " + battle.m_IsStartBattle);
-				Assert.True(battle.IsObserver());
-				Assert.Equal(room.RoomId, battle.m_packet_start_battle.room_id);
-				Assert.Equal((ulong)bob.Uid, battle.m_packet_start_battle.my_user_uid);
-
-				// What Bob gets next reaches the watcher too: the battle's end when he leaves.
-				bobBattle.Send("BattleLogout", new JObject());
-				Assert.True(world.RunUntil(() => !battle.m_IsStartBattle));
-				Assert.Equal(BattleNet.ClientState.Disconnected_Force, battle.GetClientState());
+					// What Bob gets next reaches the watcher too: his next unit, then the battle's end when he leaves.
+					bobBattle.Send("UseCardReq", unit(2));
+					Assert.True(world.RunUntil(() => BoardManager.Instance.m_pawnList.Count == 2, 20f));
+					bobBattle.Send("BattleLogout", new JObject());
+					Assert.True(world.RunUntil(() => !battle.m_IsStartBattle));
+					Assert.Equal(BattleNet.ClientState.Disconnected_Force, battle.GetClientState());
+				}
+				finally
+				{
+					UnityEngine.Application.logMessageReceived -= log;
+				}
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
 			}
 		}
 

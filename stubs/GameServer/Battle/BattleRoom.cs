@@ -3,8 +3,9 @@
 // StartBattle), BattleReady (AllHand, AllBoardUnit), the mulligan (ChangeHandReq or its time-out, then
 // the first YourTurn), the turns (each request answered with the actions as applied and a `secure`
 // that releases the client's waiting request), the end (EndBattle, or EndSingleBattle in single mode).
-// Each team is sent the battle as its side sees it; observers of a team get the same packets, from
-// StartBattle on, and what a team was sent is the team's replay once the battle ends.
+// Each team is sent the battle as its side sees it; an observer of a team gets the team's StartBattle,
+// on its BattleReady the team's hand and board as they stand, then the team's packets as they come; what
+// a team was sent is the team's replay once the battle ends.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -37,8 +38,10 @@ namespace GameServer.Battle
 		ulong m_nextUid = 9000000000UL;
 		// What each team (index team - 1) has been sent from StartBattle on, in order: the event name and its argument.
 		readonly List<KeyValuePair<string, JToken>>[] m_sent = { new List<KeyValuePair<string, JToken>>(), new List<KeyValuePair<string, JToken>>() };
-		// The connections watching the battle, with the team each watches.
+		// The connections watching the battle, with the team each watches, and those of them that are ready (set up
+		// after StartBattle), which get the team's packets.
 		readonly Dictionary<SocketIOConnection, int> m_observers = new Dictionary<SocketIOConnection, int>();
+		readonly HashSet<SocketIOConnection> m_readyObservers = new HashSet<SocketIOConnection>();
 
 		internal BattleRoom(BattleServer server, string roomId, string mode, int challengeId, BattlePlayer player)
 		{
@@ -140,7 +143,7 @@ namespace GameServer.Battle
 			}
 		}
 
-		/// <summary>An observer of the team: authentic, then what the team has been sent so far, then each packet as the team gets it.</summary>
+		/// <summary>An observer of the team: authentic and the team's StartBattle; the rest follows its BattleReady.</summary>
 		internal void Watch(SocketIOConnection connection, int team)
 		{
 			lock (this)
@@ -148,10 +151,7 @@ namespace GameServer.Battle
 				connection.Tag = this;
 				m_observers[connection] = team;
 				connection.Emit("authentic");
-				foreach (KeyValuePair<string, JToken> packet in m_sent[team - 1])
-				{
-					connection.Emit(packet.Key, packet.Value);
-				}
+				connection.Emit("StartBattle", m_sent[team - 1][0].Value);
 			}
 		}
 
@@ -162,6 +162,7 @@ namespace GameServer.Battle
 			lock (this)
 			{
 				m_observers.Remove(connection);
+				m_readyObservers.Remove(connection);
 				if (Player.Connection == connection)
 				{
 					Player.Connection = null;
@@ -170,12 +171,18 @@ namespace GameServer.Battle
 			}
 		}
 
-		// An observer sends the snapshot requests and its logout only.
+		// An observer sends its ready (set up: it gets the team's hand and board as they stand, as a player who comes
+		// back does, then the team's packets), the snapshot requests and its logout only.
 		void HandleObserver(SocketIOConnection connection, string eventName)
 		{
 			BattlePlayer side = m_observers[connection] == Player.Team ? Player : Opponent;
 			switch (eventName)
 			{
+				case "BattleReady":
+					connection.Emit("AllHand", AllHand(side));
+					connection.Emit("AllBoardUnit", AllBoardUnit(side));
+					m_readyObservers.Add(connection);
+					break;
 				case "AllHandReq":
 					connection.Emit("AllHand", AllHand(side));
 					break;
@@ -184,6 +191,7 @@ namespace GameServer.Battle
 					break;
 				case "BattleLogout":
 					m_observers.Remove(connection);
+					m_readyObservers.Remove(connection);
 					break;
 			}
 		}
@@ -273,7 +281,7 @@ namespace GameServer.Battle
 			}
 			foreach (KeyValuePair<SocketIOConnection, int> observer in m_observers)
 			{
-				if (observer.Value == side.Team)
+				if (observer.Value == side.Team && m_readyObservers.Contains(observer.Key))
 				{
 					observer.Key.Emit(eventName, arg);
 				}
