@@ -121,8 +121,11 @@ namespace Game.Tests
 			using (var world = World.Start(rows))
 			{
 				var lobby = world.Servers.Lobby;
-				lobby.LevelRewards[2] = (3001, 3);
-				lobby.ReturnRewards[100] = (3001, 1);
+				lock (lobby.Sync)
+				{
+					lobby.LevelRewards[2] = (3001, 3);
+					lobby.ReturnRewards[100] = (3001, 1);
+				}
 				world.LoginWith("ann", u => u.Set("user_grade", 2));
 
 				Net.Instance.EventRewardLevel(null);
