@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 namespace Game.Tests
@@ -179,14 +180,17 @@ namespace Game.Tests
 				}),
 				Open = world => { world.StartSingle(5); Assert.True(world.RunUntil(() => Shown<UIPopupBattleTutoTitle>() != null, 20f)); },
 			};
-			// The HUD's menu, then its history button.
+			// A unit played (its card's name), then the HUD's menu and its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.Card),
+					TbattleSupport.DeckCards.Select(id => (object)new TBL.StringTable.Card { ID = id, Name = "Card" }).ToArray() } }),
+				Cell = typeof(UICell_BattleActionBase),
 				Open = world =>
 				{
 					world.StartBattle();
 					world.TakeMulligan();
+					world.PlaceUnit();
 					TlobbySupport.Press(Shown<UIBattleHudNew>(), "Fold_button/btnArena");
 					Assert.True(world.RunUntil(() => Shown<UIBattle_Info>() != null));
 					TlobbySupport.Press(Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");

@@ -32,7 +32,7 @@ namespace Game.Tests
 			return new[] { 4001, 4002, 4004, 4005, 4006 }.Select(id => (object)new TBL.StringTable.SkillAndItem { ID = id, Name = "Currency" }).ToArray();
 		}
 
-		// An item (3001) sold for gold, the items' mail icon row (1) and the currencies.
+		// An item (3001) sold for gold, the items' mail icon row (1), the mail row of a mail with no kind (999) and the currencies.
 		static Dictionary<Type, object[]> MarketRows()
 		{
 			return new Dictionary<Type, object[]>
@@ -40,17 +40,19 @@ namespace Game.Tests
 				{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item }, new TBL.DataTable.SkillAndItem { ID = 3001, Jump2Price = 1 } }).ToArray() },
 				{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames().Concat(new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" } }).ToArray() },
 				{ typeof(TBL.DataTable.Price), new object[] { new TBL.DataTable.Price { ID = 1, PriceType = (int)PriceType.Gold, PriceNum = 100 } } },
+				{ typeof(TBL.DataTable.MailBox), new object[] { new TBL.DataTable.MailBox { ID = 999 } } },
 				// The item market is open from the start.
 				{ typeof(TBL.ClientTable.FlowDefine), new object[] { new TBL.ClientTable.FlowDefine { ID = 1, ContentID = (int)eTitleMenuID.Market_Basic } } },
 			};
 		}
 
-		// An equipment (3001) that can be crafted, with the market's rows.
+		// Six equipments (3001-3006, two rows of a list of items) that can be crafted, with the market's rows.
 		static Dictionary<Type, object[]> CraftRows()
 		{
 			var rows = MarketRows();
-			rows[typeof(TBL.DataTable.SkillAndItem)] = CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item },
-				new TBL.DataTable.SkillAndItem { ID = 3001, Jump2Price = 1, SectionType = (int)eSectionType.EQUIP, ActivatedItem = 1, Able2Craft = 1 } }).ToArray();
+			rows[typeof(TBL.DataTable.SkillAndItem)] = CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item } })
+				.Concat(Enumerable.Range(3001, 6).Select(id => (object)new TBL.DataTable.SkillAndItem { ID = id, Jump2Price = 1, SectionType = (int)eSectionType.EQUIP, ActivatedItem = 1, Able2Craft = 1 })).ToArray();
+			rows[typeof(TBL.StringTable.SkillAndItem)] = CurrencyNames().Concat(Enumerable.Range(3001, 6).Select(id => (object)new TBL.StringTable.SkillAndItem { ID = id, Name = "Item" })).ToArray();
 			return rows;
 		}
 
@@ -89,6 +91,7 @@ namespace Game.Tests
 			cases["UIMarketPanel_Basic"] = new Case
 			{
 				Rows = MarketRows(),
+				Cell = typeof(UIMarketItem_N),
 				Open = world =>
 				{
 					StockMarkets(world);
@@ -116,6 +119,7 @@ namespace Game.Tests
 			// The cash shop's 14 days pack (listing type 8): 14 days of gold and stones.
 			cases["UIPopUp_14DaysPack"] = new Case
 			{
+				Cell = typeof(UICell_14daysList),
 				Rows =
 				{
 					{ typeof(TBL.DataTable.CashShop), new object[] { new TBL.DataTable.CashShop { ID = 1, ListingType = DefineValue.CashItemType.PeriodlPackage, GetItem = 1, PriceType = 4000, PriceTag = 10 } } },
@@ -152,6 +156,7 @@ namespace Game.Tests
 			cases["UIPopUp_ItemSelect"] = new Case
 			{
 				Rows = CraftRows(),
+				Cell = typeof(UICell_ItemWindowGroup),
 				Arguments = world => new object[] { UIPopUp_ItemSelect.eOpenType.Crafting, (UIPopUp_ItemSelect.OnClick_Delegate)((result, tid, count) => { }) },
 			};
 			// The item select's info button on the selected item.
@@ -171,16 +176,20 @@ namespace Game.Tests
 				},
 				Arguments = world => new object[] { 1, (UIPopUp_AskPanel_SoulGoldBuy.OnResult_Delegate)(result => { }) },
 			};
-			// The lobby's inventory button, with an equipment in the bag (given by the server, taken in as a reward's item).
+			// The lobby's inventory button, with six equipments in the bag (given by the server, taken in as a reward's items).
 			cases["UIInventoryPanel_New"] = new Case
 			{
 				Rows = CraftRows(),
+				Cell = typeof(UICell_ItemWindowGroup),
 				Arguments = world =>
 				{
 					var lobby = world.Servers.Lobby;
-					lock (lobby.Sync)
-						lobby.User(Net.user_uid).AddItem(3001, 5);
-					SoulzData.IncItem(new Net.ItemData { tid = 3001, cnt = 5 });
+					for (int tid = 3001; tid <= 3006; tid++)
+					{
+						lock (lobby.Sync)
+							lobby.User(Net.user_uid).AddItem(tid, 5);
+						SoulzData.IncItem(new Net.ItemData { tid = tid, cnt = 5 });
+					}
 					return new object[] { UIInventoryPanel_New.eOpenType.Lobby, null };
 				},
 			};

@@ -36,6 +36,24 @@ namespace Game.Tests
 					return new object[] { found[0] };
 				},
 			};
+			// The friend tab pressed, with two friends (friends on the server), until their list has come.
+			cases["UIFriendPanelNew2"] = new Case
+			{
+				Cell = typeof(UIFriend_FriendCell),
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					foreach (var friend in new[] { new OtherPlayer(world, "bob", "Bob"), new OtherPlayer(world, "carl", "Carl") })
+						lock (lobby.Sync)
+						{
+							lobby.User(Net.user_uid).Friends.Add(friend.Uid);
+							lobby.User(friend.Uid).Friends.Add((uint)Net.user_uid);
+						}
+					UIFriendPanelNew2.ShowUIHelper();
+					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/FriendList/btn_Area");
+					world.RunUntil(() => SoulzData.friend_list.Count == 2);
+				},
+			};
 			cases["UIPopUp_ClanMemberList"] = new Case
 			{
 				Open = world =>

@@ -21,6 +21,8 @@ namespace Game.Tests
 			public Dictionary<Type, object[]> Rows = new Dictionary<Type, object[]>();
 			public Func<World, object[]> Arguments;
 			public Action<World> Open;
+			// A list's cell (its component): the case gives the list two items or more, and two of its cells are shown.
+			public Type Cell;
 		}
 
 		static partial void LobbyCases(Dictionary<string, Case> cases);
@@ -135,6 +137,9 @@ namespace Game.Tests
 				}
 				Assert.True(errors.Count == 0, string.Join("\n", errors));
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType(type), shown => ((Component)shown).gameObject.activeInHierarchy);
+				if (how != null && how.Cell != null)
+					Assert.True(UnityEngine.Object.FindObjectsOfType(how.Cell).Cast<Component>().Count(cell => cell.gameObject.activeInHierarchy
+						&& cell.GetComponentInParent<EnhancedUI.EnhancedScroller.EnhancedScroller>() != null) >= 2, how.Cell.Name + ": fewer than two cells shown");
 			}
 		}
 

@@ -7,8 +7,9 @@
 //   		click_size: UISoulzButton
 // Every object is a UI object (RectTransform). The tree is an asset: no Awake, no frames, until it is instantiated.
 // A saved field (or property) that only the prefab sets is a line "@Type.field = value" under its object: a number, word or
-// text; for an object of the prefab its path from the root ("." the root); for other engine assets (a clip, a material),
-// which are art, the name of a blank one; "null" for none; a list of them separated by commas.
+// text; a vector by its numbers separated by commas (e.g. a RectTransform's sizeDelta); for an object of the prefab its
+// path from the root ("." the root); for other engine assets (a clip, a material), which are art, the name of a blank
+// one; "null" for none; a list of them separated by commas.
 using System;
 using System.Collections.Generic;
 
@@ -89,10 +90,15 @@ namespace UnityEngine
 			else property.SetValue(c, set);
 		}
 
-		// A number, word or text; an object of the prefab by its path; other engine assets (a clip, a material) are art: a
-		// blank one of that name.
+		// A number, word or text; a vector by its numbers separated by commas; an object of the prefab by its path; other
+		// engine assets (a clip, a material) are art: a blank one of that name.
 		static object Value(GameObject root, Type type, string value)
 		{
+			if (type == typeof(Vector2))
+			{
+				string[] xy = value.Split(',');
+				return new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
+			}
 			if (!typeof(Object).IsAssignableFrom(type))
 				return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type) && value != "null")
