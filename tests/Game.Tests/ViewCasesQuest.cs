@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-	// How the quest, event, option, help, emotion, chat and debug panels open where the plain lobby doesn't fit: the
+	// How the quest, event, mail, option, help, emotion, chat and debug panels open where the plain lobby doesn't fit: the
 	// option and help tabs are parts that their panel loads when its tab is pressed.
 	public partial class ViewTests
 	{
@@ -107,11 +107,29 @@ namespace Game.Tests
 			};
 			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
 			cases["UIHelp_MenuSelect"] = new Case { Rows = GuideRows(), Open = HelpCategory(0) };
-			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1) };
+			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1), Cell = typeof(UICell_MainMenuTab) };
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done.
 			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
+			// Three mails of an item (their titles the server's, the mail row 999 of a mail with none): the first cell's Get
+			// takes its mail, whose item reaches the user, and two are left.
+			cases["UIMailPanel"] = new Case
+			{
+				Rows = MarketRows(),
+				Cell = typeof(UICell_MailList),
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					foreach (int count in new[] { 1, 2, 3 })
+						lobby.SendMail(lobby.User(Net.user_uid), 3001, count, "mail");
+					UIMailPanel.ShowUIHelper();
+					Xunit.Assert.True(world.RunUntil(() => SoulzData.mail_list.Count == 3));
+					world.Frames(2);
+					TlobbySupport.Press(Shown<UICell_MailList>(), "BasicSlot/Get_Button/btn_Area");
+					Xunit.Assert.True(world.RunUntil(() => SoulzData.mail_list.Count == 2 && SoulzData.GetItemCount(3001) > 0));
+				},
+			};
 			cases["UIPopUp_EmotionSelect"] = new Case
 			{
 				Rows = EmotionRows(),

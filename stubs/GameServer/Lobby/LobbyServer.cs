@@ -97,7 +97,7 @@ namespace GameServer.Lobby
 			}
 		}
 
-		// Puts one mail in the user's box; rewarding it gives count of itemTid (4001 gold, 4002 stone, 4004 medal, else an item).
+		// Puts one mail in the user's box, to expire in a week; rewarding it gives count of itemTid (4001 gold, 4002 stone, 4004 medal, else an item).
 		public long SendMail(LobbyUser u, int itemTid, int count, string title)
 		{
 			lock (m_lock)
@@ -106,7 +106,7 @@ namespace GameServer.Lobby
 				u.Mails[id] = new JObject
 				{
 					["mail_id"] = id, ["user_uid"] = u.Uid, ["mail_tid"] = 0, ["mail_sub_type"] = 0, ["item_tid"] = itemTid,
-					["item_count"] = count, ["args"] = string.Empty, ["title"] = title ?? string.Empty, ["expire_time"] = string.Empty,
+					["item_count"] = count, ["args"] = string.Empty, ["title"] = title ?? string.Empty, ["expire_time"] = DateTime.UtcNow.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"),
 				};
 				return id;
 			}
