@@ -84,6 +84,11 @@ public class UICraftPanel_Slot : MonoBehaviour
                     OnClick_Bar(UICraftPanel_new.eCraftBarClickID.Locked);
                 });
 
+            transform.FindChild<UISoulzButton>("OpenSlot/btnArea").onClick.AddListener(() =>
+                {
+                    OnClick_Bar(UICraftPanel_new.eCraftBarClickID.OpenSlot);
+                });
+
             transform.FindChild<UISoulzButton>("DuringCrafting/btnDuringTraining").onClick.AddListener(() =>
                 {
                     OnClick_Bar(UICraftPanel_new.eCraftBarClickID.DuringCrafting);

@@ -176,6 +176,32 @@ namespace Game.Tests
 				},
 				Arguments = world => new object[] { 1, (UIPopUp_AskPanel_SoulGoldBuy.OnResult_Delegate)(result => { }) },
 			};
+			// A crafting slot that the grade allows but the server has locked: its OpenSlot tapped, the ask popup's stone
+			// button pays the grade row's price (OpenTable) and the slot is open on the server.
+			cases["UICraftPanel_new"] = new Case
+			{
+				Rows = { { typeof(TBL.DataTable.Grade), Enumerable.Range(1, 5).Select(id => (object)new TBL.DataTable.Grade { ID = id, OpenTable = 100 }).ToArray() } },
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					var user = lobby.User(Net.user_uid);
+					lock (lobby.Sync)
+					{
+						user.Craft["item_tid3"] = -1;
+						user.Set("soul_stone", 150);
+					}
+					Assert.True(world.Login());
+					UICraftPanel_new.ShowUIHelper();
+					world.Frames(5);
+					var slot = Shown<UICraftPanel_new>().GetComponentsInChildren<UICraftPanel_Slot>().Single(s => s.GetCraftType() == eCraftSlotType.Crafting);
+					TlobbySupport.Press(slot, "OpenSlot/btnArea");
+					world.Frames(2);
+					TlobbySupport.Press(Shown<UIPopUp_AskPanel_General>(), "General/TimeResetButtons/StoneBuyButton/btn_Area");
+					Assert.True(world.RunUntil(() => SoulzData.GetCraftState(eCraftSlotType.Crafting) == eCraftState.Empty));
+					lock (lobby.Sync)
+						Assert.Equal((0, 50), ((int)user.Craft["item_tid3"], user.Int("soul_stone")));
+				},
+			};
 			// The lobby's inventory button, with six equipments in the bag (given by the server, taken in as a reward's items).
 			cases["UIInventoryPanel_New"] = new Case
 			{

@@ -11,7 +11,7 @@ namespace GameServer.Lobby
 	{
 		// Routes the client calls whose answer is Base() alone: nothing here keeps state they would change
 		// (their costs and results are in the game's tables, which this server does not have).
-		static readonly HashSet<string> s_plainRoutes = new HashSet<string>(("auth/ReqCraftStart auth/ReqCraftEnd auth/ReqCraftOpen "
+		static readonly HashSet<string> s_plainRoutes = new HashSet<string>(("auth/ReqCraftStart auth/ReqCraftEnd "
 			+ "auth/RechargeSoulTime auth/UseSoulTime auth/GetRandomSoulStone auth/gmsSystemMsg "
 			+ "auth/SelectDeckFreeBattle auth/clan/cardDonation auth/GiveUpLastBattle auth/OpenSoulShop auth/GetLimitedItems auth/attendanceData "
 			+ "auth/eventReturnReward auth/getReturnReward auth/eventRewardLevel auth/GetLastTranID").Split(' '));
@@ -61,6 +61,7 @@ namespace GameServer.Lobby
 			a["auth/ReqTierUpByAllTrain"] = TierUpByAllTrain;
 			a["auth/ChangeSkill"] = ChangeSkill;
 			a["auth/ReqTrainOpen"] = TrainOpen;
+			a["auth/ReqCraftOpen"] = CraftOpen;
 			a["auth/ReqTrainStart"] = TrainStart;
 			a["auth/ReqTrainEnd"] = TrainEnd;
 			a["auth/unionBuffLevelup"] = (u, req) => { var ack = Base(u, req); ack["level"] = I(req, "next_level"); return ack; };
@@ -478,6 +479,22 @@ namespace GameServer.Lobby
 			var ack = Base(u, req);
 			ack["train_altar_index"] = altar;
 			ack["train_state"] = 1;
+			return ack;
+		}
+
+		// Opens a locked craft slot (2 extraction, 3 crafting; its item_tid below 0) for CraftOpenStones stones.
+		JObject CraftOpen(LobbyUser u, JObject req)
+		{
+			int index = I(req, "craft_index");
+			if (index < 2 || index > 3 || (int)u.Craft["item_tid" + index] >= 0)
+				return Error(ERR_NOT_FOUND, "no such locked craft slot");
+			if (u.Int("soul_stone") < CraftOpenStones)
+				return Error(ERR_NOT_ENOUGH_STONE, "not enough stone");
+			u.Set("soul_stone", u.Int("soul_stone") - CraftOpenStones);
+			u.Craft["item_tid" + index] = 0;
+			var ack = Base(u, req);
+			ack["craft_index"] = index;
+			ack["soul_stone"] = u.Info["soul_stone"];
 			return ack;
 		}
 

@@ -42,6 +42,8 @@ namespace GameServer.Lobby
 
 		// How long a held auth/Alive waits for a push before answering (the client's alive_period, in ms).
 		public int AlivePeriodMs = 20000;
+		// The stones auth/ReqCraftOpen takes to open a craft slot (the game's grade table prices it); a test may set it.
+		public int CraftOpenStones = 100;
 		// The versions game/sysmsg answers; the client builds its bundle store folder from them (asset_bundle/<server>.<bundle>/).
 		public const string ServerVersion = "1";
 		public const string AssetBundleVersion = "0";
