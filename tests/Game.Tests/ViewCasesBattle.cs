@@ -185,7 +185,7 @@ namespace Game.Tests
 			{
 				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.Card),
 					TbattleSupport.DeckCards.Select(id => (object)new TBL.StringTable.Card { ID = id, Name = "Card" }).ToArray() } }),
-				Cell = typeof(UICell_BattleActionBase),
+				Cells = { typeof(UICell_BattleActionBase) },
 				Open = world =>
 				{
 					world.StartBattle();

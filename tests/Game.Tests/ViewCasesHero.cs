@@ -60,7 +60,7 @@ namespace Game.Tests
 			return SoulzData.mainData.t_deck.Values.First(d => d.name == "deck");
 		}
 
-		// The cards' rows: a hero (101) with its troops (a hero unit of the nine: three classes by three troops), its skills
+		// The cards' rows: a hero (101, its model the blank zz_Hero) with its troops (a hero unit of the nine: three classes by three troops), its skills
 		// (1, and 2 to change to, their guides), item (3001) and soul item (3002, its art a plain shipped view), a unit (1)
 		// and a spell (1001); the hero grades, the union of all heroes, the class guides, the damage and soul item factors.
 		static Dictionary<Type, object[]> CardRows()
@@ -68,7 +68,7 @@ namespace Game.Tests
 			return new Dictionary<Type, object[]>
 			{
 				{ typeof(TBL.DataTable.Card), new object[] {
-					new TBL.DataTable.Card { ID = 101, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, Cost = 2, SoldierNum = 1, BirthGrade = 1, DefaultSkill = 1, DefaultItem = 3001, SoulItemID = 3002 },
+					new TBL.DataTable.Card { ID = 101, Path = "Hero", CardType = DefineValue.DEFAULT_HERO_UNIT_TID, Cost = 2, SoldierNum = 1, BirthGrade = 1, DefaultSkill = 1, DefaultItem = 3001, SoulItemID = 3002 },
 					new TBL.DataTable.Card { ID = 1, CardType = 2, Cost = 1, SoldierNum = 1, BirthGrade = 1 },
 					new TBL.DataTable.Card { ID = 1001, CardType = 3, Cost = 1, BirthGrade = 1 } }
 					.Concat(Enumerable.Range(0, 9).Select(i => (object)new TBL.DataTable.Card { ID = DefineValue.DEFAULT_HERO_UNIT_TID + i, CardType = i % 3 + 1, Cost = 1, SoldierNum = 3, BirthGrade = 1 })).ToArray() },

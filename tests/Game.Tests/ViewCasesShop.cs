@@ -46,6 +46,19 @@ namespace Game.Tests
 			};
 		}
 
+		// The market's rows with two heroes (101, 102) whose item is 3001, their base unit and the first hero grade.
+		static Dictionary<Type, object[]> HeroItemRows()
+		{
+			var rows = MarketRows();
+			rows[typeof(TBL.DataTable.Card)] = new object[] {
+				new TBL.DataTable.Card { ID = 101, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, DefaultItem = 3001 },
+				new TBL.DataTable.Card { ID = 102, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, DefaultItem = 3001 },
+				new TBL.DataTable.Card { ID = DefineValue.DEFAULT_HERO_UNIT_TID, CardType = 1, SoldierNum = 1 } };
+			rows[typeof(TBL.DataTable.HeroGrade)] = new object[] { new TBL.DataTable.HeroGrade { ID = 1 } };
+			rows[typeof(TBL.StringTable.Card)] = new object[] { new TBL.StringTable.Card { ID = 101, Name = "Hero" }, new TBL.StringTable.Card { ID = 102, Name = "Other hero" } };
+			return rows;
+		}
+
 		// Six equipments (3001-3006, two rows of a list of items) that can be crafted, with the market's rows.
 		static Dictionary<Type, object[]> CraftRows()
 		{
@@ -87,17 +100,22 @@ namespace Game.Tests
 			{
 				Open = world => UIPopUp_CashShop.ShowUIHelper(eMarketMenu.Cash_Price, true, false, () => { }),
 			};
-			// The basic part opens when the market's selector's item market is pressed.
+			// The basic part opens when the market's selector's item market is pressed; an item pressed shows its info, whose
+			// heroes button shows the hero choice: the two heroes (101, 102) whose item it is.
 			cases["UIMarketPanel_Basic"] = new Case
 			{
-				Rows = MarketRows(),
-				Cell = typeof(UIMarketItem_N),
+				Rows = HeroItemRows(),
+				Cells = { typeof(UIMarketItem_N), typeof(UICell_HeroSelect) },
 				Open = world =>
 				{
 					StockMarkets(world);
 					UIMarketPanel.ShowUIHelper(eMarketMenu.Market_Select, true, false, true, () => { });
 					world.Frames(5);
 					TlobbySupport.Press(Shown<UIMarketPanel>(), "Market_Selector/MarketSelect_grid/Viewport/ModeSelect_grid/UICell_ItemMaket/btn_Area");
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UIMarketItem_N>(), "btn_Area");
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UIMarketItemInfo_N>(), "NameClass/AvailHerosImg/btn_Area_Hero");
 				},
 			};
 			// The account option's nick change, priced in stones.
@@ -119,7 +137,7 @@ namespace Game.Tests
 			// The cash shop's 14 days pack (listing type 8): 14 days of gold and stones.
 			cases["UIPopUp_14DaysPack"] = new Case
 			{
-				Cell = typeof(UICell_14daysList),
+				Cells = { typeof(UICell_14daysList) },
 				Rows =
 				{
 					{ typeof(TBL.DataTable.CashShop), new object[] { new TBL.DataTable.CashShop { ID = 1, ListingType = DefineValue.CashItemType.PeriodlPackage, GetItem = 1, PriceType = 4000, PriceTag = 10 } } },
@@ -156,7 +174,7 @@ namespace Game.Tests
 			cases["UIPopUp_ItemSelect"] = new Case
 			{
 				Rows = CraftRows(),
-				Cell = typeof(UICell_ItemWindowGroup),
+				Cells = { typeof(UICell_ItemWindowGroup) },
 				Arguments = world => new object[] { UIPopUp_ItemSelect.eOpenType.Crafting, (UIPopUp_ItemSelect.OnClick_Delegate)((result, tid, count) => { }) },
 			};
 			// The item select's info button on the selected item.
@@ -202,11 +220,25 @@ namespace Game.Tests
 						Assert.Equal((0, 50), ((int)user.Craft["item_tid3"], user.Int("soul_stone")));
 				},
 			};
+			// A hero put to training on the first altar (Net.ReqTrainStart): the train panel draws it.
+			cases["UITrainPanel_new"] = new Case
+			{
+				Rows = CardRows(),
+				Open = world =>
+				{
+					bool started = false;
+					Net.Instance.ReqTrainStart(GiveCard(world, 101).uid, 1, (ok, count) => started = ok);
+					Assert.True(world.RunUntil(() => started));
+					UITrainPanel_new.ShowUIHelper();
+					world.Frames(5);
+					Assert.NotNull(Shown<PawnHero>());
+				},
+			};
 			// The lobby's inventory button, with six equipments in the bag (given by the server, taken in as a reward's items).
 			cases["UIInventoryPanel_New"] = new Case
 			{
 				Rows = CraftRows(),
-				Cell = typeof(UICell_ItemWindowGroup),
+				Cells = { typeof(UICell_ItemWindowGroup) },
 				Arguments = world =>
 				{
 					var lobby = world.Servers.Lobby;

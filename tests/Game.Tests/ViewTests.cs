@@ -21,8 +21,8 @@ namespace Game.Tests
 			public Dictionary<Type, object[]> Rows = new Dictionary<Type, object[]>();
 			public Func<World, object[]> Arguments;
 			public Action<World> Open;
-			// A list's cell (its component): the case gives the list two items or more, and two of its cells are shown.
-			public Type Cell;
+			// The lists' cells (their components): the case gives each list two items or more, and two cells of each are shown.
+			public List<Type> Cells = new List<Type>();
 		}
 
 		static partial void LobbyCases(Dictionary<string, Case> cases);
@@ -137,10 +137,17 @@ namespace Game.Tests
 				}
 				Assert.True(errors.Count == 0, string.Join("\n", errors));
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType(type), shown => ((Component)shown).gameObject.activeInHierarchy);
-				if (how != null && how.Cell != null)
-					Assert.True(UnityEngine.Object.FindObjectsOfType(how.Cell).Cast<Component>().Count(cell => cell.gameObject.activeInHierarchy
-						&& cell.GetComponentInParent<EnhancedUI.EnhancedScroller.EnhancedScroller>() != null) >= 2, how.Cell.Name + ": fewer than two cells shown");
+				foreach (Type cells in how != null ? how.Cells : new List<Type>())
+					TwoCellsShown(cells);
 			}
+		}
+
+		// At least two cells of the type (a list's cell, its component) shown in a list, each with its size.
+		internal static void TwoCellsShown(Type cells)
+		{
+			Assert.True(UnityEngine.Object.FindObjectsOfType(cells).Cast<Component>().Count(cell => cell.gameObject.activeInHierarchy
+				&& cell.GetComponentInParent<EnhancedUI.EnhancedScroller.EnhancedScroller>() != null && ((RectTransform)cell.transform).rect.height > 0) >= 2,
+				cells.Name + ": fewer than two cells shown");
 		}
 
 		// As the code opens the panel: its ShowUIHelper with each argument made plainly (an empty text or list, a callback
