@@ -45,7 +45,8 @@ namespace Game.Tests
 		{
 			return new Dictionary<Type, object[]>
 			{
-				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1, NameTID = 1, TotalCount = 6 } } },
+				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1, NameTID = 1, TotalCount = 6, ActiveType = 1 },
+					new TBL.DataTable.Emotion { ID = 2, NameTID = 1, TotalCount = 6, ActiveType = 1 } } },
 				{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 1, Name = "Hero" } } },
 			};
 		}
@@ -107,7 +108,7 @@ namespace Game.Tests
 			};
 			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
 			cases["UIHelp_MenuSelect"] = new Case { Rows = GuideRows(), Open = HelpCategory(0) };
-			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1), Cell = typeof(UICell_MainMenuTab) };
+			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1), Cells = { typeof(UICell_MainMenuTab) } };
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done.
@@ -117,7 +118,7 @@ namespace Game.Tests
 			cases["UIMailPanel"] = new Case
 			{
 				Rows = MarketRows(),
-				Cell = typeof(UICell_MailList),
+				Cells = { typeof(UICell_MailList) },
 				Open = world =>
 				{
 					var lobby = world.Servers.Lobby;
@@ -141,7 +142,18 @@ namespace Game.Tests
 				Arguments = world => { GiveEmoticon(world); return new object[] { UISimbolHero.GetEmotionData(1), 0, 0, 0, (Action<bool>)(changed => { }) }; },
 			};
 			cases["UIOptionPanel_General_N"] = new Case { Open = OptionTab(null) };
-			cases["UIOptionPanel_Account_N"] = new Case { Rows = EmotionRows(), Open = world => { GiveEmoticon(world); OptionTab("Account")(world); } };
+			// The account tab's emblem change lists the two emblems (one of them the user's).
+			cases["UIOptionPanel_Account_N"] = new Case
+			{
+				Rows = EmotionRows(),
+				Cells = { typeof(UICellHeroSimbol) },
+				Open = world =>
+				{
+					GiveEmoticon(world);
+					OptionTab("Account")(world);
+					TlobbySupport.Press(Shown<UIOptionPanel_Account_N>(), "UserInfo/SimbolHero/Change/btnArea");
+				},
+			};
 			cases["UIOptionPanel_Notifications_N"] = new Case { Open = OptionTab("Notifications") };
 			cases["UIOptionPanel_Language_N"] = new Case { Open = OptionTab("Language") };
 		}

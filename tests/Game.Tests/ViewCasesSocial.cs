@@ -36,10 +36,11 @@ namespace Game.Tests
 					return new object[] { found[0] };
 				},
 			};
-			// The friend tab pressed, with two friends (friends on the server), until their list has come.
+			// Two friends (friends on the server) and two players who have asked: the received tab lists the two requests,
+			// the friend tab the two friends, each once its list has come.
 			cases["UIFriendPanelNew2"] = new Case
 			{
-				Cell = typeof(UIFriend_FriendCell),
+				Cells = { typeof(UIFriend_FriendCell) },
 				Open = world =>
 				{
 					var lobby = world.Servers.Lobby;
@@ -49,9 +50,29 @@ namespace Game.Tests
 							lobby.User(Net.user_uid).Friends.Add(friend.Uid);
 							lobby.User(friend.Uid).Friends.Add((uint)Net.user_uid);
 						}
+					foreach (var asking in new[] { new OtherPlayer(world, "dan", "Dan"), new OtherPlayer(world, "eve", "Eve") })
+						asking.Call("auth/AddFriend", new JObject { ["friend_uid"] = Net.user_uid });
 					UIFriendPanelNew2.ShowUIHelper();
+					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/RecievedList/btn_Area");
+					world.RunUntil(() => SoulzData.friend_request_list.Count == 2);
+					world.Frames(2);
+					TwoCellsShown(typeof(UIFriend_FriendRequestCell));
 					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/FriendList/btn_Area");
 					world.RunUntil(() => SoulzData.friend_list.Count == 2);
+				},
+			};
+			// Two clans (Bob's and Carl's) on the rank tab of a user with none, once the ranking has come.
+			cases["UIClanPanel"] = new Case
+			{
+				Cells = { typeof(UICell_ClanRankList) },
+				Open = world =>
+				{
+					OthersClan(world);
+					new OtherPlayer(world, "carl", "Carl").Call("auth/clan/create", new JObject { ["clan_name"] = "Lords", ["join_type"] = 0 });
+					UIClanPanel.ShowUIHelper();
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UIClanPanel>(), "NoClanListTab/ClanRank/btn_Area");
+					world.RunUntil(() => Shown<UICell_ClanRankList>() != null);
 				},
 			};
 			cases["UIPopUp_ClanMemberList"] = new Case
