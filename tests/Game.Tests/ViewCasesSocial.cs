@@ -36,8 +36,9 @@ namespace Game.Tests
 					return new object[] { found[0] };
 				},
 			};
-			// Two friends (friends on the server) and two players who have asked: the received tab lists the two requests,
-			// the friend tab the two friends, each once its list has come.
+			// Two friends (friends on the server) and two players who have asked: the add tab that it opens on recommends the
+			// four in two rows (two a row), the received tab lists the two requests, the friend tab the two friends, each once
+			// its list has come.
 			cases["UIFriendPanelNew2"] = new Case
 			{
 				Cells = { typeof(UIFriend_FriendCell) },
@@ -53,6 +54,9 @@ namespace Game.Tests
 					foreach (var asking in new[] { new OtherPlayer(world, "dan", "Dan"), new OtherPlayer(world, "eve", "Eve") })
 						asking.Call("auth/AddFriend", new JObject { ["friend_uid"] = Net.user_uid });
 					UIFriendPanelNew2.ShowUIHelper();
+					world.RunUntil(() => Shown<UIFriend_AddFriendCell>() != null);
+					world.Frames(2);
+					TwoCellsShown(typeof(SoulzCellView));
 					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/RecievedList/btn_Area");
 					world.RunUntil(() => SoulzData.friend_request_list.Count == 2);
 					world.Frames(2);
