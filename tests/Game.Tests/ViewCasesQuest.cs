@@ -111,8 +111,26 @@ namespace Game.Tests
 			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1), Cells = { typeof(UICell_MainMenuTab) } };
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
-			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done.
-			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
+			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done, on its
+			// guide mission page: two guide quests of a gold reward.
+			cases["UIEventPanel"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.Quest), new object[] { new TBL.DataTable.Quest { ID = 1, QuestType = (int)eQuestType.Guide, AwardItemID = 4001, AwardAmount = 100 },
+						new TBL.DataTable.Quest { ID = 2, QuestType = (int)eQuestType.Guide, AwardItemID = 4001, AwardAmount = 100 } } },
+					{ typeof(TBL.StringTable.Quest), new object[] { new TBL.StringTable.Quest { ID = 1, Name = "Guide" }, new TBL.StringTable.Quest { ID = 2, Name = "Guide" } } },
+					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
+					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
+				},
+				Cells = { typeof(UICell_GuideMission) },
+				Open = world =>
+				{
+					LobbyEventPanelUp(world);
+					UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.GuideMission);
+					world.RunUntil(() => Shown<UICell_GuideMission>() != null);
+				},
+			};
 			// Three mails of an item (their titles the server's, the mail row 999 of a mail with none): the first cell's Get
 			// takes its mail, whose item reaches the user, and two are left.
 			cases["UIMailPanel"] = new Case
