@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-	// How the quest, event, option, help, emotion, chat and debug panels open where the plain lobby doesn't fit: the
+	// How the quest, event, mail, option, help, emotion, chat and debug panels open where the plain lobby doesn't fit: the
 	// option and help tabs are parts that their panel loads when its tab is pressed.
 	public partial class ViewTests
 	{
@@ -31,7 +31,8 @@ namespace Game.Tests
 		{
 			return new Dictionary<Type, object[]>
 			{
-				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1, NameTID = 1, TotalCount = 6 } } },
+				{ typeof(TBL.DataTable.Emotion), new object[] { new TBL.DataTable.Emotion { ID = 1, NameTID = 1, TotalCount = 6, ActiveType = 1 },
+					new TBL.DataTable.Emotion { ID = 2, NameTID = 1, TotalCount = 6, ActiveType = 1 } } },
 				{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 1, Name = "Hero" } } },
 			};
 		}
@@ -93,11 +94,47 @@ namespace Game.Tests
 			};
 			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
 			cases["UIHelp_MenuSelect"] = new Case { Rows = GuideRows(), Open = HelpCategory(0) };
-			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1) };
+			cases["UIHelp_General"] = new Case { Rows = GuideRows(), Open = HelpCategory(1), Cells = { typeof(UICell_MainMenuTab) } };
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
-			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done.
-			cases["UIEventPanel"] = new Case { Open = world => { LobbyEventPanelUp(world); UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.DailyReward28); } };
+			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done, on its
+			// guide mission page: two guide quests of a gold reward.
+			cases["UIEventPanel"] = new Case
+			{
+				Rows =
+				{
+					{ typeof(TBL.DataTable.Quest), new object[] { new TBL.DataTable.Quest { ID = 1, QuestType = (int)eQuestType.Guide, AwardItemID = 4001, AwardAmount = 100 },
+						new TBL.DataTable.Quest { ID = 2, QuestType = (int)eQuestType.Guide, AwardItemID = 4001, AwardAmount = 100 } } },
+					{ typeof(TBL.StringTable.Quest), new object[] { new TBL.StringTable.Quest { ID = 1, Name = "Guide" }, new TBL.StringTable.Quest { ID = 2, Name = "Guide" } } },
+					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
+					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
+				},
+				Cells = { typeof(UICell_GuideMission) },
+				Open = world =>
+				{
+					LobbyEventPanelUp(world);
+					UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.GuideMission);
+					world.RunUntil(() => Shown<UICell_GuideMission>() != null);
+				},
+			};
+			// Three mails of an item (their titles the server's, the mail row 999 of a mail with none): the first cell's Get
+			// takes its mail, whose item reaches the user, and two are left.
+			cases["UIMailPanel"] = new Case
+			{
+				Rows = MarketRows(),
+				Cells = { typeof(UICell_MailList) },
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					foreach (int count in new[] { 1, 2, 3 })
+						lobby.SendMail(lobby.User(Net.user_uid), 3001, count, "mail");
+					UIMailPanel.ShowUIHelper();
+					Xunit.Assert.True(world.RunUntil(() => SoulzData.mail_list.Count == 3));
+					world.Frames(2);
+					TlobbySupport.Press(Shown<UICell_MailList>(), "BasicSlot/Get_Button/btn_Area");
+					Xunit.Assert.True(world.RunUntil(() => SoulzData.mail_list.Count == 2 && SoulzData.GetItemCount(3001) > 0));
+				},
+			};
 			cases["UIPopUp_EmotionSelect"] = new Case { Rows = EmotionRows() };
 			cases["UIPopUp_SimbolHeroSelect_List"] = new Case
 			{
@@ -105,7 +142,17 @@ namespace Game.Tests
 				Arguments = world => new object[] { UISimbolHero.GetEmotionData(1), 0, 0, 0, (Action<bool>)(changed => { }) },
 			};
 			cases["UIOptionPanel_General_N"] = new Case { Open = OptionTab(null) };
-			cases["UIOptionPanel_Account_N"] = new Case { Rows = EmotionRows(), Open = OptionTab("Account") };
+			// The account tab's emblem change lists the two emblems (one of them the user's).
+			cases["UIOptionPanel_Account_N"] = new Case
+			{
+				Rows = EmotionRows(),
+				Cells = { typeof(UICellHeroSimbol) },
+				Open = world =>
+				{
+					OptionTab("Account")(world);
+					TlobbySupport.Press(Shown<UIOptionPanel_Account_N>(), "UserInfo/SimbolHero/Change/btnArea");
+				},
+			};
 			cases["UIOptionPanel_Notifications_N"] = new Case { Open = OptionTab("Notifications") };
 			cases["UIOptionPanel_Language_N"] = new Case { Open = OptionTab("Language") };
 		}

@@ -32,7 +32,7 @@ namespace Game.Tests
 			return new[] { 4001, 4002, 4004, 4005, 4006 }.Select(id => (object)new TBL.StringTable.SkillAndItem { ID = id, Name = "Currency" }).ToArray();
 		}
 
-		// An item (3001) sold for gold, the items' mail icon row (1) and the currencies.
+		// An item (3001) sold for gold, the items' mail icon row (1), the mail row of a mail with no kind (999) and the currencies.
 		static Dictionary<Type, object[]> MarketRows()
 		{
 			return new Dictionary<Type, object[]>
@@ -40,17 +40,32 @@ namespace Game.Tests
 				{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item }, new TBL.DataTable.SkillAndItem { ID = 3001, Jump2Price = 1 } }).ToArray() },
 				{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames().Concat(new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" } }).ToArray() },
 				{ typeof(TBL.DataTable.Price), new object[] { new TBL.DataTable.Price { ID = 1, PriceType = (int)PriceType.Gold, PriceNum = 100 } } },
+				{ typeof(TBL.DataTable.MailBox), new object[] { new TBL.DataTable.MailBox { ID = 999 } } },
 				// The item market is open from the start.
 				{ typeof(TBL.ClientTable.FlowDefine), new object[] { new TBL.ClientTable.FlowDefine { ID = 1, ContentID = (int)eTitleMenuID.Market_Basic } } },
 			};
 		}
 
-		// An equipment (3001) that can be crafted, with the market's rows.
+		// The market's rows with two heroes (101, 102) whose item is 3001, their base unit and the first hero grade.
+		static Dictionary<Type, object[]> HeroItemRows()
+		{
+			var rows = MarketRows();
+			rows[typeof(TBL.DataTable.Card)] = new object[] {
+				new TBL.DataTable.Card { ID = 101, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, DefaultItem = 3001 },
+				new TBL.DataTable.Card { ID = 102, CardType = DefineValue.DEFAULT_HERO_UNIT_TID, DefaultItem = 3001 },
+				new TBL.DataTable.Card { ID = DefineValue.DEFAULT_HERO_UNIT_TID, CardType = 1, SoldierNum = 1 } };
+			rows[typeof(TBL.DataTable.HeroGrade)] = new object[] { new TBL.DataTable.HeroGrade { ID = 1 } };
+			rows[typeof(TBL.StringTable.Card)] = new object[] { new TBL.StringTable.Card { ID = 101, Name = "Hero" }, new TBL.StringTable.Card { ID = 102, Name = "Other hero" } };
+			return rows;
+		}
+
+		// Six equipments (3001-3006, two rows of a list of items) that can be crafted, with the market's rows.
 		static Dictionary<Type, object[]> CraftRows()
 		{
 			var rows = MarketRows();
-			rows[typeof(TBL.DataTable.SkillAndItem)] = CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item },
-				new TBL.DataTable.SkillAndItem { ID = 3001, Jump2Price = 1, SectionType = (int)eSectionType.EQUIP, ActivatedItem = 1, Able2Craft = 1 } }).ToArray();
+			rows[typeof(TBL.DataTable.SkillAndItem)] = CurrencyItems().Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = UserItemID.Item } })
+				.Concat(Enumerable.Range(3001, 6).Select(id => (object)new TBL.DataTable.SkillAndItem { ID = id, Jump2Price = 1, SectionType = (int)eSectionType.EQUIP, ActivatedItem = 1, Able2Craft = 1 })).ToArray();
+			rows[typeof(TBL.StringTable.SkillAndItem)] = CurrencyNames().Concat(Enumerable.Range(3001, 6).Select(id => (object)new TBL.StringTable.SkillAndItem { ID = id, Name = "Item" })).ToArray();
 			return rows;
 		}
 
@@ -85,16 +100,22 @@ namespace Game.Tests
 			{
 				Open = world => UIPopUp_CashShop.ShowUIHelper(eMarketMenu.Cash_Price, true, false, () => { }),
 			};
-			// The basic part opens when the market's selector's item market is pressed.
+			// The basic part opens when the market's selector's item market is pressed; an item pressed shows its info, whose
+			// heroes button shows the hero choice: the two heroes (101, 102) whose item it is.
 			cases["UIMarketPanel_Basic"] = new Case
 			{
-				Rows = MarketRows(),
+				Rows = HeroItemRows(),
+				Cells = { typeof(UIMarketItem_N), typeof(UICell_HeroSelect) },
 				Open = world =>
 				{
 					StockMarkets(world);
 					UIMarketPanel.ShowUIHelper(eMarketMenu.Market_Select, true, false, true, () => { });
 					world.Frames(5);
 					TlobbySupport.Press(Shown<UIMarketPanel>(), "Market_Selector/MarketSelect_grid/Viewport/ModeSelect_grid/UICell_ItemMaket/btn_Area");
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UIMarketItem_N>(), "btn_Area");
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UIMarketItemInfo_N>(), "NameClass/AvailHerosImg/btn_Area_Hero");
 				},
 			};
 			// The account option's nick change, priced in stones.
@@ -116,6 +137,7 @@ namespace Game.Tests
 			// The cash shop's 14 days pack (listing type 8): 14 days of gold and stones.
 			cases["UIPopUp_14DaysPack"] = new Case
 			{
+				Cells = { typeof(UICell_14daysList) },
 				Rows =
 				{
 					{ typeof(TBL.DataTable.CashShop), new object[] { new TBL.DataTable.CashShop { ID = 1, ListingType = DefineValue.CashItemType.PeriodlPackage, GetItem = 1, PriceType = 4000, PriceTag = 10 } } },
@@ -152,6 +174,7 @@ namespace Game.Tests
 			cases["UIPopUp_ItemSelect"] = new Case
 			{
 				Rows = CraftRows(),
+				Cells = { typeof(UICell_ItemWindowGroup) },
 				Arguments = world => new object[] { UIPopUp_ItemSelect.eOpenType.Crafting, (UIPopUp_ItemSelect.OnClick_Delegate)((result, tid, count) => { }) },
 			};
 			// The item select's info button on the selected item.
@@ -171,16 +194,60 @@ namespace Game.Tests
 				},
 				Arguments = world => new object[] { 1, (UIPopUp_AskPanel_SoulGoldBuy.OnResult_Delegate)(result => { }) },
 			};
-			// The lobby's inventory button, with an equipment in the bag (given by the server, taken in as a reward's item).
+			// A crafting slot that the grade allows but the server has locked: its OpenSlot tapped, the ask popup's stone
+			// button pays the grade row's price (OpenTable) and the slot is open on the server.
+			cases["UICraftPanel_new"] = new Case
+			{
+				Rows = { { typeof(TBL.DataTable.Grade), Enumerable.Range(1, 5).Select(id => (object)new TBL.DataTable.Grade { ID = id, OpenTable = 100 }).ToArray() } },
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					var user = lobby.User(Net.user_uid);
+					lock (lobby.Sync)
+					{
+						user.Craft["item_tid3"] = -1;
+						user.Set("soul_stone", 150);
+					}
+					Assert.True(world.Login());
+					UICraftPanel_new.ShowUIHelper();
+					world.Frames(5);
+					var slot = Shown<UICraftPanel_new>().GetComponentsInChildren<UICraftPanel_Slot>().Single(s => s.GetCraftType() == eCraftSlotType.Crafting);
+					TlobbySupport.Press(slot, "OpenSlot/btnArea");
+					world.Frames(2);
+					TlobbySupport.Press(Shown<UIPopUp_AskPanel_General>(), "General/TimeResetButtons/StoneBuyButton/btn_Area");
+					Assert.True(world.RunUntil(() => SoulzData.GetCraftState(eCraftSlotType.Crafting) == eCraftState.Empty));
+					lock (lobby.Sync)
+						Assert.Equal((0, 50), ((int)user.Craft["item_tid3"], user.Int("soul_stone")));
+				},
+			};
+			// A hero put to training on the first altar (Net.ReqTrainStart): the train panel draws it.
+			cases["UITrainPanel_new"] = new Case
+			{
+				Rows = CardRows(),
+				Open = world =>
+				{
+					bool started = false;
+					Net.Instance.ReqTrainStart(GiveCard(world, 101).uid, 1, (ok, count) => started = ok);
+					Assert.True(world.RunUntil(() => started));
+					UITrainPanel_new.ShowUIHelper();
+					world.Frames(5);
+					Assert.NotNull(Shown<PawnHero>());
+				},
+			};
+			// The lobby's inventory button, with six equipments in the bag (given by the server, taken in as a reward's items).
 			cases["UIInventoryPanel_New"] = new Case
 			{
 				Rows = CraftRows(),
+				Cells = { typeof(UICell_ItemWindowGroup) },
 				Arguments = world =>
 				{
 					var lobby = world.Servers.Lobby;
-					lock (lobby.Sync)
-						lobby.User(Net.user_uid).AddItem(3001, 5);
-					SoulzData.IncItem(new Net.ItemData { tid = 3001, cnt = 5 });
+					for (int tid = 3001; tid <= 3006; tid++)
+					{
+						lock (lobby.Sync)
+							lobby.User(Net.user_uid).AddItem(tid, 5);
+						SoulzData.IncItem(new Net.ItemData { tid = tid, cnt = 5 });
+					}
 					return new object[] { UIInventoryPanel_New.eOpenType.Lobby, null };
 				},
 			};

@@ -36,6 +36,49 @@ namespace Game.Tests
 					return new object[] { found[0] };
 				},
 			};
+			// Two friends (friends on the server) and two players who have asked: the add tab that it opens on recommends the
+			// four in two rows (two a row), the received tab lists the two requests, the friend tab the two friends, each once
+			// its list has come.
+			cases["UIFriendPanelNew2"] = new Case
+			{
+				Cells = { typeof(UIFriend_FriendCell) },
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					foreach (var friend in new[] { new OtherPlayer(world, "bob", "Bob"), new OtherPlayer(world, "carl", "Carl") })
+						lock (lobby.Sync)
+						{
+							lobby.User(Net.user_uid).Friends.Add(friend.Uid);
+							lobby.User(friend.Uid).Friends.Add((uint)Net.user_uid);
+						}
+					foreach (var asking in new[] { new OtherPlayer(world, "dan", "Dan"), new OtherPlayer(world, "eve", "Eve") })
+						asking.Call("auth/AddFriend", new JObject { ["friend_uid"] = Net.user_uid });
+					UIFriendPanelNew2.ShowUIHelper();
+					world.RunUntil(() => Shown<UIFriend_AddFriendCell>() != null);
+					world.Frames(2);
+					TwoCellsShown(typeof(SoulzCellView));
+					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/RecievedList/btn_Area");
+					world.RunUntil(() => SoulzData.friend_request_list.Count == 2);
+					world.Frames(2);
+					TwoCellsShown(typeof(UIFriend_FriendRequestCell));
+					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/FriendList/btn_Area");
+					world.RunUntil(() => SoulzData.friend_list.Count == 2);
+				},
+			};
+			// Two clans (Bob's and Carl's) on the rank tab of a user with none, once the ranking has come.
+			cases["UIClanPanel"] = new Case
+			{
+				Cells = { typeof(UICell_ClanRankList) },
+				Open = world =>
+				{
+					OthersClan(world);
+					new OtherPlayer(world, "carl", "Carl").Call("auth/clan/create", new JObject { ["clan_name"] = "Lords", ["join_type"] = 0 });
+					UIClanPanel.ShowUIHelper();
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UIClanPanel>(), "NoClanListTab/ClanRank/btn_Area");
+					world.RunUntil(() => Shown<UICell_ClanRankList>() != null);
+				},
+			};
 			cases["UIPopUp_ClanMemberList"] = new Case
 			{
 				Open = world =>

@@ -42,6 +42,8 @@ namespace GameServer.Lobby
 
 		// How long a held auth/Alive waits for a push before answering (the client's alive_period, in ms).
 		public int AlivePeriodMs = 20000;
+		// The stones auth/ReqCraftOpen takes to open a craft slot (the game's grade table prices it); a test may set it.
+		public int CraftOpenStones = 100;
 		// The versions game/sysmsg answers; the client builds its bundle store folder from them (asset_bundle/<server>.<bundle>/).
 		public const string ServerVersion = "1";
 		public const string AssetBundleVersion = "0";
@@ -106,7 +108,7 @@ namespace GameServer.Lobby
 			}
 		}
 
-		// Puts one mail in the user's box; rewarding it gives count of itemTid (4001 gold, 4002 stone, 4004 medal, else an item).
+		// Puts one mail in the user's box, to expire in a week; rewarding it gives count of itemTid (4001 gold, 4002 stone, 4004 medal, else an item).
 		public long SendMail(LobbyUser u, int itemTid, int count, string title)
 		{
 			lock (m_lock)
@@ -115,7 +117,7 @@ namespace GameServer.Lobby
 				u.Mails[id] = new JObject
 				{
 					["mail_id"] = id, ["user_uid"] = u.Uid, ["mail_tid"] = 0, ["mail_sub_type"] = 0, ["item_tid"] = itemTid,
-					["item_count"] = count, ["args"] = string.Empty, ["title"] = title ?? string.Empty, ["expire_time"] = string.Empty,
+					["item_count"] = count, ["args"] = string.Empty, ["title"] = title ?? string.Empty, ["expire_time"] = DateTime.UtcNow.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"),
 				};
 				return id;
 			}
