@@ -98,7 +98,7 @@ namespace Game.Tests
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done, on its
-			// guide mission page: two guide quests of a gold reward.
+			// guide mission page: two guide quests of a gold reward; then on its return reward page: two rewards of gold.
 			cases["UIEventPanel"] = new Case
 			{
 				Rows =
@@ -109,12 +109,25 @@ namespace Game.Tests
 					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
 					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
 				},
-				Cells = { typeof(UICell_GuideMission) },
+				Cells = { typeof(UICell_ReturnReward) },
 				Open = world =>
 				{
 					LobbyEventPanelUp(world);
 					UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.GuideMission);
 					world.RunUntil(() => Shown<UICell_GuideMission>() != null);
+					world.Frames(2);
+					TwoCellsShown(typeof(UICell_GuideMission));
+					var lobby = world.Servers.Lobby;
+					lock (lobby.Sync)
+					{
+						double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+						lobby.ReturnEvent = new Newtonsoft.Json.Linq.JObject { ["rid"] = 1, ["refund_event_name"] = "Return", ["total_use"] = 150,
+							["start_date"] = now - 86400000, ["end_date"] = now + 86400000 };
+						lobby.ReturnRewards[100] = (4001, 10);
+						lobby.ReturnRewards[200] = (4001, 20);
+					}
+					UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.ReturnReward);
+					world.RunUntil(() => Shown<UICell_ReturnReward>() != null);
 				},
 			};
 			// Three mails of an item (their titles the server's, the mail row 999 of a mail with none): the first cell's Get

@@ -13,7 +13,7 @@ namespace GameServer.Lobby
 		// (their costs and results are in the game's tables, which this server does not have).
 		static readonly HashSet<string> s_plainRoutes = new HashSet<string>(("auth/RechargeSoulTime auth/UseSoulTime auth/GetRandomSoulStone auth/gmsSystemMsg "
 			+ "auth/SelectDeckFreeBattle auth/clan/cardDonation auth/GiveUpLastBattle auth/OpenSoulShop auth/GetLimitedItems auth/attendanceData "
-			+ "auth/eventReturnReward auth/GetLastTranID").Split(' '));
+			+ "auth/GetLastTranID").Split(' '));
 
 		void MapRoutes()
 		{
@@ -81,6 +81,7 @@ namespace GameServer.Lobby
 			a["auth/achieveRewards"] = AchieveRewards;
 			a["auth/eventRewardLevel"] = EventRewardLevel;
 			a["auth/getReturnReward"] = GetReturnReward;
+			a["auth/eventReturnReward"] = ReturnEventAck;
 			a["auth/eventHottimeList"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["hottime_list"] = HotTimes.DeepClone() };
 
 			a["auth/mailbox/getList"] = MailList;
@@ -745,6 +746,21 @@ namespace GameServer.Lobby
 			var ack = Ok();
 			ack["event_reward_level"] = next[0];
 			ack["reward"] = Reward(u, LevelRewards[next[0]].Tid, LevelRewards[next[0]].Count);
+			return ack;
+		}
+
+		// auth/eventReturnReward: the return event the run gives (none by default), its list the ReturnRewards by criterion.
+		JObject ReturnEventAck(LobbyUser u, JObject req)
+		{
+			var ack = Ok();
+			ack["return_reward_value"] = u.Int("return_reward_value");
+			if (ReturnEvent != null)
+			{
+				var ev = (JObject)ReturnEvent.DeepClone();
+				ev["refund_list"] = new JArray(ReturnRewards.OrderBy(r => r.Key).Select(r => new JObject
+					{ ["refund_criteria"] = r.Key, ["reward_id"] = r.Value.Tid, ["refund_count"] = r.Value.Count }));
+				ack["return_reward"] = ev;
+			}
 			return ack;
 		}
 

@@ -66,6 +66,9 @@ namespace GameServer.Lobby
 		// The event rewards: level-up rewards by user grade, return rewards by refund criterion (none: nothing to claim).
 		public readonly Dictionary<int, (int Tid, int Count)> LevelRewards = new Dictionary<int, (int Tid, int Count)>();
 		public readonly Dictionary<int, (int Tid, int Count)> ReturnRewards = new Dictionary<int, (int Tid, int Count)>();
+		// The return event auth/eventReturnReward answers (Net.ReturnReward's JSON but its list: rid, refund_event_name, total_use,
+		// start_date and end_date in ms; null: none, the default); a test may set it.
+		public JObject ReturnEvent;
 
 		public LobbyServer(LocalServers servers)
 		{
