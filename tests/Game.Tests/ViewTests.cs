@@ -116,30 +116,39 @@ namespace Game.Tests
 				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
 				LobbyQuiet(world);
 				Type type = typeof(UIBase).Assembly.GetType(panel);
-				var errors = new List<string>();
-				Application.LogCallback log = (text, stack, logType) =>
-				{
-					if (logType == LogType.Exception || logType == LogType.Error)
-						errors.Add(text + "\n" + stack);
-				};
-				Application.logMessageReceived += log;
-				try
+				NoErrorLogged(() =>
 				{
 					if (how != null && how.Open != null)
 						how.Open(world);
 					else
 						Open(type, how != null && how.Arguments != null ? how.Arguments(world) : null);
 					world.Frames(30);
-				}
-				finally
-				{
-					Application.logMessageReceived -= log;
-				}
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				});
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType(type), shown => ((Component)shown).gameObject.activeInHierarchy);
 				foreach (Type cells in how != null ? how.Cells : new List<Type>())
 					TwoCellsShown(cells);
 			}
+		}
+
+		// Runs the steps and fails on any exception or error logged meanwhile.
+		internal static void NoErrorLogged(Action steps)
+		{
+			var errors = new List<string>();
+			Application.LogCallback log = (text, stack, logType) =>
+			{
+				if (logType == LogType.Exception || logType == LogType.Error)
+					errors.Add(text + "\n" + stack);
+			};
+			Application.logMessageReceived += log;
+			try
+			{
+				steps();
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
+			}
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
 		}
 
 		// At least two cells of the type (a list's cell, its component) shown in a list, each with its size.

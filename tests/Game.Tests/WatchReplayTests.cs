@@ -88,14 +88,7 @@ namespace Game.Tests
 				LobbyController.Instance.ConnectObserve(friend.nick, friend.battle_mode, friend.battle_room_name, friend.battle_team);
 				UIPopUp_AskPanel_General ask = null;
 				Assert.True(world.RunUntil(() => (ask = UIManager.Instance.GetUI_N<UIPopUp_AskPanel_General>()) != null && ask.gameObject.activeSelf));
-				var errors = new List<string>();
-				UnityEngine.Application.LogCallback log = (text, stack, type) =>
-				{
-					if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error)
-						errors.Add(text + "\n" + stack);
-				};
-				UnityEngine.Application.logMessageReceived += log;
-				try
+				ViewTests.NoErrorLogged(() =>
 				{
 					TlobbySupport.Press(ask, "General/YesNo/YesButton/btn_Area");
 					var battle = BattleNet.Instance;
@@ -110,12 +103,7 @@ namespace Game.Tests
 					bobBattle.Send("BattleLogout", new JObject());
 					Assert.True(world.RunUntil(() => !battle.m_IsStartBattle));
 					Assert.Equal(BattleNet.ClientState.Disconnected_Force, battle.GetClientState());
-				}
-				finally
-				{
-					UnityEngine.Application.logMessageReceived -= log;
-				}
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				});
 			}
 		}
 

@@ -790,9 +790,10 @@ namespace GameServer.Lobby
 		static JObject TakeMail(LobbyUser u, JObject mail)
 		{
 			int tid = (int)mail["item_tid"], count = (int)mail["item_count"];
-			u.Give(tid, count);
 			u.Mails.Remove((long)mail["mail_id"]);
-			return new JObject { ["mail_id"] = mail["mail_id"], ["reward_type"] = 1, ["tid"] = tid, ["reward_count"] = count, ["cnt"] = count, ["extra"] = 0 };
+			var reward = Reward(u, tid, count);
+			reward["mail_id"] = mail["mail_id"];
+			return reward;
 		}
 
 		JObject MailReward(LobbyUser u, JObject req)
