@@ -1202,7 +1202,7 @@ public partial class UIManager : MonoBehaviour
 
     public void ManagedRefresh()
     {
-        m_UIActiveList_All.ForEach(it => it.ManagedRefresh());
+        m_UIActiveList_All.ToList().ForEach(it => it.ManagedRefresh());
 
         LobbyArrowManager.UpdateUIHelper();
     }

@@ -103,6 +103,18 @@ namespace Game.Tests
 			return rows;
 		}
 
+		// The cards' rows with a second hero (102, as 101), each grade's heroes able to change their troops' base.
+		static Dictionary<Type, object[]> TwoHeroRows()
+		{
+			var rows = CardRows();
+			rows[typeof(TBL.DataTable.Card)] = rows[typeof(TBL.DataTable.Card)].Append(new TBL.DataTable.Card { ID = 102, Path = "Hero",
+				CardType = DefineValue.DEFAULT_HERO_UNIT_TID, Cost = 2, SoldierNum = 1, BirthGrade = 1, DefaultSkill = 1, DefaultItem = 3001, SoulItemID = 3002 }).ToArray();
+			rows[typeof(TBL.StringTable.Card)] = rows[typeof(TBL.StringTable.Card)].Append(new TBL.StringTable.Card { ID = 102, Name = "Other hero" }).ToArray();
+			foreach (TBL.DataTable.HeroGrade grade in rows[typeof(TBL.DataTable.HeroGrade)])
+				grade.ChangeBase = 1;
+			return rows;
+		}
+
 		// The starter decks' cards (each deck: a hero and a spell).
 		static Dictionary<Type, object[]> StartDeckRows()
 		{
@@ -239,7 +251,9 @@ namespace Game.Tests
 			cases["UIPopUp_SkillChanger"] = new Case
 			{
 				Rows = CardRows(),
-				Arguments = world => new object[] { 1, 1, 1, new List<Net.ItemData> { new Net.ItemData { tid = 2, cnt = 1 } }, (UIPopUp_SkillChanger.OnResult_Delegate)((t, m) => { }) },
+				Cells = { typeof(UIItemBase_N) },
+				Arguments = world => new object[] { 1, 1, 1, new List<Net.ItemData> { new Net.ItemData { tid = 2, cnt = 1 }, new Net.ItemData { tid = 1, cnt = 1 } },
+					(UIPopUp_SkillChanger.OnResult_Delegate)((t, m) => { }) },
 			};
 			cases["UIPopUp_AskPanel_SkillChange"] = new Case
 			{
@@ -253,20 +267,24 @@ namespace Game.Tests
 			};
 			cases["UIPopUp_HeroList_Changer"] = new Case
 			{
-				Rows = CardRows(),
-				Arguments = world => { GiveCard(world, 101); return new object[] { (UIPopUp_HeroList_Changer.OnResult_Delegate)(u => { }) }; },
+				Rows = TwoHeroRows(),
+				Cells = { typeof(UICell_HeroChange) },
+				Arguments = world => { GiveCard(world, 101); GiveCard(world, 102); return new object[] { (UIPopUp_HeroList_Changer.OnResult_Delegate)(u => { }) }; },
 			};
 			cases["UIPopUp_HeroList_Promote"] = new Case
 			{
-				Rows = CardRows(),
-				Arguments = world => { GiveCard(world, 101); return new object[] { 1, (UIPopUp_HeroList_Promote.OnResult_Delegate)(u => { }) }; },
+				Rows = TwoHeroRows(),
+				Cells = { typeof(UICell_HeroPromote) },
+				Arguments = world => { GiveCard(world, 101); GiveCard(world, 102); return new object[] { 1, (UIPopUp_HeroList_Promote.OnResult_Delegate)(u => { }) }; },
 			};
 			cases["UIPopUp_HeroList"] = new Case
 			{
-				Rows = CardRows(),
+				Rows = TwoHeroRows(),
+				Cells = { typeof(UICell_HeroCollection) },
 				Open = world =>
 				{
 					GiveCard(world, 101);
+					GiveCard(world, 102);
 					UIPopUp_HeroList.ShowUIHelper(UIPopUp_HeroList.eGridType.HeroCollectionList, eHeroSortType.HeroTier_Descending, eUnion.None, false, true, false, r => { });
 					world.Frames(5);
 					// A union's tab and back to all; the sorting's options: by class, by tier.

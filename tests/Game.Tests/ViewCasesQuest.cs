@@ -84,12 +84,18 @@ namespace Game.Tests
 			// The UI manager makes the cheat button when a scene has loaded on a server that is not the master
 			// (UIManager.ChangeScenePost); its toggle shows its groups, and its debug group opens UIDebugPanel.
 			cases["UICheat_Button"] = new Case { Open = world => TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
+			// Its console (shown as it opens) lists two lines logged since it opened once its menu button has closed and opened it again.
 			cases["UIDebugPanel"] = new Case
 			{
+				Cells = { typeof(SoulzCellView) },
 				Open = world =>
 				{
 					TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle");
 					TlobbySupport.Press(UIManager.Instance.CheatButton, "Debug_Button_group");
+					Debug.Log("one");
+					Debug.Log("two");
+					TlobbySupport.Press(Shown<UIDebugPanel>(), "Menu/DebugConsole");
+					TlobbySupport.Press(Shown<UIDebugPanel>(), "Menu/DebugConsole");
 				},
 			};
 			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
@@ -98,7 +104,7 @@ namespace Game.Tests
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done, on its
-			// guide mission page: two guide quests of a gold reward; then on its return reward page: two rewards of gold.
+			// guide mission page: two guide quests of a gold reward; then on its return reward page: two rewards of essence, the first taken.
 			cases["UIEventPanel"] = new Case
 			{
 				Rows =
@@ -123,11 +129,15 @@ namespace Game.Tests
 						double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
 						lobby.ReturnEvent = new Newtonsoft.Json.Linq.JObject { ["rid"] = 1, ["refund_event_name"] = "Return", ["total_use"] = 150,
 							["start_date"] = now - 86400000, ["end_date"] = now + 86400000 };
-						lobby.ReturnRewards[100] = (4001, 10);
-						lobby.ReturnRewards[200] = (4001, 20);
+						lobby.ReturnRewards[100] = (4005, 10);
+						lobby.ReturnRewards[200] = (4005, 20);
 					}
 					UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.ReturnReward);
 					world.RunUntil(() => Shown<UICell_ReturnReward>() != null);
+					// The first reward's Get: the panel's refresh (its list asks the server again) follows the reward.
+					TlobbySupport.Press(Shown<UICell_ReturnReward>(), "BasicSlot/Get_Button/btnGet");
+					Xunit.Assert.True(world.RunUntil(() => SoulzData.mainData.t_user.return_reward_value == 100));
+					world.Frames(5);
 				},
 			};
 			// Three mails of an item (their titles the server's, the mail row 999 of a mail with none): the first cell's Get

@@ -220,14 +220,24 @@ namespace Game.Tests
 						Assert.Equal((0, 50), ((int)user.Craft["item_tid3"], user.Int("soul_stone")));
 				},
 			};
-			// A hero put to training on the first altar (Net.ReqTrainStart): the train panel draws it.
+			// The first altar's list of the user's two heroes, then one of them put to training there (Net.ReqTrainStart): the
+			// train panel draws it.
 			cases["UITrainPanel_new"] = new Case
 			{
-				Rows = CardRows(),
+				Rows = TwoHeroRows(),
 				Open = world =>
 				{
+					var hero = GiveCard(world, 101);
+					GiveCard(world, 102);
+					UITrainPanel_new.ShowUIHelper();
+					world.Frames(5);
+					TlobbySupport.Press(Shown<UITrainPanel_new>().GetComponentsInChildren<UITrainPanel_Slot>().Single(s => s.GetTrainNumber() == eTrainSlotNumber._1st), "Ready/btnArea");
+					world.RunUntil(() => Shown<UICell_HeroTrain>() != null);
+					world.Frames(2);
+					TwoCellsShown(typeof(UICell_HeroTrain));
+					TlobbySupport.Press(Shown<UIPopUp_HeroList>(), "MidSection/Close_button/btn_Area");
 					bool started = false;
-					Net.Instance.ReqTrainStart(GiveCard(world, 101).uid, 1, (ok, count) => started = ok);
+					Net.Instance.ReqTrainStart(hero.uid, 1, (ok, count) => started = ok);
 					Assert.True(world.RunUntil(() => started));
 					UITrainPanel_new.ShowUIHelper();
 					world.Frames(5);

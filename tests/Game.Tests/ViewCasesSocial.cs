@@ -37,8 +37,8 @@ namespace Game.Tests
 				},
 			};
 			// Two friends (friends on the server) and two players who have asked: the add tab that it opens on recommends the
-			// four in two rows (two a row), the received tab lists the two requests, the friend tab the two friends, each once
-			// its list has come.
+			// four in two rows (two a row), the received tab lists the two requests (one then refused), the friend tab the two
+			// friends, each once its list has come.
 			cases["UIFriendPanelNew2"] = new Case
 			{
 				Cells = { typeof(UIFriend_FriendCell) },
@@ -61,6 +61,10 @@ namespace Game.Tests
 					world.RunUntil(() => SoulzData.friend_request_list.Count == 2);
 					world.Frames(2);
 					TwoCellsShown(typeof(UIFriend_FriendRequestCell));
+					// Refuse the first request: the list asks for the requests again.
+					TlobbySupport.Press(Shown<UIFriend_FriendRequestCell>(), "RequestListButtons/AcceptFriend/Refuse/btn_Area");
+					world.RunUntil(() => SoulzData.friend_request_list.Count == 1);
+					world.Frames(5);
 					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/FriendList/btn_Area");
 					world.RunUntil(() => SoulzData.friend_list.Count == 2);
 				},
