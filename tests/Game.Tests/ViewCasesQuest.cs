@@ -84,7 +84,8 @@ namespace Game.Tests
 			// The UI manager makes the cheat button when a scene has loaded on a server that is not the master
 			// (UIManager.ChangeScenePost); its toggle shows its groups, and its debug group opens UIDebugPanel.
 			cases["UICheat_Button"] = new Case { Open = world => TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
-			// Its console (shown as it opens) lists two lines logged since it opened once its menu button has closed and opened it again.
+			// Its console (shown as it opens) lists two lines logged since it opened, once its menu button has closed and opened
+			// it again.
 			cases["UIDebugPanel"] = new Case
 			{
 				Cells = { typeof(SoulzCellView) },
@@ -104,7 +105,8 @@ namespace Game.Tests
 			cases["UIHelp_SkillList"] = new Case { Rows = GuideRows(), Open = HelpCategory(2) };
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done, on its
-			// guide mission page: two guide quests of a gold reward; then on its return reward page: two rewards of essence, the first taken.
+			// guide mission page: two guide quests of a gold reward; then on its return reward page: two rewards of essence, the
+			// first taken.
 			cases["UIEventPanel"] = new Case
 			{
 				Rows =
