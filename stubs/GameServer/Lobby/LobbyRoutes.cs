@@ -12,7 +12,7 @@ namespace GameServer.Lobby
 		// Routes the client calls whose answer is Base() alone: nothing here keeps state they would change
 		// (their costs and results are in the game's tables, which this server does not have).
 		static readonly HashSet<string> s_plainRoutes = new HashSet<string>(("auth/RechargeSoulTime auth/UseSoulTime auth/GetRandomSoulStone auth/gmsSystemMsg "
-			+ "auth/SelectDeckFreeBattle auth/clan/cardDonation auth/GiveUpLastBattle auth/OpenSoulShop auth/GetLimitedItems auth/attendanceData "
+			+ "auth/SelectDeckFreeBattle auth/clan/cardDonation auth/GiveUpLastBattle auth/OpenSoulShop auth/GetLimitedItems "
 			+ "auth/GetLastTranID").Split(' '));
 
 		void MapRoutes()
@@ -42,17 +42,11 @@ namespace GameServer.Lobby
 			a["auth/UpdateDeck"] = UpdateDeck;
 			a["auth/DelDeck"] = (u, req) => u.Decks.Remove(UL(req, "deck_uid")) ? Ok() : Error(ERR_NOT_FOUND, "no such deck");
 			a["auth/selectInitDeck"] = SelectInitDeck;
-			a["auth/clearSingle"] = (u, req) =>
-			{
-				u.Set("single_tutorial_tid", Math.Max(u.Int("single_tutorial_tid"), I(req, "single_tutorial_tid")));
-				var ack = Base(u, req);
-				ack["tutorial_step"] = u.Info["tutorial_step"];
-				return ack;
-			};
+			a["auth/clearSingle"] = ClearSingle;
 
 			a["auth/useItem"] = UseItem;
 			a["auth/GetFreeBox"] = GetFreeBox;
-			a["auth/battleRewards"] = (u, req) => { var ack = Base(u, req); ack["result_item"] = u.ItemJson(0); ack["daily_battle_win_reward"] = u.Info["daily_battle_win_reward"]; return ack; };
+			a["auth/battleRewards"] = (u, req) => { var ack = Base(u, req); ack["result_item"] = GiveBox(u, WinBoxTid); ack["daily_battle_win_reward"] = u.Info["daily_battle_win_reward"]; return ack; };
 			a["auth/upgradeSkill"] = (u, req) => WithCard(u, req, "changed_card");
 			a["auth/upgradeItem"] = (u, req) => WithCard(u, req, "changed_card");
 			a["auth/activateSoulItem"] = (u, req) => WithCard(u, req, "changed_card");
@@ -75,13 +69,20 @@ namespace GameServer.Lobby
 			a["auth/PreCheckSoulShop"] = (u, req) => Error(ERR_NOT_SOLD_HERE, "not sold on this server");
 
 			a["auth/UpdateQuestReq"] = UpdateQuest;
-			a["auth/RewardQuestReq"] = (u, req) => { u.Quests.Remove(I(req, "quest_tid")); return QuestAck(u, req); };
+			a["auth/RewardQuestReq"] = (u, req) =>
+			{
+				u.Quests.Remove(I(req, "quest_tid"));
+				var ack = QuestAck(u, req);
+				QuestReward(u, I(req, "quest_tid"), ack, ack);
+				return ack;
+			};
 			a["auth/RemoveQuestReq"] = (u, req) => { u.Quests.Remove(I(req, "quest_tid")); return QuestAck(u, req); };
 			a["auth/ResetQuestReq"] = (u, req) => QuestAck(u, req);
 			a["auth/achieveRewards"] = AchieveRewards;
 			a["auth/eventRewardLevel"] = EventRewardLevel;
 			a["auth/getReturnReward"] = GetReturnReward;
 			a["auth/eventReturnReward"] = ReturnEventAck;
+			a["auth/attendanceData"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["attendance"] = Attendance != null ? Attendance.DeepClone() : null };
 			a["auth/eventHottimeList"] = (u, req) => new JObject { ["ERRORCODE"] = 0, ["hottime_list"] = HotTimes.DeepClone() };
 
 			a["auth/mailbox/getList"] = MailList;
@@ -445,14 +446,30 @@ namespace GameServer.Lobby
 			return ack;
 		}
 
+		// auth/useItem: takes one of the item. A box opens to what BoxRewards gives it; on the card card_uid, a class or troop
+		// change (5011, 5012) keeps base_id and a promotion ticket (5901-5905, of tiers 1-5) raises the tier to the ticket's + 1.
 		JObject UseItem(LobbyUser u, JObject req)
 		{
 			int tid = I(req, "tid");
-			if (u.Items.ContainsKey(tid))
+			bool owned = u.Items.ContainsKey(tid);
+			if (owned)
 				u.AddItem(tid, -1);
+			List<(int Tid, int Count)> box;
+			var rewards = new JArray();
+			if (owned && BoxRewards.TryGetValue(tid, out box))
+				foreach (var r in box)
+					rewards.Add(Reward(u, r.Tid, r.Count));
+			var card = u.Card(UL(req, "card_uid"));
 			var ack = Base(u, req);
+			if (card != null && I(req, "base_id") > 0)
+				card["base_id"] = I(req, "base_id");
+			if (card != null && tid >= 5901 && tid <= 5905)
+			{
+				card["tier"] = tid - 5900 + 1;
+				ack["updated_card"] = card.DeepClone();
+			}
 			ack["emoticon"] = new JObject { ["tid"] = 0 };
-			ack["rewards"] = new JArray();
+			ack["rewards"] = rewards;
 			ack["term2week_ticket_date1"] = u.Info["term2week_ticket_date1"];
 			ack["term2week_ticket_date2"] = u.Info["term2week_ticket_date2"];
 			return ack;
@@ -463,9 +480,47 @@ namespace GameServer.Lobby
 			u.Set("last_get_free_box_time", NowSeconds);
 			u.Set("free_box_get_count", u.Int("free_box_get_count") + 1);
 			var ack = Base(u, req);
-			ack["result_item"] = u.ItemJson(0);
+			ack["result_item"] = GiveBox(u, FreeBoxTid);
 			ack["last_get_free_box_time"] = u.Info["last_get_free_box_time"];
 			ack["free_box_get_count"] = u.Info["free_box_get_count"];
+			return ack;
+		}
+
+		// A box of tid (none when 0) added to the user's items, answered as the client sets it (its count owned).
+		static JObject GiveBox(LobbyUser u, int tid)
+		{
+			u.AddItem(tid, tid > 0 ? 1 : 0);
+			return u.ItemJson(tid);
+		}
+
+		// The user's card of the hero tid (not an arena card), or a new one of its pieces only (tier 0).
+		JObject HeroCard(LobbyUser u, int tid)
+		{
+			return u.Cards.Values.FirstOrDefault(c => (int)c["tid"] == tid && (int?)c["gid"] != ARENA_CARD_GID) ?? GiveCard(u, tid, 0);
+		}
+
+		// auth/clearSingle: the challenge of display number single_tutorial_tid cleared. Its first clear gains what
+		// ChallengeRewards gives it (gold, stones and hero cards' pieces), answered as the gains; a repeat clear gains nothing.
+		JObject ClearSingle(LobbyUser u, JObject req)
+		{
+			int num = I(req, "single_tutorial_tid");
+			(int Gold, int Stone, (int Tid, int Count)[] Cards) gain;
+			if (num <= u.Int("single_tutorial_tid") || !ChallengeRewards.TryGetValue(num, out gain))
+				gain = (0, 0, new (int, int)[0]);
+			u.Set("single_tutorial_tid", Math.Max(u.Int("single_tutorial_tid"), num));
+			u.Give(4001, gain.Gold);
+			u.Give(4002, gain.Stone);
+			var ack = Base(u, req);
+			ack["tutorial_step"] = u.Info["tutorial_step"];
+			ack["soul_gold"] = gain.Gold;
+			ack["soul_stone"] = gain.Stone;
+			for (int i = 0; i < Math.Min(3, gain.Cards.Length); i++)
+			{
+				var card = HeroCard(u, gain.Cards[i].Tid);
+				card["piece_cnt"] = ((int?)card["piece_cnt"] ?? 0) + gain.Cards[i].Count;
+				ack["card" + i] = card.DeepClone();
+				ack["award" + i + "_count"] = gain.Cards[i].Count;
+			}
 			return ack;
 		}
 
@@ -684,12 +739,21 @@ namespace GameServer.Lobby
 				return Error(ERR_NOT_ENOUGH_GOLD, "not enough gold");
 			if (u.Int("soul_stone") < item.Stone * count)
 				return Error(ERR_NOT_ENOUGH_STONE, "not enough stone");
+			// With buy_tier, the temple's hero is activated at that tier instead of its pieces bought.
+			int tier = I(req, "buy_tier");
+			var hero = tier > 0 ? HeroCard(u, item.Tid) : null;
+			if (hero != null && (int)hero["tier"] > 0)
+				return Error(ERR_EXISTS, "this hero is owned");
 			u.Set("soul_gold", u.Int("soul_gold") - item.Gold * count);
 			u.Set("soul_stone", u.Int("soul_stone") - item.Stone * count);
 			u.ShopBought[(market, index)] = bought + count;
 			u.Set("shop_buy_count", u.Int("shop_buy_count") + 1);
-			u.AddItem(item.Tid, count);
+			if (hero != null)
+				hero["tier"] = tier;
+			else
+				u.AddItem(item.Tid, count);
 			var ack = Base(u, req);
+			ack["hero_info"] = hero != null ? hero.DeepClone() : null;
 			ack["piece_items"] = u.ItemJson(item.Tid);
 			ack["shop_buy_item"] = Shop(u, market)[index.ToString()];
 			ack["shop_buy_count"] = u.Info["shop_buy_count"];
@@ -717,14 +781,45 @@ namespace GameServer.Lobby
 			return ack;
 		}
 
+		// Each achievement's reward from QuestRewards, one reward info each.
 		JObject AchieveRewards(LobbyUser u, JObject req)
 		{
-			foreach (var tid in (req["achieve_list"] as JArray ?? new JArray()))
-				u.Quests.Remove((int)tid);
 			var ack = Ok();
-			ack["reward_infos"] = new JArray();
+			var infos = new JArray();
 			ack["exp"] = u.Info["exp"];
+			foreach (var tid in (req["achieve_list"] as JArray ?? new JArray()))
+			{
+				u.Quests.Remove((int)tid);
+				var info = new JObject();
+				QuestReward(u, (int)tid, info, ack);
+				infos.Add(info);
+			}
+			ack["reward_infos"] = infos;
 			return ack;
+		}
+
+		// The reward QuestRewards gives the quest, given and answered where the client reads it: gold, stones and medals as the
+		// info's reward_soul_gold, _stone and _medal, exp (4006) as the answer's add_exp, else the info's reward_item.
+		void QuestReward(LobbyUser u, int questTid, JObject info, JObject ack)
+		{
+			(int Tid, int Count) r;
+			if (!QuestRewards.TryGetValue(questTid, out r))
+				return;
+			if (r.Tid == 4006)
+			{
+				u.Set("exp", u.Int("exp") + r.Count);
+				ack["add_exp"] = ((int?)ack["add_exp"] ?? 0) + r.Count;
+				ack["exp"] = u.Info["exp"];
+				return;
+			}
+			string field = r.Tid == 4001 ? "reward_soul_gold" : r.Tid == 4002 ? "reward_soul_stone" : r.Tid == 4004 ? "reward_soul_medal" : null;
+			if (field == null)
+			{
+				info["reward_item"] = Reward(u, r.Tid, r.Count);
+				return;
+			}
+			u.Give(r.Tid, r.Count);
+			info[field] = r.Count;
 		}
 
 		// A reward given to the user, as the client applies it (Net.ApplyReward).

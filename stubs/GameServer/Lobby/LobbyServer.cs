@@ -69,6 +69,19 @@ namespace GameServer.Lobby
 		// The return event auth/eventReturnReward answers (Net.ReturnReward's JSON but its list: rid, refund_event_name, total_use,
 		// start_date and end_date in ms; null: none, the default); a test may set it.
 		public JObject ReturnEvent;
+		// What a player's action earns where the tables would decide (none by default: nothing); a test may fill them. Each box
+		// tid's rewards (auth/useItem); the box that auth/GetFreeBox and auth/battleRewards give (0: none); each quest's and
+		// achievement's reward by quest tid (4006: exp); each challenge's first clear by its display number (auth/clearSingle):
+		// gold, stones and pieces of up to three hero cards.
+		public readonly Dictionary<int, List<(int Tid, int Count)>> BoxRewards = new Dictionary<int, List<(int Tid, int Count)>>();
+		public int FreeBoxTid;
+		public int WinBoxTid;
+		public readonly Dictionary<int, (int Tid, int Count)> QuestRewards = new Dictionary<int, (int Tid, int Count)>();
+		public readonly Dictionary<int, (int Gold, int Stone, (int Tid, int Count)[] Cards)> ChallengeRewards
+			= new Dictionary<int, (int Gold, int Stone, (int Tid, int Count)[] Cards)>();
+		// The attendance event auth/attendanceData answers (Net.Attendance's JSON: rid, purpose, start_date and end_date in ms,
+		// its 7 contents as tid and cnt; null: none, the default); a test may set it.
+		public JObject Attendance;
 
 		public LobbyServer(LocalServers servers)
 		{
@@ -101,11 +114,11 @@ namespace GameServer.Lobby
 				return m_users.Values.ToList();
 		}
 
-		public JObject GiveCard(LobbyUser u, int tid)
+		public JObject GiveCard(LobbyUser u, int tid, int tier = 1)
 		{
 			lock (m_lock)
 			{
-				var card = new JObject { ["uid"] = m_nextUid++, ["tid"] = tid, ["tier"] = 1 };
+				var card = new JObject { ["uid"] = m_nextUid++, ["tid"] = tid, ["tier"] = tier };
 				u.Cards[(ulong)card["uid"]] = card;
 				return card;
 			}
