@@ -115,6 +115,32 @@ namespace Game.Tests
 			return rows;
 		}
 
+		// The rows with a ticket (an item of the bag's other tab) of tid.
+		static Dictionary<Type, object[]> TicketRows(Dictionary<Type, object[]> rows, int tid)
+		{
+			rows[typeof(TBL.DataTable.SkillAndItem)] = rows[typeof(TBL.DataTable.SkillAndItem)].Append(new TBL.DataTable.SkillAndItem { ID = tid }).ToArray();
+			rows[typeof(TBL.StringTable.SkillAndItem)] = rows[typeof(TBL.StringTable.SkillAndItem)].Append(new TBL.StringTable.SkillAndItem { ID = tid, Name = "Ticket" }).ToArray();
+			return rows;
+		}
+
+		// A ticket of tid given on the server and, after a new login, used from the bag: the lobby's inventory, its other
+		// tab, the ticket's cell and its info's Use.
+		static void UseFromBag(World world, int tid)
+		{
+			var lobby = world.Servers.Lobby;
+			lock (lobby.Sync)
+				lobby.User(Net.user_uid).AddItem(tid, 1);
+			Assert.True(world.Login());
+			UIInventoryPanel_New.ShowUIHelper(UIInventoryPanel_New.eOpenType.Lobby, null);
+			world.Frames(5);
+			TlobbySupport.Press(Shown<UIInventoryPanel_New>(), "InventoryWindowVertical/SortingTab/Other/btn_Area");
+			world.Frames(2);
+			TlobbySupport.Press(Shown<UIItemBase_N>(), "btn_Area");
+			world.Frames(2);
+			TlobbySupport.Press(Shown<UIInventoryItemInfo_N>(), "UseButton/btn_Area");
+			world.Frames(5);
+		}
+
 		// The starter decks' cards (each deck: a hero and a spell).
 		static Dictionary<Type, object[]> StartDeckRows()
 		{
@@ -187,19 +213,42 @@ namespace Game.Tests
 				Rows = CardRows(),
 				Arguments = world => new object[] { GiveCard(world, 101).uid, UIPopUp_TroopsSelect.SelectType.Class, (Action<ulong, int>)((u, b) => { }) },
 			};
+			// A tier 1 promotion ticket (5901) used from the bag: the promotion list's hero picked and promoted to tier 2
+			// (Net.UseItem), on the server and in the client.
 			cases["UIPopUp_TierUpResult"] = new Case
 			{
-				Rows = CardRows(),
-				Arguments = world => new object[] { GiveCard(world, 101, c => c["tier"] = 2), (UIPopUp_TierUpResult.OnResult_Delegate)(() => { }) },
+				Rows = TicketRows(CardRows(), 5901),
+				Open = world =>
+				{
+					var hero = GiveCard(world, 101);
+					UseFromBag(world, 5901);
+					TlobbySupport.Press(Shown<UICell_HeroPromote>(), "root/Tier_button/btnInfo");
+					world.Frames(2);
+					TlobbySupport.Press(Shown<UIPopUp_HeroPromote>(), "Buttons/Confirm/btn_area");
+					Assert.True(world.RunUntil(() => Shown<UIPopUp_TierUpResult>() != null, 30));
+					var lobby = world.Servers.Lobby;
+					lock (lobby.Sync)
+						Assert.Equal((2, 2), (SoulzData.FindCard(hero.uid).tier, (int)lobby.User(Net.user_uid).Cards[hero.uid]["tier"]));
+				},
 			};
+			// A class change ticket (5011) used from the bag: the changer list's hero picked, the first class chosen
+			// (Net.UseItem); the server's card keeps it.
 			cases["UIPopUpHeroCard_Changes"] = new Case
 			{
-				Rows = CardRows(),
-				Arguments = world =>
+				Rows = TicketRows(TwoHeroRows(), 5011),
+				Open = world =>
 				{
-					var before = GiveCard(world, 101);
-					var after = ChangeCard(world, before.uid, c => c["base_id"] = DefineValue.DEFAULT_HERO_UNIT_TID + 1);
-					return new object[] { before, after };
+					var hero = GiveCard(world, 101);
+					UseFromBag(world, 5011);
+					TlobbySupport.Press(Shown<UICell_HeroChange>(), "root/Change_button/btnInfo");
+					world.Frames(5);
+					var select = Shown<UIPopUp_TroopsSelect>();
+					TlobbySupport.Press(select.transform.Find("TargetTroops01").GetComponentInChildren<UICardBase_N>(), "root/btn_Select");
+					TlobbySupport.Press(select, "Buttons/Confirm/btn_area");
+					Assert.True(world.RunUntil(() => Shown<UIPopUpHeroCard_Changes>() != null, 30));
+					var lobby = world.Servers.Lobby;
+					lock (lobby.Sync)
+						Assert.Equal(DefineValue.DEFAULT_HERO_UNIT_TID + 1, (int)lobby.User(Net.user_uid).Cards[hero.uid]["base_id"]);
 				},
 			};
 			cases["UIPopUpSkillItem_Changes"] = new Case
