@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Game.Tests
@@ -106,7 +107,7 @@ namespace Game.Tests
 			cases["UIHelp_Tactic"] = new Case { Rows = GuideRows(), Open = HelpCategory(3) };
 			// The lobby opens it on coming up; it is opened again (as the lobby's bottom menu does) once that is done, on its
 			// guide mission page: two guide quests of a gold reward; then on its return reward page: two rewards of essence, the
-			// first taken.
+			// first taken; then its daily reward tab: the attendance event's seven days of gold and stones; then back.
 			cases["UIEventPanel"] = new Case
 			{
 				Rows =
@@ -133,6 +134,11 @@ namespace Game.Tests
 							["start_date"] = now - 86400000, ["end_date"] = now + 86400000 };
 						lobby.ReturnRewards[100] = (4005, 10);
 						lobby.ReturnRewards[200] = (4005, 20);
+						var contents = new Newtonsoft.Json.Linq.JArray();
+						for (int day = 1; day <= 7; day++)
+							contents.Add(new Newtonsoft.Json.Linq.JObject { ["tid"] = day < 7 ? 4001 : 4002, ["cnt"] = day * 100 });
+						lobby.Attendance = new Newtonsoft.Json.Linq.JObject { ["rid"] = 1, ["purpose"] = "Attendance",
+							["start_date"] = now - 86400000, ["end_date"] = now + 6 * 86400000, ["contents"] = contents };
 					}
 					UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.ReturnReward);
 					world.RunUntil(() => Shown<UICell_ReturnReward>() != null);
@@ -140,6 +146,17 @@ namespace Game.Tests
 					TlobbySupport.Press(Shown<UICell_ReturnReward>(), "BasicSlot/Get_Button/btnGet");
 					Xunit.Assert.True(world.RunUntil(() => SoulzData.mainData.t_user.return_reward_value == 100));
 					world.Frames(5);
+					// The attendance event's tab is shown; its page shows the seven days.
+					var panel = Shown<UIEventPanel>();
+					Xunit.Assert.True(world.RunUntil(() => panel.transform.Find("ListTab/DailyReward").gameObject.activeInHierarchy));
+					TlobbySupport.Press(panel, "ListTab/DailyReward/btn_Area");
+					Xunit.Assert.True(world.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(UICell_DailyReward))
+						.Cast<Component>().Count(cell => cell.gameObject.activeInHierarchy) == 7));
+					Xunit.Assert.False(Shown<UIEvent_DailyReward>().transform.Find("EmptyEvent").gameObject.activeInHierarchy);
+					// Back to the return reward page, whose cells the case counts.
+					TlobbySupport.Press(panel, "ListTab/ReturnReward/btn_Area");
+					world.RunUntil(() => Shown<UICell_ReturnReward>() != null);
+					world.Frames(2);
 				},
 			};
 			// Three mails of an item (their titles the server's, the mail row 999 of a mail with none): the first cell's Get
