@@ -128,11 +128,45 @@ namespace Game.Tests
 					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
 				},
 			};
-			// A quest's reward of gold.
+			// A box (5101) in the bag, used from its info in the inventory's other tab: the popup shows its two rewards (essence
+			// and an item, the lobby stand-in's BoxRewards; gold would play an add-effect whose rows the case lacks), which both
+			// sides give, and the box is gone on both.
 			cases["UIPopUpAward_Small_New"] = new Case
 			{
-				Rows = { { typeof(TBL.DataTable.SkillAndItem), CurrencyItems() }, { typeof(TBL.StringTable.SkillAndItem), CurrencyNames() } },
-				Open = world => UIPopUpAward_Small_New.ShowUIHelper(new List<Net.RewardData> { new Net.RewardData { tid = 4001, reward_count = 100 } }, "", "", 0, () => { }),
+				Rows =
+				{
+					{ typeof(TBL.DataTable.SkillAndItem), MarketRows()[typeof(TBL.DataTable.SkillAndItem)].Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = 5101 } }).ToArray() },
+					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames().Concat(new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" }, new TBL.StringTable.SkillAndItem { ID = 5101, Name = "Box" } }).ToArray() },
+					{ typeof(TBL.DataTable.UseItem), new object[] { new TBL.DataTable.UseItem { ID = 5101, Type = (int)ItemEffectType.CHARGE_BOX } } },
+				},
+				Open = world =>
+				{
+					var lobby = world.Servers.Lobby;
+					var user = lobby.User(Net.user_uid);
+					lock (lobby.Sync)
+					{
+						lobby.BoxRewards[5101] = new List<(int Tid, int Count)> { (4005, 10), (3001, 2) };
+						user.AddItem(5101, 1);
+					}
+					Assert.True(world.Login());
+					UIInventoryPanel_New.ShowUIHelper(UIInventoryPanel_New.eOpenType.Lobby, null);
+					world.Frames(5);
+					var inventory = Shown<UIInventoryPanel_New>();
+					TlobbySupport.Press(inventory, "InventoryWindowVertical/SortingTab/Other/btn_Area");
+					world.Frames(5);
+					var box = inventory.GetComponentsInChildren<UIItemBase_N>().Single(i => i.m_tid == 5101);
+					TlobbySupport.Press(box, "btn_Area");
+					world.Frames(2);
+					TlobbySupport.Press(Shown<UIInventoryItemInfo_N>(), "UseButton/btn_Area");
+					UIPopUpAward_Small_New award = null;
+					Assert.True(world.RunUntil(() => (award = Shown<UIPopUpAward_Small_New>()) != null
+						&& award.GetComponentsInChildren<UIAwardItem_N>().Length == 2, 20));
+					var shown = award.GetComponentsInChildren<UIAwardItem_N>().Select(i => (i.m_itemData.tid, i.m_itemData.cnt)).OrderBy(r => r.tid);
+					Assert.Equal(new[] { (3001, 2), (4005, 10) }, shown);
+					Assert.Equal((10, 2, 0), (SoulzData.GetItemCount(4005), SoulzData.GetItemCount(3001), SoulzData.GetItemCount(5101)));
+					lock (lobby.Sync)
+						Assert.Equal((10, 2, 0), (user.Items.GetValueOrDefault(4005), user.Items.GetValueOrDefault(3001), user.Items.GetValueOrDefault(5101)));
+				},
 			};
 			// The cash shop's 14 days pack (listing type 8): 14 days of gold and stones.
 			cases["UIPopUp_14DaysPack"] = new Case
