@@ -261,7 +261,8 @@ namespace Game.Tests
 					return new object[] { UIInventoryPanel_New.eOpenType.Lobby, null };
 				},
 			};
-			// The temple's three heroes, from the lobby stand-in's catalogue, refreshed with stones as the player does.
+			// The temple's three heroes (tier 2), from the lobby stand-in's catalogue, refreshed with stones as the player does;
+			// the first one's cover tapped, the hero tapped and activated: the new hero popup shows it, owned on both sides.
 			cases["UITemplePanel_new"] = new Case
 			{
 				Rows =
@@ -269,17 +270,41 @@ namespace Game.Tests
 					{ typeof(TBL.DataTable.Card), new[] { 1, 2, 3 }.SelectMany(job => new object[] { new TBL.DataTable.Card { ID = 100 + job, CardType = job }, new TBL.DataTable.Card { ID = job, CardType = job } }).ToArray() },
 					{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 101, Name = "A" }, new TBL.StringTable.Card { ID = 102, Name = "B" }, new TBL.StringTable.Card { ID = 103, Name = "C" } } },
 					{ typeof(TBL.DataTable.HeroGrade), Enumerable.Range(1, 5).Select(id => (object)new TBL.DataTable.HeroGrade { ID = id, ActivateType = 4001, TrainTimes2Next = 5, HeroPiecePerTrain = 5 }).ToArray() },
+					// An owned hero's pieces' price.
+					{ typeof(TBL.DataTable.Price), new object[] { new TBL.DataTable.Price { ID = 4007, PriceType = (int)PriceType.Gold, PriceNum = 100 } } },
 				},
 				Open = world =>
 				{
 					var lobby = world.Servers.Lobby;
 					lock (lobby.Sync)
+					{
 						for (int i = 0; i < 3; i++)
-							lobby.ShopCatalogue[4][i] = new ShopItem { Tid = 101 + i, MaxCount = 3, CardTier = 1 };
+							lobby.ShopCatalogue[4][i] = new ShopItem { Tid = 101 + i, MaxCount = 3, CardTier = 2 };
+						// The first hero's card without a tier (its pieces, its troops its row's): not owned yet.
+						lobby.GiveCard(lobby.User(Net.user_uid), 101, 0)["base_id"] = 1;
+					}
+					Assert.True(world.Login());
 					bool refreshed = false;
 					Net.Instance.ReqUpdateShop(eMarketID.Temple, true, false, 0, () => refreshed = true);
 					Assert.True(world.RunUntil(() => refreshed));
 					UITemplePanel_new.ShowUIHelper();
+					world.Frames(5);
+					// The panel makes each hero's detail, cover and slot in turn: the first hero's are its first three.
+					var heroes = Shown<UITemplePanel_new>().transform.Find("HeroGet_comp");
+					Transform detail = heroes.GetChild(0), cover = heroes.GetChild(1), slot = heroes.GetChild(2);
+					Assert.True(cover.gameObject.activeInHierarchy && !slot.gameObject.activeInHierarchy && !SoulzData.HasCard(101));
+					TlobbySupport.Press(cover, "btn_Area");
+					Assert.True(world.RunUntil(() => slot.gameObject.activeInHierarchy));
+					TlobbySupport.Press(slot, "btn_Area");
+					world.Frames(2);
+					Assert.True(detail.Find("ActiveInfo/BuyGoldButton").gameObject.activeInHierarchy);
+					TlobbySupport.Press(detail, "ActiveInfo/BuyGoldButton/btn_Area");
+					Assert.True(world.RunUntil(() => Shown<UIPopUp_NewHero>() != null));
+					Assert.Equal("A", Shown<UIPopUp_NewHero>().transform.Find("Info/HeroTitle/HeroName_text").GetComponent<UnityEngine.UI.Text>().text);
+					var hero = SoulzData.FindCard(101);
+					Assert.Equal(2, hero.tier);
+					lock (lobby.Sync)
+						Assert.Equal(2, (int)lobby.User(Net.user_uid).Cards[hero.uid]["tier"]);
 				},
 			};
 		}
