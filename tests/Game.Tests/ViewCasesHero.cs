@@ -123,8 +123,8 @@ namespace Game.Tests
 			return rows;
 		}
 
-		// A ticket of tid given on the server and, after a new login, used from the bag: the lobby's inventory, its other
-		// tab, the ticket's cell and its info's Use.
+		// An item of tid (a ticket, a box) given on the server and, after a new login, used from the bag: the lobby's
+		// inventory, its other tab, the item's cell and its info's Use.
 		static void UseFromBag(World world, int tid)
 		{
 			var lobby = world.Servers.Lobby;

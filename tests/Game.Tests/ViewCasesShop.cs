@@ -144,20 +144,8 @@ namespace Game.Tests
 					var lobby = world.Servers.Lobby;
 					var user = lobby.User(Net.user_uid);
 					lock (lobby.Sync)
-					{
 						lobby.BoxRewards[5101] = new List<(int Tid, int Count)> { (4005, 10), (3001, 2) };
-						user.AddItem(5101, 1);
-					}
-					Assert.True(world.Login());
-					UIInventoryPanel_New.ShowUIHelper(UIInventoryPanel_New.eOpenType.Lobby, null);
-					world.Frames(5);
-					var inventory = Shown<UIInventoryPanel_New>();
-					TlobbySupport.Press(inventory, "InventoryWindowVertical/SortingTab/Other/btn_Area");
-					world.Frames(5);
-					var box = inventory.GetComponentsInChildren<UIItemBase_N>().Single(i => i.m_tid == 5101);
-					TlobbySupport.Press(box, "btn_Area");
-					world.Frames(2);
-					TlobbySupport.Press(Shown<UIInventoryItemInfo_N>(), "UseButton/btn_Area");
+					UseFromBag(world, 5101);
 					UIPopUpAward_Small_New award = null;
 					Assert.True(world.RunUntil(() => (award = Shown<UIPopUpAward_Small_New>()) != null
 						&& award.GetComponentsInChildren<UIAwardItem_N>().Length == 2, 20));
@@ -311,13 +299,8 @@ namespace Game.Tests
 				{
 					var lobby = world.Servers.Lobby;
 					lock (lobby.Sync)
-					{
 						for (int i = 0; i < 3; i++)
-							lobby.ShopCatalogue[4][i] = new ShopItem { Tid = 101 + i, MaxCount = 3, CardTier = 2 };
-						// The first hero's card without a tier (its pieces, its troops its row's): not owned yet.
-						lobby.GiveCard(lobby.User(Net.user_uid), 101, 0)["base_id"] = 1;
-					}
-					Assert.True(world.Login());
+							lobby.ShopCatalogue[4][i] = new ShopItem { Tid = 101 + i, MaxCount = 3, CardTier = 2, BaseId = 1 + i };
 					bool refreshed = false;
 					Net.Instance.ReqUpdateShop(eMarketID.Temple, true, false, 0, () => refreshed = true);
 					Assert.True(world.RunUntil(() => refreshed));

@@ -749,7 +749,10 @@ namespace GameServer.Lobby
 			u.ShopBought[(market, index)] = bought + count;
 			u.Set("shop_buy_count", u.Int("shop_buy_count") + 1);
 			if (hero != null)
+			{
 				hero["tier"] = tier;
+				hero["base_id"] = hero["base_id"] ?? item.BaseId;
+			}
 			else
 				u.AddItem(item.Tid, count);
 			var ack = Base(u, req);

@@ -177,5 +177,7 @@ namespace GameServer.Lobby
 		public int CardTier;
 		public int Gold;
 		public int Stone;
+		// The troops (base_id) of the hero card that activating it makes: its card row's, which a run sets.
+		public int BaseId;
 	}
 }
