@@ -17,7 +17,8 @@ namespace Game.Tests
 
 		static World StartWithQuests(params JObject[] quests)
 		{
-			var rows = new Dictionary<Type, object[]>
+			var rows = TlobbySupport.PlainGameRows();
+			foreach (var kv in new Dictionary<Type, object[]>
 			{
 				{ typeof(QuestRow), new object[] {
 					new QuestRow { ID = DailyRandom, QuestType = (int)eQuestType.Daily_Random, Requirement = 2, ShownRequirement = 2 },
@@ -28,7 +29,13 @@ namespace Game.Tests
 					new QuestRow { ID = Achieve3, QuestType = (int)eQuestType.Archieve, Requirement = 9, QuestGroup = 1, QuestSequence = 3 },
 				} },
 				{ typeof(QuestName), new[] { DailyRandom, Guide, Hidden, Achieve1, Achieve2, Achieve3 }.Select(id => (object)new QuestName { ID = id, Name = "q" + id }).ToArray() },
-			};
+				{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 3001 } } },
+				{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Sword" } } },
+				// A gold gain's coin effect (a blank one shipped).
+				{ typeof(TBL.ClientTable.GoldEffect), new object[] { new TBL.ClientTable.GoldEffect { ID = 1, EffectID = 1 } } },
+				{ typeof(TBL.FXTable.Effect), new object[] { new TBL.FXTable.Effect { ID = 1, Path = "FX941_soulGoldGain_Battle", SoundPath = "" } } },
+			})
+				rows[kv.Key] = kv.Value;
 			var world = World.Start(rows);
 			world.LoginAs("ann");
 			var u = world.Servers.Lobby.User(Net.user_uid);
@@ -71,12 +78,30 @@ namespace Game.Tests
 				Net.Instance.Update_QuestUpdateType_0(DailyRandom, () => done = true);
 				Assert.True(done);
 
-				Net.Instance.RewardQuestReq(DailyRandom, null);
-				Assert.True(world.RunUntil(() => !SoulzData.hasQuest(DailyRandom)));
+				// The claim of the lobby's quest grid (its cells are prefabs, not written): the award popup shows the quest's
+				// gold, which both sides have.
+				var lobby = world.Servers.Lobby;
+				lock (lobby.Sync)
+					lobby.QuestRewards[DailyRandom] = (4001, 100);
+				int gold = SoulzData.GetSoulGold();
+				UIPopUpAward_Small_New award = null;
+				ViewTests.NoErrorLogged(() =>
+				{
+					Net.Instance.RewardQuestReq(DailyRandom, null);
+					Assert.True(world.RunUntil(() => (award = ViewTests.Shown<UIPopUpAward_Small_New>()) != null));
+				});
+				Assert.Equal("q" + DailyRandom, award.transform.Find("Title").GetComponent<UnityEngine.UI.Text>().text);
+				Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 4001 && i.m_itemData.cnt == 100);
+				Assert.Equal(gold + 100, SoulzData.GetSoulGold());
+				Assert.False(SoulzData.hasQuest(DailyRandom));
 				Assert.Equal(3, SoulzData.mainData.t_user.daily_quest_count);
 				Assert.True(SoulzData.IsCompleteQuestReward(DailyRandom));
 				Assert.Empty(SoulzData.GetMainQuest());
-				Assert.False(world.Servers.Lobby.User(Net.user_uid).Quests.ContainsKey(DailyRandom));
+				lock (lobby.Sync)
+				{
+					Assert.False(lobby.User(Net.user_uid).Quests.ContainsKey(DailyRandom));
+					Assert.Equal(gold + 100, lobby.User(Net.user_uid).Int("soul_gold"));
+				}
 			}
 		}
 
@@ -94,8 +119,28 @@ namespace Game.Tests
 				Assert.Equal(new[] { Achieve1, Achieve2 }, SoulzData.GetAchieveQuestList().Select(q => q.tid));
 				Assert.Equal(new[] { Achieve1 }, SoulzData.GetCompleteAchieveQuestList());
 
-				Net.Instance.RewardQuestReq(Achieve1, null);
-				Assert.True(world.RunUntil(() => SoulzData.mainData.t_quest[Achieve1].cnt == -1));
+				// In the lobby the quest panel opens on the achievements, one of them complete: the player claims all, and the
+				// award popup shows its item, which both sides have.
+				var lobby = world.Servers.Lobby;
+				lock (lobby.Sync)
+					lobby.QuestRewards[Achieve1] = (3001, 2);
+				world.LobbyScene();
+				SoulzMain.Instance.ChangeScene(SceneName.lobby);
+				Assert.True(world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby && LobbyController.Instance.EnableInput(), 30));
+				world.Settle();
+				UIPopUpAward_Small_New award = null;
+				ViewTests.NoErrorLogged(() =>
+				{
+					UIQuestPanel.ShowUIHelper();
+					Assert.True(world.RunUntil(() => ViewTests.Shown<UIQuestPanel>() != null));
+					TlobbySupport.Press(ViewTests.Shown<UIQuestPanel>(), "Achievement/ClaimAll/btn_Area");
+					Assert.True(world.RunUntil(() => (award = ViewTests.Shown<UIPopUpAward_Small_New>()) != null));
+				});
+				Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 3001 && i.m_itemData.cnt == 2);
+				Assert.Equal(2, SoulzData.GetItemCount(3001));
+				lock (lobby.Sync)
+					Assert.Equal(2, lobby.User(Net.user_uid).Items[3001]);
+				Assert.Equal(-1, SoulzData.mainData.t_quest[Achieve1].cnt);
 				Assert.True(SoulzData.IsCompleteQuestReward(Achieve1));
 				Assert.False(SoulzData.IsCompleteQuestReward(Achieve2));
 				// The pending quest comes first, the rewarded one last.
