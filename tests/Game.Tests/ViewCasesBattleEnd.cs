@@ -33,20 +33,56 @@ namespace Game.Tests
 					Assert.True(world.RunUntil(() => Shown<UIPopUp_BattleTrophies_Lose>() != null, 30f));
 				},
 			};
-			// A challenge (no mulligan in its row) quit at its first turn: after the defeat popup, the challenge's award popup.
+			// A challenge (no mulligan in its row) won at its first turn, its first clear: the award popup shows the clear's
+			// gold and its OK adds it to the purse, then the challenge's award popup. A second win adds nothing.
 			cases["UIPopUp_ChallengeAward"] = new Case
 			{
 				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
 				{
 					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Challenge, DisplayNum = 5 } } },
 					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
+					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
+					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
+					// The purse's effect of a gain of gold.
+					{ typeof(TBL.ClientTable.GoldEffect), new object[] { new TBL.ClientTable.GoldEffect { ID = 1, EffectID = 1 } } },
+					{ typeof(TBL.FXTable.Effect), new object[] { new TBL.FXTable.Effect { ID = 1, Path = "FX941_soulGoldGain_Battle" } } },
 				}),
 				Open = world =>
 				{
+					// A player with gold of their own (logged in again to read it).
+					var lobby = world.Servers.Lobby;
+					lock (lobby.Sync)
+					{
+						lobby.ChallengeRewards[5] = (300, 0, new (int, int)[0]);
+						lobby.User(Net.user_uid).Set("soul_gold", 1000);
+					}
+					Assert.True(world.Login());
+					Assert.Equal(1000, SoulzData.GetSoulGold());
 					world.StartSingle(5);
 					Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
-					BattlenetController.Instance.ReqQuitBattle();
+					BattleNet.Instance.CheatWinLose(BattlenetController.Instance.m_myUser.Team);
+					UIPopUpAward_Small_New award = null;
+					Assert.True(world.RunUntil(() => (award = Shown<UIPopUpAward_Small_New>()) != null, 30f));
+					Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 4001 && i.m_itemData.cnt == 300);
+					// The player's two taps: the first ends the reveal, the second closes it.
+					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					Assert.Equal(1300, SoulzData.GetSoulGold());
+					lock (lobby.Sync)
+						Assert.Equal(1300, lobby.User(Net.user_uid).Int("soul_gold"));
 					Assert.True(world.RunUntil(() => Shown<UIPopUp_ChallengeAward>() != null, 30f));
+
+					// Back in the lobby and won again: no award popup, no gold.
+					TlobbySupport.Press(Shown<UIPopUp_ChallengeAward>(), "Buttons/Lobby_button/btn_Area");
+					Assert.True(world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby && LobbyController.Instance.EnableInput(), 30f));
+					world.StartSingle(5);
+					Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
+					BattleNet.Instance.CheatWinLose(BattlenetController.Instance.m_myUser.Team);
+					Assert.True(world.RunUntil(() => Shown<UIPopUp_ChallengeAward>() != null, 30f));
+					Assert.Null(Shown<UIPopUpAward_Small_New>());
+					Assert.Equal(1300, SoulzData.GetSoulGold());
+					lock (lobby.Sync)
+						Assert.Equal(1300, lobby.User(Net.user_uid).Int("soul_gold"));
 				},
 			};
 		}
