@@ -21,6 +21,15 @@ namespace Game.Tests
 			return new object[] { init };
 		}
 
+		// The plain game's start values with a daily win box for three wins, claimed up to three times.
+		static object[] WinBoxInitData()
+		{
+			var init = (TBL.DataTable.InitData)TlobbySupport.PlainGameRows()[typeof(TBL.DataTable.InitData)][0];
+			init.WinMissionRequire = 3;
+			init.WinMissionGetMax = 3;
+			return new object[] { init };
+		}
+
 		// The currencies' item rows.
 		static object[] CurrencyItems()
 		{
@@ -130,14 +139,15 @@ namespace Game.Tests
 			};
 			// A box (5101) in the bag, used from its info in the inventory's other tab: the popup shows its two rewards (essence
 			// and an item, the lobby stand-in's BoxRewards; gold would play an add-effect whose rows the case lacks), which both
-			// sides give, and the box is gone on both.
+			// sides give, and the box is gone on both. Then the same box of three daily wins (WinBoxTid), claimed in the lobby.
 			cases["UIPopUpAward_Small_New"] = new Case
 			{
 				Rows =
 				{
+					{ typeof(TBL.DataTable.InitData), WinBoxInitData() },
 					{ typeof(TBL.DataTable.SkillAndItem), MarketRows()[typeof(TBL.DataTable.SkillAndItem)].Concat(new object[] { new TBL.DataTable.SkillAndItem { ID = 5101 } }).ToArray() },
 					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames().Concat(new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Item" }, new TBL.StringTable.SkillAndItem { ID = 5101, Name = "Box" } }).ToArray() },
-					{ typeof(TBL.DataTable.UseItem), new object[] { new TBL.DataTable.UseItem { ID = 5101, Type = (int)ItemEffectType.CHARGE_BOX } } },
+					{ typeof(TBL.DataTable.UseItem), new object[] { new TBL.DataTable.UseItem { ID = 1 }, new TBL.DataTable.UseItem { ID = 5101, Type = (int)ItemEffectType.CHARGE_BOX } } },
 				},
 				Open = world =>
 				{
@@ -153,7 +163,22 @@ namespace Game.Tests
 					Assert.Equal(new[] { (3001, 2), (4005, 10) }, shown);
 					Assert.Equal((10, 2, 0), (SoulzData.GetItemCount(4005), SoulzData.GetItemCount(3001), SoulzData.GetItemCount(5101)));
 					lock (lobby.Sync)
+					{
 						Assert.Equal((10, 2, 0), (user.Items.GetValueOrDefault(4005), user.Items.GetValueOrDefault(3001), user.Items.GetValueOrDefault(5101)));
+						lobby.WinBoxTid = 5101;
+						user.Set("daily_battle_win_count", 3);
+					}
+					// The popup's OK (its reveal, then its close) and the bag's exit, back to the lobby.
+					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					TlobbySupport.Press(Shown<UIInventoryPanel_New>().GetComponentInChildren<UITitleTop_Panel>(), "Exit_button/btn_Area");
+					Assert.True(world.Login());
+					Assert.True(world.RunUntil(() => Shown<UILobbyBottomPanel>() != null));
+					TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "Win_Quest/btn_Arena");
+					Assert.True(world.RunUntil(() => SoulzData.GetItemCount(4005) == 20, 20));
+					Assert.Equal((4, 0), (SoulzData.GetItemCount(3001), SoulzData.GetItemCount(5101)));
+					lock (lobby.Sync)
+						Assert.Equal((20, 4, 0), (user.Items.GetValueOrDefault(4005), user.Items.GetValueOrDefault(3001), user.Items.GetValueOrDefault(5101)));
 				},
 			};
 			// The cash shop's 14 days pack (listing type 8): 14 days of gold and stones.
