@@ -17,7 +17,7 @@ namespace Game.Tests
 
 		static World StartWithQuests(params JObject[] quests)
 		{
-			var rows = TlobbySupport.PlainGameRows();
+			var rows = TlobbySupport.PlainGameRows().WithGoldEffect();
 			foreach (var kv in new Dictionary<Type, object[]>
 			{
 				{ typeof(QuestRow), new object[] {
@@ -31,9 +31,6 @@ namespace Game.Tests
 				{ typeof(QuestName), new[] { DailyRandom, Guide, Hidden, Achieve1, Achieve2, Achieve3 }.Select(id => (object)new QuestName { ID = id, Name = "q" + id }).ToArray() },
 				{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 3001 } } },
 				{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Sword" } } },
-				// A gold gain's coin effect (a blank one shipped).
-				{ typeof(TBL.ClientTable.GoldEffect), new object[] { new TBL.ClientTable.GoldEffect { ID = 1, EffectID = 1 } } },
-				{ typeof(TBL.FXTable.Effect), new object[] { new TBL.FXTable.Effect { ID = 1, Path = "FX941_soulGoldGain_Battle", SoundPath = "" } } },
 			})
 				rows[kv.Key] = kv.Value;
 			var world = World.Start(rows);

@@ -43,10 +43,7 @@ namespace Game.Tests
 					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
 					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
 					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
-					// The purse's effect of a gain of gold.
-					{ typeof(TBL.ClientTable.GoldEffect), new object[] { new TBL.ClientTable.GoldEffect { ID = 1, EffectID = 1 } } },
-					{ typeof(TBL.FXTable.Effect), new object[] { new TBL.FXTable.Effect { ID = 1, Path = "FX941_soulGoldGain_Battle" } } },
-				}),
+				}.WithGoldEffect()),
 				Open = world =>
 				{
 					// A player with gold of their own (logged in again to read it).

@@ -62,6 +62,14 @@ namespace Game.Tests
 			};
 		}
 
+		// The rows of a gain of gold's coin effect (UIManager.SetGold plays it), the shipped blank effect, added to the rows.
+		public static Dictionary<Type, object[]> WithGoldEffect(this Dictionary<Type, object[]> rows)
+		{
+			rows[typeof(TBL.ClientTable.GoldEffect)] = new object[] { new TBL.ClientTable.GoldEffect { ID = 1, EffectID = 1 } };
+			rows[typeof(TBL.FXTable.Effect)] = new object[] { new TBL.FXTable.Effect { ID = 1, Path = "FX941_soulGoldGain_Battle", SoundPath = "" } };
+			return rows;
+		}
+
 		// Presses a button of a shown panel (its onClick, as a tap does).
 		public static void Press(Component panel, string path)
 		{
