@@ -489,7 +489,8 @@ namespace GameServer.Lobby
 		// A box of tid (none when 0) added to the user's items, answered as the client sets it (its count owned).
 		static JObject GiveBox(LobbyUser u, int tid)
 		{
-			u.AddItem(tid, tid > 0 ? 1 : 0);
+			if (tid > 0)
+				u.AddItem(tid, 1);
 			return u.ItemJson(tid);
 		}
 
