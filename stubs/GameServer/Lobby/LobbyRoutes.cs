@@ -46,7 +46,14 @@ namespace GameServer.Lobby
 
 			a["auth/useItem"] = UseItem;
 			a["auth/GetFreeBox"] = GetFreeBox;
-			a["auth/battleRewards"] = (u, req) => { var ack = Base(u, req); ack["result_item"] = GiveBox(u, WinBoxTid); ack["daily_battle_win_reward"] = u.Info["daily_battle_win_reward"]; return ack; };
+			a["auth/battleRewards"] = (u, req) =>
+			{
+				u.Set("daily_battle_win_reward", u.Int("daily_battle_win_reward") + WinBoxWins);
+				var ack = Base(u, req);
+				ack["result_item"] = GiveBox(u, WinBoxTid);
+				ack["daily_battle_win_reward"] = u.Info["daily_battle_win_reward"];
+				return ack;
+			};
 			a["auth/upgradeSkill"] = (u, req) => WithCard(u, req, "changed_card");
 			a["auth/upgradeItem"] = (u, req) => WithCard(u, req, "changed_card");
 			a["auth/activateSoulItem"] = (u, req) => WithCard(u, req, "changed_card");

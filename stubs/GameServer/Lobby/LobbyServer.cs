@@ -70,12 +70,14 @@ namespace GameServer.Lobby
 		// start_date and end_date in ms; null: none, the default); a test may set it.
 		public JObject ReturnEvent;
 		// What a player's action earns where the tables would decide (none by default: nothing); a test may fill them. Each box
-		// tid's rewards (auth/useItem); the box that auth/GetFreeBox and auth/battleRewards give (0: none); each quest's and
+		// tid's rewards (auth/useItem); the box that auth/GetFreeBox and auth/battleRewards give (0: none), and the daily wins
+		// that one auth/battleRewards claim takes (the table's WinMissionRequire; 0: none); each quest's and
 		// achievement's reward by quest tid (4006: exp); each challenge's first clear by its display number (auth/clearSingle):
 		// gold, stones and pieces of up to three hero cards.
 		public readonly Dictionary<int, List<(int Tid, int Count)>> BoxRewards = new Dictionary<int, List<(int Tid, int Count)>>();
 		public int FreeBoxTid;
 		public int WinBoxTid;
+		public int WinBoxWins;
 		public readonly Dictionary<int, (int Tid, int Count)> QuestRewards = new Dictionary<int, (int Tid, int Count)>();
 		public readonly Dictionary<int, (int Gold, int Stone, (int Tid, int Count)[] Cards)> ChallengeRewards
 			= new Dictionary<int, (int Gold, int Stone, (int Tid, int Count)[] Cards)>();
