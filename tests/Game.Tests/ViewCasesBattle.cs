@@ -11,11 +11,21 @@ namespace Game.Tests
 	{
 		static partial void BattleCases(Dictionary<string, Case> cases)
 		{
-			// The HUD comes up after the mulligan, at the first turn.
+			// The HUD comes up after the mulligan, at the first turn. Its turn button ends the turn; the player's next turn
+			// gains its resource at the base, which plays the castle's effect that the table names.
 			cases["UIBattleHudNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
-				Open = world => { world.StartBattle(); world.TakeMulligan(); },
+				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.ClientTable.DefineEffect),
+					new object[] { new TBL.ClientTable.DefineEffect { ID = "1", EffectTid_ResourceFarming_FromTeamBaseTile = "jmfx918_resourcefarming_fromcastle_ui" } } } }),
+				Open = world =>
+				{
+					world.StartBattle();
+					world.TakeMulligan();
+					// Once the turn button shows the player's turn.
+					Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>().m_myTurn.activeSelf));
+					TlobbySupport.Press(Shown<UIBattleHudNew>(), "Turn_button/btnArea");
+					Assert.True(world.RunUntil(() => Shown<EffectResourceFarming>() != null, 20f));
+				},
 			};
 			// The mulligan's card select, at the battle's start.
 			cases["UIBattleCardSelectNew"] = new Case
@@ -71,16 +81,20 @@ namespace Game.Tests
 					Assert.True(world.RunUntil(() => Shown<UIBattleVictoryNew>() != null, 20f));
 				},
 			};
-			// A pawn on the board picked (BattlenetController.SelectPickPawn, as a tap on its tile does).
+			// A pawn on the board with a buff in its data picked (BattlenetController.SelectPickPawn, as a tap on its tile
+			// does): its info shows the buff's icon.
 			cases["UIBattleClickEvent"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = TbattleSupport.Rows(BuffRows()),
 				Open = world =>
 				{
 					world.StartBattle();
 					world.TakeMulligan();
 					world.PlaceUnit();
+					BoardManager.Instance.m_pawnList[0].Data.buffs.Add(new BattleNet.Buff { buff_uid = 1, buff_tid = 1, buff_grade = 1 });
 					BattlenetController.Instance.SelectPickPawn(BoardManager.Instance.m_pawnList[0]);
+					Assert.True(world.RunUntil(() => Shown<UIBattleClickEvent>() != null));
+					Assert.Single(Shown<UIBattleClickEvent>().GetComponentsInChildren<UIBattleBuffIcon>());
 				},
 			};
 			// The click event's attack icon pressed shows its sub info.
@@ -134,16 +148,19 @@ namespace Game.Tests
 				},
 				Arguments = world => new object[] { eBattleGridType.Skill, 1, 1 },
 			};
-			// The cards info of a pawn on the board.
+			// The cards info of a pawn on the board with a buff in its data: it shows the buff's icon.
 			cases["UIPopUp_BattleCardsInfo"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = TbattleSupport.Rows(BuffRows()),
 				Open = world =>
 				{
 					world.StartBattle();
 					world.TakeMulligan();
 					world.PlaceUnit();
+					BoardManager.Instance.m_pawnList[0].Data.buffs.Add(new BattleNet.Buff { buff_uid = 1, buff_tid = 1, buff_grade = 1 });
 					UIPopUp_BattleCardsInfo.ShowUIHelper(BoardManager.Instance.m_pawnList[0].Data.uid);
+					Assert.True(world.RunUntil(() => Shown<UIPopUp_BattleCardsInfo>() != null));
+					Assert.Single(Shown<UIPopUp_BattleCardsInfo>().GetComponentsInChildren<UIBattleBuffIcon>());
 				},
 			};
 			// A single battle's challenge banner (BattleNetPacketManager.coAllHand), for its duration.
@@ -195,6 +212,15 @@ namespace Game.Tests
 					Assert.True(world.RunUntil(() => Shown<UIBattle_Info>() != null));
 					TlobbySupport.Press(Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");
 				},
+			};
+		}
+
+		// A buff's row (1).
+		static Dictionary<Type, object[]> BuffRows()
+		{
+			return new Dictionary<Type, object[]>
+			{
+				{ typeof(TBL.DataTable.Buff), new object[] { new TBL.DataTable.Buff { ID = 1, Icon = "Buff" } } },
 			};
 		}
 

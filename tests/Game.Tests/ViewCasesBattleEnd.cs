@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 namespace Game.Tests
 {
@@ -34,7 +35,8 @@ namespace Game.Tests
 				},
 			};
 			// A challenge (no mulligan in its row) won at its first turn, its first clear: the award popup shows the clear's
-			// gold and its OK adds it to the purse, then the challenge's award popup. A second win adds nothing.
+			// gold and a hero card's pieces and its OK adds the gold to the purse, then the challenge's award popup shows the
+			// card with its count, and the pieces are on both sides. A second win adds nothing.
 			cases["UIPopUp_ChallengeAward"] = new Case
 			{
 				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
@@ -43,6 +45,8 @@ namespace Game.Tests
 					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
 					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
 					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
+					{ typeof(TBL.DataTable.Card), TbattleSupport.Rows()[typeof(TBL.DataTable.Card)].Append(new TBL.DataTable.Card { ID = 101, CardType = 1, DefaultSkill = 1 }).ToArray() },
+					{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 101, Name = "Hero" } } },
 				}.WithGoldEffect()),
 				Open = world =>
 				{
@@ -50,7 +54,7 @@ namespace Game.Tests
 					var lobby = world.Servers.Lobby;
 					lock (lobby.Sync)
 					{
-						lobby.ChallengeRewards[5] = (300, 0, new (int, int)[0]);
+						lobby.ChallengeRewards[5] = (300, 0, new[] { (101, 5) });
 						lobby.User(Net.user_uid).Set("soul_gold", 1000);
 					}
 					Assert.True(world.Login());
@@ -61,6 +65,7 @@ namespace Game.Tests
 					UIPopUpAward_Small_New award = null;
 					Assert.True(world.RunUntil(() => (award = Shown<UIPopUpAward_Small_New>()) != null, 30f));
 					Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 4001 && i.m_itemData.cnt == 300);
+					Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 101 && i.m_itemData.cnt == 5);
 					// The player's two taps: the first ends the reveal, the second closes it.
 					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
 					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
@@ -68,6 +73,11 @@ namespace Game.Tests
 					lock (lobby.Sync)
 						Assert.Equal(1300, lobby.User(Net.user_uid).Int("soul_gold"));
 					Assert.True(world.RunUntil(() => Shown<UIPopUp_ChallengeAward>() != null, 30f));
+					Assert.True(world.RunUntil(() => SoulzData.FindCard(101) != null, 10f));
+					Assert.Equal("5", Shown<UIPopUp_ChallengeAward>().transform.Find("Awards/Card/Cards/Card01/Mutiple/Mutiple_num").GetComponent<UnityEngine.UI.Text>().text);
+					Assert.Equal(5, SoulzData.FindCard(101).piece_cnt);
+					lock (lobby.Sync)
+						Assert.Equal(5, (int)lobby.User(Net.user_uid).Cards.Values.Single(c => (int)c["tid"] == 101)["piece_cnt"]);
 
 					// Back in the lobby and won again: no award popup, no gold.
 					TlobbySupport.Press(Shown<UIPopUp_ChallengeAward>(), "Buttons/Lobby_button/btn_Area");

@@ -139,7 +139,7 @@ namespace Game.Tests
 			};
 			// A box (5101) in the bag, used from its info in the inventory's other tab: the popup shows its two rewards (essence
 			// and an item, the lobby stand-in's BoxRewards; gold would play an add-effect whose rows the case lacks), which both
-			// sides give, and the box is gone on both. Then the same box of three daily wins (WinBoxTid), claimed in the lobby.
+			// sides give, and the box is gone on both. Then the same box of three daily wins (WinBoxTid), claimed in the lobby once.
 			cases["UIPopUpAward_Small_New"] = new Case
 			{
 				Rows =
@@ -166,6 +166,7 @@ namespace Game.Tests
 					{
 						Assert.Equal((10, 2, 0), (user.Items.GetValueOrDefault(4005), user.Items.GetValueOrDefault(3001), user.Items.GetValueOrDefault(5101)));
 						lobby.WinBoxTid = 5101;
+						lobby.WinBoxWins = 3;
 						user.Set("daily_battle_win_count", 3);
 					}
 					// The popup's OK (its reveal, then its close) and the bag's exit, back to the lobby.
@@ -177,8 +178,12 @@ namespace Game.Tests
 					TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "Win_Quest/btn_Arena");
 					Assert.True(world.RunUntil(() => SoulzData.GetItemCount(4005) == 20, 20));
 					Assert.Equal((4, 0), (SoulzData.GetItemCount(3001), SoulzData.GetItemCount(5101)));
+					// The claim took the three wins: a second tap sends nothing and gives nothing.
+					Assert.Equal(3, SoulzData.mainData.t_user.daily_battle_win_reward);
+					TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "Win_Quest/btn_Arena");
+					Assert.False(world.RunUntil(() => SoulzData.GetItemCount(4005) != 20, 2));
 					lock (lobby.Sync)
-						Assert.Equal((20, 4, 0), (user.Items.GetValueOrDefault(4005), user.Items.GetValueOrDefault(3001), user.Items.GetValueOrDefault(5101)));
+						Assert.Equal((20, 4, 0, 3), (user.Items.GetValueOrDefault(4005), user.Items.GetValueOrDefault(3001), user.Items.GetValueOrDefault(5101), user.Int("daily_battle_win_reward")));
 				},
 			};
 			// The cash shop's 14 days pack (listing type 8): 14 days of gold and stones.
