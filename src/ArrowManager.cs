@@ -36,8 +36,8 @@ public class ArrowManager : MonoBehaviour
     protected void InitPawnArrow()
     {
         // On mobile, creation waits until the effects bundle is loaded; until then the dictionary
-        // stays empty and the forbidden indicator stays null, so callers that touch it afterwards
-        // will throw.
+        // stays empty and the forbidden indicator stays null, so callers check the indicator before
+        // touching it.
         if (Application.isMobilePlatform && !AssetBundleManager.Instance.IsLoadedAssetBundle(AssetBundleType.effects))
         {
             return;
@@ -77,7 +77,8 @@ public class ArrowManager : MonoBehaviour
             key.Value.gameObject.SetActive(key.Key == _mode);
         }
 
-        m_pawnArrowForbidden.gameObject.SetActive(_mode == eArrow.Forbidden);
+        if (m_pawnArrowForbidden != null)
+            m_pawnArrowForbidden.gameObject.SetActive(_mode == eArrow.Forbidden);
     }
 
     /// <summary>
@@ -107,7 +108,8 @@ public class ArrowManager : MonoBehaviour
 	    }
         // Follows the move arrow's end, pulled 10 units toward the camera so it draws in front of
         // the board.
-        m_pawnArrowForbidden.position = Util.PulltoCamera(GetPawnArrowEndPos(), 10f);
+        if (m_pawnArrowForbidden != null)
+            m_pawnArrowForbidden.position = Util.PulltoCamera(GetPawnArrowEndPos(), 10f);
     }
 
     /// <summary>
@@ -134,7 +136,8 @@ public class ArrowManager : MonoBehaviour
             arrow.Value.gameObject.SetActive(false);
         }
 
-        m_pawnArrowForbidden.gameObject.SetActive(false);
+        if (m_pawnArrowForbidden != null)
+            m_pawnArrowForbidden.gameObject.SetActive(false);
     }
 
     /// <summary>
