@@ -141,7 +141,10 @@ public class AP_useMagicCard : ActionPacketBase
 				List<Vector3> targetPositions = new List<Vector3>();
 				foreach (Pawn targetPawn in targetPawns)
 				{
-					targetPositions.Add(targetPawn.transform.position);
+					if (!(targetPawn == null))
+					{
+						targetPositions.Add(targetPawn.transform.position);
+					}
 				}
 				chainLightning.Play(targetPositions);
 			}
@@ -168,12 +171,15 @@ public class AP_useMagicCard : ActionPacketBase
 		{
 			foreach (Pawn targetPawn in targetPawns)
 			{
-				targetPawn.SetAniTrigger_Hero(tblFX.TargetTrigger);
-				targetPawn.SetAniTrigger_Troops(tblFX.TargetTrigger);
+				if (!(targetPawn == null))
+				{
+					targetPawn.SetAniTrigger_Hero(tblFX.TargetTrigger);
+					targetPawn.SetAniTrigger_Troops(tblFX.TargetTrigger);
+				}
 			}
 		}
 		// Pawns already destroyed during the wait may be null here, so the stop pass checks each
-		// one; the trigger pass before the wait does not.
+		// one, as the trigger pass before the wait does.
 		yield return new WaitForSeconds(tblFX.CastAfterDelay);
 		if (!string.IsNullOrEmpty(tblFX.TargetTrigger))
 		{
