@@ -2686,6 +2686,8 @@ public bool RaycastToBottomCollider(out RaycastHit hit_info, Vector3 screen_poin
             foreach (var it in _usableCards_magic.Iter())
             {
                 var iter = TBL.Container<TBL.ClientTable.DefineTacticRecommendManager, TBL.ClientTable.DefineTacticRecommend, int>.GetData(it.GetCardData().tid);
+                if (iter == null)
+                    continue;
                 List<Pawn> selectList = new List<Pawn>();
                 // UnitCount is a minimum. A card is skipped when fewer pawns than that are on the
                 // chosen side. BaseTile keeps an empty list because its checks read the base tile
