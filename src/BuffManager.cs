@@ -184,7 +184,8 @@ public class BuffManager : MonoBehaviour
                 }
 
                 // リストから削除
-                m_BuffDataList.Remove(iter);
+                if (iter.List == m_BuffDataList)
+                    m_BuffDataList.Remove(iter);
                 // イテレータ更新
                 buff_changed = true;
                 iter = next;
