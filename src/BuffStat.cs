@@ -76,6 +76,11 @@ public class BuffStat
             else
                 buff.CriticalDefenseRate = _tbl.CriticalDefenseRate;
 
+            if (_tbl.AbilityType == "SpellPower")
+                buff.SpellPower = _tbl.GetGradeValue(_grade);
+            else
+                buff.SpellPower = _tbl.SpellPower;
+
             if (_tbl.AbilityType == "SpellResist")
                 buff.SpellResist = _tbl.GetGradeValue(_grade);
             else
@@ -110,6 +115,7 @@ public class BuffStat
         {
             buff.CriticalRate = _tbl.CriticalRate;
             buff.CriticalDefenseRate = _tbl.CriticalDefenseRate;
+            buff.SpellPower = _tbl.SpellPower;
             buff.SpellResist = _tbl.SpellResist;
             buff.AttackPower = _tbl.AttackPower;
             buff.Healing = _tbl.Healing;
@@ -144,11 +150,13 @@ public class BuffStat
         HideAwaken += other.HideAwaken;
         ActivateSameClass += other.ActivateSameClass;
 
+        DisableHero += other.DisableHero;
         StealthHero += other.StealthHero;
         BlockTile += other.BlockTile;
 
         CriticalRate += other.CriticalRate;
         CriticalDefenseRate += other.CriticalDefenseRate;
+        SpellPower += other.SpellPower;
         SpellResist += other.SpellResist;
         AttackPower += other.AttackPower;
         Healing += other.Healing;
