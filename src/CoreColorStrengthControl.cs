@@ -40,9 +40,9 @@ public class CoreColorStrengthControl : MonoBehaviour {
 
         m_curValue += (Time.deltaTime * m_factor);
 
-        // Finishes only when the value reaches the target from below, so a target under the start
-        // never ends and keeps falling.
-        if (m_curValue >= m_targetColorStrength)
+        // Finishes when the value reaches the target from the side it started on, so a target under
+        // the start ramps down and ends there.
+        if (m_factor >= 0f ? m_curValue >= m_targetColorStrength : m_curValue <= m_targetColorStrength)
         {
             if (m_material)
                 m_material.SetFloat("_CoreStrength", m_targetColorStrength);
