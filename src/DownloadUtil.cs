@@ -15,9 +15,13 @@ public class DownloadUtil : MonoBehaviour
             {
 
             }
-            else if(www.texture != null)
+            else
             {
-                mtl.mainTexture = www.texture;
+                Texture2D tex = www.texture;
+                if(tex != null)
+                {
+                    mtl.mainTexture = tex;
+                }
             }
         }
     }
