@@ -19,6 +19,12 @@ public class GyroCamera : MonoBehaviour
         Set(true, 0);
 	}
 
+    private void OnEnable()
+    {
+        instance = this;
+        Set(true, 0);
+    }
+
     private void OnDisable()
     {
         instance = null;
