@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class JMCorrectDoubleScaling : MonoBehaviour {
 
+	bool corrected;
+
 	void Start () {
 	}
 	
@@ -9,6 +11,8 @@ public class JMCorrectDoubleScaling : MonoBehaviour {
 	/// Replaces each axis with its square root: (4, 9, 1) becomes (2, 3, 1).
 	/// </summary>
 	void Update () {
+		if (corrected)
+			return;
 		float x = transform.localScale.x;
 		float y = transform.localScale.y;
 		float z = transform.localScale.z;
@@ -18,5 +22,6 @@ public class JMCorrectDoubleScaling : MonoBehaviour {
 		z = Mathf.Sqrt (z);
 
 		transform.localScale = new Vector3 (x, y, z);
+		corrected = true;
 	}
 }
