@@ -21,8 +21,8 @@ public class JMDrawLine : MonoBehaviour
 
 		GL.Begin(GL.LINES);
 		
-		GL.Vertex(startPt.transform.position );
-		GL.Vertex(endPt.transform.position);
+		GL.Vertex(transform.InverseTransformPoint(startPt.transform.position) );
+		GL.Vertex(transform.InverseTransformPoint(endPt.transform.position));
 		
 		GL.End();
 
