@@ -173,6 +173,7 @@ public class LobbyGenObjManager : MonoBehaviour {
         m_lastGenCheckTime = Time.time - GEN_TERM;
 
         DestoryGenObjAll();
+        m_lastGeneratedBoxCount = int.MinValue;
         // Every list entry is null right after DestoryGenObjAll, so these loops do nothing.
         m_BoxObjList.ForEach((it) => {
             if (it != null)
@@ -317,9 +318,15 @@ public class LobbyGenObjManager : MonoBehaviour {
         for (int i = 0; i < m_genDataList.Count; ++i) {
             LobbyGenData _data = m_genDataList[i];
             if (_data.genType == LobbyGenType.FreeBox) {
+                if (m_StoneObjList[i] != null) {
+                    m_StoneObjList[i].gameObject.SetActive(false);
+                }
                 ShowGenObj(i, LobbyGenType.FreeBox);
             }
             else if (_data.genType == LobbyGenType.FreeStone) {
+                if (m_BoxObjList[i] != null) {
+                    m_BoxObjList[i].gameObject.SetActive(false);
+                }
                 ShowGenObj(i, LobbyGenType.FreeStone);
             }
             else {
