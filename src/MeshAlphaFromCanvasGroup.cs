@@ -63,14 +63,14 @@ public class MeshAlphaFromCanvasGroup : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Walks upward and stops at a group with ignoreParentGroups, which is left out of the list,
+	/// Walks upward and stops after a group with ignoreParentGroups, which is still in the list,
 	/// the same place the UI stops combining alpha.
 	/// </summary>
 	void CollectCanvasGroup( Transform _t ) {
 		CanvasGroup cg = _t.GetComponentInParent<CanvasGroup>();
-		if( cg != null && cg.ignoreParentGroups == false ) {
+		if( cg != null ) {
 			m_CGList.Add( cg );
-			if( cg.transform.parent != null ) {
+			if( cg.ignoreParentGroups == false && cg.transform.parent != null ) {
 				CollectCanvasGroup( cg.transform.parent );
 			}
 		}
