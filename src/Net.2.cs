@@ -141,11 +141,14 @@ public partial class Net : MonoBehaviour
 		}
 		
 		var tbl_quest = Container<TBL.DataTable.QuestManager, TBL.DataTable.Quest, int>.GetData(userQuest.tid);
-		// The callback runs here when the table row is missing, but execution goes on to the count
+		// The callback runs here when the table row is missing, and execution ends without the count
 		// check below.
-		if (tbl_quest == null && _callback != null)
+		if (tbl_quest == null)
         {
-			_callback.Invoke();
+			if (_callback != null)
+				_callback.Invoke();
+
+			return;
 		}
 
 		// A QuestUpdate request is sent only while the count is below the table total; a completed
