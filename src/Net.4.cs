@@ -524,7 +524,8 @@ public partial class Net : MonoBehaviour
         if (SoulzData.mainData == null || SoulzData.mainData.t_deck == null)
             return null;
 
-        return SoulzData.mainData.t_deck[deck_uid];
+        DeckData deck;
+        return SoulzData.mainData.t_deck.TryGetValue(deck_uid, out deck) ? deck : null;
     }
 
     void Start()
