@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using BestHTTP;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -606,7 +607,7 @@ public partial class Net : MonoBehaviour
         {
             // DateTime.Parse uses the current culture, so the format of created_at must be one
             // that culture accepts.
-            var BattleEndTimeUTC = DateTime.Parse(created_at);
+            var BattleEndTimeUTC = DateTime.Parse(created_at, null, DateTimeStyles.AdjustToUniversal);
             var currentUTCTime = DateTime.UtcNow;
             var diffTotalSeconds = currentUTCTime.Subtract(BattleEndTimeUTC).TotalSeconds;
             return diffTotalSeconds;
