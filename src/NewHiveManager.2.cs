@@ -197,10 +197,9 @@ public partial class NewHiveManager
 
         PrintLog(name + "::onAuthLoginCB() callback \n result = " + _result.toString());
         PrintLog(name + "::onAuthLoginCB() callback \n loginType = " + _loginType);
-        // These toString calls throw if the SDK passes a null account, before the null check
-        // further down is reached.
-        PrintLog(name + "::onAuthLoginCB() callback \n currentAccount = " + _currentAccount.toString());
-        PrintLog(name + "::onAuthLoginCB() callback \n usedAccount = " + _usedAccount.toString());
+        // A null account from the SDK is logged as "null" rather than dereferenced.
+        PrintLog(name + "::onAuthLoginCB() callback \n currentAccount = " + (_currentAccount != null ? _currentAccount.toString() : "null"));
+        PrintLog(name + "::onAuthLoginCB() callback \n usedAccount = " + (_usedAccount != null ? _usedAccount.toString() : "null"));
 
         // SELECT means the device and the chosen account point to different players. The caller
         // must resolve this, for example with coSelectLoginOrBindLogin, using both accounts.
@@ -338,6 +337,8 @@ public partial class NewHiveManager
         //강제 연동 계정으로 강제연동 진행.
         Auth.bindLogin(_forced_vid, (__result, __loginType, __currentAccount, __usedAccount) =>
         {
+            UILoadingPanel.HideUIHelper();
+
             PrintLog(name + "::Auth.bindLogin() callback result = " + __result.toString());
 
             if (__result.isSuccess() == true)
