@@ -76,7 +76,7 @@ public class PawnHero : PawnTroopBase
         ev.m_MoveTarget = MoveTarget;
         ev.m_ReturnMove = ReturnMove;
 
-        m_effectController = m_animatorMain.gameObject.GetComponent<EffectController>();
+        m_effectController = gameObject.GetComponent<EffectController>();
         if (m_effectController == null)
         {
             m_effectController = gameObject.AddComponent<EffectController>();
@@ -141,6 +141,8 @@ public class PawnHero : PawnTroopBase
         // so that a dying pawn stays where it fell.
         if (trigger != CharacterTrigger.die.ToString())
         {
+            Util.StopSafeCoroutine(this, m_MoveCoroutine);
+            m_MoveCoroutine = null;
             transform.localPosition = Vector3.zero;
         }
 
