@@ -27,6 +27,11 @@ public class RenderTextureCreator : SingletonDestroy<RenderTextureCreator>
 		texture.Apply();
 		RenderTexture.active = null;
 		cam.targetTexture = null;
+		if (rt != null)
+		{
+			rt.Release();
+			Destroy(rt);
+		}
 		float endTime = Time.time - executeTime;
 		if (on_complete != null)
 		{
