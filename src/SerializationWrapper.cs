@@ -31,9 +31,9 @@ public class SerializationList<T>
 public class Serialization<TKey, TValue> : ISerializationCallbackReceiver
 {
     [SerializeField]
-    List<TKey> keys;
+    List<TKey> keys = new List<TKey>();
     [SerializeField]
-    List<TValue> values;
+    List<TValue> values = new List<TValue>();
 
     Dictionary<TKey, TValue> target;
 
