@@ -2442,6 +2442,10 @@ public static class SoulzData
         }
 
         ClanCard target = clanCards.Find((x) => { return x.seq_num == _seq_num; });
+        if (target == null)
+        {
+            return null;
+        }
         return ClanCard2CardData(target);
     }
 
