@@ -28,10 +28,13 @@ public class SoulzScrollerController_Multi : SoulzScrollerBase
 
         m_cellSizeList = _cellSize;
 
-        // Templates from an earlier Set are destroyed before the new ones are built.
+        // Templates from an earlier Set that are not passed in again are destroyed before the new ones are built.
         foreach (var viewPrefab in cellViewPrefabList.Iter())
         {
-            Destroy(viewPrefab.gameObject);
+            if (!_cellViewPrefab.Contains(viewPrefab.gameObject))
+            {
+                Destroy(viewPrefab.gameObject);
+            }
         }
         cellViewPrefabList.Clear();
 
