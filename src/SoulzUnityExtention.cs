@@ -254,14 +254,16 @@ public static class SoulzUnityExtention
     #region // StringBuilder
     public static StringBuilder AppendFormatEx(this StringBuilder thisObj, string format, params object[] args)
     {
+        int startLength = thisObj.Length;
         try
         {
-            // On a format error, retries with the format and no arguments.
+            // On a format error, appends the format text as it is.
             thisObj.AppendFormat(format, args);
         }
         catch (Exception)
         {
-            thisObj.AppendFormat(format);
+            thisObj.Length = startLength;
+            thisObj.Append(format);
         }
         return thisObj;
     }
