@@ -147,6 +147,10 @@ public class SoundManager : SingletonDestroy<SoundManager>
             {
                 bgm.volume = bgm.volume - (1 / fadetime) * Time.deltaTime;
                 yield return null;
+                if (bgm == currentBGM)
+                {
+                    yield break;
+                }
             }
             bgm.Stop();
 
