@@ -101,12 +101,12 @@ public class UIBattleBuffGrid : MonoBehaviour
             {
                 // New icons are placed after the move entry, in order, so buffs follow the attack
                 // and move entries. For example, with 2 icons pooled and the move entry at sibling
-                // 3, the third icon goes to sibling 5.
+                // 3, the third icon goes to sibling 6.
                 int cnt = m_buffs.Count;
 
                 GameObject buff_go = GameObject.Instantiate(m_buff_Org);
                 buff_go.transform.SetParent(this.m_grid, false);
-                buff_go.transform.SetSiblingIndex(m_Move_Able.transform.GetSiblingIndex() + cnt);
+                buff_go.transform.SetSiblingIndex(m_Move_Root.transform.GetSiblingIndex() + 1 + cnt);
 
                 // The icon component is added at runtime, so the template prefab does not need
                 // one.
