@@ -126,9 +126,9 @@ public class UIBattleTutorialPanel : UITutorialPanelBase
             m_exitButtonArea.gameObject.SetActive(true);
         }
 
-        // This second check runs after the group check and always sets the button again, so in the
-        // end only the ending tutorial decides whether it shows.
-        if (is_playing_ending_tut)
+        // This second check runs after the group check and always sets the button again, so it
+        // applies the same group and ending tutorial conditions.
+        if (battleTutorialGroup1 || is_playing_ending_tut)
         {
             m_exitButtonArea.gameObject.SetActive(false);
         }
