@@ -42,14 +42,18 @@ public class UICardHero_N : UICardBase_N
 		m_unitCount = transform.FindChild<Text>("root/UnitCount_text");
 		m_gradeRoman = transform.FindChild<Image>("root/SkillSlotList/TierSlot/Icon/Roman_icon");
 
-		// Skill slots 0 to 2 are added only if they exist. SetSkillSlot indexes this list by slot
-		// number.
+		// Skill slots 0 to 2 are added in order, with null for a missing one. SetSkillSlot indexes
+		// this list by slot number.
 		for (int i = 0; i < 3; ++i)
 		{
 			Transform tr = transform.Find("root/SkillSlotList/SkillSlot_" + i);
 			if (tr != null)
 			{
 				m_skillList.Add(tr);
+			}
+			else
+			{
+				m_skillList.Add(null);
 			}
 		}
 
@@ -230,6 +234,8 @@ public class UICardHero_N : UICardBase_N
 
 	private void SetSkillSlot(int _index, int _tid, int _level)
 	{
+		if (m_skillList[_index] == null) { return; }
+
 		// A tid of 0 or below shows the unactivated mark instead of the icon.
 		if (_tid <= 0)
 		{
