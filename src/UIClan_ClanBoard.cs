@@ -148,10 +148,13 @@ public class UIClan_ClanBoard : UIClanPageBase
 
     void OnInputEnd(string _inputString)
     {
-        // Enter commits the trimmed text and sends it at once, so ending an edit both posts the
-        // message and closes the input.
+        // Enter commits the trimmed text and sends it at once, so ending an edit with Enter both
+        // posts the message and closes the input.
         m_input_Message.text = inputString(_inputString);
-        OnClick_MessageSend();
+        bool submitted = Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) ||
+            (m_input_Message.touchScreenKeyboard != null && m_input_Message.touchScreenKeyboard.status == TouchScreenKeyboard.Status.Done);
+        if (submitted)
+            OnClick_MessageSend();
     }
 
     void OnInput(string _inputString)

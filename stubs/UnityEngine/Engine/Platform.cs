@@ -78,9 +78,12 @@ namespace UnityEngine
 	// No on-screen keyboard: an opened keyboard keeps its text and stays open until a test sets done (or active false).
 	public sealed class TouchScreenKeyboard
 	{
+		public enum Status { Visible, Done, Canceled, LostFocus }
+
 		public string text { get; set; }
 		public bool active { get; set; }
 		public bool done { get; set; }
+		public Status status { get { return done ? Status.Done : active ? Status.Visible : Status.LostFocus; } }
 		public TouchScreenKeyboardType type { get; private set; }
 		public static TouchScreenKeyboard current { get; private set; }
 

@@ -103,6 +103,7 @@ namespace UnityEngine.UI
 
 		// No on-screen keyboard here: focusing the field changes nothing (a test sets text and invokes onEndEdit).
 		public void ActivateInputField() { }
+		public TouchScreenKeyboard touchScreenKeyboard { get { return null; } }
 	}
 
 	public class LayoutElement : UIBehaviour
