@@ -123,6 +123,7 @@ public class UIFriend_AddFriendCell : MonoBehaviour
 			this.m_userID.text		= m_hiveFriendData.identifier;
 
 			this.m_tag.text = TableUtil.GetString(1000013385);
+			this.transform.Find("AddRequest").gameObject.SetActive(true);
 		}
 		else
 		{
