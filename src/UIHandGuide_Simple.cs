@@ -12,6 +12,7 @@ public class UIHandGuide_Simple : MonoBehaviour
     {
         m_active = true;
         gameObject.SetActive(true);
+        SetVisible(true);
         m_DoNotOverlapWithTutorial = _doNotOverlapWithTutorial;
     }
 
@@ -38,12 +39,27 @@ public class UIHandGuide_Simple : MonoBehaviour
         {
             if (TutorialManager.Instance != null && TutorialManager.Instance.IsPlaying())
             {
-                gameObject.SetActive(false);
+                SetVisible(false);
             }
             else
             {
-                gameObject.SetActive(true);
+                SetVisible(true);
             }
         }
+    }
+
+    private void SetVisible(bool _visible)
+    {
+        CanvasGroup group = GetComponent<CanvasGroup>();
+        if (group == null)
+        {
+            if (_visible)
+            {
+                return;
+            }
+            group = gameObject.AddComponent<CanvasGroup>();
+        }
+        group.alpha = _visible ? 1f : 0f;
+        group.blocksRaycasts = _visible;
     }
 }
