@@ -33,6 +33,7 @@ public class UILobbyBottomPanel : UIPanelBase
 	GameObject			m_redDotQuickMenuBtn;
 
     RemainTimeListener  m_RemainTimeListener;
+	int					m_resetTargetSeconds;
 	List<Text>			remainTimes = new List<Text>();
 
 	GameObject			m_winQuest;
@@ -215,10 +216,10 @@ public class UILobbyBottomPanel : UIPanelBase
 		var day = TimeSpan.FromDays(cur.Days + 1);
 		var utc = Util.KST2UTC(day);
 
-		// The listener is given the absolute reset moment in seconds, built only once here. A
-		// panel that stays open past reset keeps counting toward the old target, because InitOnce
-		// never runs again.
-		m_RemainTimeListener.Init(OnRemainTimer_Changed, OnRemainTimer_Complete, (int) utc.TotalSeconds);
+		// The listener is given the absolute reset moment in seconds. When it completes, the next
+		// reset moment is computed and the listener is started again.
+		m_resetTargetSeconds = (int) utc.TotalSeconds;
+		m_RemainTimeListener.Init(OnRemainTimer_Changed, OnRemainTimer_Complete, m_resetTargetSeconds);
 
         remainTimes.Add(SoulzUnityExtention.FindChild<Text>(transform, "Win_Quest/Wait/LeftTime_num"));
 
@@ -762,6 +763,12 @@ public class UILobbyBottomPanel : UIPanelBase
 
 	void OnRemainTimer_Complete()
 	{
+		var cur = Util.UTC2KST(TimeSpan.FromMilliseconds(SoulzData.ServerTime));
+		int next = (int) Util.KST2UTC(TimeSpan.FromDays(cur.Days + 1)).TotalSeconds;
+		if ( next <= m_resetTargetSeconds )
+			next = m_resetTargetSeconds + (int) TimeSpan.FromDays(1).TotalSeconds;
+		m_resetTargetSeconds = next;
+		m_RemainTimeListener.Init(OnRemainTimer_Changed, OnRemainTimer_Complete, m_resetTargetSeconds);
 	}
 
     public override bool GetCurrencyIconPosition(PriceType _type, ref Vector3 _position)
