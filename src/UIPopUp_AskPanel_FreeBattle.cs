@@ -32,8 +32,6 @@ public class UIPopUp_AskPanel_FreeBattle : UISystemPopupBase
         transform.FindChild<UISoulzButton>("FreeBattle/FriendMatchButtons/WaitButton/btn_Area").onClick.AddListener(OnWait);
         transform.FindChild<UISoulzButton>("FreeBattle/FriendMatchButtons/AcceptButton/btn_Area").onClick.AddListener(OnAccept);
         transform.FindChild<UISoulzButton>("FreeBattle/FriendMatchButtons/NoButton/btn_Area").onClick.AddListener(OnRefuse);
-
-        transform.FindChild<UISoulzButton>("FreeBattle/Close_button/btn_Area").onClick.AddListener(OnRefuse);
     }
 
     public override void ShowUI(params object[] _params)
