@@ -215,6 +215,7 @@ public class UIPopUp_ChallengeAward : UIPopupBase {
         // With no saved deck, the deck panel opens instead and no battle request is sent.
         if (null == selected_set)
         {
+            UIManager.Instance.HideUI_N<UIBattleWaitPanel>();
             if (_challAwardPanel != null)
                 _challAwardPanel.HideCardRoot();
             UIDeckPanel_New.ShowUIHelper_Battle(() =>
