@@ -291,15 +291,15 @@ public class UIPopUp_ItemInfo : UIPopupBase
 		int currentLevel = Math.Max(1, m_slotDataItem.Level);
 		int nextLevel = m_slotDataItem.Level + 1;
 		string strPercent = "%";
-		int preValue = DataTableExtention.LevelToGradeValue(m_tblSlotData, currentLevel);
-		int postValue = DataTableExtention.LevelToGradeValue(m_tblSlotData, nextLevel);
+		int preValue = m_tblSlotData != null ? DataTableExtention.LevelToGradeValue(m_tblSlotData, currentLevel) : 0;
+		int postValue = m_tblSlotData != null ? DataTableExtention.LevelToGradeValue(m_tblSlotData, nextLevel) : 0;
 
 		int itemPieceCnt = SoulzData.GetItemCount(m_slotDataItem.Tid);
 		int essenceCnt = SoulzData.GetItemCount(4005);
 
-		m_DefaultUpgrade_Title_1.text = TableLocalize.Text_AbillitySub(m_tblSlotData);
+		m_DefaultUpgrade_Title_1.text = m_tblSlotData != null ? TableLocalize.Text_AbillitySub(m_tblSlotData) : string.Empty;
 		m_DefaultUpgrade_BeforeLV_num.text = Util.Format(TableUtil.GetString(eStringID.Level_Arg0), currentLevel);
-		if (m_tblSlotData.PercentText > 0)
+		if (m_tblSlotData != null && m_tblSlotData.PercentText > 0)
 		{
 			m_DefaultUpgrade_Before_num.text = Util.Format("{0}{1}", preValue, strPercent);
 		}
@@ -308,7 +308,7 @@ public class UIPopUp_ItemInfo : UIPopupBase
 			m_DefaultUpgrade_Before_num.text = preValue.ToString();
 		}
 		m_DefaultUpgrade_AfterLV_num.text = Util.Format(TableUtil.GetString(eStringID.Level_Arg0), nextLevel);
-		if (m_tblSlotData.PercentText > 0)
+		if (m_tblSlotData != null && m_tblSlotData.PercentText > 0)
 		{
 			m_DefaultUpgrade_After_num.text = Util.Format("{0}{1}", postValue, strPercent);
 		}
