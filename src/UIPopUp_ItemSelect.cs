@@ -418,7 +418,8 @@ public class UIPopUp_ItemSelect : UIPanelBase
                 }
 
                 m_itemDatas.Clear(); 
-                m_itemDatas.Add(_sel_item);
+                if (_sel_item != null)
+                    m_itemDatas.Add(_sel_item);
                 m_itemDatas.AddRange(_not_sel_items);
             }
         }
