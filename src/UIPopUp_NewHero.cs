@@ -25,7 +25,7 @@ public class UIPopUp_NewHero : UIPopupBase
 	private ulong m_cardUid;
 	private Action<eResult> m_OnResult_Event;
 	/// <summary>
-	/// Only OnClick_MoreInfo changes this, and ShowUI does not reset it.
+	/// Only OnClick_MoreInfo sets this, and ShowUI resets it to None.
 	/// </summary>
 	private eResult m_result;
 	
@@ -105,6 +105,7 @@ public class UIPopUp_NewHero : UIPopupBase
 
 		m_cardUid = (ulong)_params[0];
 		m_OnResult_Event = (Action<eResult>)_params[1];
+		m_result = eResult.None;
 
 
 		UpdateUI();
