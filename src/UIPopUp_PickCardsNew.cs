@@ -166,7 +166,8 @@ public class UIPopUp_PickCardsNew : UIPopupBase
                 // same seq_num so it shows fresh data; Find returns null if no view matches.
                 int _seq = m_ExchangeSelected.GetData().seq_num;
                 UICardBase_N _cardUI = m_SourceCardList.Find(x => (x.GetCardData().seq_num == _seq));
-                m_ExchangeSelected.ShowUI(_cardUI.gameObject, _cardUI.GetCardData(), UIDeck_ExchangeSelected.eButtonType.Arena, OnClick_UICard_Source);
+                if (_cardUI != null)
+                    m_ExchangeSelected.ShowUI(_cardUI.gameObject, _cardUI.GetCardData(), UIDeck_ExchangeSelected.eButtonType.Arena, OnClick_UICard_Source);
             }
         }
     }
