@@ -54,6 +54,7 @@ public class UIPopUp_SkillChanger : UIPopupBase
     OnResult_Delegate m_OnResult_Event;
 
     bool m_Inited = false;
+    bool m_Closing = false;
 
     public override bool IsParantClose() { return true; }
     public override void InitOnce()
@@ -169,6 +170,7 @@ public class UIPopUp_SkillChanger : UIPopupBase
         // Selection is reset on every show so a tid from an earlier list never stays selected; the
         // first candidate is the default.
         m_Select_Skill_Tid = -1;
+        m_Closing = false;
         if (m_DataList.Count > 0)
         {
             m_Select_Skill_Tid = m_DataList[0].tid;
@@ -298,6 +300,9 @@ public class UIPopUp_SkillChanger : UIPopupBase
         bool use_medal
     )
     {
+        if (m_Closing)
+            return;
+        m_Closing = true;
         // effect 표시 해주고..
         SingletonDestroy<EffectInstance>.Instance.FireLocal(
             935,
@@ -317,6 +322,9 @@ public class UIPopUp_SkillChanger : UIPopupBase
 
     void OnClick_Close()
     {
+        if (m_Closing)
+            return;
+        m_Closing = true;
         HideUISelf();
         // Closing reports -1 and no medal use, so the caller can tell a cancel apart from a real
         // skill tid.
