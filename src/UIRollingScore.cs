@@ -81,7 +81,7 @@ public class UIRollingScore : MonoBehaviour
     //============================
     public IEnumerator coUpdate(float _maxDuration, float _delay)
     {
-        yield return new WaitForSeconds(_delay);
+        yield return new WaitForSecondsRealtime(_delay);
 
         // The speed is fixed per roll, so the roll takes about _maxDuration whatever the distance.
         // Going from 0 to 500 over 1 s moves 500 per second.
@@ -118,7 +118,7 @@ public class UIRollingScore : MonoBehaviour
                 m_updateAction(m_score_Cur);
             }
             // Display updates come about every 0.1 s, so with speed 500 each step moves about 50.
-            yield return new WaitForSeconds(0.1f);
+            yield return new WaitForSecondsRealtime(0.1f);
         }
     }
 }
