@@ -296,10 +296,13 @@ public class UISkillSlotList : UIHeroSlotWrapper
 			// 스킬
 			SkillSlotData skillSlotData = this.m_heroSlotWrapper.GetSkillSlotData(_index);
 
-			// Unlike the item branch, this grade is used without a null check, so a level missing
-			// from the grade table would throw here.
+			// As in the item branch, the grade may be null; the level text is only written when
+			// the grade exists.
 			Grade skill_grade = Container<GradeManager, Grade, int>.GetData(skillSlotData.Level);
-			this.m_detailSkillLevel.text = skill_grade.GradeName;
+			if (skill_grade != null)
+			{
+				this.m_detailSkillLevel.text = skill_grade.GradeName;
+			}
 			TBL.DataTable.SkillAndItem skill = Container<TBL.DataTable.SkillAndItemManager, TBL.DataTable.SkillAndItem, int>.GetData(skillSlotData.Tid);
 
 			this.m_detailName.text = TableLocalize.Text_Name(skill);
