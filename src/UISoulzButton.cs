@@ -157,6 +157,8 @@ public class UISoulzButton : Button, IPointerDownHandler, IPointerUpHandler
   /// </summary>
   protected override void OnEnable()
   {
+    base.OnEnable();
+
     if (m_state == eSoulzButtonState.Disable)
     {
       this.SetLayoutDisable_Process();
