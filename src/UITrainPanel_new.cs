@@ -365,8 +365,9 @@ public class UITrainPanel_new : UIPanelBase
     {
         if (__popup_result == UIPopUp_TrainResult.eResult.ClickNextGeneralTrain)
         {
-            // "Next train" starts the returned hero in the same selected slot; ReqTrainStart may
-            // return early, leaving the panel hidden.
+            // "Next train" starts the returned hero in the same selected slot; the panel is shown
+            // first because ReqTrainStart may return early.
+            gameObject.SetActive(true);
             ReqTrainStart(_card_data);
         }
         else if ((__popup_result == UIPopUp_TrainResult.eResult.ClickGeneralTrain) ||
