@@ -94,7 +94,9 @@ namespace Game.Tests
 					BoardManager.Instance.m_pawnList[0].Data.buffs.Add(new BattleNet.Buff { buff_uid = 1, buff_tid = 1, buff_grade = 1 });
 					BattlenetController.Instance.SelectPickPawn(BoardManager.Instance.m_pawnList[0]);
 					Assert.True(world.RunUntil(() => Shown<UIBattleClickEvent>() != null));
-					Assert.Single(Shown<UIBattleClickEvent>().GetComponentsInChildren<UIBattleBuffIcon>());
+					// The buff's icon follows the attack and move entries.
+					Transform icon = Assert.Single(Shown<UIBattleClickEvent>().GetComponentsInChildren<UIBattleBuffIcon>()).transform;
+					Assert.True(icon.GetSiblingIndex() > icon.parent.Find("Move").GetSiblingIndex());
 				},
 			};
 			// The click event's attack icon pressed shows its sub info.
