@@ -256,10 +256,25 @@ namespace Game.Tests
 				Rows = CardRows(),
 				Arguments = world => new object[] { 3001, 1, 3002, 1 },
 			};
+			// Closed with More info, then shown again (the same popup) and closed with Confirm: only the first close asks
+			// for the card's info. Shown a third time for the view's check.
 			cases["UIPopUp_NewHero"] = new Case
 			{
 				Rows = CardRows(),
-				Arguments = world => new object[] { GiveCard(world, 101).uid, (Action<UIPopUp_NewHero.eResult>)(r => { }) },
+				Open = world =>
+				{
+					var hero = GiveCard(world, 101);
+					var results = new List<UIPopUp_NewHero.eResult>();
+					foreach (string button in new[] { "MoreInfo/btn_Area", "Confirm/btn_Area" })
+					{
+						UIPopUp_NewHero.ShowUIHelper(hero.uid, results.Add);
+						world.Frames(5);
+						TlobbySupport.Press(Shown<UIPopUp_NewHero>(), button);
+						world.Frames(2);
+					}
+					Assert.Equal(new[] { UIPopUp_NewHero.eResult.ShowMoreInfo, UIPopUp_NewHero.eResult.None }, results);
+					UIPopUp_NewHero.ShowUIHelper(hero.uid, results.Add);
+				},
 			};
 			cases["UIPopUp_ItemInfo"] = new Case
 			{
