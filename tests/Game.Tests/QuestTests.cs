@@ -54,8 +54,14 @@ namespace Game.Tests
 		[Fact]
 		public void TheMainQuestIsUpdatedOnTheServerAndGoesOnceRewarded()
 		{
-			using (var world = StartWithQuests(Q(DailyRandom, eQuestType.Daily_Random, 0), Q(Achieve1, eQuestType.Archieve, 0)))
+			using (var world = StartWithQuests(Q(DailyRandom, eQuestType.Daily_Random, 0), Q(Achieve1, eQuestType.Archieve, 0), Q(999, eQuestType.Guide, 0)))
 			{
+				// A held quest missing from the table goes straight to the callback, once.
+				Assert.True(SoulzData.hasQuest(999));
+				int calls = 0;
+				ViewTests.NoErrorLogged(() => Net.Instance.Update_QuestUpdateType_0(999, () => calls++));
+				Assert.Equal(1, calls);
+
 				Assert.Equal(DailyRandom, SoulzData.GetMainQuest(1).tid);
 				Assert.Single(SoulzData.GetMainQuest());
 
