@@ -107,6 +107,42 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ClosingAFriendsBattleInvitationWaitsAndOnlyNoRefusesIt()
+		{
+			using (var world = World.Start(Rows()))
+			{
+				Assert.True(world.LoginToLobby());
+				// The first deck is chosen, so the invitation is asked, not refused for the user.
+				SoulzData.mainData.t_user.tutorial_step = Util.Int64ToHexString((long)eTutorialSaveFlag.INT_1);
+				var bob = new OtherPlayer(world, "bob", "Bob");
+				var lobby = world.Servers.Lobby;
+				lock (lobby.Sync)
+				{
+					lobby.User(Net.user_uid).Friends.Add(bob.Uid);
+					lobby.User(bob.Uid).Friends.Add(Net.user_uid);
+				}
+				var answer = Task.Run(() => bob.Call("auth/Alive", new JObject { ["battle_mode"] = "lobby" }));
+				Assert.Equal(0, (int)bob.Call("auth/FreeBattle", new JObject { ["friend_uid"] = Net.user_uid, ["room_name"] = "room-1" })["ERRORCODE"]);
+				Func<UIPopUp_AskPanel_FreeBattle> ask = () => UIManager.Instance.IsActiveUI<UIPopUp_AskPanel_FreeBattle>() ? UIManager.Instance.GetUI_N<UIPopUp_AskPanel_FreeBattle>() : null;
+				// Bob's held Alive hears that the question reached the user.
+				Assert.True(world.RunUntil(() => ask() != null && answer.IsCompleted));
+				Assert.Equal(305, (int)answer.Result["ERRORCODE"]);
+
+				// Closing hides the question and asks again later; Bob hears no refusal.
+				answer = Task.Run(() => bob.Call("auth/Alive", new JObject { ["battle_mode"] = "lobby" }));
+				TlobbySupport.Press(ask(), "FreeBattle/Close_button/btn_Area");
+				Assert.False(world.RunUntil(() => answer.IsCompleted, 1f));
+				Assert.True(world.RunUntil(() => ask() != null));
+				Assert.False(answer.IsCompleted);
+
+				TlobbySupport.Press(ask(), "FreeBattle/FriendMatchButtons/NoButton/btn_Area");
+				Assert.True(world.RunUntil(() => answer.IsCompleted));
+				Assert.Equal(303, (int)answer.Result["ERRORCODE"]);
+				Assert.Null(ask());
+			}
+		}
+
+		[Fact]
 		public void AnExpiredSessionLogsInAgainAndTheLoopGoesOn()
 		{
 			using (var world = World.Start(Rows()))
