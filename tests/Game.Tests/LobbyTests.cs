@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -36,6 +37,40 @@ namespace Game.Tests
 					me.AliveTime = 0;
 				}
 				Assert.True(world.RunUntil(() => { lock (world.Servers.Lobby.Sync) return me.AliveTime > 0; }));
+			}
+		}
+
+		[Fact]
+		public void TheFreeBoxAndStonesDueAreShownAgainWhenTheLobbyIsEnteredAgain()
+		{
+			var rows = TlobbySupport.PlainGameRows();
+			rows[typeof(TBL.DataTable.InitData)] = new object[] { new TBL.DataTable.InitData { ID = 1, FreeBox = 60, FreeBoxMaxCount = 2, FreeStone = 60, FreeStoneMaxCount = 3, FreeBoxUpgradeCount = 5 } };
+			using (var world = World.Start(rows))
+			{
+				// One box (90 minutes at one an hour) and two stones (150 minutes) are due, each below its cap.
+				Assert.True(world.Login());
+				lock (world.Servers.Lobby.Sync)
+				{
+					var me = world.Servers.Lobby.User(Net.user_uid);
+					me.Set("last_get_free_box_time", GameServer.Lobby.LobbyServer.NowSeconds - 90 * 60);
+					me.Set("soul_stone_gen_time", GameServer.Lobby.LobbyServer.NowSeconds - 150 * 60);
+				}
+				world.LobbyScene();
+				Assert.True(world.LoginToLobby());
+				Func<(int, int)> shown = () =>
+				{
+					var objs = UnityEngine.Object.FindObjectsOfType<LobbyGenObj>().Where(o => o.gameObject.activeInHierarchy).ToList();
+					return (objs.Count(o => o.GetGenType() == LobbyGenType.FreeBox), objs.Count(o => o.GetGenType() == LobbyGenType.FreeStone));
+				};
+				Assert.True(world.RunUntil(() => shown() == (1, 2)));
+				var gen = UnityEngine.Object.FindObjectOfType<LobbyGenObjManager>();
+
+				// Back in the lobby (as after a battle): leaving hides the objects, the lobby's set-up shows and runs them again.
+				SoulzMain.Instance.ChangeScene(SceneName.lobby);
+				Assert.True(world.RunUntil(() => !gen.gameObject.activeSelf));
+				Assert.True(world.RunUntil(() => gen.gameObject.activeSelf));
+				world.Frames(1);
+				Assert.Equal((1, 2), shown());
 			}
 		}
 
