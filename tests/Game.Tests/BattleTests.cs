@@ -114,6 +114,32 @@ namespace Game.Tests
 			}
 		}
 
+		// The guide (on by default) on the player's first turn with only the tactic card usable (the unit cards cost more
+		// than the start's resources, the tactic targets an empty tile): a tactic with no recommend row is passed over and
+		// the guide points to the turn's end.
+		[Fact]
+		public void TheGuidePassesOverATacticCardWithNoRecommendAndPointsToTheTurnsEnd()
+		{
+			var rows = TlobbySupport.PlainGameRows();
+			foreach (var kv in TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.DataTable.Card),
+				TbattleSupport.DeckCards.Select(id => (object)(id < 1000 ? new TBL.DataTable.Card { ID = id, CardType = (id - 1) % 3 + 1, Cost = 9 }
+					: new TBL.DataTable.Card { ID = id, Magic_TargetTileType = (int)eMagic_TargetTileType.EmptyTile })).ToArray() } }))
+				rows[kv.Key] = kv.Value;
+			using (var world = World.Start(rows))
+			{
+				world.LobbyScene();
+				Assert.True(world.LoginToLobby());
+				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
+				world.StartBattle();
+				world.TakeMulligan();
+				var hud = ViewTests.Shown<UIBattleHudNew>();
+				Assert.Equal(new[] { 1001 }, hud.GetUsableCards().Select(c => c.GetCardData().tid));
+				bool turnEnd = false;
+				ViewTests.NoErrorLogged(() => turnEnd = world.RunUntil(() => hud.m_TurnRecommend.activeSelf));
+				Assert.True(turnEnd);
+			}
+		}
+
 		[Fact]
 		public void WatchingARoomTheServerDoesNotHaveEndsTheConnection()
 		{
