@@ -316,8 +316,26 @@ namespace Game.Tests
 			{
 				Rows = CardRows(),
 				Cells = { typeof(UIItemBase_N) },
-				Arguments = world => new object[] { 1, 1, 1, new List<Net.ItemData> { new Net.ItemData { tid = 2, cnt = 1 }, new Net.ItemData { tid = 1, cnt = 1 } },
-					(UIPopUp_SkillChanger.OnResult_Delegate)((t, m) => { }) },
+				Open = world =>
+				{
+					var skills = new List<Net.ItemData> { new Net.ItemData { tid = 2, cnt = 1 }, new Net.ItemData { tid = 1, cnt = 1 } };
+					var results = new List<int>();
+					UIPopUp_SkillChanger.ShowUIHelper(1, 1, 1, skills, (t, m) => results.Add(t));
+					world.Frames(5);
+					// The player picks the other skill, equips it and confirms, then taps close during the change's effect:
+					// the change is reported once.
+					var changer = Shown<UIPopUp_SkillChanger>();
+					TlobbySupport.Press(UnityEngine.Object.FindObjectsOfType<UIItemBase_N>().Single(c => c.gameObject.activeInHierarchy && c.m_itemData.tid == 2), "btn_Area");
+					TlobbySupport.Press(changer, "Buttons/Equip_button/btn_area");
+					world.Frames(2);
+					TlobbySupport.Press(Shown<UIPopUp_AskPanel_SkillChange>(), "SkillChange/UseStoneButtons/Equip_button/btn_area");
+					world.Frames(2);
+					TlobbySupport.Press(changer, "Close_button/btn_Area");
+					world.Frames(45);
+					Assert.Equal(new[] { 2 }, results);
+					// Opened again for the next change.
+					UIPopUp_SkillChanger.ShowUIHelper(1, 1, 1, skills, (t, m) => { });
+				},
 			};
 			cases["UIPopUp_AskPanel_SkillChange"] = new Case
 			{
