@@ -913,10 +913,12 @@ public partial class Net : MonoBehaviour
                 }
                 // Rate and picking index are always zero here.
                 UseItem(tid, (ulong)rate, picking_gen_index, null, atk);
+                callback?.Invoke();
             }
             else
             {
                 OnErrorHandler(resData);
+                callback?.Invoke();
             }
         }));
     }
