@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -36,6 +37,40 @@ namespace Game.Tests
 					me.AliveTime = 0;
 				}
 				Assert.True(world.RunUntil(() => { lock (world.Servers.Lobby.Sync) return me.AliveTime > 0; }));
+			}
+		}
+
+		[Fact]
+		public void TheFreeBoxAndStonesDueAreShownAgainWhenTheLobbyIsEnteredAgain()
+		{
+			var rows = TlobbySupport.PlainGameRows();
+			rows[typeof(TBL.DataTable.InitData)] = new object[] { new TBL.DataTable.InitData { ID = 1, FreeBox = 60, FreeBoxMaxCount = 2, FreeStone = 60, FreeStoneMaxCount = 3, FreeBoxUpgradeCount = 5 } };
+			using (var world = World.Start(rows))
+			{
+				// One box (90 minutes at one an hour) and two stones (150 minutes) are due, each below its cap.
+				Assert.True(world.Login());
+				lock (world.Servers.Lobby.Sync)
+				{
+					var me = world.Servers.Lobby.User(Net.user_uid);
+					me.Set("last_get_free_box_time", GameServer.Lobby.LobbyServer.NowSeconds - 90 * 60);
+					me.Set("soul_stone_gen_time", GameServer.Lobby.LobbyServer.NowSeconds - 150 * 60);
+				}
+				world.LobbyScene();
+				Assert.True(world.LoginToLobby());
+				Func<(int, int)> shown = () =>
+				{
+					var objs = UnityEngine.Object.FindObjectsOfType<LobbyGenObj>().Where(o => o.gameObject.activeInHierarchy).ToList();
+					return (objs.Count(o => o.GetGenType() == LobbyGenType.FreeBox), objs.Count(o => o.GetGenType() == LobbyGenType.FreeStone));
+				};
+				Assert.True(world.RunUntil(() => shown() == (1, 2)));
+				var gen = UnityEngine.Object.FindObjectOfType<LobbyGenObjManager>();
+
+				// Back in the lobby (as after a battle): leaving hides the objects, the lobby's set-up shows and runs them again.
+				SoulzMain.Instance.ChangeScene(SceneName.lobby);
+				Assert.True(world.RunUntil(() => !gen.gameObject.activeSelf));
+				Assert.True(world.RunUntil(() => gen.gameObject.activeSelf));
+				world.Frames(1);
+				Assert.Equal((1, 2), shown());
 			}
 		}
 
@@ -103,6 +138,42 @@ namespace Game.Tests
 				Assert.True(world.RunUntil(() => answer.IsCompleted));
 				Assert.Equal(303, (int)answer.Result["ERRORCODE"]);
 				Assert.Equal((int)Net.user_uid, (int)answer.Result["friend_uid"]);
+			}
+		}
+
+		[Fact]
+		public void ClosingAFriendsBattleInvitationWaitsAndOnlyNoRefusesIt()
+		{
+			using (var world = World.Start(Rows()))
+			{
+				Assert.True(world.LoginToLobby());
+				// The first deck is chosen, so the invitation is asked, not refused for the user.
+				SoulzData.mainData.t_user.tutorial_step = Util.Int64ToHexString((long)eTutorialSaveFlag.INT_1);
+				var bob = new OtherPlayer(world, "bob", "Bob");
+				var lobby = world.Servers.Lobby;
+				lock (lobby.Sync)
+				{
+					lobby.User(Net.user_uid).Friends.Add(bob.Uid);
+					lobby.User(bob.Uid).Friends.Add(Net.user_uid);
+				}
+				var answer = Task.Run(() => bob.Call("auth/Alive", new JObject { ["battle_mode"] = "lobby" }));
+				Assert.Equal(0, (int)bob.Call("auth/FreeBattle", new JObject { ["friend_uid"] = Net.user_uid, ["room_name"] = "room-1" })["ERRORCODE"]);
+				Func<UIPopUp_AskPanel_FreeBattle> ask = () => UIManager.Instance.IsActiveUI<UIPopUp_AskPanel_FreeBattle>() ? UIManager.Instance.GetUI_N<UIPopUp_AskPanel_FreeBattle>() : null;
+				// Bob's held Alive hears that the question reached the user.
+				Assert.True(world.RunUntil(() => ask() != null && answer.IsCompleted));
+				Assert.Equal(305, (int)answer.Result["ERRORCODE"]);
+
+				// Closing hides the question and asks again later; Bob hears no refusal.
+				answer = Task.Run(() => bob.Call("auth/Alive", new JObject { ["battle_mode"] = "lobby" }));
+				TlobbySupport.Press(ask(), "FreeBattle/Close_button/btn_Area");
+				Assert.False(world.RunUntil(() => answer.IsCompleted, 1f));
+				Assert.True(world.RunUntil(() => ask() != null));
+				Assert.False(answer.IsCompleted);
+
+				TlobbySupport.Press(ask(), "FreeBattle/FriendMatchButtons/NoButton/btn_Area");
+				Assert.True(world.RunUntil(() => answer.IsCompleted));
+				Assert.Equal(303, (int)answer.Result["ERRORCODE"]);
+				Assert.Null(ask());
 			}
 		}
 
