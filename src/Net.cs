@@ -883,7 +883,7 @@ public partial class Net : MonoBehaviour {
 		));
 	}
 
-	// 2016-08-12: SOUL-1294 상점 리뉴얼에 따라 덱카드 획득, 스킬 레벨업 없어짐
+	// 상점 리뉴얼에 따라 덱카드 획득, 스킬 레벨업 없어짐
 	// -> 아이템 상점이 모든 상점을 대표하도록 변경
 	public void ReqBuyShopItem(int shop_index, eMarketID market_id, int buy_tier, int buy_count, Action<BuyShopItemAck> callback)
 	{
@@ -955,7 +955,7 @@ public partial class Net : MonoBehaviour {
 			{
 				OnErrorHandler(ack);
 				
-				// 2016-12-06: SOUL-14269 덱 카드 상점 오픈 시간 변경
+				// 덱 카드 상점 오픈 시간 변경
 				if( 186 == ack.ERRORCODE ) {
 					SoulzData.SetShopResetTime( ( int )market_id, 0 );
 				}

@@ -229,9 +229,8 @@ public class UIPopUp_AskPanel_Nick : UIPopupBase
     {
         int price = TableUtil.InitData.NickChangeCost * SoulzData.mainData.t_user.nick_change_cnt;
 
-        // #1200003310 입력 조합(문구) 수정
+        // 입력 조합(문구) 수정
         PriceType payment = (PriceType)TableUtil.InitData.NickChangeCurrency;
-        // #1200003310 end
 
         if (SoulzData.mainData.t_user.nick_change_cnt > 0 &&
           !GameUtil.CanBuy_And_ShowGotoCashShopPopup(payment, price , PopUp_SoulCashPanel)){

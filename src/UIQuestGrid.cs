@@ -70,7 +70,7 @@ public class UIQuestGrid : MonoBehaviour
         else
             cell_name = "UICell_BaseQuest";
 
-        // USD-2081 퀘스트 목록 설정
+        // 퀘스트 목록 설정
         states.Add(UI_Quest_STATE.waiting);
         questDatas.Add(null);
         m_RemainTimeListener = gameObject.AddComponent<RemainTimeListener>();
@@ -95,7 +95,7 @@ public class UIQuestGrid : MonoBehaviour
 
         m_cellRects.Add(questCell0.FindChild<RectTransform>("SelectedQuest"));
 
-        //USD-152161 버튼 바운더리 수정
+        //버튼 바운더리 수정
         m_RecentQuestBtnArea = (UISoulzButton)questCell0.FindChild<UISoulzButton>("RecentQuest/btn_Area");
         // The handlers read questDatas[0] when clicked, not when added, so they always act on the
         // quest currently in the slot.
@@ -107,11 +107,11 @@ public class UIQuestGrid : MonoBehaviour
 
         questCell0.FindChild<UISoulzButton>("SelectedQuest/Buttons/ClaimQuest/btn_Area").onClick.AddListener(delegate() { OnClick_Reward(0, questDatas[0]); });
 
-        //USD-152161 버튼 바운더리 수정
+        //버튼 바운더리 수정
         m_ClaimQuestBtnArea = (UISoulzButton)questCell0.FindChild<UISoulzButton>("ClaimQuest/btn_Area");
         m_ClaimQuestBtnArea.onClick.AddListener(delegate() { OnClick_Reward(0, questDatas[0]); });
 
-        //USD-152161 버튼 바운더리 수정
+        //버튼 바운더리 수정
         m_gotoQuestBtnList = new UISoulzButton[1]
         {
             (UISoulzButton)questCell0.FindChild<UISoulzButton>("SelectedQuest/Buttons/GotoQuest/btn_Area"),
@@ -169,7 +169,7 @@ public class UIQuestGrid : MonoBehaviour
 
         var enumerator = mainQuestDatas.GetEnumerator();
 
-        // USD-2081 퀘스트목록 시 처음 순서 맞춤
+        // 퀘스트목록 시 처음 순서 맞춤
         if (enumerator.MoveNext() == true)
         {
             SetQuestData(0, defaultState, enumerator.Current.Value);
@@ -337,7 +337,7 @@ public class UIQuestGrid : MonoBehaviour
                 ItemData itemData = new ItemData();
                 itemData.tid = q.AwardItemID;
                 itemData.cnt = q.AwardAmount;
-                //USD-152217 잠금상자
+                //잠금상자
                 UIAwardItem_N cell = SoulzFactory.Instance.CreateUIAwardItem_N(root, itemData.tid);
                 cell.SetData(itemData);
                 cell.gameObject.SetActive(true);
@@ -478,7 +478,7 @@ public class UIQuestGrid : MonoBehaviour
 
         Net.Instance.RewardQuestReq(qd.tid, delegate()
         {
-            // USD-154344 대시보드 버튼 연출 안뜰시 보완.
+            // 대시보드 버튼 연출 안뜰시 보완.
             NotifyManager.Instance.RemoveNotify(eNotifyType.CurrentMission);
             UIManager.Instance.RefreshQuestUI();
         });

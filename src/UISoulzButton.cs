@@ -337,7 +337,7 @@ public class UISoulzButton : Button, IPointerDownHandler, IPointerUpHandler
   // PointerUp 이벤트 핸들러
   void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
   {
-    // APP-445-mng [팝업의 UI버튼 사운드]
+    // 팝업의 UI버튼 사운드
     SingletonDestroy<SoundManager>.Instance.PlaySound(this.clickSound);
 
     if (m_state == eSoulzButtonState.Disable)
