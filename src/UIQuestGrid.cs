@@ -96,7 +96,7 @@ public class UIQuestGrid : MonoBehaviour
         m_cellRects.Add(questCell0.FindChild<RectTransform>("SelectedQuest"));
 
         //버튼 바운더리 수정
-        m_RecentQuestBtnArea = (UISoulzButton)questCell0.FindChild<UISoulzButton>("RecentQuest/btn_Area");
+        m_RecentQuestBtnArea = questCell0.FindChild<UISoulzButton>("RecentQuest/btn_Area");
         // The handlers read questDatas[0] when clicked, not when added, so they always act on the
         // quest currently in the slot.
         m_RecentQuestBtnArea.onClick.AddListener(delegate() { OnClick_Small(0, questDatas[0]); });
@@ -108,13 +108,13 @@ public class UIQuestGrid : MonoBehaviour
         questCell0.FindChild<UISoulzButton>("SelectedQuest/Buttons/ClaimQuest/btn_Area").onClick.AddListener(delegate() { OnClick_Reward(0, questDatas[0]); });
 
         //버튼 바운더리 수정
-        m_ClaimQuestBtnArea = (UISoulzButton)questCell0.FindChild<UISoulzButton>("ClaimQuest/btn_Area");
+        m_ClaimQuestBtnArea = questCell0.FindChild<UISoulzButton>("ClaimQuest/btn_Area");
         m_ClaimQuestBtnArea.onClick.AddListener(delegate() { OnClick_Reward(0, questDatas[0]); });
 
         //버튼 바운더리 수정
         m_gotoQuestBtnList = new UISoulzButton[1]
         {
-            (UISoulzButton)questCell0.FindChild<UISoulzButton>("SelectedQuest/Buttons/GotoQuest/btn_Area"),
+            questCell0.FindChild<UISoulzButton>("SelectedQuest/Buttons/GotoQuest/btn_Area"),
         };
 
         for (int j = 0; j < m_gotoQuestBtnList.Length; j++)
