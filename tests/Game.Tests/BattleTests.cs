@@ -120,9 +120,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheGuidePassesOverATacticCardWithNoRecommendAndPointsToTheTurnsEnd()
 		{
-			var rows = TlobbySupport.PlainGameRows();
-			foreach (var kv in TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.DataTable.Card),
-				TbattleSupport.DeckCards.Select(id => (object)(id < 1000 ? new TBL.DataTable.Card { ID = id, CardType = (id - 1) % 3 + 1, Cost = 9 }
+			var rows = LobbySupport.PlainGameRows();
+			foreach (var kv in BattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.DataTable.Card),
+				BattleSupport.DeckCards.Select(id => (object)(id < 1000 ? new TBL.DataTable.Card { ID = id, CardType = (id - 1) % 3 + 1, Cost = 9 }
 					: new TBL.DataTable.Card { ID = id, Magic_TargetTileType = (int)eMagic_TargetTileType.EmptyTile })).ToArray() } }))
 				rows[kv.Key] = kv.Value;
 			using (var world = World.Start(rows))

@@ -35,7 +35,7 @@ namespace Game.Tests
 		{
 			return new Dictionary<Type, object[]>
 			{
-				{ typeof(TBL.ServerStringTable.ServerMessage), TlobbySupport.ServerMessages() },
+				{ typeof(TBL.ServerStringTable.ServerMessage), LobbySupport.ServerMessages() },
 				{ typeof(TBL.ClientTable.FlowDefine), new object[] { new TBL.ClientTable.FlowDefine { ID = 1, ContentID = (int)eTitleMenuID.Chat } } },
 			};
 		}
@@ -139,7 +139,7 @@ namespace Game.Tests
 				Assert.Equal("2", Text(chat, "ChatWindow/Buttons/Whisper/Alram/Count_num"));
 
 				// The whisper tab keeps only the friends' channels and opens the friend's.
-				TlobbySupport.Press(chat, "ChatWindow/Buttons/Whisper/btnArea");
+				LobbySupport.Press(chat, "ChatWindow/Buttons/Whisper/btnArea");
 				Assert.Equal("1", Text(chat, "ChatWindow/Buttons/Whisper/Alram/Count_num"));
 				Assert.Equal("Bob[" + friend.Uid + "]", Text(chat, "ChatWindow/Switch/Text"));
 				Assert.Equal(new[] { "Bob[" + friend.Uid + "]@" + friend.Uid }, chat.m_Senders);

@@ -86,7 +86,7 @@ namespace Game.Tests
 		[Fact]
 		public void RoleChangesAndAKickReachTheMemberAndHandingOverLeadershipDemotesTheLeader()
 		{
-			using (var world = World.Start(TlobbySupport.PlainGameRows()))
+			using (var world = World.Start(LobbySupport.PlainGameRows()))
 			{
 				world.LobbyScene();
 				var bobClient = new OtherPlayer(world, "bob", null);
@@ -141,7 +141,7 @@ namespace Game.Tests
 			};
 			using (var world = World.Start(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.StringTable), names } }))
 			{
-				world.LoginAs("ann");	// see TclanSupport.Ready
+				world.LoginAs("ann");	// see ClanSupport.Ready
 				Assert.Equal("Leader", TableUtil.GetClanRoleString(eClanRole.LEADER));
 				Assert.Equal("Co-leader", TableUtil.GetClanRoleString(eClanRole.CO_LEADER));
 				Assert.Equal("Elder", TableUtil.GetClanRoleString(eClanRole.ELDER));

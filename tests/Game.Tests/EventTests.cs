@@ -113,7 +113,7 @@ namespace Game.Tests
 			{
 				{ typeof(TBL.DataTable.SkillAndItem), new object[] { new TBL.DataTable.SkillAndItem { ID = 3001 } } },
 				{ typeof(TBL.StringTable.SkillAndItem), new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Sword" } } },
-				{ typeof(TBL.ServerStringTable.ServerMessage), TlobbySupport.ServerMessages() },
+				{ typeof(TBL.ServerStringTable.ServerMessage), LobbySupport.ServerMessages() },
 				// The grade 2 that the popup's title shows.
 				{ typeof(TBL.DataTable.UserGrade), new object[] { new TBL.DataTable.UserGrade { ID = 1, UserGradeNum = 1 }, new TBL.DataTable.UserGrade { ID = 2, UserGradeNum = 2 } } },
 				{ typeof(TBL.StringTable.UserGrade), new object[] { new TBL.StringTable.UserGrade { ID = 2, UserGradeName = "Squire" } } },
@@ -134,8 +134,8 @@ namespace Game.Tests
 				Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 3001 && i.m_itemData.cnt == 3);
 				Assert.Equal(2, SoulzData.mainData.t_user.event_reward_level);
 				// The player's two taps: the first ends the reveal, the second closes it.
-				TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
-				TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+				LobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+				LobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
 				Assert.Null(ViewTests.Shown<UIPopUpAward_Small_New>());
 				bool? returned = null;
 				Net.Instance.GetReturnReward(100, ok => returned = ok);

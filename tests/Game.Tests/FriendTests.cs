@@ -14,7 +14,7 @@ namespace Game.Tests
 		{
 			return new Dictionary<Type, object[]>
 			{
-				{ typeof(TBL.ServerStringTable.ServerMessage), TlobbySupport.ServerMessages() },
+				{ typeof(TBL.ServerStringTable.ServerMessage), LobbySupport.ServerMessages() },
 				{ typeof(TBL.ClientTable.Define), new object[] { new TBL.ClientTable.Define { ID = "1", AliveTerm = 60 } } },
 			};
 		}

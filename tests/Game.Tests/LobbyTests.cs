@@ -15,8 +15,8 @@ namespace Game.Tests
 		{
 			return new Dictionary<Type, object[]>
 			{
-				{ typeof(TBL.ServerStringTable.ServerMessage), TlobbySupport.ServerMessages() },
-				{ typeof(TBL.StringTable.StringTable), TlobbySupport.Strings((1000013371, "{0} asks to be your friend")) },
+				{ typeof(TBL.ServerStringTable.ServerMessage), LobbySupport.ServerMessages() },
+				{ typeof(TBL.StringTable.StringTable), LobbySupport.Strings((1000013371, "{0} asks to be your friend")) },
 			};
 		}
 
@@ -43,7 +43,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheFreeBoxAndStonesDueAreShownAgainWhenTheLobbyIsEnteredAgain()
 		{
-			var rows = TlobbySupport.PlainGameRows();
+			var rows = LobbySupport.PlainGameRows();
 			rows[typeof(TBL.DataTable.InitData)] = new object[] { new TBL.DataTable.InitData { ID = 1, FreeBox = 60, FreeBoxMaxCount = 2, FreeStone = 60, FreeStoneMaxCount = 3, FreeBoxUpgradeCount = 5 } };
 			using (var world = World.Start(rows))
 			{
@@ -86,7 +86,7 @@ namespace Game.Tests
 				UIPopUp_AskPanel_FriendAdd ask = null;
 				Assert.True(world.RunUntil(() => (ask = UIManager.Instance.GetUI_N<UIPopUp_AskPanel_FriendAdd>()) != null && ask.gameObject.activeSelf));
 				Assert.Equal("Bob asks to be your friend", ask.transform.Find("General/Question_text").GetComponent<UnityEngine.UI.Text>().text);
-				TlobbySupport.Press(ask, "General/YesNo/YesButton/btn_Area");
+				LobbySupport.Press(ask, "General/YesNo/YesButton/btn_Area");
 
 				Assert.True(world.RunUntil(() => SoulzData.IsMyFriend(bob.Uid)));
 				Assert.Equal((int)Net.FriendRelationship.FRIEND, SoulzData.GetFriendStatus(bob.Uid));
@@ -165,12 +165,12 @@ namespace Game.Tests
 
 				// Closing hides the question and asks again later; Bob hears no refusal.
 				answer = Task.Run(() => bob.Call("auth/Alive", new JObject { ["battle_mode"] = "lobby" }));
-				TlobbySupport.Press(ask(), "FreeBattle/Close_button/btn_Area");
+				LobbySupport.Press(ask(), "FreeBattle/Close_button/btn_Area");
 				Assert.False(world.RunUntil(() => answer.IsCompleted, 1f));
 				Assert.True(world.RunUntil(() => ask() != null));
 				Assert.False(answer.IsCompleted);
 
-				TlobbySupport.Press(ask(), "FreeBattle/FriendMatchButtons/NoButton/btn_Area");
+				LobbySupport.Press(ask(), "FreeBattle/FriendMatchButtons/NoButton/btn_Area");
 				Assert.True(world.RunUntil(() => answer.IsCompleted));
 				Assert.Equal(303, (int)answer.Result["ERRORCODE"]);
 				Assert.Null(ask());

@@ -38,7 +38,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnExpiredSessionAfterAPlatformLoginLogsInAgainWithThePlatformsAccount()
 		{
-			using (var world = World.Start(TdeckSupport.ErrorRows()))
+			using (var world = World.Start(DeckSupport.ErrorRows()))
 			{
 				UILoginPanel panel = world.Title();
 				world.TouchToStart(panel);
@@ -113,7 +113,7 @@ namespace Game.Tests
 				Assert.False(AssetBundleManager.Instance.IsDownloadComplete);
 
 				File.Move(file + ".aside", file);
-				TlobbySupport.Press(error, "YesNo/Yes_Button/btn_Area");
+				LobbySupport.Press(error, "YesNo/Yes_Button/btn_Area");
 				world.Title();
 				Assert.Equal("patched", AssetBundleManager.Instance.Load<TextAsset>(AssetBundleType.ui, "note").text);
 			}
@@ -124,7 +124,7 @@ namespace Game.Tests
 		{
 			UIPopUp_NotifyPatch notice = UIManager.Instance.GetUI_N<UIPopUp_NotifyPatch>();
 			Assert.True(world.RunUntil(() => notice.IsActiveUI()));
-			TlobbySupport.Press(notice, "BT_Ok_button");
+			LobbySupport.Press(notice, "BT_Ok_button");
 			return notice;
 		}
 	}

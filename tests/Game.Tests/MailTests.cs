@@ -95,7 +95,7 @@ namespace Game.Tests
 			};
 			using (var world = World.Start(new Dictionary<Type, object[]> { { typeof(Item), items } }))
 			{
-				world.LoginAs("ann");	// see TclanSupport.Ready
+				world.LoginAs("ann");	// see ClanSupport.Ready
 				Assert.Equal("gold", SoulzData.GetMailIconPath(4001));
 				Assert.Equal("skills", SoulzData.GetMailIconPath(42));
 				Assert.Equal("items", SoulzData.GetMailIconPath(3005));

@@ -81,7 +81,7 @@ namespace Game.Tests
 				{ typeof(TBL.DataTable.Push), new object[] { new TBL.DataTable.Push { ID = 7, DelayTime = 1440 } } },
 				{ typeof(TBL.StringTable.Push), new object[] { new TBL.StringTable.Push { ID = 7, Text = "Come back to battle" },
 					new TBL.StringTable.Push { ID = 2, Text = "New goods in the shop" }, new TBL.StringTable.Push { ID = 3, Text = "New goods in the shop" } } },
-				{ typeof(TBL.StringTable.StringTable), TlobbySupport.Strings((3, "Card Battle")) },
+				{ typeof(TBL.StringTable.StringTable), LobbySupport.Strings((3, "Card Battle")) },
 			};
 			using (var world = World.Start(rows))
 			{

@@ -17,7 +17,7 @@ namespace Game.Tests
 
 		static World StartWithQuests(params JObject[] quests)
 		{
-			var rows = TlobbySupport.PlainGameRows().WithGoldEffect();
+			var rows = LobbySupport.PlainGameRows().WithGoldEffect();
 			foreach (var kv in new Dictionary<Type, object[]>
 			{
 				{ typeof(QuestRow), new object[] {
@@ -136,7 +136,7 @@ namespace Game.Tests
 				{
 					UIQuestPanel.ShowUIHelper();
 					Assert.True(world.RunUntil(() => ViewTests.Shown<UIQuestPanel>() != null));
-					TlobbySupport.Press(ViewTests.Shown<UIQuestPanel>(), "Achievement/ClaimAll/btn_Area");
+					LobbySupport.Press(ViewTests.Shown<UIQuestPanel>(), "Achievement/ClaimAll/btn_Area");
 					Assert.True(world.RunUntil(() => (award = ViewTests.Shown<UIPopUpAward_Small_New>()) != null));
 				});
 				Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 3001 && i.m_itemData.cnt == 2);

@@ -13,7 +13,7 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingSpendsTheGoldFillsTheSlotAndAShortPurseChangesNothing()
 		{
-			using (var world = World.Start(TdeckSupport.ErrorRows()))
+			using (var world = World.Start(DeckSupport.ErrorRows()))
 			{
 				var lobby = world.Servers.Lobby;
 				lobby.ShopCatalogue[1][1] = new ShopItem { Tid = 3001, MaxCount = 3, Gold = 100 };
@@ -77,7 +77,7 @@ namespace Game.Tests
 		public void ACashShopPurchaseThatIsNotPaidGrantsNothing()
 		{
 			var product = new TBL.DataTable.CashShop { ID = 700, PriceType = (int)PaymentType.KRW, GetItem = 4002, Amount = 100, RecvType = 0 };
-			var rows = TdeckSupport.ErrorRows(new Dictionary<Type, object[]> { { typeof(TBL.DataTable.CashShop), new object[] { product } } });
+			var rows = DeckSupport.ErrorRows(new Dictionary<Type, object[]> { { typeof(TBL.DataTable.CashShop), new object[] { product } } });
 			using (var world = World.Start(rows))
 			{
 				world.LoginWith("cash", u => { u.Set("soul_gold", 10); u.Set("soul_stone", 3); });

@@ -49,11 +49,11 @@ namespace Game.Tests
 		[Fact]
 		public void ACraftKeepsItsItemInTheSlotAndItsEndGivesItToTheBagThroughTheAwardPopup()
 		{
-			var rows = TlobbySupport.PlainGameRows();
+			var rows = LobbySupport.PlainGameRows();
 			rows[typeof(Grade)] = Enumerable.Range(1, 5).Select(id => (object)new Grade { ID = id, TableOpenGrade = 1 }).ToArray();
 			rows[typeof(TBL.DataTable.SkillAndItem)] = new object[] { new TBL.DataTable.SkillAndItem { ID = 3001 } };
 			rows[typeof(TBL.StringTable.SkillAndItem)] = new object[] { new TBL.StringTable.SkillAndItem { ID = 3001, Name = "Sword" } };
-			rows[typeof(TBL.ServerStringTable.ServerMessage)] = TlobbySupport.ServerMessages();
+			rows[typeof(TBL.ServerStringTable.ServerMessage)] = LobbySupport.ServerMessages();
 			using (var world = World.Start(rows))
 			{
 				world.Servers.Lobby.CraftGold = 10;
@@ -73,7 +73,7 @@ namespace Game.Tests
 				UICraftPanel_new.ShowUIHelper();
 				var panel = UIManager.Instance.GetUI_N<UICraftPanel_new>();
 				Assert.True(world.RunUntil(() => panel.transform.Find("CraftBar_3/UICell_CraftBar(Clone)/Completed").gameObject.activeSelf));
-				TlobbySupport.Press(panel, "CraftBar_3/UICell_CraftBar(Clone)/Completed/btnCompleted");
+				LobbySupport.Press(panel, "CraftBar_3/UICell_CraftBar(Clone)/Completed/btnCompleted");
 				UIPopUpAward_Small_New award = null;
 				Assert.True(world.RunUntil(() => (award = ViewTests.Shown<UIPopUpAward_Small_New>()) != null));
 				Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 3001 && i.m_itemData.cnt == 2);

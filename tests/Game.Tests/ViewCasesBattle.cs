@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// How the battle's panels open: in a battle started from the lobby against the local battle server
-	// (TbattleSupport.StartBattle), whose set-up builds the HUD and the battle's parts; then as the battle goes on.
+	// (BattleSupport.StartBattle), whose set-up builds the HUD and the battle's parts; then as the battle goes on.
 	public partial class ViewTests
 	{
 		static partial void BattleCases(Dictionary<string, Case> cases)
@@ -15,7 +15,7 @@ namespace Game.Tests
 			// gains its resource at the base, which plays the castle's effect that the table names.
 			cases["UIBattleHudNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.ClientTable.DefineEffect),
+				Rows = BattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.ClientTable.DefineEffect),
 					new object[] { new TBL.ClientTable.DefineEffect { ID = "1", EffectTid_ResourceFarming_FromTeamBaseTile = "jmfx918_resourcefarming_fromcastle_ui" } } } }),
 				Open = world =>
 				{
@@ -23,44 +23,44 @@ namespace Game.Tests
 					world.TakeMulligan();
 					// Once the turn button shows the player's turn.
 					Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>().m_myTurn.activeSelf));
-					TlobbySupport.Press(Shown<UIBattleHudNew>(), "Turn_button/btnArea");
+					LobbySupport.Press(Shown<UIBattleHudNew>(), "Turn_button/btnArea");
 					Assert.True(world.RunUntil(() => Shown<EffectResourceFarming>() != null, 20f));
 				},
 			};
 			// The mulligan's card select, at the battle's start.
 			cases["UIBattleCardSelectNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = BattleSupport.Rows(),
 				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null)); },
 			};
 			// The battle's start banner (shown for its duration before the mulligan).
 			cases["UIBattleStart"] = new Case
 			{
-				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
+				Rows = BattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
 				Open = world => { world.StartBattle(); Assert.True(world.RunUntil(() => Shown<UIBattleStart>() != null)); },
 			};
 			// An arena battle's start banner.
 			cases["UIBattleStart_Arena"] = new Case
 			{
-				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
+				Rows = BattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 })),
 				Open = world => { world.StartBattle(BattleNetMode.arena); Assert.True(world.RunUntil(() => Shown<UIBattleStart_Arena>() != null)); },
 			};
 			// The turn banner after the mulligan.
 			cases["UIBattleTurnoverNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleTurnoverNew_Duration = 60 })),
+				Rows = BattleSupport.Rows(Durations(new TBL.ClientTable.DefineDuration { ID = "1", UIBattleTurnoverNew_Duration = 60 })),
 				Open = world =>
 				{
 					world.StartBattle();
 					Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null));
-					TlobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
+					LobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
 					Assert.True(world.RunUntil(() => Shown<UIBattleTurnoverNew>() != null, 20f));
 				},
 			};
 			// Quitting the battle (BattlenetController.ReqQuitBattle) loses it.
 			cases["UIBattleDefeatNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(Durations(ResultDurations())),
+				Rows = BattleSupport.Rows(Durations(ResultDurations())),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -72,7 +72,7 @@ namespace Game.Tests
 			// The cheat button's win (UICheat_Button.OnClick_CheatWin).
 			cases["UIBattleVictoryNew"] = new Case
 			{
-				Rows = TbattleSupport.Rows(Durations(ResultDurations())),
+				Rows = BattleSupport.Rows(Durations(ResultDurations())),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -85,7 +85,7 @@ namespace Game.Tests
 			// does): its info shows the buff's icon.
 			cases["UIBattleClickEvent"] = new Case
 			{
-				Rows = TbattleSupport.Rows(BuffRows()),
+				Rows = BattleSupport.Rows(BuffRows()),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -103,8 +103,8 @@ namespace Game.Tests
 			cases["UIBuffSubInfo"] = new Case
 			{
 				// The attack info's titles (a second press of the same title closes it).
-				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.StringTable),
-					TlobbySupport.Strings((1000010049, "Attack"), (1000010050, "Can attack"), (1000010051, "No attack"), (1000010052, "Cannot attack")) } }),
+				Rows = BattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.StringTable),
+					LobbySupport.Strings((1000010049, "Attack"), (1000010050, "Can attack"), (1000010051, "No attack"), (1000010052, "Cannot attack")) } }),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -112,13 +112,13 @@ namespace Game.Tests
 					world.PlaceUnit();
 					BattlenetController.Instance.SelectPickPawn(BoardManager.Instance.m_pawnList[0]);
 					Assert.True(world.RunUntil(() => Shown<UIBattleClickEvent>() != null));
-					TlobbySupport.Press(Shown<UIBattleClickEvent>(), "InfoGrid/IconGrid/Attack/btn_Area");
+					LobbySupport.Press(Shown<UIBattleClickEvent>(), "InfoGrid/IconGrid/Attack/btn_Area");
 				},
 			};
 			// The user's tactic card played shows its card in the user's skill grid.
 			cases["UIBattleSkillGrid_A_New"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = BattleSupport.Rows(),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -153,7 +153,7 @@ namespace Game.Tests
 			// The cards info of a pawn on the board with a buff in its data: it shows the buff's icon.
 			cases["UIPopUp_BattleCardsInfo"] = new Case
 			{
-				Rows = TbattleSupport.Rows(BuffRows()),
+				Rows = BattleSupport.Rows(BuffRows()),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -168,7 +168,7 @@ namespace Game.Tests
 			// A single battle's challenge banner (BattleNetPacketManager.coAllHand), for its duration.
 			cases["UIBattleChallengeStart"] = new Case
 			{
-				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
+				Rows = BattleSupport.Rows(new Dictionary<Type, object[]>
 				{
 					{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 } } },
 					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Challenge, DisplayNum = 5 } } },
@@ -179,7 +179,7 @@ namespace Game.Tests
 			// A basic (tutorial) single battle's start banner, for its duration.
 			cases["UIBattleTutorialStart"] = new Case
 			{
-				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
+				Rows = BattleSupport.Rows(new Dictionary<Type, object[]>
 				{
 					{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 60 } } },
 					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Basic, DisplayNum = 3 } } },
@@ -190,7 +190,7 @@ namespace Game.Tests
 			// A skill simulation challenge (type 3) shows its title at the first turn (BattlenetController.coTurnChange).
 			cases["UIPopupBattleTutoTitle"] = new Case
 			{
-				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
+				Rows = BattleSupport.Rows(new Dictionary<Type, object[]>
 				{
 					{ typeof(TBL.ClientTable.DefineDuration), new object[] { new TBL.ClientTable.DefineDuration { ID = "1", UIBattleTurnoverNew_Duration = 60 } } },
 					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Challenge, ChallengeType = 3, ChallengeTypeValue = 1, DisplayNum = 5 } } },
@@ -202,17 +202,17 @@ namespace Game.Tests
 			// A unit played (its card's name), then the HUD's menu and its history button.
 			cases["UIPopUp_BattleHistory"] = new Case
 			{
-				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.Card),
-					TbattleSupport.DeckCards.Select(id => (object)new TBL.StringTable.Card { ID = id, Name = "Card" }).ToArray() } }),
+				Rows = BattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.StringTable.Card),
+					BattleSupport.DeckCards.Select(id => (object)new TBL.StringTable.Card { ID = id, Name = "Card" }).ToArray() } }),
 				Cells = { typeof(UICell_BattleActionBase) },
 				Open = world =>
 				{
 					world.StartBattle();
 					world.TakeMulligan();
 					world.PlaceUnit();
-					TlobbySupport.Press(Shown<UIBattleHudNew>(), "Fold_button/btnArena");
+					LobbySupport.Press(Shown<UIBattleHudNew>(), "Fold_button/btnArena");
 					Assert.True(world.RunUntil(() => Shown<UIBattle_Info>() != null));
-					TlobbySupport.Press(Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");
+					LobbySupport.Press(Shown<UIBattle_Info>(), "Info_grid/History/btnHistory");
 				},
 			};
 		}

@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 namespace Game.Tests
 {
-	// How a battle's end panels open: a battle started from the lobby (TbattleSupport) ended, and the end's coroutine
+	// How a battle's end panels open: a battle started from the lobby (BattleSupport) ended, and the end's coroutine
 	// (BattleNetPacketManager.coEndBattle / coEndSingleBattle) shows them after the result popups.
 	public partial class ViewTests
 	{
@@ -13,7 +13,7 @@ namespace Game.Tests
 			// The cheat button's win: after the victory popup, the trophies of a win.
 			cases["UIPopUp_BattleTrophies_Win"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = BattleSupport.Rows(),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -25,7 +25,7 @@ namespace Game.Tests
 			// Quitting the battle loses it: after the defeat popup, the trophies of a loss.
 			cases["UIPopUp_BattleTrophies_Lose"] = new Case
 			{
-				Rows = TbattleSupport.Rows(),
+				Rows = BattleSupport.Rows(),
 				Open = world =>
 				{
 					world.StartBattle();
@@ -39,13 +39,13 @@ namespace Game.Tests
 			// card with its count, and the pieces are on both sides. A second win adds nothing.
 			cases["UIPopUp_ChallengeAward"] = new Case
 			{
-				Rows = TbattleSupport.Rows(new Dictionary<Type, object[]>
+				Rows = BattleSupport.Rows(new Dictionary<Type, object[]>
 				{
 					{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = 5, ModeType = (int)eSingleModeType.Challenge, DisplayNum = 5 } } },
 					{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = 5, StageName = "Stage" } } },
 					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
 					{ typeof(TBL.StringTable.SkillAndItem), CurrencyNames() },
-					{ typeof(TBL.DataTable.Card), TbattleSupport.Rows()[typeof(TBL.DataTable.Card)].Append(new TBL.DataTable.Card { ID = 101, CardType = 1, DefaultSkill = 1 }).ToArray() },
+					{ typeof(TBL.DataTable.Card), BattleSupport.Rows()[typeof(TBL.DataTable.Card)].Append(new TBL.DataTable.Card { ID = 101, CardType = 1, DefaultSkill = 1 }).ToArray() },
 					{ typeof(TBL.StringTable.Card), new object[] { new TBL.StringTable.Card { ID = 101, Name = "Hero" } } },
 				}.WithGoldEffect()),
 				Open = world =>
@@ -67,8 +67,8 @@ namespace Game.Tests
 					Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 4001 && i.m_itemData.cnt == 300);
 					Assert.Contains(award.GetComponentsInChildren<UIAwardItem_N>(true), i => i.m_itemData.tid == 101 && i.m_itemData.cnt == 5);
 					// The player's two taps: the first ends the reveal, the second closes it.
-					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
-					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					LobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					LobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
 					Assert.Equal(1300, SoulzData.GetSoulGold());
 					lock (lobby.Sync)
 						Assert.Equal(1300, lobby.User(Net.user_uid).Int("soul_gold"));
@@ -80,7 +80,7 @@ namespace Game.Tests
 						Assert.Equal(5, (int)lobby.User(Net.user_uid).Cards.Values.Single(c => (int)c["tid"] == 101)["piece_cnt"]);
 
 					// Back in the lobby and won again: no award popup, no gold.
-					TlobbySupport.Press(Shown<UIPopUp_ChallengeAward>(), "Buttons/Lobby_button/btn_Area");
+					LobbySupport.Press(Shown<UIPopUp_ChallengeAward>(), "Buttons/Lobby_button/btn_Area");
 					Assert.True(world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby && LobbyController.Instance.EnableInput(), 30f));
 					world.StartSingle(5);
 					Assert.True(world.RunUntil(() => Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));

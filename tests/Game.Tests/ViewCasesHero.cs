@@ -133,11 +133,11 @@ namespace Game.Tests
 			Assert.True(world.Login());
 			UIInventoryPanel_New.ShowUIHelper(UIInventoryPanel_New.eOpenType.Lobby, null);
 			world.Frames(5);
-			TlobbySupport.Press(Shown<UIInventoryPanel_New>(), "InventoryWindowVertical/SortingTab/Other/btn_Area");
+			LobbySupport.Press(Shown<UIInventoryPanel_New>(), "InventoryWindowVertical/SortingTab/Other/btn_Area");
 			world.Frames(2);
-			TlobbySupport.Press(Shown<UIItemBase_N>(), "btn_Area");
+			LobbySupport.Press(Shown<UIItemBase_N>(), "btn_Area");
 			world.Frames(2);
-			TlobbySupport.Press(Shown<UIInventoryItemInfo_N>(), "UseButton/btn_Area");
+			LobbySupport.Press(Shown<UIInventoryItemInfo_N>(), "UseButton/btn_Area");
 			world.Frames(5);
 		}
 
@@ -172,7 +172,7 @@ namespace Game.Tests
 					var panel = UnityEngine.Object.FindObjectsOfType<UIDeckEditorN>().Single();
 					foreach (string tab in new[] { "Tactic", "Unit", "UnionTab02", "Hero" })
 					{
-						TlobbySupport.Press(panel, "CollectionCards/CardButtonGroup/" + tab + "/btn_area");
+						LobbySupport.Press(panel, "CollectionCards/CardButtonGroup/" + tab + "/btn_area");
 						world.Frames(2);
 					}
 				},
@@ -189,7 +189,7 @@ namespace Game.Tests
 					var panel = UnityEngine.Object.FindObjectsOfType<UIPopUp_CardInfo>().Single();
 					foreach (string tab in new[] { "HeroStats", "AboutHero", "SoulItem", "SkillInfo" })
 					{
-						TlobbySupport.Press(panel, "BotSection/HeroInfo/HeroInfo/" + tab + "/btn_area");
+						LobbySupport.Press(panel, "BotSection/HeroInfo/HeroInfo/" + tab + "/btn_area");
 						world.Frames(2);
 					}
 				},
@@ -222,9 +222,9 @@ namespace Game.Tests
 				{
 					var hero = GiveCard(world, 101);
 					UseFromBag(world, 5901);
-					TlobbySupport.Press(Shown<UICell_HeroPromote>(), "root/Tier_button/btnInfo");
+					LobbySupport.Press(Shown<UICell_HeroPromote>(), "root/Tier_button/btnInfo");
 					world.Frames(2);
-					TlobbySupport.Press(Shown<UIPopUp_HeroPromote>(), "Buttons/Confirm/btn_area");
+					LobbySupport.Press(Shown<UIPopUp_HeroPromote>(), "Buttons/Confirm/btn_area");
 					Assert.True(world.RunUntil(() => Shown<UIPopUp_TierUpResult>() != null, 30));
 					var lobby = world.Servers.Lobby;
 					lock (lobby.Sync)
@@ -240,11 +240,11 @@ namespace Game.Tests
 				{
 					var hero = GiveCard(world, 101);
 					UseFromBag(world, 5011);
-					TlobbySupport.Press(Shown<UICell_HeroChange>(), "root/Change_button/btnInfo");
+					LobbySupport.Press(Shown<UICell_HeroChange>(), "root/Change_button/btnInfo");
 					world.Frames(5);
 					var select = Shown<UIPopUp_TroopsSelect>();
-					TlobbySupport.Press(select.transform.Find("TargetTroops01").GetComponentInChildren<UICardBase_N>(), "root/btn_Select");
-					TlobbySupport.Press(select, "Buttons/Confirm/btn_area");
+					LobbySupport.Press(select.transform.Find("TargetTroops01").GetComponentInChildren<UICardBase_N>(), "root/btn_Select");
+					LobbySupport.Press(select, "Buttons/Confirm/btn_area");
 					Assert.True(world.RunUntil(() => Shown<UIPopUpHeroCard_Changes>() != null, 30));
 					var lobby = world.Servers.Lobby;
 					lock (lobby.Sync)
@@ -269,7 +269,7 @@ namespace Game.Tests
 					{
 						UIPopUp_NewHero.ShowUIHelper(hero.uid, results.Add);
 						world.Frames(5);
-						TlobbySupport.Press(Shown<UIPopUp_NewHero>(), button);
+						LobbySupport.Press(Shown<UIPopUp_NewHero>(), button);
 						world.Frames(2);
 					}
 					Assert.Equal(new[] { UIPopUp_NewHero.eResult.ShowMoreInfo, UIPopUp_NewHero.eResult.None }, results);
@@ -294,7 +294,7 @@ namespace Game.Tests
 					UIPopUp_TrainInfo.ShowUIHelper(hero.tid, hero, (r, t, c) => { });
 					world.Frames(5);
 					// The train-all question over it.
-					TlobbySupport.Press(UnityEngine.Object.FindObjectsOfType<UIPopUp_TrainInfo>().Single(), "Train/GeneralTrain/TrainAllButton/btn_area");
+					LobbySupport.Press(UnityEngine.Object.FindObjectsOfType<UIPopUp_TrainInfo>().Single(), "Train/GeneralTrain/TrainAllButton/btn_area");
 				},
 			};
 			cases["UIPopUp_TrainResult"] = new Case
@@ -325,12 +325,12 @@ namespace Game.Tests
 					// The player picks the other skill, equips it and confirms, then taps close during the change's effect:
 					// the change is reported once.
 					var changer = Shown<UIPopUp_SkillChanger>();
-					TlobbySupport.Press(UnityEngine.Object.FindObjectsOfType<UIItemBase_N>().Single(c => c.gameObject.activeInHierarchy && c.m_itemData.tid == 2), "btn_Area");
-					TlobbySupport.Press(changer, "Buttons/Equip_button/btn_area");
+					LobbySupport.Press(UnityEngine.Object.FindObjectsOfType<UIItemBase_N>().Single(c => c.gameObject.activeInHierarchy && c.m_itemData.tid == 2), "btn_Area");
+					LobbySupport.Press(changer, "Buttons/Equip_button/btn_area");
 					world.Frames(2);
-					TlobbySupport.Press(Shown<UIPopUp_AskPanel_SkillChange>(), "SkillChange/UseStoneButtons/Equip_button/btn_area");
+					LobbySupport.Press(Shown<UIPopUp_AskPanel_SkillChange>(), "SkillChange/UseStoneButtons/Equip_button/btn_area");
 					world.Frames(2);
-					TlobbySupport.Press(changer, "Close_button/btn_Area");
+					LobbySupport.Press(changer, "Close_button/btn_Area");
 					world.Frames(45);
 					Assert.Equal(new[] { 2 }, results);
 					// Opened again for the next change.
@@ -376,7 +376,7 @@ namespace Game.Tests
 					foreach (var (part, path) in new (UnityEngine.Component, string)[] { (unions, "UnionTab05_Western/btn_area"), (unions, "UnionTab00_All/btn_area"),
 						(sorting, "TitleButton/btn_Area"), (sorting, "SelectOption/ClassOrder/btn_Area"), (sorting, "TitleButton/btn_Area"), (sorting, "SelectOption/TierOrder/btn_Area") })
 					{
-						TlobbySupport.Press(part, path);
+						LobbySupport.Press(part, path);
 						world.Frames(2);
 					}
 				},

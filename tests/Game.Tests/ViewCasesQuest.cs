@@ -17,7 +17,7 @@ namespace Game.Tests
 				UIOptionPanelNew.ShowUIHelper(UIOptionPanelNew.OptionPanelType.General);
 				world.Frames(2);
 				if (tab != null)
-					TlobbySupport.Press(Shown<UIOptionPanelNew>(), "ListTab/" + tab + "/btn_Area");
+					LobbySupport.Press(Shown<UIOptionPanelNew>(), "ListTab/" + tab + "/btn_Area");
 			};
 		}
 
@@ -69,7 +69,7 @@ namespace Game.Tests
 				UIHelpPanel.ShowUIHelper(-1, true, false, () => { });
 				world.RunUntil(() => Shown<UIHelp_MenuSelect>() != null);
 				if (category > 0)
-					TlobbySupport.Press(Shown<UIHelp_MenuSelect>().GetComponentsInChildren<UICell_HelpMenuSelect>()[category - 1], "btnArea");
+					LobbySupport.Press(Shown<UIHelp_MenuSelect>().GetComponentsInChildren<UICell_HelpMenuSelect>()[category - 1], "btnArea");
 			};
 		}
 
@@ -80,11 +80,11 @@ namespace Game.Tests
 			cases["UIPopUp_Chat"] = new Case
 			{
 				Rows = { { typeof(TBL.ClientTable.FlowDefine), new object[] { new TBL.ClientTable.FlowDefine { ID = 1, ContentID = (int)eTitleMenuID.Chat } } } },
-				Open = world => TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "UIQMenuBar_Left/Chat_button/btnArea"),
+				Open = world => LobbySupport.Press(Shown<UILobbyBottomPanel>(), "UIQMenuBar_Left/Chat_button/btnArea"),
 			};
 			// The UI manager makes the cheat button when a scene has loaded on a server that is not the master
 			// (UIManager.ChangeScenePost); its toggle shows its groups, and its debug group opens UIDebugPanel.
-			cases["UICheat_Button"] = new Case { Open = world => TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
+			cases["UICheat_Button"] = new Case { Open = world => LobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle") };
 			// Its console (shown as it opens) lists two lines logged since it opened, once its menu button has closed and opened
 			// it again.
 			cases["UIDebugPanel"] = new Case
@@ -92,12 +92,12 @@ namespace Game.Tests
 				Cells = { typeof(SoulzCellView) },
 				Open = world =>
 				{
-					TlobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle");
-					TlobbySupport.Press(UIManager.Instance.CheatButton, "Debug_Button_group");
+					LobbySupport.Press(UIManager.Instance.CheatButton, "btn_Toggle");
+					LobbySupport.Press(UIManager.Instance.CheatButton, "Debug_Button_group");
 					Debug.Log("one");
 					Debug.Log("two");
-					TlobbySupport.Press(Shown<UIDebugPanel>(), "Menu/DebugConsole");
-					TlobbySupport.Press(Shown<UIDebugPanel>(), "Menu/DebugConsole");
+					LobbySupport.Press(Shown<UIDebugPanel>(), "Menu/DebugConsole");
+					LobbySupport.Press(Shown<UIDebugPanel>(), "Menu/DebugConsole");
 				},
 			};
 			cases["UIHelpPanel"] = new Case { Rows = GuideRows() };
@@ -143,18 +143,18 @@ namespace Game.Tests
 					UIEventPanel.ShowUIHelper(UIEventPanel.eTabPageMain.ReturnReward);
 					world.RunUntil(() => Shown<UICell_ReturnReward>() != null);
 					// The first reward's Get: the panel's refresh (its list asks the server again) follows the reward.
-					TlobbySupport.Press(Shown<UICell_ReturnReward>(), "BasicSlot/Get_Button/btnGet");
+					LobbySupport.Press(Shown<UICell_ReturnReward>(), "BasicSlot/Get_Button/btnGet");
 					Xunit.Assert.True(world.RunUntil(() => SoulzData.mainData.t_user.return_reward_value == 100));
 					world.Frames(5);
 					// The attendance event's tab is shown; its page shows the seven days.
 					var panel = Shown<UIEventPanel>();
 					Xunit.Assert.True(world.RunUntil(() => panel.transform.Find("ListTab/DailyReward").gameObject.activeInHierarchy));
-					TlobbySupport.Press(panel, "ListTab/DailyReward/btn_Area");
+					LobbySupport.Press(panel, "ListTab/DailyReward/btn_Area");
 					Xunit.Assert.True(world.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(UICell_DailyReward))
 						.Cast<Component>().Count(cell => cell.gameObject.activeInHierarchy) == 7));
 					Xunit.Assert.False(Shown<UIEvent_DailyReward>().transform.Find("EmptyEvent").gameObject.activeInHierarchy);
 					// Back to the return reward page, whose cells the case counts.
-					TlobbySupport.Press(panel, "ListTab/ReturnReward/btn_Area");
+					LobbySupport.Press(panel, "ListTab/ReturnReward/btn_Area");
 					world.RunUntil(() => Shown<UICell_ReturnReward>() != null);
 					world.Frames(2);
 				},
@@ -173,7 +173,7 @@ namespace Game.Tests
 					UIMailPanel.ShowUIHelper();
 					Xunit.Assert.True(world.RunUntil(() => SoulzData.mail_list.Count == 3));
 					world.Frames(2);
-					TlobbySupport.Press(Shown<UICell_MailList>(), "BasicSlot/Get_Button/btn_Area");
+					LobbySupport.Press(Shown<UICell_MailList>(), "BasicSlot/Get_Button/btn_Area");
 					Xunit.Assert.True(world.RunUntil(() => SoulzData.mail_list.Count == 2 && SoulzData.GetItemCount(3001) > 0));
 				},
 			};
@@ -192,7 +192,7 @@ namespace Game.Tests
 				Open = world =>
 				{
 					OptionTab("Account")(world);
-					TlobbySupport.Press(Shown<UIOptionPanel_Account_N>(), "UserInfo/SimbolHero/Change/btnArea");
+					LobbySupport.Press(Shown<UIOptionPanel_Account_N>(), "UserInfo/SimbolHero/Change/btnArea");
 				},
 			};
 			cases["UIOptionPanel_Notifications_N"] = new Case { Open = OptionTab("Notifications") };

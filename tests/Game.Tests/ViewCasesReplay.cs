@@ -27,7 +27,7 @@ namespace Game.Tests
 				Open = world =>
 				{
 					StartTutorialBattle(world);
-					TlobbySupport.Press(Shown<UIBattleTutorialPanel>(), "Exit_button");
+					LobbySupport.Press(Shown<UIBattleTutorialPanel>(), "Exit_button");
 				},
 			};
 			// A skill simulation challenge (type 3) replayed shows its skill info.
@@ -46,7 +46,7 @@ namespace Game.Tests
 
 		static Dictionary<Type, object[]> TutorialRows()
 		{
-			return TbattleSupport.Rows(new Dictionary<Type, object[]>
+			return BattleSupport.Rows(new Dictionary<Type, object[]>
 			{
 				{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = TutorialChallenge, ModeType = (int)eSingleModeType.Basic, DisplayNum = 3 } } },
 				{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = TutorialChallenge, StageName = "Stage" } } },
@@ -60,7 +60,7 @@ namespace Game.Tests
 		// A simulation challenge: its value is the skill (type 3, an honor skill: the list's first class) or the tactic card (type 4).
 		static Dictionary<Type, object[]> SimulRows(int challengeType)
 		{
-			return TbattleSupport.Rows(new Dictionary<Type, object[]>
+			return BattleSupport.Rows(new Dictionary<Type, object[]>
 			{
 				{ typeof(TBL.ChallengeTable.Challenge), new object[] { new TBL.ChallengeTable.Challenge { ID = TutorialChallenge, ModeType = (int)eSingleModeType.Challenge, ChallengeType = challengeType, ChallengeTypeValue = challengeType == 3 ? 1 : 1001, DisplayNum = 5 } } },
 				{ typeof(TBL.StringTable.Challenge), new object[] { new TBL.StringTable.Challenge { ID = TutorialChallenge, StageName = "Stage" } } },
@@ -75,7 +75,7 @@ namespace Game.Tests
 			world.StartSingle(TutorialChallenge);
 			Assert.True(world.RunUntil(() => Shown<UIBattleCardSelectNew>() != null || Shown<UIBattleTutorialPanel>() != null, 20f));
 			if (Shown<UIBattleCardSelectNew>() != null)
-				TlobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
+				LobbySupport.Press(Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
 			Assert.True(world.RunUntil(() => Shown<UIBattleTutorialPanel>() != null, 20f));
 		}
 

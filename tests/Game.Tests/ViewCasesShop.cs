@@ -15,7 +15,7 @@ namespace Game.Tests
 		// The plain game's start values with the nick change's price in stones.
 		static object[] ShopInitData()
 		{
-			var init = (TBL.DataTable.InitData)TlobbySupport.PlainGameRows()[typeof(TBL.DataTable.InitData)][0];
+			var init = (TBL.DataTable.InitData)LobbySupport.PlainGameRows()[typeof(TBL.DataTable.InitData)][0];
 			init.NickChangeCurrency = (int)PriceType.Stone;
 			init.NickChangeCost = 100;
 			return new object[] { init };
@@ -24,7 +24,7 @@ namespace Game.Tests
 		// The plain game's start values with a daily win box for three wins, claimed up to three times.
 		static object[] WinBoxInitData()
 		{
-			var init = (TBL.DataTable.InitData)TlobbySupport.PlainGameRows()[typeof(TBL.DataTable.InitData)][0];
+			var init = (TBL.DataTable.InitData)LobbySupport.PlainGameRows()[typeof(TBL.DataTable.InitData)][0];
 			init.WinMissionRequire = 3;
 			init.WinMissionGetMax = 3;
 			return new object[] { init };
@@ -120,11 +120,11 @@ namespace Game.Tests
 					StockMarkets(world);
 					UIMarketPanel.ShowUIHelper(eMarketMenu.Market_Select, true, false, true, () => { });
 					world.Frames(5);
-					TlobbySupport.Press(Shown<UIMarketPanel>(), "Market_Selector/MarketSelect_grid/Viewport/ModeSelect_grid/UICell_ItemMaket/btn_Area");
+					LobbySupport.Press(Shown<UIMarketPanel>(), "Market_Selector/MarketSelect_grid/Viewport/ModeSelect_grid/UICell_ItemMaket/btn_Area");
 					world.Frames(5);
-					TlobbySupport.Press(Shown<UIMarketItem_N>(), "btn_Area");
+					LobbySupport.Press(Shown<UIMarketItem_N>(), "btn_Area");
 					world.Frames(5);
-					TlobbySupport.Press(Shown<UIMarketItemInfo_N>(), "NameClass/AvailHerosImg/btn_Area_Hero");
+					LobbySupport.Press(Shown<UIMarketItemInfo_N>(), "NameClass/AvailHerosImg/btn_Area_Hero");
 				},
 			};
 			// The account option's nick change, priced in stones.
@@ -170,17 +170,17 @@ namespace Game.Tests
 						user.Set("daily_battle_win_count", 3);
 					}
 					// The popup's OK (its reveal, then its close) and the bag's exit, back to the lobby.
-					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
-					TlobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
-					TlobbySupport.Press(Shown<UIInventoryPanel_New>().GetComponentInChildren<UITitleTop_Panel>(), "Exit_button/btn_Area");
+					LobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					LobbySupport.Press(award, "Ok/BT_Ok_button/btn_Area");
+					LobbySupport.Press(Shown<UIInventoryPanel_New>().GetComponentInChildren<UITitleTop_Panel>(), "Exit_button/btn_Area");
 					Assert.True(world.Login());
 					Assert.True(world.RunUntil(() => Shown<UILobbyBottomPanel>() != null));
-					TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "Win_Quest/btn_Arena");
+					LobbySupport.Press(Shown<UILobbyBottomPanel>(), "Win_Quest/btn_Arena");
 					Assert.True(world.RunUntil(() => SoulzData.GetItemCount(4005) == 20, 20));
 					Assert.Equal((4, 0), (SoulzData.GetItemCount(3001), SoulzData.GetItemCount(5101)));
 					// The claim took the three wins: a second tap sends nothing and gives nothing.
 					Assert.Equal(3, SoulzData.mainData.t_user.daily_battle_win_reward);
-					TlobbySupport.Press(Shown<UILobbyBottomPanel>(), "Win_Quest/btn_Arena");
+					LobbySupport.Press(Shown<UILobbyBottomPanel>(), "Win_Quest/btn_Arena");
 					Assert.False(world.RunUntil(() => SoulzData.GetItemCount(4005) != 20, 2));
 					lock (lobby.Sync)
 						Assert.Equal((20, 4, 0, 3), (user.Items.GetValueOrDefault(4005), user.Items.GetValueOrDefault(3001), user.Items.GetValueOrDefault(5101), user.Int("daily_battle_win_reward")));
@@ -264,9 +264,9 @@ namespace Game.Tests
 					UICraftPanel_new.ShowUIHelper();
 					world.Frames(5);
 					var slot = Shown<UICraftPanel_new>().GetComponentsInChildren<UICraftPanel_Slot>().Single(s => s.GetCraftType() == eCraftSlotType.Crafting);
-					TlobbySupport.Press(slot, "OpenSlot/btnArea");
+					LobbySupport.Press(slot, "OpenSlot/btnArea");
 					world.Frames(2);
-					TlobbySupport.Press(Shown<UIPopUp_AskPanel_General>(), "General/TimeResetButtons/StoneBuyButton/btn_Area");
+					LobbySupport.Press(Shown<UIPopUp_AskPanel_General>(), "General/TimeResetButtons/StoneBuyButton/btn_Area");
 					Assert.True(world.RunUntil(() => SoulzData.GetCraftState(eCraftSlotType.Crafting) == eCraftState.Empty));
 					lock (lobby.Sync)
 						Assert.Equal((0, 50), ((int)user.Craft["item_tid3"], user.Int("soul_stone")));
@@ -283,11 +283,11 @@ namespace Game.Tests
 					GiveCard(world, 102);
 					UITrainPanel_new.ShowUIHelper();
 					world.Frames(5);
-					TlobbySupport.Press(Shown<UITrainPanel_new>().GetComponentsInChildren<UITrainPanel_Slot>().Single(s => s.GetTrainNumber() == eTrainSlotNumber._1st), "Ready/btnArea");
+					LobbySupport.Press(Shown<UITrainPanel_new>().GetComponentsInChildren<UITrainPanel_Slot>().Single(s => s.GetTrainNumber() == eTrainSlotNumber._1st), "Ready/btnArea");
 					world.RunUntil(() => Shown<UICell_HeroTrain>() != null);
 					world.Frames(2);
 					TwoCellsShown(typeof(UICell_HeroTrain));
-					TlobbySupport.Press(Shown<UIPopUp_HeroList>(), "MidSection/Close_button/btn_Area");
+					LobbySupport.Press(Shown<UIPopUp_HeroList>(), "MidSection/Close_button/btn_Area");
 					bool started = false;
 					Net.Instance.ReqTrainStart(hero.uid, 1, (ok, count) => started = ok);
 					Assert.True(world.RunUntil(() => started));
@@ -340,12 +340,12 @@ namespace Game.Tests
 					var heroes = Shown<UITemplePanel_new>().transform.Find("HeroGet_comp");
 					Transform detail = heroes.GetChild(0), cover = heroes.GetChild(1), slot = heroes.GetChild(2);
 					Assert.True(cover.gameObject.activeInHierarchy && !slot.gameObject.activeInHierarchy && !SoulzData.HasCard(101));
-					TlobbySupport.Press(cover, "btn_Area");
+					LobbySupport.Press(cover, "btn_Area");
 					Assert.True(world.RunUntil(() => slot.gameObject.activeInHierarchy));
-					TlobbySupport.Press(slot, "btn_Area");
+					LobbySupport.Press(slot, "btn_Area");
 					world.Frames(2);
 					Assert.True(detail.Find("ActiveInfo/BuyGoldButton").gameObject.activeInHierarchy);
-					TlobbySupport.Press(detail, "ActiveInfo/BuyGoldButton/btn_Area");
+					LobbySupport.Press(detail, "ActiveInfo/BuyGoldButton/btn_Area");
 					Assert.True(world.RunUntil(() => Shown<UIPopUp_NewHero>() != null));
 					Assert.Equal("A", Shown<UIPopUp_NewHero>().transform.Find("Info/HeroTitle/HeroName_text").GetComponent<UnityEngine.UI.Text>().text);
 					var hero = SoulzData.FindCard(101);

@@ -57,15 +57,15 @@ namespace Game.Tests
 					world.RunUntil(() => Shown<UIFriend_AddFriendCell>() != null);
 					world.Frames(2);
 					TwoCellsShown(typeof(SoulzCellView));
-					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/RecievedList/btn_Area");
+					LobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/RecievedList/btn_Area");
 					world.RunUntil(() => SoulzData.friend_request_list.Count == 2);
 					world.Frames(2);
 					TwoCellsShown(typeof(UIFriend_FriendRequestCell));
 					// Refuse the first request: the list asks for the requests again.
-					TlobbySupport.Press(Shown<UIFriend_FriendRequestCell>(), "RequestListButtons/AcceptFriend/Refuse/btn_Area");
+					LobbySupport.Press(Shown<UIFriend_FriendRequestCell>(), "RequestListButtons/AcceptFriend/Refuse/btn_Area");
 					world.RunUntil(() => SoulzData.friend_request_list.Count == 1);
 					world.Frames(5);
-					TlobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/FriendList/btn_Area");
+					LobbySupport.Press(Shown<UIFriendPanelNew2>(), "ListTab/FriendList/btn_Area");
 					world.RunUntil(() => SoulzData.friend_list.Count == 2);
 				},
 			};
@@ -79,7 +79,7 @@ namespace Game.Tests
 					new OtherPlayer(world, "carl", "Carl").Call("auth/clan/create", new JObject { ["clan_name"] = "Lords", ["join_type"] = 0 });
 					UIClanPanel.ShowUIHelper();
 					world.Frames(5);
-					TlobbySupport.Press(Shown<UIClanPanel>(), "NoClanListTab/ClanRank/btn_Area");
+					LobbySupport.Press(Shown<UIClanPanel>(), "NoClanListTab/ClanRank/btn_Area");
 					world.RunUntil(() => Shown<UICell_ClanRankList>() != null);
 				},
 			};

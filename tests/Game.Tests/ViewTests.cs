@@ -103,7 +103,7 @@ namespace Game.Tests
 		{
 			Case how;
 			Cases().TryGetValue(panel, out how);
-			var rows = TlobbySupport.PlainGameRows();
+			var rows = LobbySupport.PlainGameRows();
 			if (how != null)
 				foreach (var kv in how.Rows)
 					rows[kv.Key] = kv.Value;

@@ -42,17 +42,17 @@ namespace Game.Tests
 		public void AFriendWatchesARunningFreeBattleWithItsHudAndBoardAndItsNextMove()
 		{
 			// A plain game's lobby and battle (as the view tests have them).
-			var rows = TlobbySupport.PlainGameRows();
-			foreach (var kv in TbattleSupport.Rows())
+			var rows = LobbySupport.PlainGameRows();
+			foreach (var kv in BattleSupport.Rows())
 				rows[kv.Key] = kv.Value;
-			rows[typeof(TBL.ServerStringTable.ServerMessage)] = TlobbySupport.ServerMessages();
-			rows[typeof(TBL.StringTable.StringTable)] = TlobbySupport.Strings((1200001047, "Watch {0}?"));
+			rows[typeof(TBL.ServerStringTable.ServerMessage)] = LobbySupport.ServerMessages();
+			rows[typeof(TBL.StringTable.StringTable)] = LobbySupport.Strings((1200001047, "Watch {0}?"));
 			using (var world = World.Start(rows))
 			{
 				world.LobbyScene();
 				Assert.True(world.LoginToLobby());
 				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
-				world.Servers.Battle.HandSize = TbattleSupport.DeckCards.Length;
+				world.Servers.Battle.HandSize = BattleSupport.DeckCards.Length;
 				var lobby = world.Servers.Lobby;
 				var bob = new OtherPlayer(world, "bob", "Bob");
 				string cards;
@@ -61,7 +61,7 @@ namespace Game.Tests
 					lobby.User(Net.user_uid).Friends.Add(bob.Uid);
 					lobby.User(bob.Uid).Friends.Add(Net.user_uid);
 					var user = lobby.User(bob.Uid);
-					cards = string.Join(",", TbattleSupport.DeckCards.Select(tid => (ulong)lobby.GiveCard(user, tid)["uid"]));
+					cards = string.Join(",", BattleSupport.DeckCards.Select(tid => (ulong)lobby.GiveCard(user, tid)["uid"]));
 				}
 				ulong deckUid = (ulong)bob.Call("auth/AddDeck", new JObject { ["name"] = "deck", ["cards"] = cards })["deck"]["uid"];
 				Assert.Equal(0, (int)bob.Call("auth/ReqBattle", new JObject { ["deck_uid"] = deckUid, ["battle_mode"] = "free_battle" })["ERRORCODE"]);
@@ -90,7 +90,7 @@ namespace Game.Tests
 				Assert.True(world.RunUntil(() => (ask = UIManager.Instance.GetUI_N<UIPopUp_AskPanel_General>()) != null && ask.gameObject.activeSelf));
 				ViewTests.NoErrorLogged(() =>
 				{
-					TlobbySupport.Press(ask, "General/YesNo/YesButton/btn_Area");
+					LobbySupport.Press(ask, "General/YesNo/YesButton/btn_Area");
 					var battle = BattleNet.Instance;
 					Assert.True(world.RunUntil(() => ViewTests.Shown<UIBattleHudNew>() != null && BoardManager.Instance.m_pawnList.Count == 1, 20f));
 					Assert.True(battle.IsObserver());
@@ -149,7 +149,7 @@ namespace Game.Tests
 			using (var world = World.Start())
 			{
 				var choices = new List<ulong>();
-				TdeckSupport.LoginWith(world, "arena", u =>
+				DeckSupport.LoginWith(world, "arena", u =>
 				{
 					for (int seq = 1; seq <= 3; seq++)
 					{

@@ -6,13 +6,13 @@ using Xunit;
 namespace Game.Tests
 {
 	// Helpers of the deck, hero and shop tests.
-	public static class TdeckSupport
+	public static class DeckSupport
 	{
 		// The rows an error answer needs (Net.OnErrorHandler reads the server message table, row 9999 for unknown codes).
 		public static Dictionary<Type, object[]> ErrorRows(Dictionary<Type, object[]> rows = null)
 		{
 			rows = rows ?? new Dictionary<Type, object[]>();
-			rows[typeof(TBL.ServerStringTable.ServerMessage)] = TlobbySupport.ServerMessages();
+			rows[typeof(TBL.ServerStringTable.ServerMessage)] = LobbySupport.ServerMessages();
 			return rows;
 		}
 

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
 	// Helpers of the login flow tests: the login scene with its panel (the panels come from the app's own Resources)
 	// and the login panel's touch-to-start.
-	public static class FloginSupport
+	public static class LoginFlowSupport
 	{
 		// Goes back to the title (SoulzMain.ChangeScene(login)) from another scene, and waits for the login flow to wait
 		// for touch-to-start (its last step, once the platform's SDK is set up, the lobby server has answered and the
@@ -35,7 +35,7 @@ namespace Game.Tests
 		// Presses touch-to-start on the login panel and waits for the login flow to ask for the lobby.
 		public static void TouchToStart(this World world, UILoginPanel panel)
 		{
-			TlobbySupport.Press(panel, "TouchButton/click_size");
+			LobbySupport.Press(panel, "TouchButton/click_size");
 			Assert.True(world.RunUntil(() => SoulzMain.GetActiveScene() == SceneName.lobby), "lobby: scene " + SoulzMain.GetActiveScene());
 		}
 	}

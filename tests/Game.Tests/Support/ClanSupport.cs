@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// Helpers of the clan, quest and mail tests.
-	public static class TclanSupport
+	public static class ClanSupport
 	{
 		public static uint LoginAs(this World world, string userId)
 		{

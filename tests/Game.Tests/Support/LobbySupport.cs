@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.Tests
 {
 	// Helpers of the lobby, friend and chat tests.
-	public static class TlobbySupport
+	public static class LobbySupport
 	{
 		// Logs in (World.Login) and moves to the lobby scene as the login flow does (SoulzMain.ChangeScene(lobby)).
 		// The scene change shows its loading panel and makes the pawn arrows from the store's bundles; the lobby's own

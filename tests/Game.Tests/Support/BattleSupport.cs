@@ -8,7 +8,7 @@ namespace Game.Tests
 {
 	// A battle started from the lobby against the local battle server (as BattleTests does), in the battle scene's own
 	// objects that BattlenetController.coInitOnce finds (scene content, not views).
-	public static class TbattleSupport
+	public static class BattleSupport
 	{
 		public const string MapName = "Map_Battle";
 		public static readonly int[] DeckCards = { 1, 2, 3, 4, 5, 1001 };
@@ -96,7 +96,7 @@ namespace Game.Tests
 		public static void TakeMulligan(this World world)
 		{
 			Assert.True(world.RunUntil(() => ViewTests.Shown<UIBattleCardSelectNew>() != null));
-			TlobbySupport.Press(ViewTests.Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
+			LobbySupport.Press(ViewTests.Shown<UIBattleCardSelectNew>(), "Confirm_button/btn_Area");
 			Assert.True(world.RunUntil(() => ViewTests.Shown<UIBattleHudNew>() != null && BattlenetController.Instance.m_turnNumber >= 1, 20f));
 		}
 
