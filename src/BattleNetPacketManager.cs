@@ -602,6 +602,7 @@ public class BattleNetPacketManager : MonoBehaviour {
                         yield return new WaitForSeconds(TableUtil.DefineDuration.UIBattleStart_Duration);
                     }
                     UIManager.Instance.HideUI_N<UIBattleStart>();
+                    UIManager.Instance.HideUI_N<UIBattleStart_Arena>();
                 }
             }
         }
