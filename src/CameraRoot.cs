@@ -73,8 +73,8 @@ public class CameraRoot : MonoBehaviour
         this.targetPosition = this.transform.parent.TransformPoint(this.m_setPosition_Single);
         this.targetRot = Quaternion.Euler(this.m_setRotate_Single);
 
-        this.ResetOriginPosition();
         this.oriDistance = this.m_setDistance_Singe;
+        this.ResetOriginPosition();
         this.ResetTZoomDistanceOrigin();
     }
 
