@@ -356,8 +356,8 @@ public class LobbyGenObjManager : MonoBehaviour {
             }
         }
 
-        // Existing boxes keep their slots; new slots are shuffled in only when no boxes exist.
-        bool can_reshuffle_allow = (_gen_index_list.Count <= 0);
+        // Existing boxes keep their slots; new slots are shuffled in only when fewer boxes exist than are due.
+        bool can_reshuffle_allow = (_gen_index_list.Count < _finalFreeBoxCount);
 
         if (can_reshuffle_allow) {
             // 상자를 생성할 수 있는 인덱스 정보를 만듬.
