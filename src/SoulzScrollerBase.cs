@@ -108,10 +108,9 @@ public class SoulzScrollerBase : MonoBehaviour, IEnhancedScrollerDelegate
         // to something other than zero:
         if (position == 0) position = 0.00001f;
 
-        // Position is assigned before ReloadData so the reload lays cells out around the target
-        // index.
-        scroller.ScrollPosition = position;
+        // ReloadData resets the scroll, so the position is assigned after it.
         scroller.ReloadData();
+        scroller.ScrollPosition = position;
         RefreshActiveCellViews();
     }
 
