@@ -135,7 +135,7 @@ public class UICard3dAnimator : MonoBehaviour {
         float adjust_z = 0;
         // The root is moved along world z by the offset, toward the camera side, so the card does
         // not sort behind the target.
-        if (Vector3.Dot(forward, dir_to_cam) < 0)
+        if (Vector3.Dot(forward, dir_to_cam) > 0)
             adjust_z = Mathf.Abs(m_offset_z) * 1.0f;
         else
             adjust_z = Mathf.Abs(m_offset_z) * -1.0f;
