@@ -75,11 +75,11 @@ public class UIEtcCurrency
     }
 
     /// <summary>
-    /// Picking Medal from the menu keeps the current type; any other pick becomes the shown type.
+    /// Picking None (the list's background) keeps the current type; any other pick becomes the shown type.
     /// </summary>
     public void OnClick_Etc_Menu(eEtcCurrency _type)
     {
-        if (_type != eEtcCurrency.Medal)
+        if (_type != eEtcCurrency.None)
         {
             m_type = _type;
         }
