@@ -153,8 +153,9 @@ public class UIPopUp_AskPanel_SkillChange : UISystemPopupBase
 		this.m_change_skill_level.text = Util.Format( TableUtil.GetString( eStringID.Level_Arg0 ), m_data_change_skill_level );
 		this.m_change_skill_icon.SetIcon( m_data_change_skill_tid, m_data_change_skill_level, true );
 
-		// The cost label shows the same return amount that is used in the refund description.
-		transform.FindChild<Text>( "SkillChange/UseStoneButtons/Change_button/Cost_num" ).text = Util.Format( TableUtil.GetString( 1100000214 ), returnAmt );
+		// The cost label shows the medal cost that UIPopUp_SkillChanger checks: the return amount times the current level's ReternRate4Grail, rounded up.
+		transform.FindChild<Text>( "SkillChange/UseStoneButtons/Change_button/Cost_num" ).text = Util.Format( TableUtil.GetString( 1100000214 ),
+						(int)Mathf.Ceil( returnAmt * Container<HeroGradeManager, HeroGrade, int>.GetData( m_data_curr_skill_level ).ReternRate4Grail ) );
 
 		// Exactly one action button is visible; both report Yes, so the caller tells them apart by
 		// the medal flag it passed in.
