@@ -366,6 +366,7 @@ public class LobbyGenObjManager : MonoBehaviour {
                 LobbyGenData _data = m_genDataList[i];
                 if (i != _picking_gen_index
                     && _data.genType == LobbyGenType.None
+                    && !_gen_index_list.Contains(i)
                     && this.ToGenPosType(i) == eGenPosType.FreeBox) {
                     _emptyGenDataIndexList.Add(i);
                 }
@@ -406,6 +407,7 @@ public class LobbyGenObjManager : MonoBehaviour {
             LobbyGenData _data = m_genDataList[i];
             if (i != _picking_gen_index
                 && _data.genType == LobbyGenType.None
+                && !_gen_index_list.Contains(i)
                 ) {
                 _emptyGenDataIndexList.Add(i);
             }
