@@ -71,6 +71,12 @@ namespace Game.Tests
 				Assert.True(world.RunUntil(() => gen.gameObject.activeSelf));
 				world.Frames(1);
 				Assert.Equal((1, 2), shown());
+
+				// An hour later a second box and a third stone are due: the next check (every two minutes) adds each in a slot of its own.
+				SoulzData.mainData.t_user.last_get_free_box_time -= 60 * 60;
+				SoulzData.mainData.t_user.soul_stone_gen_time -= 60 * 60;
+				world.Frames(121 * 30);
+				Assert.Equal((2, 3), shown());
 			}
 		}
 
