@@ -24,6 +24,30 @@ namespace Game.Tests
 			{
 				Open = world => UILoadingPanel.ShowUIHelper(eLoadingWaitType.ShowIndicator_WithoutErrorPopup_10sec),
 			};
+			// The bottom panel's other currency: a pick from its list is shown, Medal too; the list's background keeps it.
+			cases["UILobbyBottomPanel"] = new Case
+			{
+				Open = world =>
+				{
+					lock (world.Servers.Lobby.Sync)
+					{
+						world.Servers.Lobby.User(Net.user_uid).Set("soul_medal", 7);
+						world.Servers.Lobby.User(Net.user_uid).Items[4005] = 30;
+					}
+					Xunit.Assert.True(world.Login());
+					var panel = Shown<UILobbyBottomPanel>();
+					var shown = panel.transform.Find("SoulMedal/SoulMedal_num").GetComponent<UnityEngine.UI.Text>();
+					LobbySupport.Press(panel, "SoulMedal/btn_Area");
+					LobbySupport.Press(panel, "Etc_List/Essence/btn_Area");
+					Xunit.Assert.Equal("30", shown.text);
+					LobbySupport.Press(panel, "SoulMedal/btn_Area");
+					LobbySupport.Press(panel, "Etc_List/SoulMedal/btn_Area");
+					Xunit.Assert.Equal("7", shown.text);
+					LobbySupport.Press(panel, "SoulMedal/btn_Area");
+					LobbySupport.Press(panel, "Etc_List/btn_Area");
+					Xunit.Assert.Equal("7", shown.text);
+				},
+			};
 		}
 	}
 }
