@@ -312,19 +312,34 @@ namespace Game.Tests
 				Rows = UnionRows(),
 				Arguments = world => new object[] { TBL.UnionTable.UnionBuffManager.GetData((int)eUnion.Western) },
 			};
+			// The current skill's level refunds 7; a change for medals costs it at the rate 0.5, rounded up: 4.
+			var skillRows = CardRows();
+			var grade = (TBL.DataTable.HeroGrade)skillRows[typeof(TBL.DataTable.HeroGrade)][0];
+			(grade.SkillChangeReturn, grade.ReternRate4Grail) = (7, 0.5f);
+			skillRows[typeof(TBL.StringTable.StringTable)] = LobbySupport.Strings((1100000214, "{0}"));
 			cases["UIPopUp_SkillChanger"] = new Case
 			{
-				Rows = CardRows(),
+				Rows = skillRows,
 				Cells = { typeof(UIItemBase_N) },
 				Open = world =>
 				{
+					lock (world.Servers.Lobby.Sync)
+						world.Servers.Lobby.User(Net.user_uid).Set("soul_medal", 4);
+					Assert.True(world.Login());
 					var skills = new List<Net.ItemData> { new Net.ItemData { tid = 2, cnt = 1 }, new Net.ItemData { tid = 1, cnt = 1 } };
 					var results = new List<int>();
 					UIPopUp_SkillChanger.ShowUIHelper(1, 1, 1, skills, (t, m) => results.Add(t));
 					world.Frames(5);
+					// With 4 medals the player asks to change for medals: the question shows the cost the changer shows, then is cancelled.
+					var changer = Shown<UIPopUp_SkillChanger>();
+					LobbySupport.Press(changer, "Buttons/Change_button/btn_area");
+					world.Frames(2);
+					Assert.Equal(changer.transform.Find("Buttons/Change_button/Cost_num").GetComponent<UnityEngine.UI.Text>().text,
+						Shown<UIPopUp_AskPanel_SkillChange>().transform.Find("SkillChange/UseStoneButtons/Change_button/Cost_num").GetComponent<UnityEngine.UI.Text>().text);
+					LobbySupport.Press(Shown<UIPopUp_AskPanel_SkillChange>(), "SkillChange/Close_button/btn_Area");
+					world.Frames(2);
 					// The player picks the other skill, equips it and confirms, then taps close during the change's effect:
 					// the change is reported once.
-					var changer = Shown<UIPopUp_SkillChanger>();
 					LobbySupport.Press(UnityEngine.Object.FindObjectsOfType<UIItemBase_N>().Single(c => c.gameObject.activeInHierarchy && c.m_itemData.tid == 2), "btn_Area");
 					LobbySupport.Press(changer, "Buttons/Equip_button/btn_area");
 					world.Frames(2);
