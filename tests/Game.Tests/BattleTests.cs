@@ -140,6 +140,33 @@ namespace Game.Tests
 			}
 		}
 
+		// A unit card played is thrown at its tile by the 3D card (its prefab's z is the offset): it stands off the tile
+		// toward the battle camera's side in z, so the card shows in front of the tile.
+		[Fact]
+		public void AThrownCardStandsOffItsTileTowardTheCamera()
+		{
+			var rows = LobbySupport.PlainGameRows();
+			foreach (var kv in BattleSupport.Rows())
+				rows[kv.Key] = kv.Value;
+			using (var world = World.Start(rows))
+			{
+				world.LobbyScene();
+				Assert.True(world.LoginToLobby());
+				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
+				AssetBundleManager.Instance.Load<UnityEngine.GameObject>(AssetBundleType.effects_card, "card_3D").transform.localPosition = new UnityEngine.Vector3(0, 0, 2);
+				world.StartBattle();
+				CameraRoot cameraRoot = BattlenetController.Instance.CameraRoot;
+				cameraRoot.m_setPosition_Single = cameraRoot.m_setPosition_My = cameraRoot.m_setPosition_Enemy = new UnityEngine.Vector3(0, 5, -10);
+				world.TakeMulligan();
+				world.PlaceUnit();
+				float cameraZ = SoulzMain.Instance.GetWorldCamera().transform.position.z;
+				float tileZ = BoardManager.Instance.FindTile(1, 1).transform.position.z;
+				float cardZ = BattlenetController.Instance.GetCard3DAnimator().transform.position.z;
+				Assert.True(cameraZ < tileZ - 2);
+				Assert.Equal(tileZ - 2, cardZ, 3);
+			}
+		}
+
 		[Fact]
 		public void WatchingARoomTheServerDoesNotHaveEndsTheConnection()
 		{
