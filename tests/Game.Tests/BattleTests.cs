@@ -167,6 +167,27 @@ namespace Game.Tests
 			}
 		}
 
+		// An arena battle's intro is up for its duration at turn 0 and then hidden, before the first turn.
+		[Fact]
+		public void TheArenasIntroIsHiddenAfterItsDurationAtTheFirstHand()
+		{
+			var rows = LobbySupport.PlainGameRows();
+			foreach (var kv in BattleSupport.Rows(new Dictionary<Type, object[]> { { typeof(TBL.ClientTable.DefineDuration),
+				new object[] { new TBL.ClientTable.DefineDuration { ID = "1", UIBattleStart_Duration = 2 } } } }))
+				rows[kv.Key] = kv.Value;
+			using (var world = World.Start(rows))
+			{
+				world.LobbyScene();
+				Assert.True(world.LoginToLobby());
+				Assert.True(world.RunUntil(() => LobbyController.Instance.EnableInput()));
+				world.StartBattle(BattleNetMode.arena);
+				Assert.True(world.RunUntil(() => UIManager.Instance.IsActiveUI<UIBattleStart_Arena>()));
+				// It goes at the end of its wait, while the first turn has not begun.
+				Assert.True(world.RunUntil(() => !UIManager.Instance.IsActiveUI<UIBattleStart_Arena>() || BattlenetController.Instance.m_turnNumber > 0));
+				Assert.Equal(0, BattlenetController.Instance.m_turnNumber);
+			}
+		}
+
 		[Fact]
 		public void WatchingARoomTheServerDoesNotHaveEndsTheConnection()
 		{
