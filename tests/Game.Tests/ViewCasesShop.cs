@@ -196,14 +196,19 @@ namespace Game.Tests
 					{ typeof(TBL.TermGoods.Days14Pack), Enumerable.Range(1, 14).Select(day => (object)new TBL.TermGoods.Days14Pack { ID = day, PackID = 1, DayNo = day, ShowItem01ID = 4001, ShowAmount01 = 100, ShowItem02ID = 4002, ShowAmount02 = 10 }).ToArray() },
 					{ typeof(TBL.DataTable.SkillAndItem), CurrencyItems() },
 				},
-				Arguments = world =>
+				Open = world =>
 				{
 					// The pack's purchase date as the server's user data carries it ("yyyy-MM-dd hh:mm:ss"; long past: not bought).
 					var lobby = world.Servers.Lobby;
 					lock (lobby.Sync)
 						lobby.User(Net.user_uid).Set("term2week_ticket_date1", "2000-01-01 00:00:00");
 					SoulzData.mainData.t_user.term2week_ticket_date1 = "2000-01-01 00:00:00";
-					return new object[] { 1 };
+					UIPopUp_14DaysPack.ShowUIHelper(1);
+					Assert.True(world.RunUntil(() => Shown<UICell_14daysList>() != null));
+					// The list set to a row past its first page shows that row first.
+					var days = Shown<UIPopUp_14DaysPack>().GetComponentInChildren<SoulzScrollerController_Multi>();
+					days.SetPosition(8);
+					Assert.Equal(8, days.GetComponent<EnhancedUI.EnhancedScroller.EnhancedScroller>().StartDataIndex);
 				},
 			};
 			// A new special offer of stones that a server's answer has brought (new_special_items), shown once the lobby is up.
